@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace AssetBundles
+{
+	public class LoadedAssetBundle
+    {
+		public AssetBundle m_AssetBundle;
+		public int m_ReferencedCount;
+
+		public LoadedAssetBundle(AssetBundle assetBundle)
+		{
+			m_AssetBundle = assetBundle;
+			// Starts at one for the load that created it.
+			m_ReferencedCount = 1;
+		}
+	}
+}

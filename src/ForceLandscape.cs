@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ForceLandscape : MonoBehaviour {
+
+	void Start () {
+		Screen.orientation = ScreenOrientation.LandscapeLeft;
+	}
+}

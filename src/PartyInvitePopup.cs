@@ -1,0 +1,47 @@
+using UnityEngine;
+using EraDB;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Asks whether to join the party of the last inviter.
+/// </summary>
+public class PartyInvitePopup : MonoBehaviour {
+
+    [SerializeField]
+    private Text _joinText;
+    [SerializeField]
+    private Button _buttonYes;
+    [SerializeField]
+    private Button _buttonNo;
+
+    public static string inviteUsername;
+    public static string partyId;
+    // Use this for initialization
+    void Start () {
+		
+	}
+
+    void OnEnable()
+    {
+        // The placeholder is replaced only once, so a second enable keeps the name from the first.
+        _joinText.text = _joinText.text.Replace("{name}", PartyManager.Instance.lastInviteName);
+    }
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+
+    public void OnPartyJoin()
+    {
+        // Joins the party stored from the last invite, not the static partyId.
+        PartyManager.SetParty(PartyManager.Instance.lastInviteParty);
+        gameObject.SetActive(false);
+    }
+
+    public void OnPartyCancel()
+    {
+        gameObject.SetActive(false);
+    }
+}
