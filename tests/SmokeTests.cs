@@ -1,0 +1,10 @@
+using Xunit;
+
+public class SmokeTests
+{
+    [Fact]
+    public void NewsReaderTypeIsBuilt()
+    {
+        Assert.NotNull(typeof(rssreader));
+    }
+}
