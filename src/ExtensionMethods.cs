@@ -46,7 +46,7 @@ public static class ExtensionMethods
     }
 
     //Delays action, similar to Invoke except using IEnumerator
-    public static IEnumerator DoAfterSeconds(float time, System.Action onComplete)
+    public static IEnumerator DoAfterSeconds(this float time, System.Action onComplete)
     {
         yield return new WaitForSeconds(time);
         onComplete();
@@ -177,7 +177,7 @@ public static class ExtensionMethods
     }
 
     //Serializes the given values with the Photon protocol
-    public static byte[] FormatData(params object[] incData)
+    public static byte[] FormatData(this object[] incData)
     {
         return ExitGames.Client.Photon.Protocol.Serialize(incData);
     }
@@ -351,7 +351,7 @@ public static class ExtensionMethods
         iTween.ScaleFrom(go, iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1f), "looptype", iTween.LoopType.loop, "time", time));
     }
 
-    public static IEnumerator FadeOut(GameObject go, float time = 0.3f)
+    public static IEnumerator FadeOut(this GameObject go, float time = 0.3f)
     {
         CanvasGroup cg = go.GetComponent<CanvasGroup>();
         if(cg == null)
@@ -369,7 +369,7 @@ public static class ExtensionMethods
         cg.alpha = 1;
     }
 
-    public static IEnumerator FadeIn(GameObject go, float time = 0.6f)
+    public static IEnumerator FadeIn(this GameObject go, float time = 0.6f)
     {
         CanvasGroup cg = go.GetComponent<CanvasGroup>();
         if (cg == null)

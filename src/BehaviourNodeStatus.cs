@@ -1,0 +1,6 @@
+public enum BehaviourNodeStatus
+{
+    Success,
+    Failure,
+    Running
+}

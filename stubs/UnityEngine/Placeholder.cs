@@ -1,2 +1,0 @@
-// Stand-in of the Unity engine (placeholder until the core lands).
-namespace UnityEngine { }
