@@ -109,7 +109,7 @@ namespace UnityEngine
             }
             set { this = Euler(value); }
         }
-        static float Norm(double rad) { float d = (float)(rad * Mathf.Rad2Deg) % 360f; if (d < 0) d += 360f; return d >= 360f ? 0 : d; }
+        static float Norm(double rad) { float d = (float)(rad * Mathf.Rad2Deg) % 360f + 0f; if (d < 0) d += 360f; return d >= 360f ? 0 : d; }
 
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
         public static Quaternion LookRotation(Vector3 forward, Vector3 up)
