@@ -7,6 +7,7 @@
 //                             runs on it); it is kept as an active prefab out of the scene.
 //   Engine.QuitRequested      set by Application.Quit.
 //   Engine.Broadcast(name, args)  sends a message by name to every MonoBehaviour of active objects.
+//   Engine.Post(action)       from any thread: runs the action on the engine's thread at the start of the next frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -52,6 +53,7 @@ namespace UnityEngine
             pendingScene = -1; pendingOp = null; activeScene = default; frameCount = hold = 0; time = realtime = 0;
             Time.deltaTime = Time.unscaledDeltaTime = 0; Time.timeScale = 1;
             Random.rng = new System.Random(Seed);
+            posted.Clear();
             Application.ClearCallbacks();
             PlayerPrefs.Forget();
             PersistentDataPath = DefaultPath; QuitRequested = false;
@@ -65,6 +67,8 @@ namespace UnityEngine
             inStep = true; pastEof = false;
             try
             {
+                while (posted.TryDequeue(out var action))
+                    try { action(); } catch (Exception e) { Debug.LogException(e); }
                 foreach (var c in Live()) if (!c.started && c.awakened && IsOn(c) && !c.destroyed) { c.started = true; Send(c, "Start"); }
                 foreach (var c in Live()) if (c.started && IsOn(c) && !c.destroyed && c.m_GameObject.activeInHierarchy) Send(c, "Update");
                 foreach (var i in invokes.ToArray())
@@ -80,6 +84,9 @@ namespace UnityEngine
             }
             finally { inStep = false; }
         }
+
+        static readonly System.Collections.Concurrent.ConcurrentQueue<Action> posted = new System.Collections.Concurrent.ConcurrentQueue<Action>();
+        public static void Post(Action action) => posted.Enqueue(action);
 
         public static void RegisterScene(string name, Action build)
         {
