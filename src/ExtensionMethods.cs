@@ -182,6 +182,14 @@ public static class ExtensionMethods
         return ExitGames.Client.Photon.Protocol.Serialize(incData);
     }
 
+    public static byte[] FormatData(object first, params object[] rest)
+    {
+        var all = new object[rest.Length + 1];
+        all[0] = first;
+        rest.CopyTo(all, 1);
+        return all.FormatData();
+    }
+
     //Collects the IDs of all assigned skills
     public static List<int> GetSkillIDs(this Skill[] skills)
     {

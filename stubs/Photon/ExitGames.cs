@@ -72,3 +72,6 @@ namespace PunTeams
 {
     public enum Team : byte { none, red, blue }
 }
+
+// The game imports this namespace and uses none of its types; a namespace exists in a library only through a type.
+namespace ExitGames.Client.Photon.LoadBalancing { static class Placeholder { } }
