@@ -3,6 +3,7 @@ using UnityEngine;
 using System;
 
 public class ChatManager : MonoBehaviour {
+    public enum Channels { ALL = 0, CLAN = 1, PARTY = 2 }
     private static ChatManager _instance;
 
     // Lists

@@ -8,6 +8,7 @@ using UnityEngine.UI;
 
 public static class ExtensionMethods
 {
+    public enum StatusEffectNames { Slowed = 2, Rooted = 4 }
     //Checks to see if the position is in front of the target ( has to be within 90 degrees )
     public static bool FacingFront(this Transform target, Vector3 pos)
     {

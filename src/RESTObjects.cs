@@ -367,6 +367,7 @@ public class InviteFriendRequest
 
 public class Message
 {
+    public enum MessageType { CLAN_INVITE = 3 }
     public int handled;
     public long createdAt;
     /// <summary>

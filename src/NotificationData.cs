@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class NotificationData
+{
+    public string messageText;
+    public Color messageColor;
+}
