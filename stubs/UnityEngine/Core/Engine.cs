@@ -8,6 +8,7 @@
 //   Engine.QuitRequested      set by Application.Quit.
 //   Engine.Broadcast(name, args)  sends a message by name to every MonoBehaviour of active objects.
 //   Engine.Post(action)       from any thread: runs the action on the engine's thread at the start of the next frame.
+//   Engine.ShowScreen         (UI/Graphics.cs) when set, each new text of a shown Text is written to the console as "[screen] name: text".
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,7 +20,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public static class Engine
+    public static partial class Engine
     {
         internal const int Seed = 12345;
         static readonly string DefaultPath = Path.Combine(Path.GetTempPath(), "unity-standin", "persistent");
