@@ -11,6 +11,34 @@ namespace UnityEngine
     {
         public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
+
+        // A PNG of this texture's size; its pixels are blank (transparent), as the stand-in keeps no pixels.
+        public byte[] EncodeToPNG()
+        {
+            int w = System.Math.Max(1, width), h = System.Math.Max(1, height);
+            var raw = new System.IO.MemoryStream();
+            using (var z = new System.IO.Compression.ZLibStream(raw, System.IO.Compression.CompressionLevel.Optimal, true))
+                for (int y = 0; y < h; y++) z.Write(new byte[1 + 4 * w]);
+            var png = new System.IO.MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+            var header = new byte[13];
+            BE((uint)w).CopyTo(header, 0); BE((uint)h).CopyTo(header, 4); header[8] = 8; header[9] = 6;
+            Chunk(png, "IHDR", header);
+            Chunk(png, "IDAT", raw.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static void Chunk(System.IO.Stream s, string type, byte[] data)
+        {
+            var body = new byte[4 + data.Length];
+            System.Text.Encoding.ASCII.GetBytes(type, 0, 4, body, 0);
+            data.CopyTo(body, 4);
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in body) { crc ^= b; for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320u & (uint)-(int)(crc & 1)); }
+            s.Write(BE((uint)data.Length)); s.Write(body); s.Write(BE(~crc));
+        }
+        static byte[] BE(uint v) => new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
     }
 
     public sealed class Sprite : Object

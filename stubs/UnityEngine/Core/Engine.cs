@@ -55,7 +55,7 @@ namespace UnityEngine
             Random.rng = new System.Random(Seed);
             posted.Clear();
             Application.ClearCallbacks();
-            PlayerPrefs.Forget();
+            PlayerPrefs.Forget(); Input.Release(); AudioListener.volume = 1f;
             PersistentDataPath = DefaultPath; QuitRequested = false;
         }
 
