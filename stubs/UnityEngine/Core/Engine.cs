@@ -50,7 +50,7 @@ namespace UnityEngine
             foreach (var so in scriptables) so.destroyed = true;
             objects = new List<GameObject>(); scriptables = new List<ScriptableObject>(); coroutines = new List<Coroutine>();
             invokes = new List<Invocation>(); doomed = new List<(Object, double)>();
-            scenes.Clear(); resources.Clear(); blanks.Clear();
+            scenes.Clear(); resources.Clear(); blanks.Clear(); dataAssets = null;
             pendingScene = -1; pendingOp = null; activeScene = default; frameCount = hold = 0; time = realtime = 0;
             Time.deltaTime = Time.unscaledDeltaTime = 0; Time.timeScale = 1;
             Random.rng = new System.Random(Seed);
@@ -483,9 +483,10 @@ namespace UnityEngine
             if (ft == typeof(string)) return "";
             if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
             if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+            if (typeof(ScriptableObject).IsAssignableFrom(ft)) return DataAsset(ft);
             if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
             {
-                if (ft.IsAbstract || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour)) return null;
+                if (owner == null || ft.IsAbstract || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour)) return null;
                 if (ft.Assembly != StubAssembly)
                     foreach (var o in objects)
                         if (!o.destroyed && o.GetComponent(ft) is Component found) return found;
