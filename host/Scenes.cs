@@ -1,0 +1,179 @@
+// The game's scenes and prefabs as data: objects by the components they hold (type names) and a few serialized values;
+// the engine wires every other reference they hold.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+using UnityEngine;
+
+public static class Scenes
+{
+    // An object: "TypeA TypeB {json}", named after its first type, the JSON giving the first component's serialized fields
+    // (a string for an engine object is the path of a registered resource).
+    static readonly Dictionary<string, string[]> SceneRoots = new Dictionary<string, string[]>
+    {
+        ["Login"] = new[]
+        {
+            "EraDB", "LoginSceneController", "DatabaseContainer", "HeroData", "HeroInventory",
+            "PartyManager", "BattleObjectiveHandler", "ChatManager", "ClanManager",
+            "RewardManager", "Options", "SoundManager", "AudioSettings {'_poolObjPrefab':'Audio/SoundPoolObj'}", "LogReporter",
+            "UINotification Canvas", "EventSystem", "Camera AudioListener",
+        },
+        ["ArenaTemplate"] = new[]
+        {
+            "GameManager PhotonView",
+            "SpawnPoints {'RedSpawnPoints':[{'x':-30,'y':0,'z':0}],'BlueSpawnPoints':[{'x':30,'y':0,'z':0}]}",
+            "SceneBundleManager", "AIManager PhotonView", "AIPlayerManager PhotonView",
+            "HeroCamera Camera AudioListener", "TelegraphManager", "PerformanceManager",
+            "EventSystem",
+        },
+    };
+
+    // The scene's UI, under one canvas.
+    static readonly Dictionary<string, string[]> SceneCanvas = new Dictionary<string, string[]>
+    {
+        ["Login"] = new[]
+        {
+            "UILobbyController", "MenuController", "UIHeroCustomizeMenu", "MainLobbyView",
+            "TopPanel", "LoadScreen", "UIConfirmPanel", "UIHeroInventory",
+            "UIHeroCreationWindow", "UIHeroesPreviewer", "VersionNumber", "UIBadVersionPanel",
+            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "UIPanelChat",
+            "UnityAds {'androidGameId':'arena'}",
+        },
+        ["ArenaTemplate"] = new[]
+        {
+            "UIManager", "UIInGameAnnouncement", "UIPauseButton", "leaveButton",
+            "UIConfirmPanel", "InGameDisconnectScreen",
+        },
+    };
+
+    // Prefabs loaded by name; "{0}" in a hero's types is its class name.
+    static readonly string[] Heroes = { "Barbarian", "Huntress", "Mage", "Warrior" };
+    const string HeroTypes = "{0} PhotonView HeroView Animator CharacterController NavMeshAgent AIPlayer";
+    static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
+    {
+        ["UI/CanvasNotification"] = "UINotification Canvas",
+        ["Audio/SoundPoolObj"] = "SoundPoolObj AudioSource",
+        ["Items/MeleeWeapon"] = "MeleeWeapon",
+        ["Items/RangedWeapon"] = "RangedWeapon",
+    };
+
+    // The heroes' animator controller: state, tag, clip length, the parameter that enters it, behaviours (type and JSON).
+    static readonly (string name, string tag, float length, string when, string behaviours)[] HeroStates =
+    {
+        ("Idle", "", 1f, null, null),
+        ("Dead", "", 1f, "Dead", null),
+        ("Stunned", "", 1f, "Stunned", null),
+        ("Attack", "attack", 0.8f, "Attack",
+            "MeleeAttackBehaviour ParameterControllerBehaviour {'EnterParameters':[{'ParameterName':'Attacking','Status':true}],'ExitParameters':[{'ParameterName':'Attacking','Status':false}]}"),
+        ("Moving", "", 1f, "Moving", null),
+    };
+    static readonly string[] CastTriggers = { "OverheadSwing", "GreaterSwing", "Backlash", "TripleSlash", "Meteor", "EvasiveShot", "CrystalTomb", "Brimstone", "Blink" };
+    static readonly string[] CastBools = { "Whirlwind", "TachyonRay", "IceBarrage", "Escaping", "Dash" };
+
+    static Dictionary<string, Type> types;
+    static readonly JsonSerializerSettings FieldsOnly = new JsonSerializerSettings { ContractResolver = new FieldResolver(), Converters = { new ResourceConverter() } };
+
+    // Registers both scenes and the prefabs; the engine builds a scene on SceneManager.LoadScene.
+    public static void Register()
+    {
+        types = new Dictionary<string, Type>();
+        foreach (var asm in new[] { typeof(Engine).Assembly, typeof(PhotonView).Assembly, Assembly.Load("Game") })
+            foreach (var t in asm.GetTypes()) if (typeof(UnityEngine.Object).IsAssignableFrom(t)) types[t.Name] = t;
+        foreach (var scene in SceneRoots.Keys)
+            Engine.RegisterScene(scene, () =>
+            {
+                foreach (var spec in SceneRoots[scene]) Build(spec, null);
+                var canvas = Build("Canvas CanvasScaler", null);
+                foreach (var spec in SceneCanvas[scene]) Build(spec, canvas.transform);
+            });
+        foreach (var prefab in Prefabs.OrderBy(p => p.Value.Contains('{'))) Engine.RegisterResource(prefab.Key, Template(prefab.Value));
+        foreach (var hero in Heroes)
+        {
+            var go = Template(string.Format(HeroTypes, hero));
+            if (go.GetComponent<Animator>() is Animator animator) AddHeroStates(animator);
+            Engine.RegisterResource(hero, go);
+        }
+    }
+
+    static GameObject Template(string spec)
+    {
+        var go = new GameObject(spec.Split(' ')[0]);
+        go.SetActive(false);
+        return Fill(go, spec);
+    }
+
+    static GameObject Build(string spec, Transform parent)
+    {
+        var go = new GameObject(spec.Split(' ')[0]);
+        if (parent != null) go.transform.SetParent(parent, false);
+        return Fill(go, spec);
+    }
+
+    // Adds the components; a type not in the build is reported and left out.
+    static GameObject Fill(GameObject go, string spec)
+    {
+        int brace = spec.IndexOf('{');
+        string json = brace < 0 ? null : spec.Substring(brace);
+        Component first = null;
+        foreach (var name in (brace < 0 ? spec : spec.Substring(0, brace)).Split(' ', StringSplitOptions.RemoveEmptyEntries))
+        {
+            if (!types.TryGetValue(name, out var t)) { Debug.LogWarning("Host: no type " + name + " in the build"); continue; }
+            var c = go.GetComponent(t) ?? go.AddComponent(t);
+            first = first ?? c;
+        }
+        if (json != null && first != null) JsonConvert.PopulateObject(json, first, FieldsOnly);
+        if (go.GetComponent<Camera>() != null) go.tag = "MainCamera";
+        return go;
+    }
+
+    static void AddHeroStates(Animator animator)
+    {
+        foreach (var s in HeroStates) animator.AddState(s.name, s.tag, s.length, s.when, Behaviours(s.behaviours));
+        foreach (var t in CastTriggers) animator.AddState(t, "", 1f, t, Behaviours("CastAnimBehaviour"));
+        foreach (var b in CastBools) animator.AddState(b, "", 1f, b);
+    }
+
+    // "TypeA TypeB {json}": behaviours of those types, the JSON setting the last one's fields.
+    static StateMachineBehaviour[] Behaviours(string spec)
+    {
+        if (spec == null) return new StateMachineBehaviour[0];
+        int brace = spec.IndexOf('{');
+        var list = new List<StateMachineBehaviour>();
+        foreach (var name in (brace < 0 ? spec : spec.Substring(0, brace)).Split(' ', StringSplitOptions.RemoveEmptyEntries))
+            if (types.TryGetValue(name, out var t)) list.Add(ScriptableObject.CreateInstance(t) as StateMachineBehaviour);
+            else Debug.LogWarning("Host: no type " + name + " in the build");
+        if (brace >= 0 && list.Count > 0) JsonConvert.PopulateObject(spec.Substring(brace), list.Last(), FieldsOnly);
+        return list.ToArray();
+    }
+
+    // Serialized fields as Unity reads them: public or [SerializeField], whatever their access.
+    class FieldResolver : DefaultContractResolver
+    {
+        protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+        {
+            var list = new List<MemberInfo>();
+            for (var t = objectType; t != null && t != typeof(object); t = t.BaseType)
+                list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
+            return list;
+        }
+
+        protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+        {
+            var p = base.CreateProperty(member, memberSerialization);
+            p.Writable = true;
+            return p;
+        }
+    }
+
+    class ResourceConverter : JsonConverter
+    {
+        public override bool CanConvert(Type t) => typeof(UnityEngine.Object).IsAssignableFrom(t);
+        public override bool CanWrite => false;
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
+        public override object ReadJson(JsonReader reader, Type type, object existing, JsonSerializer serializer) =>
+            Resources.Load((string)reader.Value, type);
+    }
+}
