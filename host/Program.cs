@@ -4,20 +4,30 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Net;
+using System.Net.Http;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-static class Program
+public static class Program
 {
+    // Starts the server stand-in and points the game's requests (GAME_API_URL) and plain-http traffic (the proxy) at it.
+    public static string StartServer(GameServer server)
+    {
+        string url = server.Start();
+        Environment.SetEnvironmentVariable("GAME_API_URL", url);
+        Environment.SetEnvironmentVariable("http_proxy", url);
+        HttpClient.DefaultProxy = new WebProxy(url);
+        return url;
+    }
+
     static void Main(string[] args)
     {
         int at = Array.IndexOf(args, "--seconds");
         double seconds = at >= 0 && at + 1 < args.Length ? double.Parse(args[at + 1], CultureInfo.InvariantCulture) : double.PositiveInfinity;
         var server = new GameServer();
-        string url = server.Start();
-        Environment.SetEnvironmentVariable("GAME_API_URL", url);
-        Environment.SetEnvironmentVariable("http_proxy", url);
+        StartServer(server);
         // The server keeps its accounts in memory, so each run is a new device with its own PlayerPrefs.
         Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "arena-host", Guid.NewGuid().ToString("N"));
         Engine.ShowScreen = true;

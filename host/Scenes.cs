@@ -74,6 +74,7 @@ public static class Scenes
     static readonly string[] CastBools = { "Whirlwind", "TachyonRay", "IceBarrage", "Escaping", "Dash" };
 
     static Dictionary<string, Type> types;
+    static readonly HashSet<string> missing = new HashSet<string>();
     static readonly JsonSerializerSettings FieldsOnly = new JsonSerializerSettings { ContractResolver = new FieldResolver(), Converters = { new ResourceConverter() } };
 
     // Registers both scenes and the prefabs; the engine builds a scene on SceneManager.LoadScene.
@@ -120,13 +121,18 @@ public static class Scenes
         Component first = null;
         foreach (var name in (brace < 0 ? spec : spec.Substring(0, brace)).Split(' ', StringSplitOptions.RemoveEmptyEntries))
         {
-            if (!types.TryGetValue(name, out var t)) { Debug.LogWarning("Host: no type " + name + " in the build"); continue; }
+            if (!types.TryGetValue(name, out var t)) { Missing(name); continue; }
             var c = go.GetComponent(t) ?? go.AddComponent(t);
             first = first ?? c;
         }
         if (json != null && first != null) JsonConvert.PopulateObject(json, first, FieldsOnly);
         if (go.GetComponent<Camera>() != null) go.tag = "MainCamera";
         return go;
+    }
+
+    static void Missing(string name)
+    {
+        if (missing.Add(name)) Debug.LogWarning("Host: no type " + name + " in the build");
     }
 
     static void AddHeroStates(Animator animator)
@@ -144,7 +150,7 @@ public static class Scenes
         var list = new List<StateMachineBehaviour>();
         foreach (var name in (brace < 0 ? spec : spec.Substring(0, brace)).Split(' ', StringSplitOptions.RemoveEmptyEntries))
             if (types.TryGetValue(name, out var t)) list.Add(ScriptableObject.CreateInstance(t) as StateMachineBehaviour);
-            else Debug.LogWarning("Host: no type " + name + " in the build");
+            else Missing(name);
         if (brace >= 0 && list.Count > 0) JsonConvert.PopulateObject(spec.Substring(brace), list.Last(), FieldsOnly);
         return list.ToArray();
     }

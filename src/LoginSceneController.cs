@@ -123,6 +123,7 @@ public class LoginSceneController : MonoBehaviour
                 {
                     LoadScreen.Instance.Off();
                     UIHeroCustomizeMenu.Instance.PlayNowMainMenu();
+                    UUID_Controller.TryUUIDLogin(OnUUID_LoginSuccess, OnUUID_LoginFail);
                 }
                 else if (respH.response.status == 426)// wrong versiom
                 {

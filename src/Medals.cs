@@ -63,7 +63,6 @@ public class Medals : MonoBehaviour {
 	#endregion
 
 	void Awake() {
-		PopulateLeagueMinValues();
 	}
 
 	void Start() {
@@ -80,6 +79,7 @@ public class Medals : MonoBehaviour {
 	}
 
 	public void SetData() {
+		PopulateLeagueMinValues();
 		_medalText.text = medals > 1 ? medals.ToString() + " Medals" : medals.ToString() + " Medal"; 
 		for (int i = 0; i < LEAGUE_MIN_VALUES.Length; i++) {
 			int index = LEAGUE_MIN_VALUES.Length - 1 - i;
