@@ -38,7 +38,7 @@ public static class Scenes
         {
             "UILobbyController", "MenuController", "UIHeroCustomizeMenu", "MainLobbyView",
             "TopPanel", "LoadScreen", "UIConfirmPanel", "UIHeroInventory",
-            "UIHeroCreationWindow", "UIHeroesPreviewer", "VersionNumber", "UIBadVersionPanel",
+            "UIHeroCreationWindow", "VersionNumber", "UIBadVersionPanel",
             "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "UIPanelChat",
             "UnityAds {'androidGameId':'arena'}",
         },
