@@ -1,10 +1,10 @@
 using UnityEngine;
-using EraDB;
 using Newtonsoft.Json;
 using UnityEngine.UI;
 
 public class AddFriendDialog : MonoBehaviour 
 {
+	static EraDB GameDatabase { get { return EraDB.GameDatabase; } }
 	[SerializeField]
 	private InputField _nameInputfield;
 

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using TweakUtils;
 using CSNovel;
-using EraDB;
 using UnityEngine.UI;
 
 public class BattlePanel2 : MonoBehaviour {
@@ -98,7 +97,7 @@ public class BattlePanel2 : MonoBehaviour {
 
 				UINotification.Add(output, Color.red);
 			}
-		}, chain:false, showLoadScreen:false);
+		}, canRetry:false, useLoadingScreen:false);
 	}
 
 	public void CreateParty() {

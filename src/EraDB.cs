@@ -611,9 +611,10 @@ public class EraDB : MonoBehaviour
         StartCoroutine(hPostRequest(address, request, response, canRetry, useLoadingScreen));
     }
 
-    public void Get(string address, Action<HTTP.Request> response, bool useLoadingScreen)
+    public void Get(string address, Action<HTTP.Request> response, bool useLoadingScreen = false)
     {
         StartCoroutine(hGetRequest(address, response, useLoadingScreen));
     }
+    public class UserSaveNameRequest : global::UserSaveNameRequest { public UserSaveNameRequest(string name) : base(name) { } }
 
 }

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine.UI;
+using PeltaVo = EraDB;
 
 public static class GameDatabase
 {

@@ -197,14 +197,14 @@ public class GameManager : Photon.MonoBehaviour
         {
             UIManager.Instance.MatchScoreboard.UpdateScore(
                 team: PunTeams.Team.red, 
-                score: (int)updatedProp[TeamExtensions.GetScoreKey(PunTeams.Team.red)]);
+                amount: (int)updatedProp[TeamExtensions.GetScoreKey(PunTeams.Team.red)]);
         }
 
         if (updatedProp.ContainsKey(TeamExtensions.GetScoreKey(PunTeams.Team.blue)))
         {
             UIManager.Instance.MatchScoreboard.UpdateScore(
                 team: PunTeams.Team.blue, 
-                score: (int)updatedProp[TeamExtensions.GetScoreKey(PunTeams.Team.blue)]);
+                amount: (int)updatedProp[TeamExtensions.GetScoreKey(PunTeams.Team.blue)]);
         }
 
         if (updatedProp.ContainsKey(TeamExtensions.GetScoreCPHoldKey(PunTeams.Team.red)))
@@ -448,9 +448,9 @@ public class GameManager : Photon.MonoBehaviour
         EraDB.inBattle = false;
 
         EraDB.GameDatabase.Post(
-            url: "https://api.game.example/character/data/update", 
+            address: "https://api.game.example/character/data/update", 
             request: request,
-            callback: (resp) =>
+            response: (resp) =>
             {
                 if (resp.exception == null)
                 {
@@ -473,8 +473,8 @@ public class GameManager : Photon.MonoBehaviour
                     UINotification.Add(msg, Color.red);
                 }
             },
-            diffuse: true,
-            compress: false);
+            canRetry: true,
+            useLoadingScreen: false);
     }
 
     public void TestShake()

@@ -94,7 +94,7 @@ public class Hero : Character
         }
     }
 
-    public virtual void StartAttack(float attackTime) { }
+    public virtual void StartAttack(float attackTime = 0f) { }
     public virtual void EndAttack() { }
     /// <summary>
     /// Runs for as long as the Attacking animator flag stays set. Only the owner's copy turns, and

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AssemblyCSharp;
-using EraDB;
 using GameUI;
 using HTTP;
 using Newtonsoft.Json;
@@ -12,6 +11,7 @@ using UnityEngine;
 
 public class HeroInventory : MonoBehaviour
 {
+	static EraDB GameDatabase { get { return EraDB.GameDatabase; } }
 	private bool _isInit;
 	public bool isPopulated;
 	

@@ -8,13 +8,13 @@ using UnityEngine.UI;
 using HTTP;
 using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
-using EraDB;
 
 /// <summary>
 /// Scroll list for picking clan invitees: selected users are listed first, then search results or
 /// clan members, all in one scroller.
 /// </summary>
 public class InviteClanMember : MonoBehaviour, IEnhancedScrollerDelegate {
+    static EraDB GameDatabase { get { return EraDB.GameDatabase; } }
 
     [SerializeField]
     private InviteClanCellView _inviteCellViewPrefab;
@@ -260,7 +260,7 @@ public class InviteClanMember : MonoBehaviour, IEnhancedScrollerDelegate {
         _searchedFriends.Clear();
         
         lastInputState = _nameInputfield.text;
-        _searchedFriends.AddRange(GameDatabase.friends);
+        _searchedFriends.AddRange(EraDB.friends);
 
         if (scroller != null)
         {

@@ -8,12 +8,12 @@ using UnityEngine.UI;
 using HTTP;
 using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
-using EraDB;
 
 /// <summary>
 /// Same picker as the clan version, but the selection goes to the party manager.
 /// </summary>
 public class InvitePartyMember : MonoBehaviour, IEnhancedScrollerDelegate {
+    static EraDB GameDatabase { get { return EraDB.GameDatabase; } }
 
     [SerializeField]
     private InviteCellView _inviteCellViewPrefab;
@@ -243,7 +243,7 @@ public class InvitePartyMember : MonoBehaviour, IEnhancedScrollerDelegate {
         _searchedFriends.Clear();
         
         lastInputState = _nameInputfield.text;
-        _searchedFriends.AddRange(GameDatabase.friends);
+        _searchedFriends.AddRange(EraDB.friends);
 
         if (scroller != null)
         {

@@ -1,10 +1,10 @@
 using UnityEngine;
 using HTTP;
 using Newtonsoft.Json;
-using EraDB;
 
 public class LobbyDebugAPI : MonoBehaviour
 {
+    static EraDB GameDatabase { get { return EraDB.GameDatabase; } }
     [SerializeField]
     private int _exp = 1000;    
 

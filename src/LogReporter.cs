@@ -1,5 +1,4 @@
 using UnityEngine;
-using EraDB;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using HTTP;
@@ -47,7 +46,7 @@ public class LogReporter : MonoBehaviour
                              stacktrace;
             string postData = JsonConvert.SerializeObject(new ErrorReport(strBody));
 
-            GameDatabase.Post("https://api.game-server.example/report/unity/error", postData, (resp) =>
+            EraDB.GameDatabase.Post("https://api.game-server.example/report/unity/error", postData, (resp) =>
             {
             });
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using EraDB;
 
 /// <summary>
 /// Party slot icon showing the name and one class head picked by class id.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using EraDB;
 
 /// <summary>
 /// Line-up icon: name, displayed level and one class head.

@@ -1,12 +1,12 @@
 using UnityEngine;
 using HTTP;
 using Newtonsoft.Json;
-using EraDB;
 
 /// <summary>
 /// One party slot, showing either a member icon or an add-member button.
 /// </summary>
 public class PartyItem : MonoBehaviour {
+    static EraDB GameDatabase { get { return EraDB.GameDatabase; } }
 
     [SerializeField]
     private MemberIcon _memberIcon;
@@ -25,7 +25,7 @@ public class PartyItem : MonoBehaviour {
         set
         {
             // During battle only the flag changes and the icons are left as they are.
-            if (!GameDatabase.inBattle)
+            if (!EraDB.inBattle)
             {
                 if(_memberIcon != null)
                     _memberIcon.gameObject.SetActive(value);
@@ -162,6 +162,6 @@ public class PartyItem : MonoBehaviour {
 
     
     public bool IsFriend(PartyPlayer memberData){
-        return GameDatabase.isFriend(memberData.name);
+        return EraDB.isFriend(memberData.name);
     }
 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using HTTP;
 using Newtonsoft.Json;
-using EraDB;
 
 /// <summary>
 /// Fixed list of line-up slots, addressed by index.

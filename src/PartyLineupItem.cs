@@ -1,7 +1,6 @@
 using UnityEngine;
 using HTTP;
 using Newtonsoft.Json;
-using EraDB;
 
 /// <summary>
 /// Line-up slot that shows either the member icon or the add placeholder.

@@ -388,6 +388,7 @@ public class Message
         fromName = fromNameInput;
         handled = handledInput;
     }
+    public Message(MessageType typeInput, string destinationInput, string messageInput, int fromIdInput, string fromNameInput) : this((int)typeInput, destinationInput, messageInput, fromIdInput, fromNameInput, 0) { }
 
     /// <summary>
     /// Lower-case toString does not override Object.ToString; it must be called explicitly. Fields

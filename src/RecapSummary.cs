@@ -166,7 +166,7 @@ public class RecapSummary : MonoBehaviour {
 			if (resp.exception != null) {
 				LoadScreen.Instance.Off();
 			}
-		}, chain: false, showLoadScreen: false);
+		}, canRetry: false, useLoadingScreen: false);
 	}
 	#endregion
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using EraDB;
 using Newtonsoft.Json;
 using ERA;
 using System.Collections.Generic;
@@ -10,6 +9,7 @@ using System.Collections.Generic;
 /// </summary>
 public class RewardManager : MonoBehaviour 
 {
+	static EraDB GameDatabase { get { return EraDB.GameDatabase; } }
 	private const string challengeCounterPrefKey = "challengeCounter";
 	private const string challengeIdPrefKey = "challengeId";
 
@@ -380,7 +380,7 @@ public class RewardManager : MonoBehaviour
 		statDescription = string.Empty;
 	}
 
-	public void AddCurrentCounter(int amount)
+	public void AddCurrentCounter(int amount = 1)
 	{
 		if(_isInit)
 		{

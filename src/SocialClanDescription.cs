@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using HTTP;
 using SimpleJSON;
 using Newtonsoft.Json;
-using EraDB;
 using GameUI;
 
 /// <summary>
@@ -12,6 +11,7 @@ using GameUI;
 /// posted to the clans web service.
 /// </summary>
 public class SocialClanDescription : MonoBehaviour {
+	static EraDB GameDatabase { get { return EraDB.GameDatabase; } }
 	private Clan _currentClan;
 	
 	[SerializeField]

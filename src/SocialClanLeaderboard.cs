@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Newtonsoft.Json;
 using HTTP;
-using EraDB;
 using GameUI;
 /// <summary>
 /// Ranking screen that switches between clans, players and friends, and opens the clan detail,
@@ -87,7 +86,7 @@ public class SocialClanLeaderboard : MonoBehaviour {
 		
 		// Clan data is fetched only once a user id exists; Start also calls LoadClanStats, so the
 		// first enable may request it twice.
-		if ( GameDatabase.CurrentUUID != null ) {
+		if ( EraDB.GameDatabase.CurrentUUID != null ) {
 			LoadClanStats();
 		}
 	}

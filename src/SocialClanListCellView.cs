@@ -1,7 +1,6 @@
 using UnityEngine;
 using EnhancedUI.EnhancedScroller;
 using UnityEngine.UI;
-using EraDB;
 
 public class SocialClanListCellView : EnhancedScrollerCellView {
 
@@ -42,7 +41,7 @@ public class SocialClanListCellView : EnhancedScrollerCellView {
 		_clanItem.rank = rank;
 		_rankText.text = rank.ToString();
 		_clanText.text = memberData.clan;
-		_medalsText.text = GameDatabase.FormatToK(memberData.medals);
+		_medalsText.text = EraDB.GameDatabase.FormatToK(memberData.medals);
 		
 		// A count of zero or less shows an empty cell, which keeps the column blank for player and
 		// friend rows.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using EnhancedUI.EnhancedScroller;
 using UnityEngine.UI;
-using EraDB;
 
 public class SocialClanMemberCellView : EnhancedScrollerCellView {
 	[SerializeField]
@@ -40,7 +39,7 @@ public class SocialClanMemberCellView : EnhancedScrollerCellView {
 		_clanMember.id = memberData.id;
 		_rankText.text = rank.ToString();
 		_usernameText.text = memberData.name;
-		_medalsText.text = GameDatabase.FormatToK(memberData.medals);
+		_medalsText.text = EraDB.GameDatabase.FormatToK(memberData.medals);
 		_globalRankText.text = memberData.globalRank.ToString();
         _chatTint.gameObject.SetActive(isTinted);
 	}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using EraDB;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System;
+using PeltaVo = EraDB;
 
 /// <summary>
 /// Device-id based account linking and login against the game web service.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using EraDB;
 
-using EraDB.Data.Items;
 
 namespace GameUI
 {
@@ -45,7 +43,7 @@ namespace GameUI
 
 			skillsList.ClearChildren();
 	
-			EraDB.Data.Skills.Skill[] skills = DatabaseContainer.Instance.ClassDB.GetPlayableClass(data.ClassId).classSkills;
+			Skill[] skills = DatabaseContainer.Instance.ClassDB.GetPlayableClass(data.ClassId).classSkills;
 			for(int i = 0; i < skills.Length; i++)
 			{
 				UISkillButtonMini skill = Instantiate(skillMiniPrefab).GetComponent<UISkillButtonMini>();

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 using Photon;
-using EraDB;
 using System;
 using UnityEngine.SceneManagement;
 
@@ -11,6 +10,7 @@ namespace GameUI
 {
 	public class MenuController : MonoBehaviour
 	{
+		static EraDB GameDatabase { get { return EraDB.GameDatabase; } }
 		static MenuController instance;
 		/// <summary>
 		/// Lazily finds the scene's MenuController on first use and caches it.

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using Newtonsoft.Json;
-using EraDB;
 
 namespace GameUI
 {
@@ -254,7 +253,7 @@ namespace GameUI
             string data = JsonConvert.SerializeObject(charData);
             float startTime = Time.time;
 
-            GameDatabase.Post(OWNER_URL + "character", data, delegate(HTTP.Request response) {
+            EraDB.GameDatabase.Post(OWNER_URL + "character", data, delegate(HTTP.Request response) {
                 if(response.exception == null){
                     if(response.response.message == "OK"){
                         CharacterCreateResponse charCreateResponse = JsonConvert.DeserializeObject<CharacterCreateResponse>(response.response.Text);
@@ -312,7 +311,7 @@ namespace GameUI
             for (int i = 0; i < CLASS_COUNT; i++) {
                 classNamingMax[i] = -1;
             }
-            GameDatabase.Post(OWNER_URL + "character/list", " ", delegate(HTTP.Request hResp) {
+            EraDB.GameDatabase.Post(OWNER_URL + "character/list", " ", delegate(HTTP.Request hResp) {
                 if(hResp.exception == null){
                     if(hResp.response.message == "OK") {
                         CharacterDataObj[] response = JsonConvert.DeserializeObject<CharacterDataObj[]>(hResp.response.Text);
@@ -387,7 +386,7 @@ namespace GameUI
 
             // Runs right after the request is sent, without waiting for its reply: a user without
             // a name gets the alias window alongside the loading screen.
-            if(string.IsNullOrEmpty(GameDatabase.CurrentUserName)){
+            if(string.IsNullOrEmpty(EraDB.GameDatabase.CurrentUserName)){
                     Mixpanel.SendEvent("NewNameSelect");
                     MenuController.Instance.GetRandomName();
                 MenuController.Instance.LobbyHeroAliasWindow.SetActive(true);
@@ -537,7 +536,7 @@ namespace GameUI
             LoadScreen.Instance.OnBar("Deleting character. Please wait...", 2, -1);
 
 
-            GameDatabase.Post(OWNER_URL + "character/remove", ser_data, delegate(HTTP.Request resp) {
+            EraDB.GameDatabase.Post(OWNER_URL + "character/remove", ser_data, delegate(HTTP.Request resp) {
                 if(resp.exception == null){
                     if(resp.response.message == "OK"){
                         // If the deleted hero is the one stored in PlayerPrefs, the saved

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Hero;
 using UnityEngine.UI.Extensions;
 
 namespace GameUI
