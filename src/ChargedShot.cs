@@ -184,6 +184,6 @@ public class ChargedShot : ChargedSkillshot {
 	private IEnumerator PlayLoopSoundAfterSeconds(){
 		// The looping sound starts 1.745 seconds after the charge begins.
 		yield return new WaitForSeconds(1.745f);
-		effectSoundSource = SoundManager.Instance.PlayEnvironmentSound(SoundManager.Sounds.SkillChargeLoop, effectSource.position, effectSource, isLoop:true);
+		effectSoundSource = SoundManager.Instance.PlayEnvironmentSound(SoundManager.Sounds.SkillChargeLoop, effectSource.position, effectSource, loop:true);
 	}
 }

@@ -181,6 +181,7 @@ public static class ExtensionMethods
     {
         return ExitGames.Client.Photon.Protocol.Serialize(incData);
     }
+    public static byte[] FormatData(object first, params object[] rest) { object[] all = new object[rest.Length + 1]; all[0] = first; rest.CopyTo(all, 1); return FormatData(all); }
 
     //Collects the IDs of all assigned skills
     public static List<int> GetSkillIDs(this Skill[] skills)
@@ -268,12 +269,12 @@ public static class ExtensionMethods
         trans.rotation = Quaternion.LookRotation(targetPos);
     }
 
-    public static void LookAtAxis(this Transform trans, Vector2 axis, float rotationSpeed = 50)
+    public static void LookAtAxis(this Transform trans, Vector2 axis, float maxRotationSpeed = 50)
     {
         if (axis.magnitude == 0) { return;}
         Vector3 Ang = new Vector3(trans.eulerAngles.x, (Mathf.Atan2(axis.x, axis.y) * Mathf.Rad2Deg), trans.eulerAngles.z);
         Ang.y += HeroCamera.Instance.transform.eulerAngles.y;
-        trans.eulerAngles = (AngleLerp(trans.eulerAngles, Ang, Time.deltaTime * rotationSpeed));
+        trans.eulerAngles = (AngleLerp(trans.eulerAngles, Ang, Time.deltaTime * maxRotationSpeed));
     }
 
     public static Vector3 GetRelativeDirection(this Vector2 axis, Transform t)

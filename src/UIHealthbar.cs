@@ -1,4 +1,3 @@
-using Photon;
 using PunTeams;
 using System.Collections;
 using UnityEngine;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-using Photon;
 using System;
 using UnityEngine.SceneManagement;
 
