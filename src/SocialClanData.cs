@@ -77,9 +77,9 @@ public class SocialClanData : MonoBehaviour
         // Places the rank label to the left of the rank value with a 10-unit gap, and makes it 150
         // wide.
         float offsetX = (_rankText.rectTransform.rect.width * -1) - 10;
-        var offMax = _rankLabelText.rectTransform().offsetMax;
-        _rankLabelText.rectTransform().offsetMax = new Vector2(offsetX, offMax.y);
-        _rankLabelText.rectTransform().sizeDelta = new Vector2(150f, _rankLabelText.rectTransform().sizeDelta.y);
+        var offMax = _rankLabelText.rectTransform.offsetMax;
+        _rankLabelText.rectTransform.offsetMax = new Vector2(offsetX, offMax.y);
+        _rankLabelText.rectTransform.sizeDelta = new Vector2(150f, _rankLabelText.rectTransform.sizeDelta.y);
     }
 
     /// <summary>
@@ -90,8 +90,8 @@ public class SocialClanData : MonoBehaviour
         yield return 0;
 
         float offsetX = (_medalsText.rectTransform.rect.width * -1) - 10;
-        var offMax = _medalsLabelText.rectTransform().offsetMax;
-        _medalsLabelText.rectTransform().offsetMax = new Vector2(offsetX, offMax.y);
-        _medalsLabelText.rectTransform().sizeDelta = new Vector2(200f, _medalsLabelText.rectTransform().sizeDelta.y);
+        var offMax = _medalsLabelText.rectTransform.offsetMax;
+        _medalsLabelText.rectTransform.offsetMax = new Vector2(offsetX, offMax.y);
+        _medalsLabelText.rectTransform.sizeDelta = new Vector2(200f, _medalsLabelText.rectTransform.sizeDelta.y);
     }
 }
