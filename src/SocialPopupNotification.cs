@@ -47,8 +47,8 @@ public class SocialPopupNotification : MonoBehaviour
         Message msg = _queue.Dequeue();
         _controller = BaseMessageController.GetMessageController(msg.type);
         if (_controller == null) return;
-        _shown = msg;
         _controller.SetMessageNotification(msg, this);
+        _shown = msg;
         _popup.SetActive(true);
     }
 
