@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-using EraDB;
 using System;
 using UnityEngine.SceneManagement;
 
@@ -10,6 +9,7 @@ namespace GameUI
 {
 	public class MenuController : MonoBehaviour
 	{
+		static EraDB GameDatabase { get { return EraDB.GameDatabase; } }
 		static MenuController instance;
 		/// <summary>
 		/// Lazily finds the scene's MenuController on first use and caches it.
