@@ -9,7 +9,7 @@ public abstract class Character : Photon.MonoBehaviour
     public Animator characterAnimator;
     protected int currentAttackerID;
     [SerializeField]
-    public HealthBarPercentage Healthbar;
+    public UIHealthbar Healthbar;
     public UITextView uiText;
     public UIHeroStatusEffects uiStatusBar;
     public UnityEngine.UI.Image uiPlayerIconImage;

@@ -197,14 +197,14 @@ public class GameManager : Photon.MonoBehaviour
         {
             UIManager.Instance.MatchScoreboard.UpdateScore(
                 team: PunTeams.Team.red, 
-                score: (int)updatedProp[TeamExtensions.GetScoreKey(PunTeams.Team.red)]);
+                amount: (int)updatedProp[TeamExtensions.GetScoreKey(PunTeams.Team.red)]);
         }
 
         if (updatedProp.ContainsKey(TeamExtensions.GetScoreKey(PunTeams.Team.blue)))
         {
             UIManager.Instance.MatchScoreboard.UpdateScore(
                 team: PunTeams.Team.blue, 
-                score: (int)updatedProp[TeamExtensions.GetScoreKey(PunTeams.Team.blue)]);
+                amount: (int)updatedProp[TeamExtensions.GetScoreKey(PunTeams.Team.blue)]);
         }
 
         if (updatedProp.ContainsKey(TeamExtensions.GetScoreCPHoldKey(PunTeams.Team.red)))
