@@ -8,6 +8,7 @@ using UnityEngine.UI;
 
 public static class ExtensionMethods
 {
+    public enum StatusEffectNames { Slowed = 2, Rooted = 4 }
     //Checks to see if the position is in front of the target ( has to be within 90 degrees )
     public static bool FacingFront(this Transform target, Vector3 pos)
     {
@@ -180,6 +181,14 @@ public static class ExtensionMethods
     public static byte[] FormatData(this object[] incData)
     {
         return ExitGames.Client.Photon.Protocol.Serialize(incData);
+    }
+
+    public static byte[] FormatData(object first, params object[] rest)
+    {
+        var all = new object[rest.Length + 1];
+        all[0] = first;
+        rest.CopyTo(all, 1);
+        return all.FormatData();
     }
 
     //Collects the IDs of all assigned skills
