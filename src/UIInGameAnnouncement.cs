@@ -17,13 +17,12 @@ public class UIInGameAnnouncement : MonoBehaviour
         }
     }
 
-    [SerializeField] private GameObject banner;
     [SerializeField] private Text announcementText;
     [SerializeField] private float showTime = 3f;
 
     void Awake()
     {
-        banner.SetActive(false);
+        announcementText.gameObject.SetActive(false);
     }
 
     // A new announcement replaces the one showing and restarts its time.
@@ -39,7 +38,7 @@ public class UIInGameAnnouncement : MonoBehaviour
             case InGameAchievmentType.Rampage: text = who + ": Rampage!"; break;
             case InGameAchievmentType.CapturePoint: text = who + " captured " + name; break;
         }
-        banner.SetActive(true);
+        announcementText.gameObject.SetActive(true);
         announcementText.text = text;
         StopCoroutine("HideAfterTime");
         StartCoroutine("HideAfterTime");
@@ -48,6 +47,6 @@ public class UIInGameAnnouncement : MonoBehaviour
     IEnumerator HideAfterTime()
     {
         yield return new WaitForSeconds(showTime);
-        banner.SetActive(false);
+        announcementText.gameObject.SetActive(false);
     }
 }
