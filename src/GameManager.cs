@@ -448,9 +448,9 @@ public class GameManager : Photon.MonoBehaviour
         EraDB.inBattle = false;
 
         EraDB.GameDatabase.Post(
-            url: "https://api.game.example/character/data/update", 
+            address: "https://api.game.example/character/data/update", 
             request: request,
-            callback: (resp) =>
+            response: (resp) =>
             {
                 if (resp.exception == null)
                 {
@@ -473,8 +473,8 @@ public class GameManager : Photon.MonoBehaviour
                     UINotification.Add(msg, Color.red);
                 }
             },
-            diffuse: true,
-            compress: false);
+            canRetry: true,
+            useLoadingScreen: false);
     }
 
     public void TestShake()

@@ -34,7 +34,7 @@ public abstract class SkillComponent : ScriptableObject
             if (!Hero.LocalHero.characterAnimator.GetBool("Casting"))
             {
                 // The skill id is sent to all clients so each one runs the skill.
-                Hero.LocalHero.photonView.RPC("CastSkill", PhotonTargets.All, new object[] { new object[] { data.id }.FormatData() });
+                Hero.LocalHero.photonView.RPC("CastSkill", PhotonTargets.All, new object[] { ExtensionMethods.FormatData(data.id) });
                 btn.StartCoroutine(btn.OnCooldown());
             }
         }, UIAbilityButton.ButtonEvent.Up);
