@@ -86,10 +86,11 @@ public partial class GameServer
         listener.Prefixes.Add("http://*:" + port + "/");
         listener.Start();
         Task.Run(Loop);
+        matchmaker = new System.Threading.Timer(_ => Matchmake(), null, 500, 500);
         return "http://127.0.0.1:" + port;
     }
 
-    public void Stop() => listener?.Close();
+    public void Stop() { listener?.Close(); matchmaker?.Dispose(); }
 
     async Task Loop()
     {

@@ -51,10 +51,12 @@ public partial class GameServer
     void Send(int type, string destination, string content, Account from)
     {
         if (!Messages.ContainsKey(destination)) Messages[destination] = new List<JObject>();
-        Messages[destination].Add(JObject.FromObject(new
+        var message = JObject.FromObject(new
         {
             handled = 0, createdAt = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), type, fromName = from.Name, fromId = from.Id, content, destination
-        }));
+        });
+        Messages[destination].Add(message);
+        Deliver(message);
     }
 
     void SocialRoutes()
@@ -63,6 +65,7 @@ public partial class GameServer
         {
             MyHero(r, r.I("character_id"));
             r.User.Party = "p:" + NewId();
+            NewParty(r.User);
             return new { party_key = r.User.Party };
         });
 
