@@ -27,18 +27,14 @@ public static class CurrencyManager
     }
 
     /// <summary>
-    /// Adds to the local wallet; with updateServer the amount is also bought on the server.
+    /// Adds what the server has already granted to the wallet shown; with refresh the wallet is then read
+    /// back from the server.
     /// </summary>
-    public static void AddCurrency(CurrencyType type, int amount, bool updateServer)
+    public static void AddCurrency(CurrencyType type, int amount, bool refresh)
     {
         if (type == CurrencyType.GOLD) Gold += amount;
         else Ruby += amount;
-        if (!updateServer) return;
-        string address = type == CurrencyType.GOLD ? EraDB.StoreGoldBuyAddress : EraDB.StoreRubyBuyAddress;
-        string data = type == CurrencyType.GOLD
-            ? JsonConvert.SerializeObject(new StoreGoldBuyRequest(HeroData.Instance.charId, amount))
-            : JsonConvert.SerializeObject(new StoreRubyBuyRequest(amount));
-        EraDB.GameDatabase.Post(address, data, (resp) => RetrieveCurrencyDataFromServer());
+        if (refresh) RetrieveCurrencyDataFromServer();
     }
 
     public static void RetrieveCurrencyDataFromServer()
@@ -61,7 +57,7 @@ public static class CurrencyManager
     }
 
     /// <summary>
-    /// Asks the server to confirm a store purchase; the server credits what it confirms.
+    /// Asks the server to confirm a store purchase; only what it confirms is credited.
     /// </summary>
     public static void VerifyInApp(string productId, string purchaseToken)
     {
