@@ -22,4 +22,25 @@ public class BattleHudTests : EngineTest
         Frames(40);
         Assert.False(text.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void AbilityButtonsRegisterThemselvesAndAreFoundByActionAndSkill()
+    {
+        UIAbilityButton attack = null, skill = null;
+        Engine.RegisterScene("Hud", () =>
+        {
+            new GameObject("HUD").AddComponent<UIManager>();
+            attack = new GameObject("AttackButton", typeof(Button)).AddComponent<UIAbilityButton>();
+            skill = new GameObject("SkillButton", typeof(Button)).AddComponent<UIAbilityButton>();
+            skill.Action = UIManager.ActionInput.Skill1;
+            skill.btnSkillID = 12;
+        });
+        SceneManager.LoadScene("Hud");
+        Frames(1);
+
+        Assert.Same(attack, UIManager.Instance.GetButton(UIManager.ActionInput.Attack));
+        Assert.Same(skill, UIManager.Instance.GetButton(UIManager.ActionInput.Skill1));
+        Assert.Same(skill, UIManager.Instance.GetSkillButton(12));
+        Assert.Null(UIManager.Instance.GetSkillButton(13));
+    }
 }
