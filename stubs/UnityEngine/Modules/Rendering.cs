@@ -30,7 +30,7 @@ namespace UnityEngine
 
     public sealed class Projector : Behaviour
     {
-        public Material material;
+        public Material material = new Material();  // the blank material a scene gives it (art is blank)
         public float orthographicSize = 2f;
         public float aspectRatio = 1f;
     }
