@@ -5,20 +5,22 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 using UnityEngine;
 
 public static class Scenes
 {
     // An object: "TypeA TypeB {json}", named after its first type, the JSON giving the first component's serialized fields
-    // (a string for an engine object is the path of a registered resource).
+    // (a string for an engine object is the path of a registered resource; null, a reference the scene leaves empty);
+    // a leading '-' builds it inactive.
     static readonly Dictionary<string, string[]> SceneRoots = new Dictionary<string, string[]>
     {
         ["Login"] = new[]
         {
             "EraDB", "LoginSceneController", "DatabaseContainer", "HeroData", "HeroInventory",
             "PartyManager", "BattleObjectiveHandler", "ChatManager", "ClanManager",
-            "RewardManager", "Options", "SoundManager", "AudioSettings {'_poolObjPrefab':'Audio/SoundPoolObj'}", "LogReporter",
+            "RewardManager", "Options", "SoundManager {'AudioSourceObject':'Audio/AudioSourceController'}", "AudioSettings {'_poolObjPrefab':'Audio/SoundPoolObj'}", "LogReporter",
             "UINotification Canvas", "EventSystem", "Camera AudioListener",
         },
         ["ArenaTemplate"] = new[]
@@ -37,10 +39,11 @@ public static class Scenes
         ["Login"] = new[]
         {
             "UILobbyController", "MenuController", "UIHeroCustomizeMenu", "MainLobbyView",
-            "TopPanel", "LoadScreen", "UIConfirmPanel", "UIHeroInventory",
-            "UIHeroCreationWindow", "VersionNumber", "UIBadVersionPanel",
+            "TopPanel", "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null}",
+            "UIHeroCreationWindow ScrollerClassList", "VersionNumber", "UIBadVersionPanel",
             "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "UIPanelChat",
             "UnityAds {'androidGameId':'arena'}",
+            "-BattleRecap", "-BattleMatchStarting", "-BattleLevelUpDialog", "-RateGameDialog",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -56,6 +59,7 @@ public static class Scenes
     {
         ["UI/CanvasNotification"] = "UINotification Canvas",
         ["Audio/SoundPoolObj"] = "SoundPoolObj AudioSource",
+        ["Audio/AudioSourceController"] = "AudioSourceController AudioSource",
         ["Items/MeleeWeapon"] = "MeleeWeapon",
         ["Items/RangedWeapon"] = "RangedWeapon",
     };
@@ -108,7 +112,8 @@ public static class Scenes
 
     static GameObject Build(string spec, Transform parent)
     {
-        var go = new GameObject(spec.Split(' ')[0]);
+        var go = new GameObject(spec.TrimStart('-').Split(' ')[0]);
+        if (spec.StartsWith("-")) go.SetActive(false);
         if (parent != null) go.transform.SetParent(parent, false);
         return Fill(go, spec);
     }
@@ -119,13 +124,17 @@ public static class Scenes
         int brace = spec.IndexOf('{');
         string json = brace < 0 ? null : spec.Substring(brace);
         Component first = null;
-        foreach (var name in (brace < 0 ? spec : spec.Substring(0, brace)).Split(' ', StringSplitOptions.RemoveEmptyEntries))
+        foreach (var name in (brace < 0 ? spec : spec.Substring(0, brace)).TrimStart('-').Split(' ', StringSplitOptions.RemoveEmptyEntries))
         {
             if (!types.TryGetValue(name, out var t)) { Missing(name); continue; }
             var c = go.GetComponent(t) ?? go.AddComponent(t);
             first = first ?? c;
         }
-        if (json != null && first != null) JsonConvert.PopulateObject(json, first, FieldsOnly);
+        if (json != null && first != null)
+        {
+            JsonConvert.PopulateObject(json, first, FieldsOnly);
+            foreach (var p in JObject.Parse(json).Properties()) if (p.Value.Type == JTokenType.Null) Engine.KeepUnset(first, p.Name);
+        }
         if (go.GetComponent<Camera>() != null) go.tag = "MainCamera";
         return go;
     }
@@ -180,6 +189,6 @@ public static class Scenes
         public override bool CanWrite => false;
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
         public override object ReadJson(JsonReader reader, Type type, object existing, JsonSerializer serializer) =>
-            Resources.Load((string)reader.Value, type);
+            reader.Value == null ? null : Resources.Load((string)reader.Value, type);
     }
 }

@@ -8,6 +8,7 @@
 //   Engine.QuitRequested      set by Application.Quit.
 //   Engine.Broadcast(name, args)  sends a message by name to every MonoBehaviour of active objects.
 //   Engine.Post(action)       from any thread: runs the action on the engine's thread at the start of the next frame.
+//   Engine.KeepUnset(target, field)  a serialized field that the scene leaves empty: scene wiring does not fill it.
 //   Engine.ShowScreen         (UI/Graphics.cs) when set, each new text of a shown Text is written to the console as "[screen] name: text".
 using System;
 using System.Collections;
@@ -50,7 +51,7 @@ namespace UnityEngine
             foreach (var so in scriptables) so.destroyed = true;
             objects = new List<GameObject>(); scriptables = new List<ScriptableObject>(); coroutines = new List<Coroutine>();
             invokes = new List<Invocation>(); doomed = new List<(Object, double)>();
-            scenes.Clear(); resources.Clear(); blanks.Clear(); dataAssets = null;
+            scenes.Clear(); resources.Clear(); blanks.Clear(); dataAssets = null; unset.Clear();
             pendingScene = -1; pendingOp = null; activeScene = default; frameCount = hold = 0; time = realtime = 0;
             Time.deltaTime = Time.unscaledDeltaTime = 0; Time.timeScale = 1;
             Random.rng = new System.Random(Seed);
@@ -467,11 +468,14 @@ namespace UnityEngine
             }
         }
 
+        static readonly HashSet<(object, string)> unset = new HashSet<(object, string)>();
+        public static void KeepUnset(object target, string field) => unset.Add((target, field));
+
         static void FillFields(object target, Component owner, List<GameObject> created, int depth)
         {
             for (var t = target.GetType(); t != null && t.Assembly != StubAssembly && t.Assembly != CoreLib; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (Serialized(f, false) && ReferenceEquals(f.GetValue(target), null))
+                    if (Serialized(f, false) && ReferenceEquals(f.GetValue(target), null) && !unset.Contains((target, f.Name)))
                     {
                         var v = Fill(f.FieldType, f.Name, owner, created, depth);
                         if (v != null) f.SetValue(target, v);
