@@ -11,15 +11,18 @@ using UnityEngine;
 
 public static class Scenes
 {
-    // An object: "TypeA TypeB {json}", named after its first type, the JSON giving the first component's serialized fields
-    // (a string for an engine object is the path of a registered resource; null, a reference the scene leaves empty);
-    // a leading '-' builds it inactive.
+    // An object: "-Name: TypeA TypeB {json}" ('-' builds it inactive; without a name it is named after its first type): its
+    // components, and the JSON of the first one's serialized fields, where an engine object is "=object" (built under it),
+    // a resource path, or null (a reference the scene leaves empty).
     static readonly Dictionary<string, string[]> SceneRoots = new Dictionary<string, string[]>
     {
         ["Login"] = new[]
         {
             "EraDB", "LoginSceneController", "DatabaseContainer", "HeroData", "HeroInventory",
-            "PartyManager", "BattleObjectiveHandler", "ChatManager", "ClanManager",
+            "PartyManager", "ChatManager", "ClanManager",
+            "BattleObjectiveHandler {'_stages':[{'id':0,'title':'Skirmish','description':'Two teams fight for the capture points.','sprite':'stage_skirmish'},"
+                + "{'id':1,'title':'Clan War','description':'Your clan against another clan.','sprite':'stage_clanwar'},"
+                + "{'id':2,'title':'Ranked','description':'Win medals to climb the leagues.','sprite':'stage_ranked'}]}",
             "RewardManager", "Options", "SoundManager {'AudioSourceObject':'Audio/AudioSourceController'}", "AudioSettings {'_poolObjPrefab':'Audio/SoundPoolObj'}", "LogReporter",
             "UINotification Canvas", "EventSystem", "Camera AudioListener",
         },
@@ -38,10 +41,12 @@ public static class Scenes
     {
         ["Login"] = new[]
         {
-            "UILobbyController", "MenuController", "UIHeroCustomizeMenu", "MainLobbyView",
-            "TopPanel", "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null}",
-            "UIHeroCreationWindow ScrollerClassList", "VersionNumber", "UIBadVersionPanel",
-            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "UIPanelChat",
+            "TopPanel", "UILobbyController", "MenuController", "UIHeroCustomizeMenu",
+            "MainLobbyView {'_lobbyMainToggles':['=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle'],"
+                + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=-BattleScreen:','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
+            "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs'}",
+            "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn'}", "VersionNumber", "UIBadVersionPanel",
+            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "UIPanelChat {'channelPrefab':'UI/Channel'}",
             "UnityAds {'androidGameId':'arena'}",
             "-BattleRecap", "-BattleMatchStarting", "-BattleLevelUpDialog", "-RateGameDialog",
         },
@@ -52,12 +57,23 @@ public static class Scenes
         },
     };
 
-    // Prefabs loaded by name; "{0}" in a hero's types is its class name.
+    // Objects built where a JSON names them ("=name").
+    static readonly Dictionary<string, string> Parts = new Dictionary<string, string>
+    {
+        ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
+        ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
+    };
+
+    // Prefabs loaded by name, each after the prefabs it names; "{0}" in a hero's types is its class name.
     static readonly string[] Heroes = { "Barbarian", "Huntress", "Mage", "Warrior" };
     const string HeroTypes = "{0} PhotonView HeroView Animator CharacterController NavMeshAgent AIPlayer";
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
         ["UI/CanvasNotification"] = "UINotification Canvas",
+        ["UI/Channel"] = "UIChannel",
+        ["UI/ItemMini"] = "UIItemButtonMini",
+        ["UI/SkillMini"] = "UISkillButtonMini",
+        ["UI/MenuClassBtn"] = "MenuClassBtn {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
         ["Audio/SoundPoolObj"] = "SoundPoolObj AudioSource",
         ["Audio/AudioSourceController"] = "AudioSourceController AudioSource",
         ["Items/MeleeWeapon"] = "MeleeWeapon",
@@ -79,7 +95,7 @@ public static class Scenes
 
     static Dictionary<string, Type> types;
     static readonly HashSet<string> missing = new HashSet<string>();
-    static readonly JsonSerializerSettings FieldsOnly = new JsonSerializerSettings { ContractResolver = new FieldResolver(), Converters = { new ResourceConverter() } };
+    static readonly JsonSerializerSettings FieldsOnly = new JsonSerializerSettings { ContractResolver = new FieldResolver(), Converters = { new ObjectConverter() } };
 
     // Registers both scenes and the prefabs; the engine builds a scene on SceneManager.LoadScene.
     public static void Register()
@@ -94,7 +110,7 @@ public static class Scenes
                 var canvas = Build("Canvas CanvasScaler", null);
                 foreach (var spec in SceneCanvas[scene]) Build(spec, canvas.transform);
             });
-        foreach (var prefab in Prefabs.OrderBy(p => p.Value.Contains('{'))) Engine.RegisterResource(prefab.Key, Template(prefab.Value));
+        foreach (var prefab in Prefabs) Engine.RegisterResource(prefab.Key, Template(prefab.Value));
         foreach (var hero in Heroes)
         {
             var go = Template(string.Format(HeroTypes, hero));
@@ -105,26 +121,29 @@ public static class Scenes
 
     static GameObject Template(string spec)
     {
-        var go = new GameObject(spec.Split(' ')[0]);
+        var go = new GameObject();
         go.SetActive(false);
         return Fill(go, spec);
     }
 
     static GameObject Build(string spec, Transform parent)
     {
-        var go = new GameObject(spec.TrimStart('-').Split(' ')[0]);
+        var go = new GameObject();
         if (spec.StartsWith("-")) go.SetActive(false);
         if (parent != null) go.transform.SetParent(parent, false);
         return Fill(go, spec);
     }
 
-    // Adds the components; a type not in the build is reported and left out.
+    // Names the object and adds the components; a type not in the build is reported and left out.
     static GameObject Fill(GameObject go, string spec)
     {
         int brace = spec.IndexOf('{');
-        string json = brace < 0 ? null : spec.Substring(brace);
+        string json = brace < 0 ? null : spec.Substring(brace), head = (brace < 0 ? spec : spec.Substring(0, brace)).TrimStart('-');
+        int colon = head.IndexOf(':');
+        var names = head.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        go.name = colon >= 0 ? head.Substring(0, colon) : names[0];
         Component first = null;
-        foreach (var name in (brace < 0 ? spec : spec.Substring(0, brace)).TrimStart('-').Split(' ', StringSplitOptions.RemoveEmptyEntries))
+        foreach (var name in names)
         {
             if (!types.TryGetValue(name, out var t)) { Missing(name); continue; }
             var c = go.GetComponent(t) ?? go.AddComponent(t);
@@ -132,7 +151,10 @@ public static class Scenes
         }
         if (json != null && first != null)
         {
+            var outer = owner;
+            owner = go.transform;
             JsonConvert.PopulateObject(json, first, FieldsOnly);
+            owner = outer;
             foreach (var p in JObject.Parse(json).Properties()) if (p.Value.Type == JTokenType.Null) Engine.KeepUnset(first, p.Name);
         }
         if (go.GetComponent<Camera>() != null) go.tag = "MainCamera";
@@ -183,12 +205,19 @@ public static class Scenes
         }
     }
 
-    class ResourceConverter : JsonConverter
+    // An engine object in the JSON: "=spec" a new object under the one being built, else the path of a resource.
+    static Transform owner;
+    class ObjectConverter : JsonConverter
     {
         public override bool CanConvert(Type t) => typeof(UnityEngine.Object).IsAssignableFrom(t);
         public override bool CanWrite => false;
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
-        public override object ReadJson(JsonReader reader, Type type, object existing, JsonSerializer serializer) =>
-            reader.Value == null ? null : Resources.Load((string)reader.Value, type);
+        public override object ReadJson(JsonReader reader, Type type, object existing, JsonSerializer serializer)
+        {
+            if (!(reader.Value is string s)) return null;
+            if (!s.StartsWith("=")) return Resources.Load(s, type);
+            var go = Build(Parts.TryGetValue(s.Substring(1), out var part) ? part : s.Substring(1), owner);
+            return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
+        }
     }
 }
