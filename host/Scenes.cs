@@ -46,7 +46,7 @@ public static class Scenes
                 + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=-BattleScreen:','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
             "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs'}",
             "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn'}", "VersionNumber", "UIBadVersionPanel",
-            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "UIPanelChat {'channelPrefab':'UI/Channel'}",
+            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "-UIPanelChat",
             "UnityAds {'androidGameId':'arena'}",
             "-BattleRecap", "-BattleMatchStarting", "-BattleLevelUpDialog", "-RateGameDialog",
         },
@@ -70,7 +70,6 @@ public static class Scenes
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
         ["UI/CanvasNotification"] = "UINotification Canvas",
-        ["UI/Channel"] = "UIChannel",
         ["UI/ItemMini"] = "UIItemButtonMini",
         ["UI/SkillMini"] = "UISkillButtonMini",
         ["UI/MenuClassBtn"] = "MenuClassBtn {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
