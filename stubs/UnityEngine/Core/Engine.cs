@@ -46,7 +46,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var go in objects) go.destroyed = true;
+            foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             foreach (var so in scriptables) so.destroyed = true;
             objects = new List<GameObject>(); scriptables = new List<ScriptableObject>(); coroutines = new List<Coroutine>();
             invokes = new List<Invocation>(); doomed = new List<(Object, double)>();

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Parties, chat, matchmaking and currency through the game's code against the server stand-in; a second user is played
+// through the server's own calls and the shared realtime tree.
+public class RealtimeTests : EngineTest
+{
+    readonly GameServer server = new GameServer();
+    readonly string url, oldUrl = Environment.GetEnvironmentVariable("GAME_API_URL");
+    readonly HttpClient http = new HttpClient();
+
+    class User { public int Id, Hero; public string Key, Name; }
+
+    public RealtimeTests()
+    {
+        FirebaseDatabase.Reset();
+        url = server.Start();
+        Environment.SetEnvironmentVariable("GAME_API_URL", url);
+    }
+
+    public override void Dispose()
+    {
+        server.Stop();
+        Environment.SetEnvironmentVariable("GAME_API_URL", oldUrl);
+        PartyManager.currentParty = null;
+        PartyManager.currentMmc = null;
+        FirebaseGW.ResetParty();
+        FirebaseGW.ResetMMC();
+        FirebaseDatabase.Reset();
+        base.Dispose();
+    }
+
+    JToken Call(User u, string method, string path, object body = null)
+    {
+        var rq = new HttpRequestMessage(new HttpMethod(method), url + path);
+        if (u != null) rq.Headers.Add("X-Authentication", u.Id + "," + u.Key);
+        if (body != null) rq.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+        var resp = http.Send(rq);
+        string text = resp.Content.ReadAsStringAsync().Result;
+        Assert.True(resp.IsSuccessStatusCode, path + ": " + text);
+        return JToken.Parse(text);
+    }
+
+    // A device account with a name and a hero of class 1 holding its first skills.
+    User NewUser(string name)
+    {
+        var login = Call(null, "POST", "/users/uuid", new { uuid = "device-" + name });
+        var u = new User { Id = (int)login["user_id"], Key = (string)login["key"], Name = name };
+        Call(u, "POST", "/users/" + u.Id, new { name });
+        u.Hero = (int)Call(u, "POST", "/character", new { type = 1 })["id"];
+        return u;
+    }
+
+    // The lobby's persistent objects the realtime jobs run through; the engine wires the rest.
+    void Lobby(User me)
+    {
+        Engine.RegisterScene("Login", () =>
+        {
+            foreach (var t in new[] { typeof(EraDB), typeof(HeroData), typeof(HeroInventory), typeof(PartyManager), typeof(BattleObjectiveHandler),
+                         typeof(ChatManager), typeof(ClanManager), typeof(UINotification) })
+                new GameObject(t.Name).AddComponent(t);
+            var canvas = new GameObject("Canvas");
+            foreach (var t in new[] { typeof(UILobbyController), typeof(TopPanel), typeof(GameUI.LoadScreen), typeof(GameUI.UIHeroInventory), typeof(SocialChatSendMessage) })
+                new GameObject(t.Name).AddComponent(t).transform.SetParent(canvas.transform);
+            canvas.GetComponentInChildren<GameUI.UIHeroInventory>().previewRawImages =
+                new[] { new GameObject("Preview0").AddComponent<UnityEngine.UI.RawImage>(), new GameObject("Preview1").AddComponent<UnityEngine.UI.RawImage>() };
+            // The lobby's tabs and screens, in LobbyScreenType order, as the scene lists them.
+            var view = new GameObject("MainLobbyView").AddComponent<MainLobbyView>();
+            view.transform.SetParent(canvas.transform);
+            var tabs = Enum.GetNames(typeof(LobbyScreenType));
+            Serialized(view, "_lobbyMainToggles", tabs.Select(n => new GameObject(n + "Toggle").AddComponent<LobbyToggle>()).ToList());
+            Serialized(view, "_lobbyScreenList", tabs.Select(n => new GameObject(n)).ToList());
+        });
+        Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) Console.WriteLine("DBG " + c + "\n" + st); };
+        SceneManager.LoadScene("Login");
+        Frames(2);
+        EraDB.GameDatabase.Auth(me.Id.ToString(), me.Key, "device-" + me.Name, me.Name);
+        // The picked hero, as the hero list leaves it.
+        HeroData.Instance.charId = me.Hero;
+        HeroData.Instance.classId = 1;
+        HeroData.Instance.charName = me.Name;
+    }
+
+    static void Serialized(object o, string field, object value) =>
+        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
+
+    static void Until(Func<bool> done, int seconds = 10)
+    {
+        var end = DateTime.UtcNow.AddSeconds(seconds);
+        while (!done())
+        {
+            Assert.True(DateTime.UtcNow < end, "timed out");
+            Frames(1);
+            System.Threading.Thread.Sleep(10);
+        }
+    }
+
+    // What a member's own client writes into the party (as FirebaseGW.PlayerSync does), for a user played by hand.
+    static void Join(string party, User u) => FirebaseDatabase.Root.Child("parties/" + party + "/players/" + u.Id).SetValue(new JObject
+    {
+        ["id"] = u.Id, ["name"] = u.Name, ["lastPing"] = JToken.FromObject(ServerValue.Timestamp),
+        ["character"] = JObject.FromObject(new PartyCharacter(u.Hero, 1, 1, new[] { 1, 2, 3 }, new int[0])),
+    });
+
+    static string[] Members() => PartyManager.currentParty.players.Select(p => p.name).OrderBy(n => n).ToArray();
+
+    [Fact]
+    public void APartyCreatedByOneAndJoinedByAnotherShowsBothToEach()
+    {
+        User alice = NewUser("Alice"), bob = NewUser("Bob"), carol = NewUser("Carol");
+        Lobby(alice);
+
+        // Alice creates a party; Bob finds it by her name and joins.
+        PartyManager.Instance.CreateParty(false);
+        Until(() => PartyManager.currentParty != null && PartyManager.currentParty.players.Count == 1);
+        string party = PartyManager.currentParty.id;
+        Assert.Equal(alice.Id, PartyManager.currentParty.ownerId);
+        Join((string)Call(bob, "GET", "/party?username=Alice")["party_key"], bob);
+        Until(() => PartyManager.currentParty.players.Count == 2);
+        Assert.Equal(new[] { "Alice", "Bob" }, Members());
+
+        // Carol creates a party; Alice joins it by Carol's name, leaving her own, which ends for Bob.
+        string carols = (string)Call(carol, "POST", "/party", new { character_id = carol.Hero })["party_key"];
+        Join(carols, carol);
+        PartyManager.Instance.FindParty("Carol");
+        Until(() => PartyManager.currentParty != null && PartyManager.currentParty.id == carols && PartyManager.currentParty.players.Count == 2);
+        Assert.Equal(new[] { "Alice", "Carol" }, Members());
+        var inTree = (JObject)FirebaseDatabase.Root.Child("parties/" + carols + "/players").GetValue().Value;
+        Assert.Equal(new[] { alice.Id.ToString(), carol.Id.ToString() }, inTree.Properties().Select(p => p.Name).OrderBy(n => n));
+        Assert.True((long)inTree[alice.Id.ToString()]["lastPing"] > 0);
+        Assert.Equal(PartyManager.TERMINATED_STATE, (int)FirebaseDatabase.Root.Child("parties/" + party + "/status").GetValue().Value);
+    }
+
+    [Fact]
+    public void CurrencyRetrievalFiresWithTheServersValues()
+    {
+        var alice = NewUser("Alice");
+        Lobby(alice);
+        Call(alice, "POST", "/test/setgold", new { id = alice.Hero, gold = 1234 });
+        Call(alice, "POST", "/test/setrubies", new { rubies = 56 });
+        Call(alice, "GET", "/character/" + alice.Hero + "/data");
+        var got = new List<(bool, int, int)>();
+        Action<bool, int, int> seen = (ok, ruby, gold) => got.Add((ok, ruby, gold));
+        CurrencyManager.OnRetrieveCurrencyData += seen;
+        try
+        {
+            CurrencyManager.RetrieveCurrencyDataFromServer();
+            Until(() => got.Count > 0);
+        }
+        finally { CurrencyManager.OnRetrieveCurrencyData -= seen; }
+        Assert.Equal((true, 56, 1234), got[0]);
+        Assert.Equal(1234, CurrencyManager.Gold);
+        Assert.Equal(56, CurrencyManager.Ruby);
+    }
+}
