@@ -240,7 +240,10 @@ public static class FirebaseGW
     private static Message Read(IFirebase channel, DataSnapshot snap)
     {
         if (channel == null || !snap.Exists || (string)snap.Value["destination"] != channel.Key || !_delivered.Add(snap.Key)) return null;
-        return snap.Value.ToObject<Message>();
+        JToken v = snap.Value;
+        Message msg = new Message((int)v["type"], (string)v["destination"], (string)v["content"], (int)v["fromId"], (string)v["fromName"], (int)v["handled"]);
+        msg.createdAt = (long)v["createdAt"];
+        return msg;
     }
 
     private static void OnInboxMessage(DataSnapshot snap)

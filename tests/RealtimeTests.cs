@@ -32,6 +32,7 @@ public class RealtimeTests : EngineTest
         server.Stop();
         Environment.SetEnvironmentVariable("GAME_API_URL", oldUrl);
         PartyManager.currentParty = null;
+        SocialInboxSection.messages.Clear();
         PartyManager.currentMmc = null;
         FirebaseGW.ResetParty();
         FirebaseGW.ResetMMC();
@@ -80,7 +81,6 @@ public class RealtimeTests : EngineTest
             Serialized(view, "_lobbyMainToggles", tabs.Select(n => new GameObject(n + "Toggle").AddComponent<LobbyToggle>()).ToList());
             Serialized(view, "_lobbyScreenList", tabs.Select(n => new GameObject(n)).ToList());
         });
-        Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) Console.WriteLine("DBG " + c + "\n" + st); };
         SceneManager.LoadScene("Login");
         Frames(2);
         EraDB.GameDatabase.Auth(me.Id.ToString(), me.Key, "device-" + me.Name, me.Name);
@@ -138,6 +138,53 @@ public class RealtimeTests : EngineTest
         Assert.Equal(new[] { alice.Id.ToString(), carol.Id.ToString() }, inTree.Properties().Select(p => p.Name).OrderBy(n => n));
         Assert.True((long)inTree[alice.Id.ToString()]["lastPing"] > 0);
         Assert.Equal(PartyManager.TERMINATED_STATE, (int)FirebaseDatabase.Root.Child("parties/" + party + "/status").GetValue().Value);
+    }
+
+    [Fact]
+    public void ChatAndInboxMessagesReachTheReceivingSide()
+    {
+        User alice = NewUser("Alice"), bob = NewUser("Bob");
+        Lobby(alice);
+        // As picking a hero does.
+        FirebaseGW.ListenToMessages();
+        FirebaseGW.SetGlobalChannel();
+        FirebaseGW.ListenToGlobalMessages();
+        var global = ChatManager.Instance.GetChatMessages((int)ChatManager.Channels.ALL);
+
+        // Bob's client posts to the global channel and invites Alice to his party.
+        Call(bob, "POST", "/message", new Message((int)MType.STANDART, "global:all", "hello from Bob", bob.Id, bob.Name, 0));
+        Call(bob, "POST", "/message", new Message((int)MessageCategory.BATTLE_INVITE_MESSAGE, "userId:" + alice.Id, "p:77", bob.Id, bob.Name, 0));
+        Until(() => global.Count == 1 && SocialInboxSection.messages.Count == 1);
+        Assert.Equal(("Bob", "hello from Bob", false), (global[0].sender, global[0].message, global[0].isMine));
+        Assert.Equal(("Bob", "p:77"), (SocialInboxSection.messages[0].fromName, SocialInboxSection.messages[0].content));
+
+        // Alice answers through the chat box: it reaches the channel every client reads, and her own chat.
+        var box = UnityEngine.Object.FindObjectOfType<SocialChatSendMessage>();
+        box.GetComponentInChildren<UnityEngine.UI.InputField>().text = "hi Bob";
+        ChatManager.Instance.currentChannel = (int)ChatManager.Channels.ALL;
+        box.OnButton();
+        Until(() => global.Count == 2);
+        Assert.Equal(("Alice", "hi Bob", true), (global[1].sender, global[1].message, global[1].isMine));
+        var sent = ((JObject)FirebaseDatabase.Root.Child("messages/global:all").GetValue().Value).Properties().Last().Value;
+        Assert.Equal(("hi Bob", alice.Id), ((string)sent["content"], (int)sent["fromId"]));
+    }
+
+    [Fact]
+    public void ASearchingPartyGetsAMatchContainer()
+    {
+        var alice = NewUser("Alice");
+        Lobby(alice);
+        PartyManager.Instance.CreateParty(false);
+        Until(() => PartyManager.currentParty != null && PartyManager.currentParty.players.Count == 1);
+
+        // The owner sets the party searching, as "Fight" does once its checks pass.
+        FirebaseGW.SetPartyStatus(1);
+        Until(() => PartyManager.currentMmc != null);
+        var mmc = PartyManager.currentMmc;
+        Assert.Contains(mmc.redTeam.Concat(mmc.blueTeam), p => p.id == PartyManager.currentParty.id);
+        Assert.Contains(PartyManager.Instance.redPartyMembers.Concat(PartyManager.Instance.bluePartyMembers), p => p.id == alice.Id);
+        Assert.True(mmc.startTime > FirebaseGW.GetFirebaseTime());
+        Assert.Equal(mmc.id, PartyManager.currentParty.mmcId);
     }
 
     [Fact]
