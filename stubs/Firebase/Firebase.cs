@@ -19,8 +19,6 @@ public interface IFirebase
     DataSnapshot GetValue();
     event Action<DataSnapshot> ValueChanged;
     event Action<DataSnapshot> ChildAdded;
-    event Action<DataSnapshot> ChildChanged;
-    event Action<DataSnapshot> ChildRemoved;
 }
 
 public class DataSnapshot
@@ -40,7 +38,7 @@ public static class ServerValue
 
 public static class FirebaseDatabase
 {
-    enum Kind { Value, Added, Changed, Removed }
+    enum Kind { Value, Added }
     class Listener { public string Path; public Kind Kind; public Action<DataSnapshot> Handler; }
 
     static readonly object gate = new object();
@@ -115,20 +113,14 @@ public static class FirebaseDatabase
             foreach (var w in list) Put(w.Path, w.Value);
             foreach (var l in touched)
             {
-                JToken old = before[l.Path], now2 = Find(l.Path);
+                JToken old = before[l.Path], cur = Find(l.Path);
                 if (l.Kind == Kind.Value)
                 {
-                    if (!JToken.DeepEquals(old, now2)) calls.Add((l.Handler, new DataSnapshot(Last(l.Path), now2)));
-                    continue;
+                    if (!JToken.DeepEquals(old, cur)) calls.Add((l.Handler, new DataSnapshot(Last(l.Path), cur)));
                 }
-                var was = (old as JObject)?.Properties().ToDictionary(p => p.Name, p => p.Value) ?? new Dictionary<string, JToken>();
-                var isNow = (now2 as JObject)?.Properties().ToDictionary(p => p.Name, p => p.Value) ?? new Dictionary<string, JToken>();
-                if (l.Kind == Kind.Removed)
-                    calls.AddRange(was.Where(p => !isNow.ContainsKey(p.Key)).Select(p => (l.Handler, new DataSnapshot(p.Key, p.Value))));
-                else
-                    calls.AddRange(isNow.Where(p => l.Kind == Kind.Added ? !was.ContainsKey(p.Key)
-                            : was.TryGetValue(p.Key, out var o) && !JToken.DeepEquals(o, p.Value))
-                        .Select(p => (l.Handler, new DataSnapshot(p.Key, p.Value))));
+                else if (cur is JObject children)
+                    calls.AddRange(children.Properties().Where(p => (old as JObject)?[p.Name] == null)
+                        .Select(p => (l.Handler, new DataSnapshot(p.Name, p.Value))));
             }
         }
         foreach (var (handler, snap) in calls) Engine.Post(() => handler(snap));
@@ -181,7 +173,5 @@ public static class FirebaseDatabase
 
         public event Action<DataSnapshot> ValueChanged { add => Listen(path, Kind.Value, value, true); remove => Listen(path, Kind.Value, value, false); }
         public event Action<DataSnapshot> ChildAdded { add => Listen(path, Kind.Added, value, true); remove => Listen(path, Kind.Added, value, false); }
-        public event Action<DataSnapshot> ChildChanged { add => Listen(path, Kind.Changed, value, true); remove => Listen(path, Kind.Changed, value, false); }
-        public event Action<DataSnapshot> ChildRemoved { add => Listen(path, Kind.Removed, value, true); remove => Listen(path, Kind.Removed, value, false); }
     }
 }
