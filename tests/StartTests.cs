@@ -13,6 +13,7 @@ public class StartTests : EngineTest
     public void LoginSceneChecksTheVersionLogsTheDeviceInAndShowsTheHeroCreationMenu()
     {
         var server = new GameServer();
+        var proxy = System.Net.Http.HttpClient.DefaultProxy;
         Program.StartServer(server);
         var log = new System.Collections.Generic.List<string>();
         Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) log.Add(text); };
@@ -33,6 +34,12 @@ public class StartTests : EngineTest
             Assert.Equal(new[] { "Barbarian", "Huntress", "Mage" }, classes);
             Assert.Empty(log);
         }
-        finally { server.Stop(); }
+        finally
+        {
+            server.Stop();
+            System.Net.Http.HttpClient.DefaultProxy = proxy;
+            System.Environment.SetEnvironmentVariable("GAME_API_URL", null);
+            System.Environment.SetEnvironmentVariable("http_proxy", null);
+        }
     }
 }
