@@ -37,3 +37,20 @@ public class ItemAndClanDataTests : EngineTest
         }
     }
 }
+
+public class ItemDatabaseTests : EngineTest
+{
+    [Fact]
+    public void GetItemsByClassListsEachBaseItemOfThatClassOnce()
+    {
+        Engine.RegisterScene("Login", () => new UnityEngine.GameObject("Databases").AddComponent<DatabaseContainer>());
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Login");
+        Frames(2);
+
+        var items = UnityEngine.Object.FindObjectOfType<DatabaseContainer>().ItemDB.GetItemsByClass("Barbarian");
+
+        Assert.Contains(items, i => i.gameData.itemId == 2);
+        Assert.DoesNotContain(items, i => i.gameData.itemId == 3 || i.gameData.itemId == 7);
+        Assert.All(items, i => Assert.Equal("Barbarian", i.gameData.className));
+    }
+}
