@@ -12,25 +12,10 @@ using Xunit;
 
 // Parties, chat, matchmaking and currency through the game's code against the server stand-in; a second user is played
 // through the server's own calls and the shared realtime tree.
-public class RealtimeTests : EngineTest
+public class RealtimeTests : GameTest
 {
-    readonly GameServer server = new GameServer();
-    readonly string url, oldUrl = Environment.GetEnvironmentVariable("GAME_API_URL");
-    readonly HttpClient http = new HttpClient();
-
-    class User { public int Id, Hero; public string Key, Name; }
-
-    public RealtimeTests()
-    {
-        FirebaseDatabase.Reset();
-        url = server.Start();
-        Environment.SetEnvironmentVariable("GAME_API_URL", url);
-    }
-
     public override void Dispose()
     {
-        server.Stop();
-        Environment.SetEnvironmentVariable("GAME_API_URL", oldUrl);
         PartyManager.currentParty = null;
         SocialInboxSection.messages.Clear();
         PartyManager.currentMmc = null;
@@ -38,27 +23,6 @@ public class RealtimeTests : EngineTest
         FirebaseGW.ResetMMC();
         FirebaseDatabase.Reset();
         base.Dispose();
-    }
-
-    JToken Call(User u, string method, string path, object body = null)
-    {
-        var rq = new HttpRequestMessage(new HttpMethod(method), url + path);
-        if (u != null) rq.Headers.Add("X-Authentication", u.Id + "," + u.Key);
-        if (body != null) rq.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
-        var resp = http.Send(rq);
-        string text = resp.Content.ReadAsStringAsync().Result;
-        Assert.True(resp.IsSuccessStatusCode, path + ": " + text);
-        return JToken.Parse(text);
-    }
-
-    // A device account with a name and a hero of class 1 holding its first skills.
-    User NewUser(string name)
-    {
-        var login = Call(null, "POST", "/users/uuid", new { uuid = "device-" + name });
-        var u = new User { Id = (int)login["user_id"], Key = (string)login["key"], Name = name };
-        Call(u, "POST", "/users/" + u.Id, new { name });
-        u.Hero = (int)Call(u, "POST", "/character", new { type = 1 })["id"];
-        return u;
     }
 
     // The lobby's persistent objects the realtime jobs run through; the engine wires the rest.
@@ -92,17 +56,6 @@ public class RealtimeTests : EngineTest
 
     static void Serialized(object o, string field, object value) =>
         o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
-
-    static void Until(Func<bool> done, int seconds = 10)
-    {
-        var end = DateTime.UtcNow.AddSeconds(seconds);
-        while (!done())
-        {
-            Assert.True(DateTime.UtcNow < end, "timed out");
-            Frames(1);
-            System.Threading.Thread.Sleep(10);
-        }
-    }
 
     // What a member's own client writes into the party (as FirebaseGW.PlayerSync does), for a user played by hand.
     static void Join(string party, User u) => FirebaseDatabase.Root.Child("parties/" + party + "/players/" + u.Id).SetValue(new JObject

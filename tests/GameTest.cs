@@ -1,0 +1,77 @@
+using System;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Base of the job tests: a fresh engine, the server stand-in on 127.0.0.1 with the game pointed at it as the host does,
+// an empty realtime tree; Until runs frames until the player would see the result; Call plays a second user through the
+// server's own paths.
+public abstract class GameTest : EngineTest
+{
+    protected readonly GameServer Server = new GameServer();
+    protected readonly string Url;
+    readonly IWebProxy proxy = HttpClient.DefaultProxy;
+    static readonly HttpClient http = new HttpClient(new HttpClientHandler { UseProxy = false });
+
+    protected class User { public int Id, Hero; public string Key, Name; }
+
+    protected GameTest()
+    {
+        FirebaseDatabase.Reset();
+        Url = Program.StartServer(Server);
+    }
+
+    public override void Dispose()
+    {
+        Server.Stop();
+        HttpClient.DefaultProxy = proxy;
+        Environment.SetEnvironmentVariable("GAME_API_URL", null);
+        Environment.SetEnvironmentVariable("http_proxy", null);
+        FirebaseDatabase.Reset();
+        base.Dispose();
+    }
+
+    // The host's scenes, starting at "Login" as the start command does.
+    protected static void StartLogin()
+    {
+        Scenes.Register();
+        SceneManager.LoadScene("Login");
+    }
+
+    protected static void Until(Func<bool> done, int seconds = 20)
+    {
+        var end = DateTime.UtcNow.AddSeconds(seconds);
+        while (!done())
+        {
+            Assert.True(DateTime.UtcNow < end, "timed out");
+            Frames(1);
+            System.Threading.Thread.Sleep(5);
+        }
+    }
+
+    protected JToken Call(User u, string method, string path, object body = null)
+    {
+        var rq = new HttpRequestMessage(new HttpMethod(method), Url + path);
+        if (u != null) rq.Headers.Add("X-Authentication", u.Id + "," + u.Key);
+        if (body != null) rq.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+        var resp = http.Send(rq);
+        string text = resp.Content.ReadAsStringAsync().Result;
+        Assert.True(resp.IsSuccessStatusCode, path + ": " + text);
+        return JToken.Parse(text);
+    }
+
+    // A device account with a name and a hero of the given class, made through the server as another client would.
+    protected User NewUser(string name, int classId = 1)
+    {
+        var login = Call(null, "POST", "/users/uuid", new { uuid = "device-" + name });
+        var u = new User { Id = (int)login["user_id"], Key = (string)login["key"], Name = name };
+        Call(u, "POST", "/users/" + u.Id, new { name });
+        u.Hero = (int)Call(u, "POST", "/character", new { type = classId })["id"];
+        return u;
+    }
+}
