@@ -28,12 +28,12 @@ public static class Scenes
         },
         ["ArenaTemplate"] = new[]
         {
-            "GameManager PhotonView",
-            "SpawnPoints {'RedSpawnPoints':[{'x':-30,'y':0,'z':0}],'BlueSpawnPoints':[{'x':30,'y':0,'z':0}]}",
+            "GameManager: SpawnPoints GameManager PhotonView {'RedSpawnPoints':[{'x':-30,'y':0,'z':0}],'BlueSpawnPoints':[{'x':30,'y':0,'z':0}]}",
             "SceneBundleManager", "AIManager PhotonView", "AIPlayerManager PhotonView",
             "HeroCamera Camera AudioListener", "TelegraphManager", "PerformanceManager",
             "EventSystem",
         },
+        ["Arena"] = new[] { "CapturePoint PhotonView", "Nexus PhotonView {'ownerTeam':1}", "Nexus PhotonView {'ownerTeam':2}" },
     };
 
     // The scene's UI, under one canvas.
@@ -54,7 +54,11 @@ public static class Scenes
         {
             "UIManager", "UIInGameAnnouncement", "UIPauseButton", "leaveButton",
             "UIConfirmPanel", "InGameDisconnectScreen",
+            "UIMinimap {'otherPlayersMarker':['=Marker1:','=Marker2:','=Marker3:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
+            "AttackButton: UIAbilityButton Button {'Action':0}", "Skill1Button: UIAbilityButton Button {'Action':1}",
+            "Skill2Button: UIAbilityButton Button {'Action':2}", "Skill3Button: UIAbilityButton Button {'Action':3}",
         },
+        ["Arena"] = new string[0],
     };
 
     // Objects built where a JSON names them ("=name").
@@ -66,7 +70,7 @@ public static class Scenes
 
     // Prefabs loaded by name, each after the prefabs it names; "{0}" in a hero's types is its class name.
     static readonly string[] Heroes = { "Barbarian", "Huntress", "Mage", "Warrior" };
-    const string HeroTypes = "{0} PhotonView HeroView Animator CharacterController NavMeshAgent AIPlayer";
+    const string HeroTypes = "{0} PhotonView HeroView Animator CharacterController NavMeshAgent AIPlayer {{'RhandWeapon':null,'LhandWeapon':null}}";
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
         ["UI/CanvasNotification"] = "UINotification Canvas",
@@ -114,6 +118,8 @@ public static class Scenes
         {
             var go = Template(string.Format(HeroTypes, hero));
             if (go.GetComponent<Animator>() is Animator animator) AddHeroStates(animator);
+            go.GetComponent<AIPlayer>().enabled = false;
+            if (go.GetComponent<Hero>() is Hero h) h.data = Resources.Load<ClassDatabase>("ClassDatabase").Classes.Find(c => c.className == hero);
             Engine.RegisterResource(hero, go);
         }
     }

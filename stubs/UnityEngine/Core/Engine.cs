@@ -386,6 +386,7 @@ namespace UnityEngine
                 root.name = src.name + "(Clone)";
                 if (parent != null) Reparent(root.transform, parent, worldStays);
                 if (pos.HasValue) { root.transform.position = pos.Value; root.transform.rotation = rot.Value; }
+                foreach (var (o, f) in unset.ToArray()) if (map.TryGetValue(o, out var c)) unset.Add((c, f));
                 if (src.asset) Wire(created);
             }
             finally { hold--; }
@@ -532,6 +533,7 @@ namespace UnityEngine
                 return a is GameObject g && typeof(Component).IsAssignableFrom(type) ? g.GetComponent(type) : null;
             }
             if (blanks.TryGetValue((path, type), out var b)) return b;
+            if (path == type.Name && typeof(ScriptableObject).IsAssignableFrom(type) && DataAsset(type) is ScriptableObject data) return data;
             Object blank;
             string name = Path.GetFileName(path);
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
