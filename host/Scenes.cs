@@ -11,8 +11,8 @@ using UnityEngine;
 
 public static class Scenes
 {
-    // An object: "-Name: TypeA TypeB {json}" ('-' builds it inactive; without a name it is named after its first type): its
-    // components, and the JSON of the first one's serialized fields, where an engine object is "=object" (built under it),
+    // An object: "-Name: TypeA !TypeB {json}" ('-' builds it inactive; without a name it is named after its first type): its
+    // components ('!' adds one disabled), and the JSON of the first one's serialized fields, where an engine object is "=object" (built under it),
     // a resource path, or null (a reference the scene leaves empty).
     static readonly Dictionary<string, string[]> SceneRoots = new Dictionary<string, string[]>
     {
@@ -24,53 +24,71 @@ public static class Scenes
                 + "{'id':1,'title':'Clan War','description':'Your clan against another clan.','sprite':'stage_clanwar'},"
                 + "{'id':2,'title':'Ranked','description':'Win medals to climb the leagues.','sprite':'stage_ranked'}]}",
             "RewardManager", "Options", "SoundManager {'AudioSourceObject':'Audio/AudioSourceController'}", "AudioSettings {'_poolObjPrefab':'Audio/SoundPoolObj'}", "LogReporter",
-            "UINotification Canvas", "EventSystem", "Camera AudioListener",
+            "UINotification Canvas CanvasGroup", "EventSystem", "Camera AudioListener",
         },
         ["ArenaTemplate"] = new[]
         {
-            "GameManager PhotonView",
-            "SpawnPoints {'RedSpawnPoints':[{'x':-30,'y':0,'z':0}],'BlueSpawnPoints':[{'x':30,'y':0,'z':0}]}",
+            "GameManager: SpawnPoints GameManager PhotonView {'RedSpawnPoints':[{'x':-30,'y':0,'z':0}],'BlueSpawnPoints':[{'x':30,'y':0,'z':0}]}",
             "SceneBundleManager", "AIManager PhotonView", "AIPlayerManager PhotonView",
             "HeroCamera Camera AudioListener", "TelegraphManager", "PerformanceManager",
             "EventSystem",
         },
+        ["Arena"] = new string[0],
     };
 
-    // The scene's UI, under one canvas.
+    // The scene's UI: its canvas, then the objects under it.
     static readonly Dictionary<string, string[]> SceneCanvas = new Dictionary<string, string[]>
     {
         ["Login"] = new[]
         {
-            "TopPanel", "UILobbyController", "MenuController", "UIHeroCustomizeMenu",
+            "Canvas: UILobbyController Canvas CanvasScaler",
+            "TopPanel", "MenuController", "UIHeroCustomizeMenu {'_medals':'=Medals'}",
             "MainLobbyView {'_lobbyMainToggles':['=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle'],"
                 + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=-BattleScreen:','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
-            "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs'}",
+            "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs','ItemGrid':'=ItemGrid: UIItemButtonGroup',"
+                + "'SkillGrid':'=SkillGrid: UISkillButtonGroup','ItemSlotPrefab':'UI/ItemSlot','SkillSlotPrefab':'UI/SkillSlot',"
+                + "'equipBgSprites':['slot','slot_equipped','slot_empty'],'equippedSkillBgs':['=SkillBg0: Image','=SkillBg1: Image','=SkillBg2: Image'],'equippedSkillIcons':['=SkillIcon0: Image','=SkillIcon1: Image','=SkillIcon2: Image'],"
+                + "'miniEquippedSkillBgs':['=MiniSkillBg0: Image','=MiniSkillBg1: Image','=MiniSkillBg2: Image'],'miniEquippedSkillIcons':['=MiniSkillIcon0: Image','=MiniSkillIcon1: Image','=MiniSkillIcon2: Image'],"
+                + "'previewRawImages':['=PreviewImage0: RawImage','=PreviewImage1: RawImage'],'equippedSkillDropTargets':['=SkillDrop0: UIDropTarget','=SkillDrop1: UIDropTarget','=SkillDrop2: UIDropTarget']}",
             "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn'}", "VersionNumber", "UIBadVersionPanel",
-            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "-UIPanelChat",
+            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "-UIPanelChat",
+            "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:']}",
             "UnityAds {'androidGameId':'arena'}",
-            "-BattleRecap", "-BattleMatchStarting", "-BattleLevelUpDialog", "-RateGameDialog",
+            "-BattleRecap", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
         },
         ["ArenaTemplate"] = new[]
         {
-            "UIManager", "UIInGameAnnouncement", "UIPauseButton", "leaveButton",
+            "Canvas CanvasScaler",
+            "UIManager {'Minimap':'=Minimap'}", "UIInGameAnnouncement",
+            "AttackButton: UIAbilityButton Button {'Action':'Attack'}", "Skill1Button: UIAbilityButton Button {'Action':'Skill1'}",
+            "Skill2Button: UIAbilityButton Button {'Action':'Skill2'}", "Skill3Button: UIAbilityButton Button {'Action':'Skill3'}", "UIPauseButton", "leaveButton",
             "UIConfirmPanel", "InGameDisconnectScreen",
         },
+        ["Arena"] = new[] { "Canvas" },
     };
 
     // Objects built where a JSON names them ("=name").
     static readonly Dictionary<string, string> Parts = new Dictionary<string, string>
     {
+        ["Medals"] = "Medals {'_medalIcons':['=BronzeIcon:','=SilverIcon:','=GoldIcon:']}",
+        ["Lineup"] = "PartyLineup {'_itemList':['=LineupItem','=LineupItem','=LineupItem','=LineupItem']}",
+        ["LineupItem"] = "PartyLineupItem {'_memberIcon':'=MemberIconLineup {\"_iconHeads\":[\"=Head0: Image\",\"=Head1: Image\",\"=Head2: Image\"]}'}",
+        ["Minimap"] = "UIMinimap {'otherPlayersMarker':['=Marker0:','=Marker1:','=Marker2:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
     };
 
-    // Prefabs loaded by name, each after the prefabs it names; "{0}" in a hero's types is its class name.
-    static readonly string[] Heroes = { "Barbarian", "Huntress", "Mage", "Warrior" };
-    const string HeroTypes = "{0} PhotonView HeroView Animator CharacterController NavMeshAgent AIPlayer";
+    // Prefabs loaded by name, each after the prefabs it names; a hero is named after its class, whose id it holds ({1}).
+    static readonly string[] Heroes = { // in class id order
+        "Barbarian", "Huntress", "Mage", "Warrior" };
+    const string HeroTypes = "{0} PhotonView PhotonAnimatorView HeroView Animator CharacterController NavMeshAgent !AIPlayer "
+        + "{{'data':{1},'characterAnimator':'.','tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: UIHealthbar Canvas'}}";
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
-        ["UI/CanvasNotification"] = "UINotification Canvas",
+        ["UI/CanvasNotification"] = "UINotification Canvas CanvasGroup",
         ["UI/ItemMini"] = "UIItemButtonMini",
+        ["UI/ItemSlot"] = "UIItemButton",
+        ["UI/SkillSlot"] = "UISkillButton",
         ["UI/SkillMini"] = "UISkillButtonMini",
         ["UI/MenuClassBtn"] = "MenuClassBtn {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
         ["Audio/SoundPoolObj"] = "SoundPoolObj AudioSource",
@@ -106,15 +124,15 @@ public static class Scenes
             Engine.RegisterScene(scene, () =>
             {
                 foreach (var spec in SceneRoots[scene]) Build(spec, null);
-                var canvas = Build("Canvas CanvasScaler", null);
-                foreach (var spec in SceneCanvas[scene]) Build(spec, canvas.transform);
+                var canvas = Build(SceneCanvas[scene][0], null);
+                foreach (var spec in SceneCanvas[scene].Skip(1)) Build(spec, canvas.transform);
             });
         foreach (var prefab in Prefabs) Engine.RegisterResource(prefab.Key, Template(prefab.Value));
-        foreach (var hero in Heroes)
+        for (int i = 0; i < Heroes.Length; i++)
         {
-            var go = Template(string.Format(HeroTypes, hero));
+            var go = Template(string.Format(HeroTypes, Heroes[i], i));
             if (go.GetComponent<Animator>() is Animator animator) AddHeroStates(animator);
-            Engine.RegisterResource(hero, go);
+            Engine.RegisterResource(Heroes[i], go);
         }
     }
 
@@ -144,8 +162,9 @@ public static class Scenes
         Component first = null;
         foreach (var name in names)
         {
-            if (!types.TryGetValue(name, out var t)) { Missing(name); continue; }
+            if (!types.TryGetValue(name.TrimStart('!'), out var t)) { Missing(name); continue; }
             var c = go.GetComponent(t) ?? go.AddComponent(t);
+            if (name.StartsWith("!")) ((Behaviour)c).enabled = false;
             first = first ?? c;
         }
         if (json != null && first != null)
@@ -204,7 +223,8 @@ public static class Scenes
         }
     }
 
-    // An engine object in the JSON: "=spec" a new object under the one being built, else the path of a resource.
+    // An engine object in the JSON: "." the object being built, "=spec" a new object under it, a number the data asset of
+    // that id, else the path of a resource.
     static Transform owner;
     class ObjectConverter : JsonConverter
     {
@@ -213,7 +233,9 @@ public static class Scenes
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
         public override object ReadJson(JsonReader reader, Type type, object existing, JsonSerializer serializer)
         {
+            if (reader.Value is long id) return Engine.DataAsset(type, id);
             if (!(reader.Value is string s)) return null;
+            if (s == ".") return type == typeof(GameObject) ? owner.gameObject : (object)owner.GetComponent(type);
             if (!s.StartsWith("=")) return Resources.Load(s, type);
             var go = Build(Parts.TryGetValue(s.Substring(1), out var part) ? part : s.Substring(1), owner);
             return type == typeof(GameObject) ? go : (object)go.GetComponent(type);

@@ -741,7 +741,7 @@ public class PartyManager : MonoBehaviour
         var c = currentParty;
         if (c != null)
         {
-            foreach (var m in c.players)
+            foreach (var m in new List<PartyPlayer>(c.players))
             {
                 if (m == null)
                     continue;

@@ -22,6 +22,13 @@ namespace UnityEngine
             return dataAssets.TryGetValue(type, out var a) ? a : null;
         }
 
+        // The stand-in's own API: the data asset of that type and id (as the data files refer to it), for the host's scenes.
+        public static ScriptableObject DataAsset(Type type, long id)
+        {
+            if (dataAssets == null) LoadData(type.Assembly);
+            return assetsById.TryGetValue((type, id), out var a) ? a : null;
+        }
+
         static void LoadData(Assembly assembly)
         {
             dataAssets = new Dictionary<Type, ScriptableObject>();

@@ -9,6 +9,7 @@
 //   Engine.Broadcast(name, args)  sends a message by name to every MonoBehaviour of active objects.
 //   Engine.Post(action)       from any thread: runs the action on the engine's thread at the start of the next frame.
 //   Engine.KeepUnset(target, field)  a serialized field that the scene leaves empty: scene wiring does not fill it.
+//   Engine.DataAsset(type, id)  (Core/DataAssets.cs) the data asset of that id, loaded from the game's data files.
 //   Engine.ShowScreen         (UI/Graphics.cs) when set, each new text of a shown Text is written to the console as "[screen] name: text".
 using System;
 using System.Collections;
