@@ -18,7 +18,7 @@ public static class Program
         string url = server.Start();
         Environment.SetEnvironmentVariable("GAME_API_URL", url);
         Environment.SetEnvironmentVariable("http_proxy", url);
-        HttpClient.DefaultProxy = new WebProxy(url);
+        HttpClient.DefaultProxy = new WebProxy(url) { BypassProxyOnLocal = true };
         return url;
     }
 

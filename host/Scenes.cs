@@ -2,6 +2,7 @@
 // the engine wires every other reference they hold.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
@@ -11,8 +12,8 @@ using UnityEngine;
 
 public static class Scenes
 {
-    // An object: "-Name: TypeA !TypeB {json}" ('-' builds it inactive; without a name it is named after its first type): its
-    // components ('!' adds one disabled), and the JSON of the first one's serialized fields, where an engine object is "=object" (built under it),
+    // An object: "-Name: TypeA !TypeB @x,y,z {json}" ('-' builds it inactive; without a name it is named after its first type):
+    // its components ('!' adds one disabled), its local position, and the JSON of the first one's serialized fields, where an engine object is "=object" (built under it),
     // a resource path, or null (a reference the scene leaves empty).
     static readonly Dictionary<string, string[]> SceneRoots = new Dictionary<string, string[]>
     {
@@ -29,7 +30,8 @@ public static class Scenes
         ["ArenaTemplate"] = new[]
         {
             "GameManager: SpawnPoints GameManager PhotonView {'RedSpawnPoints':[{'x':-30,'y':0,'z':0}],'BlueSpawnPoints':[{'x':30,'y':0,'z':0}]}",
-            "SceneBundleManager", "AIManager PhotonView", "AIPlayerManager PhotonView",
+            "SceneBundleManager", "AIManager PhotonView {'redNexus':'=RedNexus','blueNexus':'=BlueNexus'}",
+            "AIPlayerManager PhotonView {'capturePoints':['=PointA','=PointB','=PointC']}",
             "HeroCamera Camera AudioListener", "TelegraphManager", "PerformanceManager",
             "EventSystem",
         },
@@ -74,6 +76,10 @@ public static class Scenes
         ["Lineup"] = "PartyLineup {'_itemList':['=LineupItem','=LineupItem','=LineupItem','=LineupItem']}",
         ["LineupItem"] = "PartyLineupItem {'_memberIcon':'=MemberIconLineup {\"_iconHeads\":[\"=Head0: Image\",\"=Head1: Image\",\"=Head2: Image\"]}'}",
         ["Minimap"] = "UIMinimap {'otherPlayersMarker':['=Marker0:','=Marker1:','=Marker2:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
+        ["RedNexus"] = "RedNexus: Nexus PhotonView Animator @-40,0,0 {'ownerTeam':'red','characterAnimator':'.'}",
+        ["BlueNexus"] = "BlueNexus: Nexus PhotonView Animator @40,0,0 {'ownerTeam':'blue','characterAnimator':'.'}",
+        ["PointA"] = "PointA: CapturePoint PhotonView @0,0,-20", ["PointB"] = "PointB: CapturePoint PhotonView @0,0,0",
+        ["PointC"] = "PointC: CapturePoint PhotonView @0,0,20",
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
     };
@@ -97,8 +103,9 @@ public static class Scenes
         ["Items/RangedWeapon"] = "RangedWeapon",
     };
 
-    // The heroes' animator controller: state, tag, clip length, the parameter that enters it, behaviours (type and JSON).
-    static readonly (string name, string tag, float length, string when, string behaviours)[] HeroStates =
+    // Animator controllers, by the type of the object's first component (or a base type): state, tag, clip length, the
+    // parameter that enters it, behaviours ("TypeA TypeB {json}", the JSON for the last one).
+    static readonly (string name, string tag, float length, string when, string behaviours)[] HeroStates = new[]
     {
         ("Idle", "", 1f, null, null),
         ("Dead", "", 1f, "Dead", null),
@@ -106,9 +113,16 @@ public static class Scenes
         ("Attack", "attack", 0.8f, "Attack",
             "MeleeAttackBehaviour ParameterControllerBehaviour {'EnterParameters':[{'ParameterName':'Attacking','Status':true}],'ExitParameters':[{'ParameterName':'Attacking','Status':false}]}"),
         ("Moving", "", 1f, "Moving", null),
+    }
+    .Concat(new[] { "OverheadSwing", "GreaterSwing", "Backlash", "TripleSlash", "Meteor", "EvasiveShot", "CrystalTomb", "Brimstone", "Blink" }
+        .Select(t => (t, "", 1f, t, "CastAnimBehaviour")))
+    .Concat(new[] { "Whirlwind", "TachyonRay", "IceBarrage", "Escaping", "Dash" }.Select(b => (b, "", 1f, b, (string)null))).ToArray();
+    static readonly Dictionary<string, (string name, string tag, float length, string when, string behaviours)[]> Controllers =
+        new Dictionary<string, (string, string, float, string, string)[]>
+    {
+        ["Hero"] = HeroStates,
+        ["Nexus"] = new[] { ("Idle", "", 1f, (string)null, (string)null), ("Attack", "attack", 1f, "Attack", null), ("Die", "", 2f, "Dead", "OnNexusAnimationDie") },
     };
-    static readonly string[] CastTriggers = { "OverheadSwing", "GreaterSwing", "Backlash", "TripleSlash", "Meteor", "EvasiveShot", "CrystalTomb", "Brimstone", "Blink" };
-    static readonly string[] CastBools = { "Whirlwind", "TachyonRay", "IceBarrage", "Escaping", "Dash" };
 
     static Dictionary<string, Type> types;
     static readonly HashSet<string> missing = new HashSet<string>();
@@ -128,12 +142,7 @@ public static class Scenes
                 foreach (var spec in SceneCanvas[scene].Skip(1)) Build(spec, canvas.transform);
             });
         foreach (var prefab in Prefabs) Engine.RegisterResource(prefab.Key, Template(prefab.Value));
-        for (int i = 0; i < Heroes.Length; i++)
-        {
-            var go = Template(string.Format(HeroTypes, Heroes[i], i));
-            if (go.GetComponent<Animator>() is Animator animator) AddHeroStates(animator);
-            Engine.RegisterResource(Heroes[i], go);
-        }
+        for (int i = 0; i < Heroes.Length; i++) Engine.RegisterResource(Heroes[i], Template(string.Format(HeroTypes, Heroes[i], i)));
     }
 
     static GameObject Template(string spec)
@@ -162,6 +171,12 @@ public static class Scenes
         Component first = null;
         foreach (var name in names)
         {
+            if (name.StartsWith("@"))
+            {
+                var xyz = name.Substring(1).Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                go.transform.localPosition = new Vector3(xyz[0], xyz[1], xyz[2]);
+                continue;
+            }
             if (!types.TryGetValue(name.TrimStart('!'), out var t)) { Missing(name); continue; }
             var c = go.GetComponent(t) ?? go.AddComponent(t);
             if (name.StartsWith("!")) ((Behaviour)c).enabled = false;
@@ -176,19 +191,19 @@ public static class Scenes
             foreach (var p in JObject.Parse(json).Properties()) if (p.Value.Type == JTokenType.Null) Engine.KeepUnset(first, p.Name);
         }
         if (go.GetComponent<Camera>() != null) go.tag = "MainCamera";
+        if (go.GetComponent<Animator>() is Animator animator && first != null)
+            for (var t = first.GetType(); t != null; t = t.BaseType)
+                if (Controllers.TryGetValue(t.Name, out var states))
+                {
+                    foreach (var st in states) animator.AddState(st.name, st.tag, st.length, st.when, Behaviours(st.behaviours));
+                    break;
+                }
         return go;
     }
 
     static void Missing(string name)
     {
         if (missing.Add(name)) Debug.LogWarning("Host: no type " + name + " in the build");
-    }
-
-    static void AddHeroStates(Animator animator)
-    {
-        foreach (var s in HeroStates) animator.AddState(s.name, s.tag, s.length, s.when, Behaviours(s.behaviours));
-        foreach (var t in CastTriggers) animator.AddState(t, "", 1f, t, Behaviours("CastAnimBehaviour"));
-        foreach (var b in CastBools) animator.AddState(b, "", 1f, b);
     }
 
     // "TypeA TypeB {json}": behaviours of those types, the JSON setting the last one's fields.

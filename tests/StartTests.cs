@@ -33,6 +33,11 @@ public class StartTests : EngineTest
             Assert.Equal(new[] { "Barbarian", "Huntress", "Mage" }, classes);
             Assert.Empty(log);
         }
-        finally { server.Stop(); }
+        finally
+        {
+            server.Stop();
+            System.Environment.SetEnvironmentVariable("GAME_API_URL", null);
+            System.Environment.SetEnvironmentVariable("http_proxy", null);
+        }
     }
 }
