@@ -12,9 +12,10 @@ using UnityEngine;
 
 public static class Scenes
 {
-    // An object: "-Name: TypeA !TypeB @x,y,z {json}" ('-' builds it inactive; without a name it is named after its first type):
-    // its components ('!' adds one disabled), its local position, and the JSON of the first one's serialized fields, where an engine object is "=object" (built under it),
-    // a resource path, or null (a reference the scene leaves empty).
+    // An object: "-Name: TypeA !TypeB @x,y,z {json}" ('-' builds it inactive; without a name it is named after its first
+    // type): its components ('!' adds one disabled), its local position, and the JSON of the first one's serialized fields,
+    // where an engine object is "=object" (a part below or a line, built under it), "." the object itself, a number the data
+    // asset of that id, a resource path, or null (a reference the scene leaves empty).
     static readonly Dictionary<string, string[]> SceneRoots = new Dictionary<string, string[]>
     {
         ["Login"] = new[]
