@@ -2,6 +2,7 @@
 // the engine wires every other reference they hold.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
@@ -11,9 +12,10 @@ using UnityEngine;
 
 public static class Scenes
 {
-    // An object: "-Name: TypeA TypeB {json}" ('-' builds it inactive; without a name it is named after its first type): its
-    // components, and the JSON of the first one's serialized fields, where an engine object is "=object" (built under it),
-    // a resource path, or null (a reference the scene leaves empty).
+    // An object: "-Name: TypeA !TypeB @x,y,z {json}" ('-' builds it inactive; without a name it is named after its first
+    // type): its components ('!' adds one disabled), its local position, and the JSON of the first one's serialized fields,
+    // where an engine object is "=object" (a part below or a line, built under it), "." the object itself, a number the data
+    // asset of that id, a resource path, or null (a reference the scene leaves empty).
     static readonly Dictionary<string, string[]> SceneRoots = new Dictionary<string, string[]>
     {
         ["Login"] = new[]
@@ -24,57 +26,76 @@ public static class Scenes
                 + "{'id':1,'title':'Clan War','description':'Your clan against another clan.','sprite':'stage_clanwar'},"
                 + "{'id':2,'title':'Ranked','description':'Win medals to climb the leagues.','sprite':'stage_ranked'}]}",
             "RewardManager", "Options", "SoundManager {'AudioSourceObject':'Audio/AudioSourceController'}", "AudioSettings {'_poolObjPrefab':'Audio/SoundPoolObj'}", "LogReporter",
-            "UINotification Canvas", "EventSystem", "Camera AudioListener",
+            "UINotification Canvas CanvasGroup", "EventSystem", "Camera AudioListener",
         },
         ["ArenaTemplate"] = new[]
         {
             "GameManager: SpawnPoints GameManager PhotonView {'RedSpawnPoints':[{'x':-30,'y':0,'z':0}],'BlueSpawnPoints':[{'x':30,'y':0,'z':0}]}",
-            "SceneBundleManager", "AIManager PhotonView", "AIPlayerManager PhotonView",
+            "SceneBundleManager", "AIManager PhotonView {'redNexus':'=RedNexus','blueNexus':'=BlueNexus'}",
+            "AIPlayerManager PhotonView {'capturePoints':['=PointA','=PointB','=PointC']}",
             "HeroCamera Camera AudioListener", "TelegraphManager", "PerformanceManager",
             "EventSystem",
         },
-        ["Arena"] = new[] { "CapturePoint PhotonView", "Nexus PhotonView {'ownerTeam':1}", "Nexus PhotonView {'ownerTeam':2}" },
+        ["Arena"] = new string[0],
     };
 
-    // The scene's UI, under one canvas.
+    // The scene's UI: its canvas, then the objects under it.
     static readonly Dictionary<string, string[]> SceneCanvas = new Dictionary<string, string[]>
     {
         ["Login"] = new[]
         {
-            "TopPanel", "UILobbyController", "MenuController", "UIHeroCustomizeMenu",
+            "Canvas: UILobbyController Canvas CanvasScaler",
+            "TopPanel", "MenuController", "UIHeroCustomizeMenu {'_medals':'=Medals'}",
             "MainLobbyView {'_lobbyMainToggles':['=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle'],"
                 + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=-BattleScreen:','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
-            "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs'}",
+            "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs','ItemGrid':'=ItemGrid: UIItemButtonGroup',"
+                + "'SkillGrid':'=SkillGrid: UISkillButtonGroup','ItemSlotPrefab':'UI/ItemSlot','SkillSlotPrefab':'UI/SkillSlot',"
+                + "'equipBgSprites':['slot','slot_equipped','slot_empty'],'equippedSkillBgs':['=SkillBg0: Image','=SkillBg1: Image','=SkillBg2: Image'],'equippedSkillIcons':['=SkillIcon0: Image','=SkillIcon1: Image','=SkillIcon2: Image'],"
+                + "'miniEquippedSkillBgs':['=MiniSkillBg0: Image','=MiniSkillBg1: Image','=MiniSkillBg2: Image'],'miniEquippedSkillIcons':['=MiniSkillIcon0: Image','=MiniSkillIcon1: Image','=MiniSkillIcon2: Image'],"
+                + "'previewRawImages':['=PreviewImage0: RawImage','=PreviewImage1: RawImage'],'equippedSkillDropTargets':['=SkillDrop0: UIDropTarget','=SkillDrop1: UIDropTarget','=SkillDrop2: UIDropTarget']}",
             "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn'}", "VersionNumber", "UIBadVersionPanel",
-            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "-UIPanelChat",
+            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "-UIPanelChat",
+            "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:']}",
             "UnityAds {'androidGameId':'arena'}",
-            "-BattleRecap", "-BattleMatchStarting", "-BattleLevelUpDialog", "-RateGameDialog",
+            "-BattleRecap", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
         },
         ["ArenaTemplate"] = new[]
         {
-            "UIManager", "UIInGameAnnouncement", "UIPauseButton", "leaveButton",
+            "Canvas CanvasScaler",
+            "UIManager {'Minimap':'=Minimap'}", "UIInGameAnnouncement",
+            "AttackButton: UIAbilityButton Button {'Action':'Attack'}", "Skill1Button: UIAbilityButton Button {'Action':'Skill1'}",
+            "Skill2Button: UIAbilityButton Button {'Action':'Skill2'}", "Skill3Button: UIAbilityButton Button {'Action':'Skill3'}", "UIPauseButton", "leaveButton",
             "UIConfirmPanel", "InGameDisconnectScreen",
-            "UIMinimap {'otherPlayersMarker':['=Marker1:','=Marker2:','=Marker3:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
-            "AttackButton: UIAbilityButton Button {'Action':0}", "Skill1Button: UIAbilityButton Button {'Action':1}",
-            "Skill2Button: UIAbilityButton Button {'Action':2}", "Skill3Button: UIAbilityButton Button {'Action':3}",
         },
-        ["Arena"] = new string[0],
+        ["Arena"] = new[] { "Canvas" },
     };
 
     // Objects built where a JSON names them ("=name").
     static readonly Dictionary<string, string> Parts = new Dictionary<string, string>
     {
+        ["Medals"] = "Medals {'_medalIcons':['=BronzeIcon:','=SilverIcon:','=GoldIcon:']}",
+        ["Lineup"] = "PartyLineup {'_itemList':['=LineupItem','=LineupItem','=LineupItem','=LineupItem']}",
+        ["LineupItem"] = "PartyLineupItem {'_memberIcon':'=MemberIconLineup {\"_iconHeads\":[\"=Head0: Image\",\"=Head1: Image\",\"=Head2: Image\"]}'}",
+        ["Minimap"] = "UIMinimap {'otherPlayersMarker':['=Marker0:','=Marker1:','=Marker2:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
+        ["RedNexus"] = "RedNexus: Nexus PhotonView Animator @-40,0,0 {'ownerTeam':'red','characterAnimator':'.'}",
+        ["BlueNexus"] = "BlueNexus: Nexus PhotonView Animator @40,0,0 {'ownerTeam':'blue','characterAnimator':'.'}",
+        ["PointA"] = "PointA: CapturePoint PhotonView @0,0,-20", ["PointB"] = "PointB: CapturePoint PhotonView @0,0,0",
+        ["PointC"] = "PointC: CapturePoint PhotonView @0,0,20",
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
     };
 
-    // Prefabs loaded by name, each after the prefabs it names; "{0}" in a hero's types is its class name.
-    static readonly string[] Heroes = { "Barbarian", "Huntress", "Mage", "Warrior" };
-    const string HeroTypes = "{0} PhotonView HeroView Animator CharacterController NavMeshAgent AIPlayer {{'RhandWeapon':null,'LhandWeapon':null}}";
+    // Prefabs loaded by name, each after the prefabs it names; a hero is named after its class, whose id it holds ({1}).
+    static readonly string[] Heroes = { // in class id order
+        "Barbarian", "Huntress", "Mage", "Warrior" };
+    const string HeroTypes = "{0} PhotonView PhotonAnimatorView HeroView Animator CharacterController NavMeshAgent !AIPlayer "
+        + "{{'data':{1},'characterAnimator':'.','tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: UIHealthbar Canvas'}}";
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
-        ["UI/CanvasNotification"] = "UINotification Canvas",
+        ["UI/CanvasNotification"] = "UINotification Canvas CanvasGroup",
         ["UI/ItemMini"] = "UIItemButtonMini",
+        ["UI/ItemSlot"] = "UIItemButton",
+        ["UI/SkillSlot"] = "UISkillButton",
         ["UI/SkillMini"] = "UISkillButtonMini",
         ["UI/MenuClassBtn"] = "MenuClassBtn {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
         ["Audio/SoundPoolObj"] = "SoundPoolObj AudioSource",
@@ -83,8 +104,9 @@ public static class Scenes
         ["Items/RangedWeapon"] = "RangedWeapon",
     };
 
-    // The heroes' animator controller: state, tag, clip length, the parameter that enters it, behaviours (type and JSON).
-    static readonly (string name, string tag, float length, string when, string behaviours)[] HeroStates =
+    // Animator controllers, by the type of the object's first component (or a base type): state, tag, clip length, the
+    // parameter that enters it, behaviours ("TypeA TypeB {json}", the JSON for the last one).
+    static readonly (string name, string tag, float length, string when, string behaviours)[] HeroStates = new[]
     {
         ("Idle", "", 1f, null, null),
         ("Dead", "", 1f, "Dead", null),
@@ -92,9 +114,16 @@ public static class Scenes
         ("Attack", "attack", 0.8f, "Attack",
             "MeleeAttackBehaviour ParameterControllerBehaviour {'EnterParameters':[{'ParameterName':'Attacking','Status':true}],'ExitParameters':[{'ParameterName':'Attacking','Status':false}]}"),
         ("Moving", "", 1f, "Moving", null),
+    }
+    .Concat(new[] { "OverheadSwing", "GreaterSwing", "Backlash", "TripleSlash", "Meteor", "EvasiveShot", "CrystalTomb", "Brimstone", "Blink" }
+        .Select(t => (t, "", 1f, t, "CastAnimBehaviour")))
+    .Concat(new[] { "Whirlwind", "TachyonRay", "IceBarrage", "Escaping", "Dash" }.Select(b => (b, "", 1f, b, (string)null))).ToArray();
+    static readonly Dictionary<string, (string name, string tag, float length, string when, string behaviours)[]> Controllers =
+        new Dictionary<string, (string, string, float, string, string)[]>
+    {
+        ["Hero"] = HeroStates,
+        ["Nexus"] = new[] { ("Idle", "", 1f, (string)null, (string)null), ("Attack", "attack", 1f, "Attack", null), ("Die", "", 2f, "Dead", "OnNexusAnimationDie") },
     };
-    static readonly string[] CastTriggers = { "OverheadSwing", "GreaterSwing", "Backlash", "TripleSlash", "Meteor", "EvasiveShot", "CrystalTomb", "Brimstone", "Blink" };
-    static readonly string[] CastBools = { "Whirlwind", "TachyonRay", "IceBarrage", "Escaping", "Dash" };
 
     static Dictionary<string, Type> types;
     static readonly HashSet<string> missing = new HashSet<string>();
@@ -110,18 +139,11 @@ public static class Scenes
             Engine.RegisterScene(scene, () =>
             {
                 foreach (var spec in SceneRoots[scene]) Build(spec, null);
-                var canvas = Build("Canvas CanvasScaler", null);
-                foreach (var spec in SceneCanvas[scene]) Build(spec, canvas.transform);
+                var canvas = Build(SceneCanvas[scene][0], null);
+                foreach (var spec in SceneCanvas[scene].Skip(1)) Build(spec, canvas.transform);
             });
         foreach (var prefab in Prefabs) Engine.RegisterResource(prefab.Key, Template(prefab.Value));
-        foreach (var hero in Heroes)
-        {
-            var go = Template(string.Format(HeroTypes, hero));
-            if (go.GetComponent<Animator>() is Animator animator) AddHeroStates(animator);
-            go.GetComponent<AIPlayer>().enabled = false;
-            if (go.GetComponent<Hero>() is Hero h) h.data = Resources.Load<ClassDatabase>("ClassDatabase").Classes.Find(c => c.className == hero);
-            Engine.RegisterResource(hero, go);
-        }
+        for (int i = 0; i < Heroes.Length; i++) Engine.RegisterResource(Heroes[i], Template(string.Format(HeroTypes, Heroes[i], i)));
     }
 
     static GameObject Template(string spec)
@@ -150,8 +172,15 @@ public static class Scenes
         Component first = null;
         foreach (var name in names)
         {
-            if (!types.TryGetValue(name, out var t)) { Missing(name); continue; }
+            if (name.StartsWith("@"))
+            {
+                var xyz = name.Substring(1).Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                go.transform.localPosition = new Vector3(xyz[0], xyz[1], xyz[2]);
+                continue;
+            }
+            if (!types.TryGetValue(name.TrimStart('!'), out var t)) { Missing(name); continue; }
             var c = go.GetComponent(t) ?? go.AddComponent(t);
+            if (name.StartsWith("!")) ((Behaviour)c).enabled = false;
             first = first ?? c;
         }
         if (json != null && first != null)
@@ -163,19 +192,19 @@ public static class Scenes
             foreach (var p in JObject.Parse(json).Properties()) if (p.Value.Type == JTokenType.Null) Engine.KeepUnset(first, p.Name);
         }
         if (go.GetComponent<Camera>() != null) go.tag = "MainCamera";
+        if (go.GetComponent<Animator>() is Animator animator && first != null)
+            for (var t = first.GetType(); t != null; t = t.BaseType)
+                if (Controllers.TryGetValue(t.Name, out var states))
+                {
+                    foreach (var st in states) animator.AddState(st.name, st.tag, st.length, st.when, Behaviours(st.behaviours));
+                    break;
+                }
         return go;
     }
 
     static void Missing(string name)
     {
         if (missing.Add(name)) Debug.LogWarning("Host: no type " + name + " in the build");
-    }
-
-    static void AddHeroStates(Animator animator)
-    {
-        foreach (var s in HeroStates) animator.AddState(s.name, s.tag, s.length, s.when, Behaviours(s.behaviours));
-        foreach (var t in CastTriggers) animator.AddState(t, "", 1f, t, Behaviours("CastAnimBehaviour"));
-        foreach (var b in CastBools) animator.AddState(b, "", 1f, b);
     }
 
     // "TypeA TypeB {json}": behaviours of those types, the JSON setting the last one's fields.
@@ -210,7 +239,8 @@ public static class Scenes
         }
     }
 
-    // An engine object in the JSON: "=spec" a new object under the one being built, else the path of a resource.
+    // An engine object in the JSON: "." the object being built, "=spec" a new object under it, a number the data asset of
+    // that id, else the path of a resource.
     static Transform owner;
     class ObjectConverter : JsonConverter
     {
@@ -219,7 +249,9 @@ public static class Scenes
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
         public override object ReadJson(JsonReader reader, Type type, object existing, JsonSerializer serializer)
         {
+            if (reader.Value is long id) return Engine.DataAsset(type, id);
             if (!(reader.Value is string s)) return null;
+            if (s == ".") return type == typeof(GameObject) ? owner.gameObject : (object)owner.GetComponent(type);
             if (!s.StartsWith("=")) return Resources.Load(s, type);
             var go = Build(Parts.TryGetValue(s.Substring(1), out var part) ? part : s.Substring(1), owner);
             return type == typeof(GameObject) ? go : (object)go.GetComponent(type);

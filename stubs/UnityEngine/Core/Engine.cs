@@ -9,6 +9,7 @@
 //   Engine.Broadcast(name, args)  sends a message by name to every MonoBehaviour of active objects.
 //   Engine.Post(action)       from any thread: runs the action on the engine's thread at the start of the next frame.
 //   Engine.KeepUnset(target, field)  a serialized field that the scene leaves empty: scene wiring does not fill it.
+//   Engine.DataAsset(type, id)  (Core/DataAssets.cs) the data asset of that id, loaded from the game's data files.
 //   Engine.ShowScreen         (UI/Graphics.cs) when set, each new text of a shown Text is written to the console as "[screen] name: text".
 using System;
 using System.Collections;
@@ -386,7 +387,6 @@ namespace UnityEngine
                 root.name = src.name + "(Clone)";
                 if (parent != null) Reparent(root.transform, parent, worldStays);
                 if (pos.HasValue) { root.transform.position = pos.Value; root.transform.rotation = rot.Value; }
-                foreach (var (o, f) in unset.ToArray()) if (map.TryGetValue(o, out var c)) unset.Add((c, f));
                 if (src.asset) Wire(created);
             }
             finally { hold--; }
@@ -533,7 +533,6 @@ namespace UnityEngine
                 return a is GameObject g && typeof(Component).IsAssignableFrom(type) ? g.GetComponent(type) : null;
             }
             if (blanks.TryGetValue((path, type), out var b)) return b;
-            if (path == type.Name && typeof(ScriptableObject).IsAssignableFrom(type) && DataAsset(type) is ScriptableObject data) return data;
             Object blank;
             string name = Path.GetFileName(path);
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
