@@ -57,7 +57,7 @@ public static class Scenes
             "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "-UIPanelChat",
             "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:']}",
             "UnityAds {'androidGameId':'arena'}",
-            "-BattleRecap", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
+            "-BattleRecap {'_summary':'=Summary','_capitolLineup':'=Lineup','_wildlingsLineup':'=Lineup'}", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -76,6 +76,8 @@ public static class Scenes
         ["Medals"] = "Medals {'_medalIcons':['=BronzeIcon:','=SilverIcon:','=GoldIcon:']}",
         ["Lineup"] = "PartyLineup {'_itemList':['=LineupItem','=LineupItem','=LineupItem','=LineupItem']}",
         ["LineupItem"] = "PartyLineupItem {'_memberIcon':'=MemberIconLineup {\"_iconHeads\":[\"=Head0: Image\",\"=Head1: Image\",\"=Head2: Image\"]}'}",
+        ["Summary"] = "RecapSummary {'_capitolScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore'],"
+            + "'_wildlingsScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore']}",
         ["Minimap"] = "UIMinimap {'otherPlayersMarker':['=Marker0:','=Marker1:','=Marker2:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
         ["RedNexus"] = "RedNexus: Nexus PhotonView Animator @-40,0,0 {'ownerTeam':'red','characterAnimator':'.'}",
         ["BlueNexus"] = "BlueNexus: Nexus PhotonView Animator @40,0,0 {'ownerTeam':'blue','characterAnimator':'.'}",
@@ -89,7 +91,7 @@ public static class Scenes
     static readonly string[] Heroes = { // in class id order
         "Barbarian", "Huntress", "Mage", "Warrior" };
     const string HeroTypes = "{0} PhotonView PhotonAnimatorView HeroView Animator CharacterController NavMeshAgent !AIPlayer "
-        + "{{'data':{1},'characterAnimator':'.','tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: UIHealthbar Canvas'}}";
+        + "{{'data':{1},'uiText':'=HitTexts: UITextView {{\"textPrefab\":\"UI/HitText\"}}','characterAnimator':'.','tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: UIHealthbar Canvas'}}";
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
         ["UI/CanvasNotification"] = "UINotification Canvas CanvasGroup",
@@ -100,6 +102,8 @@ public static class Scenes
         ["UI/MenuClassBtn"] = "MenuClassBtn {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
         ["Audio/SoundPoolObj"] = "SoundPoolObj AudioSource",
         ["Audio/AudioSourceController"] = "AudioSourceController AudioSource",
+        ["UI/HitText"] = "HitTextObject Animator {'meshRenderers':['=Digit0: SkinnedMeshRenderer','=Digit1: SkinnedMeshRenderer','=Digit2: SkinnedMeshRenderer'],"
+            + "'numberMeshes':['n0','n1','n2','n3','n4','n5','n6','n7','n8','n9']}",
         ["Items/MeleeWeapon"] = "MeleeWeapon",
         ["Items/RangedWeapon"] = "RangedWeapon",
     };
