@@ -632,6 +632,8 @@ public class PartyManager : MonoBehaviour
             // cannot roll back state. Equal timestamps still replace it.
             if (currentMmc == null || m.lastServerUpdate >= currentMmc.lastServerUpdate)
             {
+                // A new container is a new match: the lock set when the last match ended no longer applies.
+                if (currentMmc == null || currentMmc.id != m.id) EraDB.lockBattleStart = false;
                 currentMmc = m;
                 // AmIOnMMC also sets the static team, so it has to run before anything reads team.
                 bool found = AmIOnMMC(m);

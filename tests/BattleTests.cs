@@ -38,12 +38,16 @@ public class BattleTests : GameTest
         Until(() => EraDB.GameDatabase != null && EraDB.GameDatabase.IsLogin() && HeroData.Instance != null);
         HeroData.Instance.SetData(me.Hero, me.Name, 1);
         Until(() => HeroInventory.Instance().IsSkillsEquipped() && HeroInventory.Instance().EquippedItems[0] != null);
-        var party = new Party { id = "party-1", ownerId = me.Id, players = new List<PartyPlayer>() };
-        PartyManager.currentParty = party;
-        PartyManager.team = PunTeams.Team.red;
-        if (withMatch) PartyManager.currentMmc = new MultiMatchContainer { id = "match-1", redTeam = new List<Party> { party }, blueTeam = new List<Party>(), startTime = 1 };
+        // The lobby shows the hero list with the hero picked.
+        Until(() => GameUI.UIHeroCustomizeMenu.Instance.charBtnGroup.buttons?.FirstOrDefault() != null);
+        PartyManager.currentParty = new Party { id = "party-1", ownerId = me.Id, players = new List<PartyPlayer> { new PartyPlayer(me.Id, new PartyCharacter(me.Hero, 1, 1, new[] { 1, 2, 3 }, new int[0]), me.Name) } };
+        if (withMatch) Match("match-1");
         else SceneManager.LoadScene("ArenaTemplate");
     }
+
+    // A match container for the party, its start time passed, as the realtime server hands it over.
+    static void Match(string id) => PartyManager.Instance.StartCoroutine(PartyManager.Instance.SetCurrentMMC(new MultiMatchContainer
+        { id = id, redTeam = new List<Party> { PartyManager.currentParty }, blueTeam = new List<Party>(), startTime = 1 }));
 
     static Hero[] Bots(PunTeams.Team team) => Object.FindObjectsOfType<Hero>().Where(h => h.IsCharacterAI() && h.PlayerTeam() == team).ToArray();
     static string Shown(string name) => Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.name == name && t.gameObject.activeInHierarchy)?.text;
@@ -112,26 +116,19 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void Explore()
+    public void TheWinScoreEndsTheMatchWithARecapInTheLobbyAndTheNextMatchStarts()
     {
         EnterArena();
-        Until(() => Hero.LocalHero != null && Object.FindObjectsOfType<AIPlayer>().Count(a => a.enabled) == 7);
+        Until(() => Hero.LocalHero != null);
+        TeamExtensions.AddTeamScore(PunTeams.Team.red, int.Parse(GameDatabase.GetGameData("GAME_WIN_SCORE")));
+        Until(() => SceneManager.GetActiveScene().name == "Login" && Shown("_winnerText") != null);
+        Assert.Equal(("CAPITOL", "5 medals", "750 xp", "75 coins"), (Shown("_winnerText"), Shown("_medals"), Shown("_xp"), Shown("_coins")));
+        Assert.False(PhotonNetwork.inRoom);
+
+        // The finished match's container does not start it again; the next one does.
         Frames(30);
-        var bot = Object.FindObjectsOfType<Hero>().First(h => h.IsCharacterAI() && h.PlayerTeam() == PunTeams.Team.blue);
-        bot.RequestHit(bot.MaxHealth, PhotonNetwork.time, PhotonNetwork.player.ID);
-        Frames(3);
-        log.Add("AFTER KILL red=" + GameManager.Instance.GetTeamScore(PunTeams.Team.red) + " score=" + PhotonNetwork.player.GetScore() + " dead=" + bot.characterAnimator.GetBool("Dead"));
-        foreach (var t in Object.FindObjectsOfType<Text>()) if (t.text != "" && t.gameObject.activeInHierarchy) log.Add("TEXT " + t.name + ": " + t.text);
-        Frames(200);
-        log.Add("AFTER RESPAWN hp=" + bot.CurrentHealth + " dead=" + bot.characterAnimator.GetBool("Dead") + " " + bot.transform.position);
-        var g = GameUI.UIHeroCustomizeMenu.Instance.charBtnGroup;
-        log.Add("GRP " + g.selectedButton + " " + g.buttons?.Length + " " + string.Join(",", (g.buttons ?? new GameUI.MenuCharBtn[0]).Select(b => (object)b == null ? "NULL" : b.name + "/" + ((object)b.CharLevel == null ? "nolevel" : "ok"))));
-        TeamExtensions.AddTeamScore(PunTeams.Team.red, 1000);
-        Frames(3);
-        foreach (var t in Object.FindObjectsOfType<Text>()) if (t.text != "" && t.gameObject.activeInHierarchy) log.Add("TEXT2 " + t.name + ": " + t.text);
-        try { Until(() => false, 12); } catch { }
-        log.Add("END scene=" + SceneManager.GetActiveScene().name + " lock=" + EraDB.lockBattleStart + " inBattle=" + EraDB.inBattle);
-        foreach (var h in Object.FindObjectsOfType<Hero>()) log.Add("HERO " + h.name + " " + h.transform.position + " ai=" + h.GetComponent<AIPlayer>().enabled + " team=" + h.PlayerTeam() + " w=" + h.RhandWeapon + " hp=" + h.CurrentHealth + " nav=" + h.GetComponent<NavMeshAgent>().destination);
-        foreach (var t in Object.FindObjectsOfType<Text>()) if (t.text != "" && t.gameObject.activeInHierarchy) log.Add("TEXT3 " + t.name + ": " + t.text);
+        Assert.Equal("Login", SceneManager.GetActiveScene().name);
+        Match("match-2");
+        Until(() => SceneManager.GetActiveScene().name == "ArenaTemplate" && Hero.LocalHero != null);
     }
 }
