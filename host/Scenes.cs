@@ -49,6 +49,13 @@ public static class Scenes
             "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "-UIPanelChat",
             "UnityAds {'androidGameId':'arena'}",
             "-BattleRecap", "-BattleMatchStarting", "-BattleLevelUpDialog", "-RateGameDialog",
+            "-AddFriendDialog", "-InvitePartyMember", "-InviteClanMember", "SocialChatMessagePopup", "SocialFriendMessagePopup", "SocialFriendsSection",
+            "SocialChatSection {'_socialChatCellPrefab':'UI/SocialChatCell'}", "SocialChatSendMessage", "SocialInboxSection {'_cellPrefab':'UI/SocialInboxCell','clanSection':null,'parentPanel':null}",
+            "SocialPopupNotification {'leftButton':'=Left: Button Text','rightButton':'=Right: Button Text','_popup':'=-Popup:'}",
+            "StandartMessageController", "AddFriendMessageController {'_ctrlGameObjects':['@AddFriendDialog']}", "AddFriendXMessageController {'_ctrlGameObjects':['@AddFriendDialog']}",
+            "InviteBattleMessageController", "InviteBattleXMessageController", "InviteClanMessageController {'_ctrlGameObjects':['@SocialInboxSection']}",
+            "InviteClanXMessageController {'_ctrlGameObjects':['@SocialInboxSection']}", "RequestClanMessageController", "RequestClanXMessageController",
+            "JoinedClanMessageController", "JoinedClanXMessageController",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -77,6 +84,8 @@ public static class Scenes
         ["Audio/AudioSourceController"] = "AudioSourceController AudioSource",
         ["Items/MeleeWeapon"] = "MeleeWeapon",
         ["Items/RangedWeapon"] = "RangedWeapon",
+        ["UI/SocialChatCell"] = "SocialChatCellView",
+        ["UI/SocialInboxCell"] = "SocialInboxCellView {'mainButton':'=Main: Button Text','leftButton':'=Left: Button Text','rightButton':'=Right: Button Text'}",
     };
 
     // The heroes' animator controller: state, tag, clip length, the parameter that enters it, behaviours (type and JSON).
@@ -130,7 +139,7 @@ public static class Scenes
         var go = new GameObject();
         if (spec.StartsWith("-")) go.SetActive(false);
         if (parent != null) go.transform.SetParent(parent, false);
-        return Fill(go, spec);
+        return named[Fill(go, spec).name] = go;
     }
 
     // Names the object and adds the components; a type not in the build is reported and left out.
@@ -204,8 +213,10 @@ public static class Scenes
         }
     }
 
-    // An engine object in the JSON: "=spec" a new object under the one being built, else the path of a resource.
+    // An engine object in the JSON: "=spec" a new object under the one being built, "@name" one the scene built before, else
+    // the path of a resource.
     static Transform owner;
+    static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
     class ObjectConverter : JsonConverter
     {
         public override bool CanConvert(Type t) => typeof(UnityEngine.Object).IsAssignableFrom(t);
@@ -214,6 +225,7 @@ public static class Scenes
         public override object ReadJson(JsonReader reader, Type type, object existing, JsonSerializer serializer)
         {
             if (!(reader.Value is string s)) return null;
+            if (s.StartsWith("@")) return type == typeof(GameObject) ? named[s.Substring(1)] : (object)named[s.Substring(1)].GetComponent(type);
             if (!s.StartsWith("=")) return Resources.Load(s, type);
             var go = Build(Parts.TryGetValue(s.Substring(1), out var part) ? part : s.Substring(1), owner);
             return type == typeof(GameObject) ? go : (object)go.GetComponent(type);

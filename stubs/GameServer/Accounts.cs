@@ -11,6 +11,7 @@ public partial class GameServer
     static readonly string[] NameEnds = { "Wolf", "Hawk", "Blade", "Fang", "Arrow", "Rune", "Bear", "Viper" };
     readonly Random random = new Random();
     readonly List<string> reports = new List<string>();
+    const int FriendAdded = 2;
 
     void AccountRoutes()
     {
@@ -117,6 +118,7 @@ public partial class GameServer
             if (r.User.Friends.Contains(friend.Id)) throw new Refusal(409, "already friends with " + friend.Name);
             r.User.Friends.Add(friend.Id);
             if (!friend.Friends.Contains(r.User.Id)) friend.Friends.Add(r.User.Id);
+            Send(FriendAdded, "userId:" + friend.Id, r.User.Name, r.User);
             return Ok;
         });
 
