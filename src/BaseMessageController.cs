@@ -15,8 +15,8 @@ public abstract class BaseMessageController : MonoBehaviour
     [SerializeField]
     private List<GameObject> _ctrlGameObjects = new List<GameObject>();
     /// <summary>
-    /// Being static, the table outlives scene loads; any entry left behind by a destroyed
-    /// controller still holds that destroyed object.
+    /// Being static, the table outlives scene loads; a reloaded scene's controller replaces a
+    /// destroyed one.
     /// </summary>
     private static Dictionary<int, BaseMessageController> _messageControllers = new Dictionary<int, BaseMessageController>();
 
@@ -24,9 +24,9 @@ public abstract class BaseMessageController : MonoBehaviour
     {
         // When two controllers share a type, the first to wake keeps the slot and later ones are
         // ignored.
-        if (!_messageControllers.ContainsKey(MessageType))
+        if (!_messageControllers.ContainsKey(MessageType) || _messageControllers[MessageType] == null)
         {
-            _messageControllers.Add(MessageType, this);
+            _messageControllers[MessageType] = this;
         }
     }
 

@@ -35,6 +35,7 @@ public class SocialTests : GameTest
     }
 
     static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+    static T Hidden<T>() => GameObject.Find("Canvas").transform.Find(typeof(T).Name).GetComponent<T>();
     static string[] Texts(Component under, string name) =>
         under.GetComponentsInChildren<Text>().Where(t => t.name == name).Select(t => t.text).ToArray();
     static bool Notice(string text) => Object.FindObjectsOfType<Text>().Any(t => t.name == "_notificationMessage" && t.text == text);
@@ -94,5 +95,81 @@ public class SocialTests : GameTest
         Until(() => global.Last().message == "line 100");
         Assert.Equal(100, global.Count);
         Assert.Equal("line 1", global[0].message);
+    }
+
+    [Fact]
+    public void AddFriendTakesOnlyAnExactLengthMatchOnceAndTheFriendPopupInvites()
+    {
+        Lobby("Alice");
+        NewUser("Bob");
+        var dialog = Hidden<AddFriendDialog>();
+        foreach (var (name, notice) in new[] { ("Zed", "User not found. Please try again."), ("Bob", "Friend has been added"),
+                     ("Bo", "User not found. Please try again."), ("Bob", "friend add failed! already friends with Bob") })
+        {
+            dialog.SetName(name);
+            dialog.OnAddFriendButton();
+            Until(() => Notice(notice));
+        }
+        Until(() => EraDB.friends.Count == 1);
+
+        // The friends tab's popup for Bob invites him to a party or a clan by name.
+        var popup = Hidden<SocialFriendMessagePopup>();
+        popup.ShowAt(EraDB.friends[0], Vector2.zero);
+        popup.OnPartyInviteBtn();
+        Assert.Equal("Bob", Find<InvitePartyMember>().GetComponentInChildren<InputField>().text);
+        popup.OnClanInviteBtn();
+        Assert.Equal("Bob", Find<InviteClanMember>().GetComponentInChildren<InputField>().text);
+    }
+
+    static SocialInboxCellView Cell(int type) =>
+        Find<SocialInboxSection>().GetComponentsInChildren<SocialInboxCellView>().Single(c => c.data.type == type);
+    static string Label(Button b) => b.gameObject.activeSelf ? b.GetComponentInChildren<Text>().text : null;
+
+    [Fact]
+    public void InboxMessagesFillTheirCellsAndPopupsAndTheirButtonsAct()
+    {
+        User alice = Lobby("Alice"), bob = NewUser("Bob");
+        string party = (string)Call(bob, "POST", "/party", new { character_id = bob.Hero })["party_key"];
+        int clan = (int)Call(bob, "POST", "/clans", new { clan_name = "Knights", type = 0 })["id"];
+        Call(bob, "POST", "/users/" + bob.Id + "/friends", new { friendId = alice.Id, action = "friend" });
+        foreach (var (type, content) in new[] { (MType.STANDART, "hi"), ((MType)MessageCategory.BATTLE_INVITE_MESSAGE, party),
+                     (MType.INVITE_CLAN, clan + ",Knights"), (MType.REQUEST_CLAN, "Bob"), (MType.JOINED_CLAN, "Bob") })
+            Call(bob, "POST", "/message", new Message((int)type, "userId:" + alice.Id, content, bob.Id, bob.Name, 0));
+        Until(() => Find<SocialInboxSection>().GetComponentsInChildren<SocialInboxCellView>().Length == 6);
+        Assert.Equal(new[] { "Friend Add from Bob", "New Message from Bob", "Battle Invite from Bob", "Clan Invite from Bob",
+                "Join clan request from Bob", "Join clan notification !" },
+            SocialInboxSection.messages.Select(m => Cell(m.type).subjectText.text.Split(" (")[0].Trim()));
+        Assert.Equal(new[] { " Only add them back if you know this person.", "hi", " Join my team for a battle.", " Join the clan \"Knights\"",
+                "Bob wants to join your clan!", "Bob has joined your clan!" },
+            SocialInboxSection.messages.Select(m => Cell(m.type).descriptionText.text));
+
+        // The popups come one at a time; Add Back opens the friend dialog, Accept joins the battle party.
+        var popup = Find<SocialPopupNotification>();
+        var seen = new System.Collections.Generic.List<string>();
+        while (seen.Count < 6)
+        {
+            Until(() => popup.subjectText.text != seen.LastOrDefault() && GameObject.Find("Popup") != null);
+            seen.Add(popup.subjectText.text);
+            (seen.Count == 1 || seen.Count == 3 ? popup.leftButton : popup.rightButton).onClick.Invoke();
+        }
+        Assert.Equal(new[] { "Bob added you as a friend!", "Bob sent you a message!", "Bob wants you to join the battle!", "Bob wants you to join a clan!",
+            "Bob wants to join your clan!", "Bob has joined your clan!" }, seen);
+        Assert.Equal("Bob", Find<AddFriendDialog>().GetComponentInChildren<InputField>().text);
+        Assert.Equal(party, PartyManager.partyRef.Key);
+
+        // A collapsed cell's main button opens its expanded form with two buttons; the right one folds it back.
+        foreach (var (type, left, right) in new[] { ((int)MessageCategory.ADDFRIEND_MESSAGE, "Add Back", "Block"),
+                     ((int)MessageCategory.BATTLE_INVITE_MESSAGE, "Battle", "Decline"), ((int)MType.REQUEST_CLAN, "Accept", "Decline") })
+        {
+            Cell(type).mainButton.onClick.Invoke();
+            var open = Cell(-type);
+            Assert.Equal((null, left, right), (Label(open.mainButton), Label(open.leftButton), Label(open.rightButton)));
+            open.rightButton.onClick.Invoke();
+            Assert.True(Cell(type).mainButton.gameObject.activeSelf);
+        }
+        // An expanded join request's Accept opens the clan invite screen with the sender.
+        Cell((int)MType.REQUEST_CLAN).mainButton.onClick.Invoke();
+        Cell((int)MType.REQUEST_CLAN_X).leftButton.onClick.Invoke();
+        Assert.Equal("Bob", Find<InviteClanMember>().GetComponentInChildren<InputField>().text);
     }
 }
