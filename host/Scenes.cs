@@ -46,7 +46,7 @@ public static class Scenes
                 + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=-BattleScreen:','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
             "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs'}",
             "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn'}", "VersionNumber", "UIBadVersionPanel",
-            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "-UIPanelChat",
+            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "-UIPanelChat {'channelPrefab':'UI/ChatChannel','messagePrefab':'UI/ChatMessage','myMessagePrefab':'UI/ChatMyMessage'}",
             "UnityAds {'androidGameId':'arena'}",
             "-BattleRecap", "-BattleMatchStarting", "-BattleLevelUpDialog", "-RateGameDialog",
             "-AddFriendDialog", "-InvitePartyMember", "-InviteClanMember", "SocialChatMessagePopup", "SocialFriendMessagePopup", "SocialFriendsSection",
@@ -85,6 +85,7 @@ public static class Scenes
         ["Items/MeleeWeapon"] = "MeleeWeapon",
         ["Items/RangedWeapon"] = "RangedWeapon",
         ["UI/SocialChatCell"] = "SocialChatCellView",
+        ["UI/ChatChannel"] = "UIChannel", ["UI/ChatMessage"] = "UIChatMessage", ["UI/ChatMyMessage"] = "UIChatMessage",
         ["UI/SocialInboxCell"] = "SocialInboxCellView {'mainButton':'=Main: Button Text','leftButton':'=Left: Button Text','rightButton':'=Right: Button Text'}",
     };
 

@@ -172,4 +172,30 @@ public class SocialTests : GameTest
         Cell((int)MType.REQUEST_CLAN_X).leftButton.onClick.Invoke();
         Assert.Equal("Bob", Find<InviteClanMember>().GetComponentInChildren<InputField>().text);
     }
+
+    [Fact]
+    public void TheOlderChatPanelListsItsChannelsAndShowsTheJoinedChannelsMessages()
+    {
+        Lobby("Alice");
+        var panel = Hidden<UIPanelChat>();
+        panel.gameObject.SetActive(true);
+        Until(() => panel.channels.Count == 4);
+        Assert.Equal(new[] { "Get-Wrecked 0", "Get-Wrecked 1", "Get-Wrecked 2", "Get-Wrecked 3" }, Texts(panel, "nameText"));
+
+        // Joining channel 1 shows its message tab; my line and another's show there, a line for an unjoined channel does not.
+        panel.channels[1].OnClick();
+        Frames(2);
+        panel.GetComponentInChildren<InputField>().text = "hi all";
+        panel.SendButton_OnClick();
+        panel.ReceiveMessage(new ChatMessage(1, "Bob", "hi Alice", false) { senderID = 99 });
+        panel.ReceiveMessage(new ChatMessage(2, "Bob", "elsewhere", false) { senderID = 99 });
+        panel.ReceiveMessage(new ChatMessage(1, "Alice", "hi all", true) { senderID = EraDB.GameDatabase.CurrentUserID });
+        Assert.Equal(new[] { "hi all", "hi Alice" }, panel.GetComponentsInChildren<UIChatMessage>().Select(m => m.messageText.text));
+        Assert.Equal(new[] { true, false }, panel.GetComponentsInChildren<UIChatMessage>().Select(m => m.isMine));
+
+        // A channel keeps its last 10 lines.
+        for (int i = 0; i < 10; i++) panel.ReceiveMessage(new ChatMessage(1, "Bob", "line " + i, false) { senderID = 99 });
+        Assert.Equal(10, panel.channels[1].msgs.Count);
+        Assert.Equal("line 0", panel.channels[1].msgs[0].message);
+    }
 }
