@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Item : ScriptableObject
 {
-    public ItemGameData gameData = new ItemGameData();
+    public InventoryItemDataResponse gameData = new InventoryItemDataResponse();
     public ItemMerchandiseData merchandiseData = new ItemMerchandiseData();
     public ItemSceneData sceneData = new ItemSceneData();
     public ItemType itemType;
@@ -21,19 +21,6 @@ public class Item : ScriptableObject
         }
         return this;
     }
-}
-
-[System.Serializable]
-public class ItemGameData
-{
-    public int itemId;
-    public string itemName;
-    public int itemSlot;
-    public int categoryId;
-    public string className;
-    public float attackDamageItem;
-    public float attackDamageBasePlusItem;
-    public float defenceBonusBaseItem;
 }
 
 [System.Serializable]

@@ -58,13 +58,7 @@ public class ItemDatabase : ScriptableObject
             Item item = Items.Find(x => x.gameData.itemId == data.itemId);
             if (item == null)
                 continue;
-            item.gameData.itemName = data.itemName;
-            item.gameData.itemSlot = data.itemSlot;
-            item.gameData.categoryId = data.categoryId;
-            item.gameData.className = data.className;
-            item.gameData.attackDamageItem = data.attackDamageItem;
-            item.gameData.attackDamageBasePlusItem = data.attackDamageBasePlusItem;
-            item.gameData.defenceBonusBaseItem = data.defenceBonusBaseItem;
+            item.gameData = data;
             item.merchandiseData.requiredLevel = data.requiredLevel;
             item.merchandiseData.itemGrade = data.itemGrade;
             item.merchandiseData.upgradeCost = data.upgradeCost;
