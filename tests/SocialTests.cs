@@ -72,6 +72,13 @@ public class SocialTests : GameTest
         Assert.Equal("Bob", Find<AddFriendDialog>().GetComponentInChildren<InputField>().text);
         Find<AddFriendDialog>().OnAddFriendButton();
         Until(() => Notice("Friend has been added") && EraDB.isFriend("Bob"));
+        // Its party invite names him in the party invite dialog; its clan invite opens the clan invite dialog.
+        section.GetComponentInChildren<SocialChatCellView>().OnButton();
+        Find<SocialChatMessagePopup>().OnPartyInviteBtn();
+        Assert.Equal("Bob", Find<InvitePartyMember>().GetComponentInChildren<InputField>().text);
+        section.GetComponentInChildren<SocialChatCellView>().OnButton();
+        Find<SocialChatMessagePopup>().OnClanInviteBtn();
+        Assert.NotNull(Find<InviteClanMember>());
 
         // Party: a party of her own carries her line.
         PartyManager.Instance.CreateParty(false);
@@ -79,7 +86,9 @@ public class SocialTests : GameTest
         Send((int)ChatManager.Channels.PARTY, "party on");
         Until(() => chat.GetChatMessages((int)ChatManager.Channels.PARTY).Any(m => m.message == "party on" && m.isMine));
 
-        // Clan: once in Bob's clan, his line and hers reach the clan chat.
+        // Clan: refused while in no clan; once in Bob's clan, his line and hers reach the clan chat.
+        Send((int)ChatManager.Channels.CLAN, "nobody hears");
+        Until(() => Notice("Message Failed! no such clan"));
         int clan = (int)Call(bob, "POST", "/clans", new { clan_name = "Knights", type = 0 })["id"];
         Call(new User { Id = EraDB.GameDatabase.CurrentUserID, Key = EraDB.GameDatabase.CurrentToken }, "POST", "/clans/requestinvite", new { clan_id = clan });
         EraDB.GameDatabase.GetClan();
