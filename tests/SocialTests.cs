@@ -7,8 +7,17 @@ using Xunit;
 // server's own calls.
 public class SocialTests : GameTest
 {
+    // The engine's reset sends no OnDisable, so chat sections of earlier scenes stay subscribed to the chat's static events.
+    public SocialTests() => ResetChatEvents();
+    static void ResetChatEvents()
+    {
+        ChatManager.OnChangeChannel = (a, b) => { };
+        ChatManager.OnAddMessage = (a, b, c) => { };
+    }
+
     public override void Dispose()
     {
+        ResetChatEvents();
         SocialInboxSection.messages.Clear();
         PartyManager.currentParty = null;
         FirebaseGW.ResetParty();
