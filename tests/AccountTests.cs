@@ -1,0 +1,279 @@
+using System.Linq;
+using Facebook.Unity;
+using GameUI;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// The account jobs from the host's Login scene against the server stand-in: version check, data, device login, linking,
+// names, e-mail and password, log out, referral, the old name login.
+public class AccountTests : GameTest
+{
+    public override void Dispose()
+    {
+        EraDB.GAME_VERSION = "1.0.60";
+        EraDB.friends.Clear();
+        EraDB.friendNames.Clear();
+        GameDatabase.GetAllGameData().Clear();
+        FB.SetSignedInUser(null, null);
+        typeof(FB).GetProperty("IsInitialized").SetValue(null, false);
+        ((System.Collections.Generic.Queue<NotificationData>)typeof(UINotification).GetField("_dataList", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
+        base.Dispose();
+    }
+
+    static EraDB Db => EraDB.GameDatabase;
+
+    // A device logged in from the Login scene, as the start does.
+    static void Login()
+    {
+        StartLogin();
+        Until(() => Db != null && Db.IsLogin() && UIHeroCustomizeMenu.Instance.isLoggedIn);
+    }
+
+    // The object named `name` under `owner`, active or not (the serialized parts the scene holds).
+    static T Part<T>(Component owner, string name) where T : Component =>
+        owner.GetComponentsInChildren<T>(true).First(x => x.name == name);
+
+    // A dialog of the canvas, opened as its button in the scene does.
+    static T Open<T>() where T : Component
+    {
+        var dialog = Object.FindObjectOfType<CanvasScaler>().GetComponentsInChildren<T>(true).First();
+        dialog.gameObject.SetActive(true);
+        return dialog;
+    }
+
+    // The notice on screen now.
+    static string Notice() =>
+        Object.FindObjectOfType<UINotification>() is UINotification n ? Part<Text>(n, "_notificationMessage").text : null;
+
+    static void Type(Component owner, string field, string text) => Part<InputField>(owner, field).text = text;
+
+    [Fact]
+    public void AnOldClientIsShownTheUpdatePanels()
+    {
+        EraDB.GAME_VERSION = "0.9.0";
+        StartLogin();
+        Frames(1);
+        var panel = Object.FindObjectOfType<CanvasScaler>().GetComponentsInChildren<UIBadVersionPanel>(true).First();
+        GameObject required = Part<Transform>(panel, "updateRequiredPanel").gameObject, recommended = Part<Transform>(panel, "updateRecommendedPanel").gameObject;
+        Until(() => panel.gameObject.activeSelf);
+        Assert.True(required.activeSelf);
+        Assert.False(recommended.activeSelf);
+
+        panel.ClosePanel();
+        EraDB.GAME_VERSION = "1.0.1";
+        LoginSceneController.Instance.CheckVersion();
+        Until(() => panel.gameObject.activeSelf);
+        Assert.True(recommended.activeSelf);
+        Assert.False(required.activeSelf);
+        Assert.False(Db.IsLogin());
+    }
+
+    [Fact]
+    public void LoginLoadsTheGameConfigsAndTheItemAndSkillTables()
+    {
+        StartLogin();
+        Frames(1);
+        var item = DatabaseContainer.Instance.ItemDB.Items[0];
+        var skill = DatabaseContainer.Instance.SkillDB.Skills[0];
+        string name = item.gameData.itemName;
+        item.gameData.itemName = "";
+        Until(() => GameDatabase.GetAllGameData().Count > 0 && item.gameData.itemName != "");
+        Assert.Equal(name, item.gameData.itemName);
+        Assert.Equal("5", GameDatabase.GetGameData("GAME_RESPAWN_TIME"));
+    }
+
+    [Fact]
+    public void ADeviceLogsInAndSeesThePlayersOnline()
+    {
+        NewUser("Alice");
+        Login();
+        var counter = Part<Text>(Db, "totalOnlinePlayers");
+        Until(() => counter.text != "");
+        Assert.Equal("2", counter.text);
+        Assert.Equal("", PlayerPrefs.GetString("playerAlias"));
+        Assert.Null(Db.CurrentUserName is "" ? null : Db.CurrentUserName);
+    }
+
+    [Fact]
+    public void TheDeviceIsLinkedToANewEmailAccount()
+    {
+        var bob = NewUser("Bob");
+        Call(bob, "POST", "/users/uuid/update", new { name = "bob@arena.example", password = "secret1", type = 1 });
+        Login();
+        var dialog = Open<LinkEraDialog>();
+        Type(dialog, "_usernameInputField", "me@arena.example");
+        dialog.OnLinkEraClicked();
+        Assert.Equal("", Notice() ?? "");
+
+        Type(dialog, "_passwordInputField", "mypass1");
+        Type(dialog, "_usernameInputField", "bob@arena.example");
+        dialog.OnLinkEraClicked();
+        Until(() => Notice() == "Acct Linking Failed...Email already in use");
+
+        Open<LinkEraDialog>();
+        Type(dialog, "_usernameInputField", "me@arena.example");
+        dialog.OnLinkEraClicked();
+        Until(() => Notice() == "Linking account successfull.");
+        Assert.False(dialog.gameObject.activeSelf);
+        Assert.True(Part<Transform>(Object.FindObjectOfType<CanvasScaler>(), "_linkedAccountOptions").gameObject.activeSelf);
+        Assert.Equal("true", (string)Call(new User { Id = Db.CurrentUserID, Key = Db.CurrentToken }, "GET", "/users/uuid/linked")["hasUUID"]);
+    }
+
+    [Fact]
+    public void ALinkedAccountSignsInOnThisDevice()
+    {
+        User alice = NewUser("Alice"), bob = NewUser("Bob");
+        Call(bob, "POST", "/users/uuid/update", new { name = "bob@arena.example", password = "secret1", type = 1 });
+        Call(alice, "POST", "/users/" + alice.Id + "/friends", new { action = "friend", friendId = bob.Id });
+        Login();
+        var dialog = Open<LinkEraDialog>();
+        Type(dialog, "_usernameInputField", "bob@arena.example");
+        Type(dialog, "_passwordInputField", "wrong12");
+        dialog.OnExistingLink();
+        Until(() => Notice() == "Acct Linking Failed...Wrong password/account combination");
+
+        Open<LinkEraDialog>();
+        Type(dialog, "_passwordInputField", "secret1");
+        dialog.OnExistingLink();
+        Until(() => Notice() == "Linking account successfull.");
+        Assert.Equal((bob.Id, "Bob"), (Db.CurrentUserID, Db.CurrentUserName));
+        Until(() => EraDB.friends.Count == 1);
+        Assert.Equal("Alice", EraDB.friends[0].name);
+    }
+
+    [Fact]
+    public void FacebookLinksAndSignsInOnlyWithASignedInUser()
+    {
+        var bob = NewUser("Bob");
+        Call(bob, "POST", "/users/uuid/update", new { name = "fb-bob", password = "fb-bob:token", type = 2 });
+        Login();
+        int me = Db.CurrentUserID;
+        var dialog = Open<LinkFacebookDialog>();
+        dialog.OnLinkEraClicked();
+        Frames(2);
+        dialog.OnLinkEraClicked();
+        Frames(10);
+        Assert.Equal("", Notice() ?? "");
+
+        FB.SetSignedInUser("fb-me", "t1");
+        dialog.OnLinkEraClicked();
+        Until(() => Notice() == "Linking account successfull.");
+
+        FB.SetSignedInUser("fb-bob", "t2");
+        Open<LinkFacebookDialog>().OnExistingLink();
+        Until(() => Db.CurrentUserID == bob.Id);
+        Assert.Equal("Bob", Db.CurrentUserName);
+        Assert.NotEqual(me, bob.Id);
+    }
+
+    [Fact]
+    public void ANewPlayerChoosesAndChangesTheName()
+    {
+        NewUser("Bob");
+        Login();
+        var menu = MenuController.Instance;
+        var alias = Part<InputField>(menu, "LobbyHeroAliasInputField");
+        Until(() => alias.text != "");
+        string first = alias.text;
+        menu.GetRandomName();
+        Assert.NotEqual(first, alias.text);
+
+        alias.text = "";
+        menu.LoginAliasToContinue();
+        alias.text = "Bob";
+        menu.LoginAliasToContinue();
+        Until(() => Notice() == "Save username failed... the name Bob is taken");
+
+        alias.text = "Newcomer";
+        menu.LoginAliasToContinue();
+        Until(() => Db.CurrentUserName == "Newcomer");
+        Assert.Equal("Newcomer", PlayerPrefs.GetString("playerAlias"));
+        Assert.False(menu.LobbyHeroAliasWindow.activeSelf);
+
+        var change = Open<UIChangeUsername>();
+        Part<Text>(change, "usernameField").text = "Renamed";
+        change.ChangeUsername();
+        Until(() => Db.CurrentUserName == "Renamed");
+        Assert.Equal("Renamed", Part<Text>(Db, "nameFieldOnHome").text);
+    }
+
+    [Fact]
+    public void EmailAndPasswordChangeWithTheCurrentPassword()
+    {
+        Login();
+        var me = new User { Id = Db.CurrentUserID, Key = Db.CurrentToken };
+        Call(me, "POST", "/users/uuid/update", new { name = "me@arena.example", password = "secret1", type = 1 });
+
+        var pass = Open<PasswordEraDialog>();
+        Type(pass, "_oldPasswordInputField", "secret1");
+        Type(pass, "_passwordInputField1", "newpass1");
+        Type(pass, "_passwordInputField2", "newpass2");
+        pass.OnUpdatePassEraClicked();
+        Until(() => Notice() == "Passwords are not equal or values are missing!");
+        Type(pass, "_passwordInputField2", "newpass1");
+        pass.OnUpdatePassEraClicked();
+        Until(() => Notice() == "Succesfully updated pass");
+
+        var email = Open<EmailEraDialog>();
+        Type(email, "_emailInputField", "new@arena.example");
+        Type(email, "_passwordInputField", "secret1");
+        email.OnUpdateEmailEraClicked();
+        Until(() => Notice() == "Error! Wrong password/account combination");
+        Type(email, "_passwordInputField", "newpass1");
+        email.OnUpdateEmailEraClicked();
+        Until(() => Notice() == "Succesfully updated email");
+        Call(null, "POST", "/users/uuid/link", new { name = "new@arena.example", password = "newpass1", type = 1, uuid = "other" });
+    }
+
+    [Fact]
+    public void BackFromTheHeroListLogsOutToTheLoginScene()
+    {
+        Login();
+        var menu = MenuController.Instance;
+        menu.ShowSelectMenu();
+        menu.BackPress();
+        Assert.False(Db.IsLogin());
+        Until(() => MenuController.Instance != null && MenuController.Instance != menu);
+        Assert.Equal("Login", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void AReferralIsStoredOnceTheServerTakesIt()
+    {
+        NewUser("Alice");
+        Login();
+        var screen = Open<UIReferalScreen>();
+        Part<Text>(screen, "usernameField").text = "Nobody";
+        screen.AddReferal();
+        Until(() => Notice() == "referral add failed! no player named Nobody");
+
+        Open<UIReferalScreen>();
+        Part<Text>(screen, "usernameField").text = "Alice";
+        screen.AddReferal();
+        Assert.False(screen.gameObject.activeSelf);
+        Until(() => PlayerPrefs.GetInt("ReferralSet") == 1);
+    }
+
+    [Fact]
+    public void TheOldNameLoginLoadsTheNextScene()
+    {
+        StartLogin();
+        Frames(1);
+        var go = new GameObject("LocalPlayerInfo");
+        go.SetActive(false);
+        var info = go.AddComponent<LocalPlayerInfo>();
+        info.loginButton = new GameObject("loginButton").AddComponent<Button>();
+        info.nameInput = new GameObject("nameInput").AddComponent<InputField>();
+        go.SetActive(true);
+        info.loginButton.onClick.Invoke();
+        Frames(2);
+        Assert.Equal("Login", SceneManager.GetActiveScene().name);
+
+        info.nameInput.text = "Hero";
+        info.loginButton.onClick.Invoke();
+        Until(() => SceneManager.GetActiveScene().name == "ArenaTemplate");
+        Assert.Equal("Hero", info.GetPlayerName());
+    }
+}
