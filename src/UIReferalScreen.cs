@@ -8,8 +8,7 @@ public class UIReferalScreen : MonoBehaviour
 
 	public void AddReferal()
 	{
-		// The load screen stays up until the response arrives. Only the failure paths below turn
-		// it off.
+		// The load screen stays up until the response arrives.
 		GameUI.LoadScreen.Instance.On("If this is your first time. Please be patient. ");
 		Mixpanel.SendEvent("ReferralStarted");
 
@@ -22,6 +21,7 @@ public class UIReferalScreen : MonoBehaviour
 				if (resp.response.message == "OK")
 				{
 					PlayerPrefs.SetInt("ReferralSet", 1);
+					GameUI.LoadScreen.Instance.Off();
 				}
 				else
 				{

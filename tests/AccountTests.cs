@@ -16,6 +16,8 @@ public class AccountTests : GameTest
         EraDB.friends.Clear();
         EraDB.friendNames.Clear();
         GameDatabase.GetAllGameData().Clear();
+        FirebaseGW.StopClanChannel();
+        typeof(EraDB).GetProperty("CurrentUserIsLinked").SetValue(null, false);
         FB.SetSignedInUser(null, null);
         typeof(FB).GetProperty("IsInitialized").SetValue(null, false);
         ((System.Collections.Generic.Queue<NotificationData>)typeof(UINotification).GetField("_dataList", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
@@ -47,6 +49,12 @@ public class AccountTests : GameTest
     static string Notice() =>
         Object.FindObjectOfType<UINotification>() is UINotification n ? Part<Text>(n, "_notificationMessage").text : null;
 
+    static void NoNotice()
+    {
+        Frames(10);
+        Assert.True(string.IsNullOrEmpty(Notice()));
+    }
+
     static void Type(Component owner, string field, string text) => Part<InputField>(owner, field).text = text;
 
     [Fact]
@@ -77,10 +85,10 @@ public class AccountTests : GameTest
         Frames(1);
         var item = DatabaseContainer.Instance.ItemDB.Items[0];
         var skill = DatabaseContainer.Instance.SkillDB.Skills[0];
-        string name = item.gameData.itemName;
-        item.gameData.itemName = "";
-        Until(() => GameDatabase.GetAllGameData().Count > 0 && item.gameData.itemName != "");
-        Assert.Equal(name, item.gameData.itemName);
+        (string itemName, string skillName) = (item.gameData.itemName, skill.skillData.name);
+        item.gameData.itemName = skill.skillData.name = "";
+        Until(() => GameDatabase.GetAllGameData().Count > 0 && item.gameData.itemName != "" && skill.skillData.name != "");
+        Assert.Equal((itemName, skillName), (item.gameData.itemName, skill.skillData.name));
         Assert.Equal("5", GameDatabase.GetGameData("GAME_RESPAWN_TIME"));
     }
 
@@ -105,7 +113,7 @@ public class AccountTests : GameTest
         var dialog = Open<LinkEraDialog>();
         Type(dialog, "_usernameInputField", "me@arena.example");
         dialog.OnLinkEraClicked();
-        Assert.Equal("", Notice() ?? "");
+        NoNotice();
 
         Type(dialog, "_passwordInputField", "mypass1");
         Type(dialog, "_usernameInputField", "bob@arena.example");
@@ -127,6 +135,7 @@ public class AccountTests : GameTest
         User alice = NewUser("Alice"), bob = NewUser("Bob");
         Call(bob, "POST", "/users/uuid/update", new { name = "bob@arena.example", password = "secret1", type = 1 });
         Call(alice, "POST", "/users/" + alice.Id + "/friends", new { action = "friend", friendId = bob.Id });
+        Call(bob, "POST", "/clans", new { clan_name = "Wolves", type = 0 });
         Login();
         var dialog = Open<LinkEraDialog>();
         Type(dialog, "_usernameInputField", "bob@arena.example");
@@ -141,6 +150,8 @@ public class AccountTests : GameTest
         Assert.Equal((bob.Id, "Bob"), (Db.CurrentUserID, Db.CurrentUserName));
         Until(() => EraDB.friends.Count == 1);
         Assert.Equal("Alice", EraDB.friends[0].name);
+        Until(() => ClanManager.Instance.playerClan != null);
+        Assert.Equal("Wolves", ClanManager.Instance.playerClan.description.name);
     }
 
     [Fact]
@@ -154,8 +165,7 @@ public class AccountTests : GameTest
         dialog.OnLinkEraClicked();
         Frames(2);
         dialog.OnLinkEraClicked();
-        Frames(10);
-        Assert.Equal("", Notice() ?? "");
+        NoNotice();
 
         FB.SetSignedInUser("fb-me", "t1");
         dialog.OnLinkEraClicked();
@@ -182,6 +192,7 @@ public class AccountTests : GameTest
 
         alias.text = "";
         menu.LoginAliasToContinue();
+        NoNotice();
         alias.text = "Bob";
         menu.LoginAliasToContinue();
         Until(() => Notice() == "Save username failed... the name Bob is taken");
@@ -231,11 +242,13 @@ public class AccountTests : GameTest
     public void BackFromTheHeroListLogsOutToTheLoginScene()
     {
         Login();
-        var menu = MenuController.Instance;
-        menu.ShowSelectMenu();
-        menu.BackPress();
+        var camera = Object.FindObjectOfType<Camera>();
+        MenuController.Instance.ShowSelectMenu();
+        MenuController.Instance.BackPress();
         Assert.False(Db.IsLogin());
-        Until(() => MenuController.Instance != null && MenuController.Instance != menu);
+        Until(() => camera == null);
+        Frames(30);
+        Assert.False(Db.IsLogin());
         Assert.Equal("Login", SceneManager.GetActiveScene().name);
     }
 
@@ -254,6 +267,7 @@ public class AccountTests : GameTest
         screen.AddReferal();
         Assert.False(screen.gameObject.activeSelf);
         Until(() => PlayerPrefs.GetInt("ReferralSet") == 1);
+        Assert.False(LoadScreen.Instance.gameObject.activeSelf);
     }
 
     [Fact]
