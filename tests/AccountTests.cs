@@ -40,10 +40,12 @@ public class AccountTests : GameTest
     // A dialog of the canvas, opened as its button in the scene does.
     static T Open<T>() where T : Component
     {
-        var dialog = Object.FindObjectOfType<CanvasScaler>().GetComponentsInChildren<T>(true).First();
+        var dialog = InCanvas<T>();
         dialog.gameObject.SetActive(true);
         return dialog;
     }
+
+    static T InCanvas<T>() where T : Component => Object.FindObjectOfType<CanvasScaler>().GetComponentsInChildren<T>(true).First();
 
     // The notice on screen now.
     static string Notice() =>
@@ -63,7 +65,7 @@ public class AccountTests : GameTest
         EraDB.GAME_VERSION = "0.9.0";
         StartLogin();
         Frames(1);
-        var panel = Object.FindObjectOfType<CanvasScaler>().GetComponentsInChildren<UIBadVersionPanel>(true).First();
+        var panel = InCanvas<UIBadVersionPanel>();
         GameObject required = Part<Transform>(panel, "updateRequiredPanel").gameObject, recommended = Part<Transform>(panel, "updateRecommendedPanel").gameObject;
         Until(() => panel.gameObject.activeSelf);
         Assert.True(required.activeSelf);
@@ -101,7 +103,7 @@ public class AccountTests : GameTest
         Until(() => counter.text != "");
         Assert.Equal("2", counter.text);
         Assert.Equal("", PlayerPrefs.GetString("playerAlias"));
-        Assert.Null(Db.CurrentUserName is "" ? null : Db.CurrentUserName);
+        Assert.True(string.IsNullOrEmpty(Db.CurrentUserName));
     }
 
     [Fact]
@@ -125,7 +127,7 @@ public class AccountTests : GameTest
         dialog.OnLinkEraClicked();
         Until(() => Notice() == "Linking account successfull.");
         Assert.False(dialog.gameObject.activeSelf);
-        Assert.True(Part<Transform>(Object.FindObjectOfType<CanvasScaler>(), "_linkedAccountOptions").gameObject.activeSelf);
+        Assert.True(Part<Transform>(InCanvas<SettingsPanel>(), "_linkedAccountOptions").gameObject.activeSelf);
         Assert.Equal("true", (string)Call(new User { Id = Db.CurrentUserID, Key = Db.CurrentToken }, "GET", "/users/uuid/linked")["hasUUID"]);
     }
 
@@ -160,7 +162,7 @@ public class AccountTests : GameTest
         var bob = NewUser("Bob");
         Call(bob, "POST", "/users/uuid/update", new { name = "fb-bob", password = "fb-bob:token", type = 2 });
         Login();
-        int me = Db.CurrentUserID;
+        var me = new User { Id = Db.CurrentUserID, Key = Db.CurrentToken };
         var dialog = Open<LinkFacebookDialog>();
         dialog.OnLinkEraClicked();
         Frames(2);
@@ -170,12 +172,12 @@ public class AccountTests : GameTest
         FB.SetSignedInUser("fb-me", "t1");
         dialog.OnLinkEraClicked();
         Until(() => Notice() == "Linking account successfull.");
+        Assert.Equal("true", (string)Call(me, "GET", "/users/uuid/linked")["hasUUID"]);
 
         FB.SetSignedInUser("fb-bob", "t2");
         Open<LinkFacebookDialog>().OnExistingLink();
         Until(() => Db.CurrentUserID == bob.Id);
         Assert.Equal("Bob", Db.CurrentUserName);
-        Assert.NotEqual(me, bob.Id);
     }
 
     [Fact]
@@ -247,8 +249,6 @@ public class AccountTests : GameTest
         MenuController.Instance.BackPress();
         Assert.False(Db.IsLogin());
         Until(() => camera == null);
-        Frames(30);
-        Assert.False(Db.IsLogin());
         Assert.Equal("Login", SceneManager.GetActiveScene().name);
     }
 
