@@ -131,4 +131,20 @@ public class BattleTests : GameTest
         Match("match-2");
         Until(() => SceneManager.GetActiveScene().name == "ArenaTemplate" && Hero.LocalHero != null);
     }
+
+    [Fact]
+    public void LeavingTheMatchCountsALossLeavesTheContainerAndReturnsToLogin()
+    {
+        EnterArena();
+        Until(() => Hero.LocalHero != null);
+        int losses = HeroData.Instance.losses;
+        GameUI.UIPauseButton.Instance.TogglePanel();
+        Object.FindObjectOfType<leaveButton>().OnClick();
+        UIConfirmPanel.Instance.transform.Find("btnConfirm").GetComponent<Button>().onClick.Invoke();
+        Until(() => SceneManager.GetActiveScene().name == "Login");
+        Assert.Equal(losses + 1, HeroData.Instance.losses);
+        Assert.Null(PartyManager.currentMmc);
+        Assert.False(EraDB.inBattle || EraDB.lockBattleStart || PhotonNetwork.inRoom);
+        Assert.Empty(Object.FindObjectsOfType<Hero>());
+    }
 }
