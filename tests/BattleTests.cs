@@ -147,4 +147,23 @@ public class BattleTests : GameTest
         Assert.False(EraDB.inBattle || EraDB.lockBattleStart || PhotonNetwork.inRoom);
         Assert.Empty(Object.FindObjectsOfType<Hero>());
     }
+
+    [Fact]
+    public void PausingDropsTheConnectionAndTheHeroIsBackAfterReconnecting()
+    {
+        EnterArena();
+        Until(() => Hero.LocalHero != null && Bots(PunTeams.Team.blue).Length == 4);
+        Engine.Broadcast("OnApplicationPause", true);
+        Until(() => Shown("loadingInfo") == "Connection lost. Reconnecting...");
+        Assert.False(PhotonNetwork.inRoom);
+        Assert.Empty(Object.FindObjectsOfType<Hero>());
+
+        // Resuming while the screen shows reconnects at once; the retry ten seconds later finds the room joined.
+        Engine.Broadcast("OnApplicationPause", false);
+        Until(() => Hero.LocalHero != null && Shown("loadingInfo") == null);
+        Frames(11 * 30);
+        Assert.True(PhotonNetwork.inRoom);
+        Assert.Equal(1, Object.FindObjectsOfType<Hero>().Count(h => !h.IsCharacterAI()));
+        Assert.Equal(4, Bots(PunTeams.Team.blue).Length);
+    }
 }
