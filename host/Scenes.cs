@@ -158,7 +158,12 @@ public static class Scenes
                 foreach (var spec in SceneCanvas[scene].Skip(1)) Build(spec, canvas.transform);
             });
         foreach (var prefab in Prefabs) Engine.RegisterResource(prefab.Key, Template(prefab.Value));
-        for (int i = 0; i < Heroes.Length; i++) Engine.RegisterResource(Heroes[i], Template(string.Format(HeroTypes, Heroes[i], i)));
+        for (int i = 0; i < Heroes.Length; i++)
+        {
+            var hero = Template(string.Format(HeroTypes, Heroes[i], i));
+            hero.layer = LayerMask.NameToLayer("Player"); // the heroes' layer, which hits, bots and capture points look for
+            Engine.RegisterResource(Heroes[i], hero);
+        }
     }
 
     static GameObject Template(string spec)

@@ -9,16 +9,14 @@ using Xunit;
 // "ArenaTemplate" loaded as the lobby loads it when the match starts.
 public class BattleTests : GameTest
 {
-    readonly List<string> log = new List<string>();
-
-    public BattleTests() => Application.logMessageReceived += (text, stack, type) => log.Add(type + ": " + text + (type == LogType.Exception ? "\n" + stack : ""));
-
     public override void Dispose()
     {
-        System.IO.File.WriteAllLines("/tmp/j16/log.txt", log);
         PartyManager.currentParty = null;
         PartyManager.currentMmc = null;
         EraDB.inBattle = EraDB.lockBattleStart = false;
+        Hero.LocalHero = null;
+        foreach (var e in new[] { "OnTick", "OnMatchStart", "OnCharacterLoad", "OnMatchEnd" })
+            typeof(GameManager).GetField(e, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
         base.Dispose();
     }
 
@@ -165,5 +163,20 @@ public class BattleTests : GameTest
         Assert.True(PhotonNetwork.inRoom);
         Assert.Equal(1, Object.FindObjectsOfType<Hero>().Count(h => !h.IsCharacterAI()));
         Assert.Equal(4, Bots(PunTeams.Team.blue).Length);
+    }
+
+    [Fact]
+    public void BotsCaptureAPointWhichIsAnnouncedCountedAndScoresEachTick()
+    {
+        EnterArena();
+        Until(() => Hero.LocalHero != null);
+        CapturePoint held = null;
+        Until(() => (held = Object.FindObjectsOfType<CapturePoint>().FirstOrDefault(c => c.HoldingTeam != PunTeams.Team.none)) != null, 60);
+        string team = held.HoldingTeam == PunTeams.Team.red ? "Red" : "Blue";
+        Assert.Equal("Team " + team + " captured " + held.name, Shown("announcementText"));
+        Assert.Equal("1 / 3", Shown(team + "CapturesText"));
+        int score = GameManager.Instance.GetTeamScore(held.HoldingTeam);
+        Frames(3 * 30);
+        Assert.True(GameManager.Instance.GetTeamScore(held.HoldingTeam) >= score + 2 * int.Parse(GameDatabase.GetGameData("CAPTURE_POINT_TICK_SCORE")));
     }
 }
