@@ -48,8 +48,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
-            foreach (var so in scriptables) so.destroyed = true;
+            // Everything ends as when the player quits: OnDisable and OnDestroy, so static subscriptions are let go.
+            foreach (var go in objects.ToArray()) if (!go.destroyed && go.transform.m_Parent == null) DestroyTree(go);
+            foreach (var so in scriptables.ToArray()) if (!so.destroyed) { Send(so, "OnDisable"); Send(so, "OnDestroy"); so.destroyed = true; }
             objects = new List<GameObject>(); scriptables = new List<ScriptableObject>(); coroutines = new List<Coroutine>();
             invokes = new List<Invocation>(); doomed = new List<(Object, double)>();
             scenes.Clear(); resources.Clear(); blanks.Clear(); dataAssets = null; unset.Clear();
