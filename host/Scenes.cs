@@ -49,6 +49,8 @@ public static class Scenes
             "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "-UIPanelChat",
             "UnityAds {'androidGameId':'arena'}",
             "-BattleRecap", "-BattleMatchStarting", "-BattleLevelUpDialog", "-RateGameDialog",
+            "-SocialPanel {'_sections':['=ClanSection']}", "-CreateEditClanDialog {'_createEditButton':'=SaveButton: Button Text'}", "-InviteClanMember", "-JoinClanDialog",
+            "-SocialInbox: SocialInboxSection", "InviteClanMessageController", "InviteClanXMessageController", "RequestClanXMessageController",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -62,6 +64,10 @@ public static class Scenes
     {
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
+        ["ClanSection"] = "SocialClanSection {'_clanLeaderboard':'=ClanLeaderboard','_clanDescription':'=ClanDescription'}",
+        ["ClanLeaderboard"] = "SocialClanLeaderboard {'_clanButtons':['=ViewMyClanButton:','=CreateJoinButtons:'],"
+            + "'_firstText':'=RankHeader: Text','_secondText':'=NameHeader: Text','_thirdText':'=MedalsHeader: Text','_fourthText':'=MembersHeader: Text'}",
+        ["ClanDescription"] = "SocialClanDescription {'_clanButtons':['=MyClanButtons:','=OtherClanButtons:','=JoinButton:','=RequestButton:']}",
     };
 
     // Prefabs loaded by name, each after the prefabs it names; "{0}" in a hero's types is its class name.
