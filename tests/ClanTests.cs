@@ -51,12 +51,13 @@ public class ClanTests : GameTest
         Assert.Equal(new[] { "2", "Knights", "0", "1" }, Rows()[1]);
         Assert.Equal("Members", Text(section, "MembersHeader"));
 
-        // The players' tab ranks each named player by medals; the friends' tab only the player's friends (none yet).
+        // The players' tab ranks each named player by medals; the friends' tab only the player's friends.
         section.clanLeaderboard.LoadPlayerStats();
         Until(() => Rows().Length == 2 && Rows()[0][1] == "Carol");
         Assert.Equal(new[] { "2", "Bob", "0", "" }, Rows()[1]);
+        Call(bob, "POST", "/users/" + bob.Id + "/friends", new { action = "friend", friendId = EraDB.GameDatabase.CurrentUserID });
         section.clanLeaderboard.LoadFriendStats();
-        Until(() => Rows().Length == 0);
-        Assert.Equal(ClanManager.SocialMode.Friends, ClanManager.Instance.currentMode);
+        Until(() => Rows().Length == 1);
+        Assert.Equal(new[] { "1", "Bob", "0", "" }, Rows()[0]);
     }
 }
