@@ -156,11 +156,11 @@ public class CreateEditClanDialog : MonoBehaviour
     }
 
     /// <summary>
-    /// The edit only changes the local Clan object and refreshes _clanDescription, and no request
-    /// is sent.
+    /// The edit changes the local Clan object, refreshes _clanDescription and posts it to the server.
     /// </summary>
     public void OnSaveEdit()
     {
+        EditClan(_clanNameText.text, _clanMottoText.text);
         currentClan.description.name = _clanNameText.text;
         currentClan.description.motto = _clanMottoText.text;
         currentClan.description.type = ScoreData.SetPublic(isPublic);

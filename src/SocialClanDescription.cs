@@ -252,8 +252,8 @@ public class SocialClanDescription : MonoBehaviour {
 	}
 	
 	public void OnInfoButton() {
+        _editClanDialog.gameObject.SetActive(true);
 		_editClanDialog.mode = CreateEditMode.EDIT;
 		_editClanDialog.SetData(this, _currentClan);
-        _editClanDialog.gameObject.SetActive(true);
 	}
 }

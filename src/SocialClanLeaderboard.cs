@@ -216,8 +216,8 @@ public class SocialClanLeaderboard : MonoBehaviour {
 	}
 
 	public void OnCreateButton() {
-		_createClanDialog.mode = CreateEditMode.CREATE;
         _createClanDialog.gameObject.SetActive(true);
+		_createClanDialog.mode = CreateEditMode.CREATE;
 	}
 	
 	public void OnJoinButton() {

@@ -15,6 +15,7 @@ public class ClanTests : GameTest
         ((IDictionary<int, BaseMessageController>)typeof(BaseMessageController)
             .GetField("_messageControllers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         SocialInboxSection.messages.Clear();
+        FirebaseGW.StopClanChannel();
         base.Dispose();
     }
 
@@ -36,6 +37,9 @@ public class ClanTests : GameTest
         .Select(c => c.GetComponentsInChildren<Text>().Select(t => t.text).ToArray()).ToArray();
 
     static string Text(Component root, string name) => root.GetComponentsInChildren<Text>(true).First(t => t.name == name).text;
+    static InputField Input(Component root, string name) => root.GetComponentsInChildren<InputField>(true).First(t => t.name == name);
+    static string Notice() => Text(Object.FindObjectOfType<UINotification>(), "_notificationMessage");
+    static bool Shown(Component root, string name) => root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject.activeInHierarchy;
 
     [Fact]
     public void LeaderboardsListClansPlayersAndFriendsWithTheirMedals()
@@ -59,5 +63,54 @@ public class ClanTests : GameTest
         section.clanLeaderboard.LoadFriendStats();
         Until(() => Rows().Length == 1);
         Assert.Equal(new[] { "1", "Bob", "0", "" }, Rows()[0]);
+    }
+
+    [Fact]
+    public void CreatingAClanMakesThePlayerItsOwnerAndEditingPostsTheChanges()
+    {
+        var bob = NewUser("Bob");
+        var section = OpenClans();
+        var board = section.clanLeaderboard;
+        Assert.True(Shown(board, "CreateJoinButtons"));
+        var dialog = Object.FindObjectOfType<UILobbyController>().transform.parent.GetComponentInChildren<CreateEditClanDialog>(true);
+
+        // An empty name is refused with the server's reason.
+        board.OnCreateButton();
+        Assert.Equal("Create Clan", Text(dialog, "_titleText"));
+        dialog.OnSave();
+        Until(() => Notice() == "Create clan failed! a clan name has 3 to 24 characters");
+        Assert.Null(ClanManager.Instance.playerClan);
+
+        board.OnCreateButton();
+        Input(dialog, "_clanNameText").text = "Wolves";
+        Input(dialog, "_clanMottoText").text = "We hunt";
+        dialog.isPrivate = true;
+        dialog.OnSave();
+        Until(() => ClanManager.Instance.playerClan != null && Rows().Length == 1);
+        Assert.Equal("Might owner of Wolves", Text(ClanManager.Instance, "myClanText"));
+        Assert.Equal(new[] { "1", "Wolves", "0", "1" }, Rows()[0]);
+        Assert.True(Shown(board, "ViewMyClanButton"));
+
+        // The clan's chat channel is listened to.
+        int id = ClanManager.Instance.playerClanId;
+        var clanChat = ChatManager.Instance.GetChatMessages((int)ChatManager.Channels.CLAN);
+        Call(bob, "POST", "/message", new Message((int)MType.STANDART, "clan:" + id, "hi wolves", bob.Id, bob.Name, 0));
+        Until(() => clanChat.Count == 1);
+        Assert.Equal("hi wolves", clanChat[0].message);
+
+        // The owner views the clan and edits it: the description shows the change and the server keeps it.
+        board.OnViewMyClanButton();
+        var desc = section.clanDescription;
+        Assert.Equal(("Wolves", "We hunt", "Private"), (Text(desc, "_nameText"), Text(desc, "_mottoText"), Text(desc, "_typeText")));
+        desc.OnInfoButton();
+        Assert.Equal(("Edit Clan", "Wolves"), (Text(dialog, "_titleText"), Input(dialog, "_clanNameText").text));
+        Input(dialog, "_clanMottoText").text = "We howl";
+        dialog.isPublic = true;
+        var before = ClanManager.Instance.playerClan;
+        dialog.OnSave();
+        Assert.Equal(("We howl", "Public"), (Text(desc, "_mottoText"), Text(desc, "_typeText")));
+        Until(() => ClanManager.Instance.playerClan != before);
+        var stored = Call(bob, "GET", "/clans?type=4&search=Wolves")[0];
+        Assert.Equal(("We howl", 0), ((string)stored["motto"], (int)stored["type"]));
     }
 }
