@@ -36,6 +36,10 @@ public class ClanTests : GameTest
         .OrderBy(c => -c.transform.localPosition.y)
         .Select(c => c.GetComponentsInChildren<Text>().Select(t => t.text).ToArray()).ToArray();
 
+    static string[][] Members(Component desc) => desc.GetComponentsInChildren<SocialClanMemberCellView>().Where(c => c.active)
+        .OrderBy(c => -c.transform.localPosition.y).Select(c => c.GetComponentsInChildren<Text>().Select(t => t.text).ToArray()).ToArray();
+    static void Open(string clan) => Object.FindObjectsOfType<SocialClanListCellView>().First(c => c.active && c.GetComponentsInChildren<Text>().Any(t => t.text == clan)).OnButton();
+
     static string Text(Component root, string name) => root.GetComponentsInChildren<Text>(true).First(t => t.name == name).text;
     static InputField Input(Component root, string name) => root.GetComponentsInChildren<InputField>(true).First(t => t.name == name);
     static string Notice() => Text(Object.FindObjectOfType<UINotification>(), "_notificationMessage");
@@ -112,5 +116,48 @@ public class ClanTests : GameTest
         Until(() => ClanManager.Instance.playerClan != before);
         var stored = Call(bob, "GET", "/clans?type=4&search=Wolves")[0];
         Assert.Equal(("We howl", 0), ((string)stored["motto"], (int)stored["type"]));
+    }
+
+    [Fact]
+    public void APlayerViewsJoinsAndLeavesAPublicClanAndAsksToJoinAPrivateOne()
+    {
+        User bob = NewUser("Bob"), carol = NewUser("Carol");
+        int knights = (int)Call(bob, "POST", "/clans", new { clan_name = "Knights", clan_motto = "ni", type = 0 })["id"];
+        Call(carol, "POST", "/clans", new { clan_name = "Rooks", clan_motto = "", type = 1 });
+        var section = OpenClans();
+        var desc = section.clanDescription;
+        Until(() => Rows().Length == 2);
+
+        // A public clan's details and members; a member's popup.
+        Open("Knights");
+        Until(() => Members(desc).Length == 1);
+        Assert.Equal(("Knights", "ni", "Public", "1"), (Text(desc, "_nameText"), Text(desc, "_mottoText"), Text(desc, "_typeText"), Text(desc, "_rankText")));
+        Assert.Equal(new[] { "1", "Bob", "0", "1" }, Members(desc)[0]);
+        Assert.True(Shown(desc, "JoinButton") && !Shown(desc, "RequestButton") && !Shown(desc, "MyClanButtons"));
+        desc.GetComponentsInChildren<SocialClanMemberCellView>().First(c => c.active).OnButton();
+        var popup = desc.GetComponentInChildren<ClanMemberPopup>();
+        Assert.Equal("Bob", Text(popup, "_nameText"));
+        Assert.False(Shown(popup, "_kickButton"));
+
+        // Joining makes it the player's clan; leaving clears it.
+        desc.OnJoinButton();
+        Until(() => Members(desc).Length == 2);
+        Assert.Equal(knights, ClanManager.Instance.playerClanId);
+        Assert.True(Shown(desc, "MyClanButtons") && !Shown(desc, "JoinButton"));
+        desc.OnLeaveButton();
+        Until(() => Members(desc).Length == 1);
+        Assert.Null(ClanManager.Instance.playerClan);
+        Assert.True(Shown(desc, "JoinButton"));
+        desc.OnLeaveButton();
+        Until(() => Notice() == "Leave clan failed! you are not in a clan");
+
+        // A private clan takes a request, which reaches its owner.
+        desc.OnBackButton();
+        Open("Rooks");
+        Assert.True(Shown(desc, "RequestButton") && !Shown(desc, "JoinButton"));
+        desc.OnRequestButton();
+        Until(() => Server.Messages.ContainsKey("userId:" + carol.Id));
+        Assert.Equal((int)MType.REQUEST_CLAN, (int)Server.Messages["userId:" + carol.Id][0]["type"]);
+        Assert.Null(ClanManager.Instance.playerClan);
     }
 }
