@@ -50,7 +50,7 @@ public static class Scenes
             "UnityAds {'androidGameId':'arena'}",
             "-BattleRecap", "-BattleMatchStarting", "-BattleLevelUpDialog", "-RateGameDialog",
             "-SocialPanel {'_sections':['=ClanSection']}", "-CreateEditClanDialog {'_createEditButton':'=SaveButton: Button Text'}", "-InviteClanMember", "-JoinClanDialog",
-            "-SocialInbox: SocialInboxSection", "InviteClanMessageController", "InviteClanXMessageController", "RequestClanXMessageController",
+            "-SocialInbox: SocialInboxSection {'_cellPrefab':'=InboxCell'}", "InviteClanMessageController", "InviteClanXMessageController", "RequestClanMessageController", "RequestClanXMessageController",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -67,6 +67,7 @@ public static class Scenes
         ["ClanSection"] = "SocialClanSection {'_clanLeaderboard':'=ClanLeaderboard','_clanDescription':'=ClanDescription'}",
         ["ClanLeaderboard"] = "SocialClanLeaderboard {'_clanButtons':['=ViewMyClanButton:','=CreateJoinButtons:'],"
             + "'_firstText':'=RankHeader: Text','_secondText':'=NameHeader: Text','_thirdText':'=MedalsHeader: Text','_fourthText':'=MembersHeader: Text'}",
+        ["InboxCell"] = "SocialInboxCellView {'mainButton':'=MainButton: Button Text','leftButton':'=LeftButton: Button Text','rightButton':'=RightButton: Button Text'}",
         ["ClanDescription"] = "SocialClanDescription {'_clanButtons':['=MyClanButtons:','=OtherClanButtons:','=JoinButton:','=RequestButton:']}",
     };
 

@@ -40,6 +40,16 @@ public class ClanTests : GameTest
         .OrderBy(c => -c.transform.localPosition.y).Select(c => c.GetComponentsInChildren<Text>().Select(t => t.text).ToArray()).ToArray();
     static void Open(string clan) => Object.FindObjectsOfType<SocialClanListCellView>().First(c => c.active && c.GetComponentsInChildren<Text>().Any(t => t.text == clan)).OnButton();
 
+    // The inbox opened, as the social screen shows it, and its cells as drawn.
+    static SocialInboxSection Inbox()
+    {
+        var inbox = Object.FindObjectOfType<UILobbyController>().transform.parent.GetComponentInChildren<SocialInboxSection>(true);
+        inbox.gameObject.SetActive(true);
+        inbox.Refresh();
+        return inbox;
+    }
+    static SocialInboxCellView Cell(SocialInboxSection inbox) => inbox.GetComponentsInChildren<SocialInboxCellView>().Single(c => c.active);
+
     static string Text(Component root, string name) => root.GetComponentsInChildren<Text>(true).First(t => t.name == name).text;
     static InputField Input(Component root, string name) => root.GetComponentsInChildren<InputField>(true).First(t => t.name == name);
     static string Notice() => Text(Object.FindObjectOfType<UINotification>(), "_notificationMessage");
@@ -159,5 +169,65 @@ public class ClanTests : GameTest
         Until(() => Server.Messages.ContainsKey("userId:" + carol.Id));
         Assert.Equal((int)MType.REQUEST_CLAN, (int)Server.Messages["userId:" + carol.Id][0]["type"]);
         Assert.Null(ClanManager.Instance.playerClan);
+    }
+
+    [Fact]
+    public void AnInvitedPlayerViewsTheClanFromTheInboxAndJoinsIt()
+    {
+        var carol = NewUser("Carol");
+        int rooks = (int)Call(carol, "POST", "/clans", new { clan_name = "Rooks", clan_motto = "caw", type = 1 })["id"];
+        var section = OpenClans();
+        FirebaseGW.ListenToMessages();
+        Call(carol, "POST", "/message", new Message((int)MType.INVITE_CLAN, "userId:" + EraDB.GameDatabase.CurrentUserID, rooks + ",Rooks", carol.Id, carol.Name, 0));
+        Until(() => SocialInboxSection.messages.Count == 1);
+
+        var inbox = Inbox();
+        Assert.Equal(" Join the clan \"Rooks\"", Cell(inbox).descriptionText.text);
+        Cell(inbox).mainButton.onClick.Invoke();
+        Assert.Equal("View Clan", Cell(inbox).leftButton.GetComponentInChildren<Text>().text);
+        Cell(inbox).leftButton.onClick.Invoke();
+        var desc = section.clanDescription;
+        Until(() => desc.gameObject.activeInHierarchy && Text(desc, "_nameText") == "Rooks");
+        Assert.True(Shown(desc, "RequestButton"));
+
+        // The invitation lets the player into the private clan.
+        desc.OnRequestButton();
+        Until(() => ClanManager.Instance.playerClan != null);
+        Assert.Equal(rooks, ClanManager.Instance.playerClanId);
+        Assert.Equal("Member of Rooks", Text(ClanManager.Instance, "myClanText"));
+        Assert.True(Shown(desc, "MyClanButtons"));
+    }
+
+    [Fact]
+    public void AnOwnerInvitesAPlayerWhoAskedToJoin()
+    {
+        var bob = NewUser("Bob");
+        var section = OpenClans();
+        var dialog = Object.FindObjectOfType<UILobbyController>().transform.parent.GetComponentInChildren<CreateEditClanDialog>(true);
+        section.clanLeaderboard.OnCreateButton();
+        Input(dialog, "_clanNameText").text = "Wolves";
+        dialog.isPrivate = true;
+        dialog.OnSave();
+        Until(() => ClanManager.Instance.playerClan != null);
+        int wolves = ClanManager.Instance.playerClanId;
+        FirebaseGW.ListenToMessages();
+
+        // Bob asks to join; the request reaches the owner's inbox, whose "Invite" opens the invite screen on his name.
+        Assert.Equal("request_sent", (string)Call(bob, "POST", "/clans/requestinvite", new { clan_id = wolves })["result"]);
+        Until(() => SocialInboxSection.messages.Count == 1);
+        var inbox = Inbox();
+        Cell(inbox).mainButton.onClick.Invoke();
+        Cell(inbox).leftButton.onClick.Invoke();
+        var screen = Object.FindObjectOfType<InviteClanMember>();
+        Until(() => screen.GetComponentsInChildren<InviteClanCellView>().Any(c => c.active && c.data.name == "Bob"));
+        screen.GetComponentsInChildren<InviteClanCellView>().First(c => c.active && c.data.name == "Bob").OnCick();
+        screen.OnInviteFriends();
+        Until(() => Server.Messages.ContainsKey("userId:" + bob.Id));
+        var invite = Server.Messages["userId:" + bob.Id][0];
+        Assert.Equal(((int)MType.INVITE_CLAN, wolves + ",Wolves"), ((int)invite["type"], (string)invite["content"]));
+        Assert.False(screen.gameObject.activeSelf);
+
+        // With the invitation, Bob's request lets him in.
+        Assert.Equal("joined_succesfully", (string)Call(bob, "POST", "/clans/requestinvite", new { clan_id = wolves })["result"]);
     }
 }
