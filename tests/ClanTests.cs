@@ -24,7 +24,7 @@ public class ClanTests : GameTest
     {
         StartLogin();
         Until(() => UIHeroCustomizeMenu.Instance != null && UIHeroCustomizeMenu.Instance.isLoggedIn);
-        var panel = Object.FindObjectOfType<UILobbyController>().transform.parent.GetComponentInChildren<SocialPanel>(true);
+        var panel = Object.FindObjectOfType<UILobbyController>().GetComponentInChildren<SocialPanel>(true);
         panel.gameObject.SetActive(true);
         panel.activeSocial = SocialSectionType.CLAN_SECTION;
         Frames(2);
@@ -43,7 +43,7 @@ public class ClanTests : GameTest
     // The inbox opened, as the social screen shows it, and its cells as drawn.
     static SocialInboxSection Inbox()
     {
-        var inbox = Object.FindObjectOfType<UILobbyController>().transform.parent.GetComponentInChildren<SocialInboxSection>(true);
+        var inbox = Object.FindObjectOfType<UILobbyController>().GetComponentInChildren<SocialInboxSection>(true);
         inbox.gameObject.SetActive(true);
         inbox.Refresh();
         return inbox;
@@ -86,7 +86,7 @@ public class ClanTests : GameTest
         var section = OpenClans();
         var board = section.clanLeaderboard;
         Assert.True(Shown(board, "CreateJoinButtons"));
-        var dialog = Object.FindObjectOfType<UILobbyController>().transform.parent.GetComponentInChildren<CreateEditClanDialog>(true);
+        var dialog = Object.FindObjectOfType<UILobbyController>().GetComponentInChildren<CreateEditClanDialog>(true);
 
         // An empty name is refused with the server's reason.
         board.OnCreateButton();
@@ -203,7 +203,7 @@ public class ClanTests : GameTest
     {
         var bob = NewUser("Bob");
         var section = OpenClans();
-        var dialog = Object.FindObjectOfType<UILobbyController>().transform.parent.GetComponentInChildren<CreateEditClanDialog>(true);
+        var dialog = Object.FindObjectOfType<UILobbyController>().GetComponentInChildren<CreateEditClanDialog>(true);
         section.clanLeaderboard.OnCreateButton();
         Input(dialog, "_clanNameText").text = "Wolves";
         dialog.isPrivate = true;
