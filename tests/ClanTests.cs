@@ -10,11 +10,21 @@ using Xunit;
 // played through the server's own paths.
 public class ClanTests : GameTest
 {
+    const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Static;
+
+    // The message controllers' static table outlives a scene; each test's scene registers its own.
+    static void ForgetControllers() =>
+        ((IDictionary<int, BaseMessageController>)typeof(BaseMessageController).GetField("_messageControllers", Hidden).GetValue(null)).Clear();
+
+    public ClanTests() => ForgetControllers();
+
     public override void Dispose()
     {
-        ((IDictionary<int, BaseMessageController>)typeof(BaseMessageController)
-            .GetField("_messageControllers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        ForgetControllers();
         SocialInboxSection.messages.Clear();
+        // The queued popups and notices the messages left.
+        foreach (var f in new[] { typeof(SocialPopupNotification).GetField("_queue", Hidden), typeof(UINotification).GetField("_dataList", Hidden) })
+            f.FieldType.GetMethod("Clear").Invoke(f.GetValue(null), null);
         FirebaseGW.StopClanChannel();
         base.Dispose();
     }
