@@ -60,12 +60,13 @@ public static class Scenes
             "-BattleRecap", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
             "-LinkEraDialog", "-LinkFacebookDialog", "-EmailEraDialog", "-PasswordEraDialog", "-UIReferalScreen", "-UIChangeUsername",
             "-AddFriendDialog", "-InvitePartyMember", "-InviteClanMember", "SocialChatMessagePopup", "SocialFriendMessagePopup", "SocialFriendsSection",
-            "SocialChatSection {'_socialChatCellPrefab':'UI/SocialChatCell'}", "SocialChatSendMessage", "SocialInboxSection {'_cellPrefab':'UI/SocialInboxCell','clanSection':null,'parentPanel':null}",
+            "SocialChatSection {'_socialChatCellPrefab':'UI/SocialChatCell'}", "SocialChatSendMessage", "SocialInboxSection {'_cellPrefab':'UI/SocialInboxCell'}",
             "SocialPopupNotification {'leftButton':'=Left: Button Text','rightButton':'=Right: Button Text','_popup':'=-Popup:'}",
             "StandartMessageController", "AddFriendMessageController {'_ctrlGameObjects':['@AddFriendDialog']}", "AddFriendXMessageController {'_ctrlGameObjects':['@AddFriendDialog']}",
             "InviteBattleMessageController", "InviteBattleXMessageController", "InviteClanMessageController {'_ctrlGameObjects':['@SocialInboxSection']}",
             "InviteClanXMessageController {'_ctrlGameObjects':['@SocialInboxSection']}", "RequestClanMessageController", "RequestClanXMessageController",
             "JoinedClanMessageController", "JoinedClanXMessageController",
+            "-SocialPanel {'_sections':['=ClanSection']}", "-CreateEditClanDialog {'_createEditButton':'=SaveButton: Button Text'}", "-JoinClanDialog",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -91,6 +92,11 @@ public static class Scenes
         ["PointC"] = "PointC: CapturePoint PhotonView @0,0,20",
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
+        ["ClanSection"] = "SocialClanSection {'_clanLeaderboard':'=ClanLeaderboard','_clanDescription':'=ClanDescription'}",
+        ["ClanLeaderboard"] = "SocialClanLeaderboard {'_clanButtons':['=ViewMyClanButton:','=CreateJoinButtons:'],"
+            + "'_firstText':'=RankHeader: Text','_secondText':'=NameHeader: Text','_thirdText':'=MedalsHeader: Text','_fourthText':'=MembersHeader: Text'}",
+        ["InboxCell"] = "SocialInboxCellView {'mainButton':'=MainButton: Button Text','leftButton':'=LeftButton: Button Text','rightButton':'=RightButton: Button Text'}",
+        ["ClanDescription"] = "SocialClanDescription {'_clanButtons':['=MyClanButtons:','=OtherClanButtons:','=JoinButton:','=RequestButton:']}",
     };
 
     // Prefabs loaded by name, each after the prefabs it names; a hero is named after its class, whose id it holds ({1}).
