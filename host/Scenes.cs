@@ -24,7 +24,7 @@ public static class Scenes
                 + "{'id':1,'title':'Clan War','description':'Your clan against another clan.','sprite':'stage_clanwar'},"
                 + "{'id':2,'title':'Ranked','description':'Win medals to climb the leagues.','sprite':'stage_ranked'}]}",
             "RewardManager", "Options", "SoundManager {'AudioSourceObject':'Audio/AudioSourceController'}", "AudioSettings {'_poolObjPrefab':'Audio/SoundPoolObj'}", "LogReporter",
-            "UINotification Canvas", "EventSystem", "Camera AudioListener",
+            "UINotification Canvas CanvasGroup", "EventSystem", "Camera AudioListener",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -41,7 +41,8 @@ public static class Scenes
     {
         ["Login"] = new[]
         {
-            "TopPanel", "UILobbyController", "MenuController", "UIHeroCustomizeMenu",
+            "TopPanel", "UILobbyController", "MenuController", "UIHeroCustomizeMenu {'SkillPreviewObj':'=SkillPreview'}",
+            "Medals {'_medalIcons':['=Bronze:','=Silver:','=Gold:','=Sapphire:','=Emerald:','=Ruby:','=Diamond:','=Mystic:','=Onyx:']}",
             "MainLobbyView {'_lobbyMainToggles':['=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle'],"
                 + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=-BattleScreen:','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
             "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs'}",
@@ -57,16 +58,18 @@ public static class Scenes
         },
     };
 
-    // Objects built where a JSON names them ("=name").
+    // Objects built where a JSON names them ("=name"); "spec | child | child" builds children under the first.
     static readonly Dictionary<string, string> Parts = new Dictionary<string, string>
     {
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
+        ["SkillPreview"] = "SkillPreview: Animator | Skill0: UISkillPreview | Skill1: UISkillPreview | Skill2: UISkillPreview | Skill3: UISkillPreview | Skill4: UISkillPreview",
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
     };
 
     // Prefabs loaded by name, each after the prefabs it names; "{0}" in a hero's types is its class name.
     static readonly string[] Heroes = { "Barbarian", "Huntress", "Mage", "Warrior" };
-    const string HeroTypes = "{0} PhotonView HeroView Animator CharacterController NavMeshAgent AIPlayer";
+    const string HeroTypes = "{0} PhotonView HeroView Animator CharacterController NavMeshAgent AIPlayer PhotonAnimatorView"
+        + " {{'tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: UIHealthbar Canvas'}}";
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
         ["UI/CanvasNotification"] = "UINotification Canvas",
@@ -215,7 +218,9 @@ public static class Scenes
         {
             if (!(reader.Value is string s)) return null;
             if (!s.StartsWith("=")) return Resources.Load(s, type);
-            var go = Build(Parts.TryGetValue(s.Substring(1), out var part) ? part : s.Substring(1), owner);
+            var specs = (Parts.TryGetValue(s.Substring(1), out var part) ? part : s.Substring(1)).Split(" | ");
+            var go = Build(specs[0], owner);
+            foreach (var child in specs.Skip(1)) Build(child, go.transform);
             return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
         }
     }

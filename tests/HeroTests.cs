@@ -1,0 +1,135 @@
+using System.Linq;
+using GameUI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Hero jobs in the host's Login scene against the server stand-in: list, create, browse, select, delete, level.
+public class HeroTests : GameTest
+{
+    static MenuController Menu => MenuController.Instance;
+
+    static string Shown(string name) => Object.FindObjectsOfType<Text>().Where(t => t.name == name).Select(t => t.text).LastOrDefault();
+    static bool Active(string name) => GameObject.Find(name) != null;
+    static string[] HeroButtons() => Object.FindObjectsOfType<MenuCharBtn>().Select(b => b.CharName.text).Where(t => t != "").ToArray();
+
+    // The new device's account, named through the alias window as the player does; another client's view of it for Call.
+    User LoginAndName()
+    {
+        Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) System.Console.WriteLine("EXC " + text + stack); };
+        StartLogin();
+        Until(() => Object.FindObjectsOfType<InputField>().Any(f => f.name == "LobbyHeroAliasInputField" && f.text != ""));
+        Menu.LoginAliasToContinue();
+        Until(() => !string.IsNullOrEmpty(EraDB.GameDatabase.CurrentUserName));
+        var session = EraDB.GameDatabase.CurrentSession.Split(',');
+        return new User { Id = int.Parse(session[0]), Key = session[1] };
+    }
+
+    // Heroes made by the server for this account, then the hero list the player opens.
+    MenuCharBtn[] ListWith(User u, params int[] classes)
+    {
+        foreach (int c in classes) Call(u, "POST", "/character", new { type = c });
+        Menu.ShowSelectMenu();
+        Until(() => HeroButtons().Length >= classes.Length);
+        return Object.FindObjectsOfType<MenuCharBtn>().Where(b => b.CharName.text != "").ToArray();
+    }
+
+    static void Select(MenuCharBtn button)
+    {
+        button.Selected();
+        button.OnClick();
+        Until(() => TopPanel.Instance.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ANewAccountEntersTheCreationMenuWithLockedTabsAndTheListShowsEachHeroAsClassAndLevel()
+    {
+        var u = LoginAndName();
+        Assert.True(Active("LobbyHeroCreationWindow"));
+        Assert.False(PlayerPrefsX.GetBool("hasCharacter", true));
+        Assert.Equal(4, Object.FindObjectsOfType<LobbyToggle>().Count(t => !t.interactable));
+
+        var mage = (int)Call(u, "POST", "/character", new { type = 2 })["id"];
+        Call(u, "POST", "/character/data/update", new { id = mage, experience = 3000, gold = 100, kills = 0, deaths = 0, wins = 0, losses = 0, medals = 0 });
+        ListWith(u, 1);
+        Assert.Equal(new[] { "Mage lvl 2", "Huntress lvl 1" }, HeroButtons());
+        Assert.True(PlayerPrefsX.GetBool("hasCharacter", false));
+    }
+
+    [Fact]
+    public void CreatingAHeroSelectsItInTheReloadedListAndARefusalShowsTheServersMessage()
+    {
+        StartLogin();
+        Until(() => Object.FindObjectsOfType<MenuClassBtn>().Count(b => b.CharClass.text != "") == 3);
+        UIHeroCreationWindow.Instance.ChooseClass();
+        Until(() => Shown("_notificationMessage") == "Character Creation failed! choose a user name first");
+        Assert.True(Menu.LobbyHeroClassRenamemWindow.activeSelf);
+
+        Menu.LoginAliasToContinue();
+        Until(() => !string.IsNullOrEmpty(EraDB.GameDatabase.CurrentUserName));
+        UIHeroCreationWindow.Instance.ChooseClass();
+        Until(() => PlayerPrefs.GetInt("char_id", -1) > -1 && Active("LobbyHeroDetailsWindow"));
+        Assert.Equal(new[] { "Barbarian lvl 1" }, HeroButtons());
+        Assert.False(Active("LobbyHeroCreationWindow"));
+        Assert.Equal("Barbarian lvl 1", PlayerPrefs.GetString("name"));
+    }
+
+    [Fact]
+    public void BrowsingClassesShowsEachClassesSkillsAndThePreviewToggles()
+    {
+        Select(ListWith(LoginAndName(), 1)[0]);
+        Menu.ShowCreateMenuNEW();
+        Until(() => Object.FindObjectsOfType<MenuClassBtn>().Count(b => b.CharClass.text != "") == 3);
+        var heroes = UIHeroCustomizeMenu.Instance;
+        heroes.BrowseChar(1);
+        Assert.Equal(2, heroes.activeIndex);
+        heroes.BrowseChar(1);
+        Assert.Equal(0, heroes.activeIndex);
+        var skills = Object.FindObjectsOfType<UISkillPreview>();
+        Assert.Equal(heroes.activeClass.classSkills.Select(s => s.skillData.skillIcon), skills.Select(s => s.Icon.sprite));
+        Assert.All(skills, s => Assert.NotEqual("", s.Name.text));
+
+        string before = Shown("previewButtonText");
+        UIHeroCreationWindow.Instance.TogglePreview();
+        Assert.NotEqual(before, Shown("previewButtonText"));
+    }
+
+    [Fact]
+    public void SelectingAHeroShowsItsStatsAndLevelAndStoresIt()
+    {
+        var u = LoginAndName();
+        var huntress = ListWith(u, 1)[0];
+        Call(u, "POST", "/character/data/update", new { id = huntress.char_id, experience = 3000, gold = 250, kills = 7, deaths = 3, wins = 2, losses = 1, medals = 5 });
+        Select(huntress);
+
+        Assert.Equal(new[] { "7", "3", "2", "3" }, new[] { Shown("userKills"), Shown("userDeaths"), Shown("userMatchWon"), Shown("userMatchPlayed") });
+        Assert.Equal("Lvl. 2", Shown("_levelText"));
+        Assert.Equal(huntress.char_id, PlayerPrefs.GetInt("char_id"));
+        Assert.Equal(1, PlayerPrefs.GetInt("class_id"));
+        Until(() => HeroInventory.Instance().itemList != null && HeroInventory.Instance().itemList.Length > 0);
+    }
+
+    [Fact]
+    public void DeletingTheSelectedHeroClearsItsStoredSelectionAndReloadsTheList()
+    {
+        var u = LoginAndName();
+        var buttons = ListWith(u, 0, 2);
+        Select(buttons[0]);
+        buttons[0].DeleteChar();
+        System.Console.WriteLine("CP " + (Menu.confirmPanel == null) + " " + string.Join(",", Menu.confirmPanel.GetComponentsInChildren<Button>(true).Select(b => b.name)));
+        Menu.confirmPanel.transform.Find("btnConfirm").GetComponent<Button>().onClick.Invoke();
+        Until(() => HeroButtons().Length == 1);
+        Assert.Equal(new[] { "Mage lvl 1" }, HeroButtons());
+        Assert.False(PlayerPrefs.HasKey("char_id"));
+    }
+
+    [Fact]
+    public void NewExperienceMovesTheLevelOnTheTopPanelAndTheHeroButton()
+    {
+        var u = LoginAndName();
+        Select(ListWith(u, 2)[0]);
+        HeroData.Instance.experience = 9001;
+        Assert.Equal("Lvl. 4", Shown("_levelText"));
+        Assert.Equal(new[] { "Mage lvl 4" }, HeroButtons());
+    }
+}
