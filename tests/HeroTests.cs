@@ -30,7 +30,8 @@ public class HeroTests : GameTest
     {
         foreach (int c in classes) Call(u, "POST", "/character", new { type = c });
         Menu.ShowSelectMenu();
-        Until(() => HeroButtons().Length >= classes.Length);
+        var group = UIHeroCustomizeMenu.Instance.charBtnGroup;
+        Until(() => HeroButtons().Length >= classes.Length && group.buttons.All(b => b != null));
         return Object.FindObjectsOfType<MenuCharBtn>().Where(b => b.CharName.text != "").ToArray();
     }
 
@@ -38,7 +39,7 @@ public class HeroTests : GameTest
     {
         button.Selected();
         button.OnClick();
-        Until(() => TopPanel.Instance.gameObject.activeSelf);
+        Until(() => Shown("userKills") != "" && TopPanel.Instance.gameObject.activeSelf);
     }
 
     [Fact]
@@ -79,7 +80,7 @@ public class HeroTests : GameTest
     {
         Select(ListWith(LoginAndName(), 1)[0]);
         Menu.ShowCreateMenuNEW();
-        Until(() => Object.FindObjectsOfType<MenuClassBtn>().Count(b => b.CharClass.text != "") == 3);
+        Frames(2);
         var heroes = UIHeroCustomizeMenu.Instance;
         heroes.BrowseChar(1);
         Assert.Equal(2, heroes.activeIndex);
@@ -116,7 +117,6 @@ public class HeroTests : GameTest
         var buttons = ListWith(u, 0, 2);
         Select(buttons[0]);
         buttons[0].DeleteChar();
-        System.Console.WriteLine("CP " + (Menu.confirmPanel == null) + " " + string.Join(",", Menu.confirmPanel.GetComponentsInChildren<Button>(true).Select(b => b.name)));
         Menu.confirmPanel.transform.Find("btnConfirm").GetComponent<Button>().onClick.Invoke();
         Until(() => HeroButtons().Length == 1);
         Assert.Equal(new[] { "Mage lvl 1" }, HeroButtons());
