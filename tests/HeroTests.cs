@@ -13,6 +13,15 @@ public class HeroTests : GameTest
     static bool Active(string name) => GameObject.Find(name) != null;
     static string[] HeroButtons() => Object.FindObjectsOfType<MenuCharBtn>().Select(b => b.CharName.text).Where(t => t != "").ToArray();
 
+    // The game's static events outlive the engine's objects: each test starts them empty.
+    public override void Dispose()
+    {
+        HeroData.OnExperienceChanged = a => { }; HeroData.OnGetInfoData = a => { }; HeroData.OnLevelUp = a => { };
+        HeroInventory.OnGetBoughtItems = HeroInventory.OnGetEquippedItems = delegate { };
+        HeroInventory.OnGetBoughtSkills = HeroInventory.OnGetEquippedSkills = delegate { };
+        base.Dispose();
+    }
+
     // The new device's account, named through the alias window as the player does; another client's view of it for Call.
     User LoginAndName()
     {
@@ -82,6 +91,7 @@ public class HeroTests : GameTest
         Menu.ShowCreateMenuNEW();
         Frames(2);
         var heroes = UIHeroCustomizeMenu.Instance;
+        System.Console.WriteLine("SP " + string.Join(",", Object.FindObjectsOfType<Transform>().Where(t => t.name.StartsWith("Skill")).Select(t => t.name + "<" + (t.parent == null ? "" : t.parent.name))));
         heroes.BrowseChar(1);
         Assert.Equal(2, heroes.activeIndex);
         heroes.BrowseChar(1);
