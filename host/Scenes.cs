@@ -41,12 +41,12 @@ public static class Scenes
     {
         ["Login"] = new[]
         {
-            "TopPanel", "UILobbyController", "MenuController", "UIHeroCustomizeMenu {'SkillPreviewObj':'=SkillPreview'}",
+            "TopPanel", "UILobbyController", "MenuController", "UIHeroCustomizeMenu {'SkillPreviewObj':'=SkillPreview','charList':'=CharList'}",
             "Medals {'_medalIcons':['=Bronze:','=Silver:','=Gold:','=Sapphire:','=Emerald:','=Ruby:','=Diamond:','=Mystic:','=Onyx:']}",
             "MainLobbyView {'_lobbyMainToggles':['=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle'],"
                 + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=-BattleScreen:','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
             "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs'}",
-            "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn'}", "VersionNumber", "UIBadVersionPanel",
+            "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn','scroller':'=ClassScroller: ScrollSnapRect'}", "VersionNumber", "UIBadVersionPanel",
             "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "-UIPanelChat",
             "UnityAds {'androidGameId':'arena'}",
             "-BattleRecap", "-BattleMatchStarting", "-BattleLevelUpDialog", "-RateGameDialog",
@@ -62,7 +62,8 @@ public static class Scenes
     static readonly Dictionary<string, string> Parts = new Dictionary<string, string>
     {
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
-        ["SkillPreview"] = "SkillPreview: Animator | Skill0: UISkillPreview | Skill1: UISkillPreview | Skill2: UISkillPreview | Skill3: UISkillPreview | Skill4: UISkillPreview",
+        ["CharList"] = "CharList: ScrollerCharList {'scroller':'=CharScroller: ScrollSnapRect'}",
+        ["SkillPreview"] = "SkillPreview: Animator" + string.Concat(Enumerable.Range(0, 10).Select(i => " | Skill" + i + ": UISkillPreview")),
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
     };
 

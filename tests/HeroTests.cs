@@ -25,7 +25,6 @@ public class HeroTests : GameTest
     // The new device's account, named through the alias window as the player does; another client's view of it for Call.
     User LoginAndName()
     {
-        Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) System.Console.WriteLine("EXC " + text + stack); };
         StartLogin();
         Until(() => Object.FindObjectsOfType<InputField>().Any(f => f.name == "LobbyHeroAliasInputField" && f.text != ""));
         Menu.LoginAliasToContinue();
@@ -91,12 +90,11 @@ public class HeroTests : GameTest
         Menu.ShowCreateMenuNEW();
         Frames(2);
         var heroes = UIHeroCustomizeMenu.Instance;
-        System.Console.WriteLine("SP " + string.Join(",", Object.FindObjectsOfType<Transform>().Where(t => t.name.StartsWith("Skill")).Select(t => t.name + "<" + (t.parent == null ? "" : t.parent.name))));
         heroes.BrowseChar(1);
         Assert.Equal(2, heroes.activeIndex);
         heroes.BrowseChar(1);
         Assert.Equal(0, heroes.activeIndex);
-        var skills = Object.FindObjectsOfType<UISkillPreview>();
+        var skills = Object.FindObjectsOfType<UISkillPreview>().Take(heroes.activeClass.classSkills.Length).ToArray();
         Assert.Equal(heroes.activeClass.classSkills.Select(s => s.skillData.skillIcon), skills.Select(s => s.Icon.sprite));
         Assert.All(skills, s => Assert.NotEqual("", s.Name.text));
 
