@@ -98,6 +98,16 @@ public class HeroTests : GameTest
         Assert.Equal(heroes.activeClass.classSkills.Select(s => s.skillData.skillIcon), skills.Select(s => s.Icon.sprite));
         Assert.All(skills, s => Assert.NotEqual("", s.Name.text));
 
+        var carousel = UIHeroesPreviewer.Instance;
+        Menu.LoginToHeroSelection();
+        carousel.NextHero();
+        Assert.Equal("Huntress", Shown("characterName"));
+        carousel.SelectHero();
+        carousel.PrevHero();
+        carousel.SelectHero();
+        carousel.PrevHero();
+        Assert.Equal("Mage", Shown("characterName"));
+
         string before = Shown("previewButtonText");
         UIHeroCreationWindow.Instance.TogglePreview();
         Assert.NotEqual(before, Shown("previewButtonText"));

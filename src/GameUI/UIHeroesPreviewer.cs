@@ -51,7 +51,10 @@ namespace GameUI
 
             for (int i = 0; i < CLASS_COUNT; i++)
             {
-
+                CharacterData data = DatabaseContainer.Instance.ClassDB.GetPlayableClasses()[i];
+                classNames[i] = data.className;
+                classDecs[i] = data.ClassDescription;
+                go.Add(heroPositions[i].GetComponentInChildren<CharacterRotater>().gameObject);
             }
 
             currentSelectedHero = 0;
