@@ -150,4 +150,24 @@ public class HeroTests : GameTest
         Assert.Equal("Lvl. 4", Shown("_levelText"));
         Assert.Equal(new[] { "Mage lvl 4" }, HeroButtons());
     }
+
+    [Fact]
+    public void TheOlderCharacterMenuCreatesListsSelectsAndDeletesThroughTheSamePaths()
+    {
+        LoginAndName();
+        var legacy = UICharacterMenu.Instance;
+        legacy.CreateCharacter();
+        Until(() => HeroButtons().SequenceEqual(new[] { "Huntress lvl 1" }));
+
+        legacy.LoadCharacters();
+        Until(() => legacy.GetComponentsInChildren<MenuCharBtn>().Length == 1);
+        var button = legacy.GetComponentInChildren<MenuCharBtn>();
+        button.InputAction();
+        Until(() => Shown("userKills") != "" && TopPanel.Instance.gameObject.activeSelf);
+        Assert.Equal(button.char_id, PlayerPrefs.GetInt("char_id"));
+
+        legacy.DeleteChar();
+        Until(() => legacy.GetComponentsInChildren<Text>().Any(t => t.name == "statusLbl" && t.text == "no heroes"));
+        Assert.Empty(legacy.GetComponentsInChildren<MenuCharBtn>());
+    }
 }
