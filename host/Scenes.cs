@@ -53,14 +53,22 @@ public static class Scenes
                 + "'equipBgSprites':['slot','slot_equipped','slot_empty'],'equippedSkillBgs':['=SkillBg0: Image','=SkillBg1: Image','=SkillBg2: Image'],'equippedSkillIcons':['=SkillIcon0: Image','=SkillIcon1: Image','=SkillIcon2: Image'],"
                 + "'miniEquippedSkillBgs':['=MiniSkillBg0: Image','=MiniSkillBg1: Image','=MiniSkillBg2: Image'],'miniEquippedSkillIcons':['=MiniSkillIcon0: Image','=MiniSkillIcon1: Image','=MiniSkillIcon2: Image'],"
                 + "'previewRawImages':['=PreviewImage0: RawImage','=PreviewImage1: RawImage'],'equippedSkillDropTargets':['=SkillDrop0: UIDropTarget','=SkillDrop1: UIDropTarget','=SkillDrop2: UIDropTarget']}",
-            "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn','scroller':'=ClassScroller: ScrollSnapRect'}", "VersionNumber", "UIBadVersionPanel",
-            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "-UIPanelChat",
+            "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn','scroller':'=ClassScroller: ScrollSnapRect'}", "VersionNumber", "-UIBadVersionPanel",
+            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "-UIPanelChat {'channelPrefab':'UI/ChatChannel','messagePrefab':'UI/ChatMessage','myMessagePrefab':'UI/ChatMyMessage'}",
             "UICharacterMenu {'charButtonPrefab':'UI/MenuCharBtn','statusLbl':'=statusLbl: Text Animator'}",
             "UIMenuInventory {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
             "UIHeroesPreviewer Animator {'heroPositions':['=HeroPos0','=HeroPos1','=HeroPos2']}",
             "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:']}",
             "UnityAds {'androidGameId':'arena'}",
             "-BattleRecap", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
+            "-LinkEraDialog", "-LinkFacebookDialog", "-EmailEraDialog", "-PasswordEraDialog", "-UIReferalScreen", "-UIChangeUsername",
+            "-AddFriendDialog", "-InvitePartyMember", "-InviteClanMember", "SocialChatMessagePopup", "SocialFriendMessagePopup", "SocialFriendsSection",
+            "SocialChatSection {'_socialChatCellPrefab':'UI/SocialChatCell'}", "SocialChatSendMessage", "SocialInboxSection {'_cellPrefab':'UI/SocialInboxCell','clanSection':null,'parentPanel':null}",
+            "SocialPopupNotification {'leftButton':'=Left: Button Text','rightButton':'=Right: Button Text','_popup':'=-Popup:'}",
+            "StandartMessageController", "AddFriendMessageController {'_ctrlGameObjects':['@AddFriendDialog']}", "AddFriendXMessageController {'_ctrlGameObjects':['@AddFriendDialog']}",
+            "InviteBattleMessageController", "InviteBattleXMessageController", "InviteClanMessageController {'_ctrlGameObjects':['@SocialInboxSection']}",
+            "InviteClanXMessageController {'_ctrlGameObjects':['@SocialInboxSection']}", "RequestClanMessageController", "RequestClanXMessageController",
+            "JoinedClanMessageController", "JoinedClanXMessageController",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -111,6 +119,9 @@ public static class Scenes
         ["Audio/AudioSourceController"] = "AudioSourceController AudioSource",
         ["Items/MeleeWeapon"] = "MeleeWeapon",
         ["Items/RangedWeapon"] = "RangedWeapon",
+        ["UI/SocialChatCell"] = "SocialChatCellView",
+        ["UI/ChatChannel"] = "UIChannel", ["UI/ChatMessage"] = "UIChatMessage", ["UI/ChatMyMessage"] = "UIChatMessage",
+        ["UI/SocialInboxCell"] = "SocialInboxCellView {'mainButton':'=Main: Button Text','leftButton':'=Left: Button Text','rightButton':'=Right: Button Text'}",
     };
 
     // Animator controllers, by the type of the object's first component (or a base type): state, tag, clip length, the
@@ -167,7 +178,7 @@ public static class Scenes
         var go = new GameObject();
         if (spec.StartsWith("-")) go.SetActive(false);
         if (parent != null) go.transform.SetParent(parent, false);
-        return Fill(go, spec);
+        return named[Fill(go, spec).name] = go;
     }
 
     // Names the object and adds the components; a type not in the build is reported and left out.
@@ -248,9 +259,10 @@ public static class Scenes
         }
     }
 
-    // An engine object in the JSON: "." the object being built, "=spec" a new object under it, a number the data asset of
-    // that id, else the path of a resource.
+    // An engine object in the JSON: "." the object being built, "=spec" a new object under it, "@name" one the scene built
+    // before, a number the data asset of that id, else the path of a resource.
     static Transform owner;
+    static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
     class ObjectConverter : JsonConverter
     {
         public override bool CanConvert(Type t) => typeof(UnityEngine.Object).IsAssignableFrom(t);
@@ -260,6 +272,7 @@ public static class Scenes
         {
             if (reader.Value is long id) return Engine.DataAsset(type, id);
             if (!(reader.Value is string s)) return null;
+            if (s.StartsWith("@")) return type == typeof(GameObject) ? named[s.Substring(1)] : (object)named[s.Substring(1)].GetComponent(type);
             if (s == ".") return type == typeof(GameObject) ? owner.gameObject : (object)owner.GetComponent(type);
             if (!s.StartsWith("=")) return Resources.Load(s, type);
             var specs = (Parts.TryGetValue(s.Substring(1), out var part) ? part : s.Substring(1)).Split(" | ");
