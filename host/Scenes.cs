@@ -45,7 +45,7 @@ public static class Scenes
         ["Login"] = new[]
         {
             "Canvas: UILobbyController Canvas CanvasScaler",
-            "TopPanel", "MenuController", "UIHeroCustomizeMenu {'_medals':'=Medals'}",
+            "TopPanel", "MenuController", "UIHeroCustomizeMenu {'_medals':'=Medals','SkillPreviewObj':'=SkillPreview','charList':'=CharList'}",
             "MainLobbyView {'_lobbyMainToggles':['=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle'],"
                 + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=-BattleScreen:','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
             "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs','ItemGrid':'=ItemGrid: UIItemButtonGroup',"
@@ -53,8 +53,11 @@ public static class Scenes
                 + "'equipBgSprites':['slot','slot_equipped','slot_empty'],'equippedSkillBgs':['=SkillBg0: Image','=SkillBg1: Image','=SkillBg2: Image'],'equippedSkillIcons':['=SkillIcon0: Image','=SkillIcon1: Image','=SkillIcon2: Image'],"
                 + "'miniEquippedSkillBgs':['=MiniSkillBg0: Image','=MiniSkillBg1: Image','=MiniSkillBg2: Image'],'miniEquippedSkillIcons':['=MiniSkillIcon0: Image','=MiniSkillIcon1: Image','=MiniSkillIcon2: Image'],"
                 + "'previewRawImages':['=PreviewImage0: RawImage','=PreviewImage1: RawImage'],'equippedSkillDropTargets':['=SkillDrop0: UIDropTarget','=SkillDrop1: UIDropTarget','=SkillDrop2: UIDropTarget']}",
-            "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn'}", "VersionNumber", "-UIBadVersionPanel",
+            "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn','scroller':'=ClassScroller: ScrollSnapRect'}", "VersionNumber", "-UIBadVersionPanel",
             "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "-UIPanelChat {'channelPrefab':'UI/ChatChannel','messagePrefab':'UI/ChatMessage','myMessagePrefab':'UI/ChatMyMessage'}",
+            "UICharacterMenu {'charButtonPrefab':'UI/MenuCharBtn','statusLbl':'=statusLbl: Text Animator'}",
+            "UIMenuInventory {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
+            "UIHeroesPreviewer Animator {'heroPositions':['=HeroPos0','=HeroPos1','=HeroPos2']}",
             "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:']}",
             "UnityAds {'androidGameId':'arena'}",
             "-BattleRecap", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
@@ -79,10 +82,10 @@ public static class Scenes
         ["Arena"] = new[] { "Canvas" },
     };
 
-    // Objects built where a JSON names them ("=name").
+    // Objects built where a JSON names them ("=name"); "spec | child | child" builds children under the first.
     static readonly Dictionary<string, string> Parts = new Dictionary<string, string>
     {
-        ["Medals"] = "Medals {'_medalIcons':['=BronzeIcon:','=SilverIcon:','=GoldIcon:']}",
+        ["Medals"] = "Medals {'_medalIcons':['=BronzeIcon:','=SilverIcon:','=GoldIcon:','=SapphireIcon:','=EmeraldIcon:','=RubyIcon:','=DiamondIcon:','=MysticIcon:','=OnyxIcon:']}",
         ["Lineup"] = "PartyLineup {'_itemList':['=LineupItem','=LineupItem','=LineupItem','=LineupItem']}",
         ["LineupItem"] = "PartyLineupItem {'_memberIcon':'=MemberIconLineup {\"_iconHeads\":[\"=Head0: Image\",\"=Head1: Image\",\"=Head2: Image\"]}'}",
         ["Minimap"] = "UIMinimap {'otherPlayersMarker':['=Marker0:','=Marker1:','=Marker2:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
@@ -91,6 +94,10 @@ public static class Scenes
         ["PointA"] = "PointA: CapturePoint PhotonView @0,0,-20", ["PointB"] = "PointB: CapturePoint PhotonView @0,0,0",
         ["PointC"] = "PointC: CapturePoint PhotonView @0,0,20",
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
+        ["HeroPos0"] = "HeroPos0: | HeroModel0: CharacterRotater", ["HeroPos1"] = "HeroPos1: | HeroModel1: CharacterRotater",
+        ["HeroPos2"] = "HeroPos2: | HeroModel2: CharacterRotater",
+        ["CharList"] = "CharList: ScrollerCharList {'scroller':'=CharScroller: ScrollSnapRect'}",
+        ["SkillPreview"] = "SkillPreview: Animator" + string.Concat(Enumerable.Range(0, 10).Select(i => " | Skill" + i + ": UISkillPreview")),
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
         ["ClanSection"] = "SocialClanSection {'_clanLeaderboard':'=ClanLeaderboard','_clanDescription':'=ClanDescription'}",
         ["ClanLeaderboard"] = "SocialClanLeaderboard {'_clanButtons':['=ViewMyClanButton:','=CreateJoinButtons:'],"
@@ -111,6 +118,8 @@ public static class Scenes
         ["UI/ItemSlot"] = "UIItemButton",
         ["UI/SkillSlot"] = "UISkillButton",
         ["UI/SkillMini"] = "UISkillButtonMini",
+        ["UI/MenuCharBtn"] = "MenuCharBtn",
+        ["Models/Barbarian"] = "CharacterRotater", ["Models/Huntress"] = "CharacterRotater", ["Models/Mage"] = "CharacterRotater", ["Models/Warrior"] = "CharacterRotater",
         ["UI/MenuClassBtn"] = "MenuClassBtn {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
         ["Audio/SoundPoolObj"] = "SoundPoolObj AudioSource",
         ["Audio/AudioSourceController"] = "AudioSourceController AudioSource",
@@ -272,7 +281,9 @@ public static class Scenes
             if (s.StartsWith("@")) return type == typeof(GameObject) ? named[s.Substring(1)] : (object)named[s.Substring(1)].GetComponent(type);
             if (s == ".") return type == typeof(GameObject) ? owner.gameObject : (object)owner.GetComponent(type);
             if (!s.StartsWith("=")) return Resources.Load(s, type);
-            var go = Build(Parts.TryGetValue(s.Substring(1), out var part) ? part : s.Substring(1), owner);
+            var specs = (Parts.TryGetValue(s.Substring(1), out var part) ? part : s.Substring(1)).Split(" | ");
+            var go = Build(specs[0], owner);
+            foreach (var child in specs.Skip(1)) Build(child, go.transform);
             return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
         }
     }
