@@ -11,6 +11,7 @@ public partial class GameServer
     static readonly string[] NameEnds = { "Wolf", "Hawk", "Blade", "Fang", "Arrow", "Rune", "Bear", "Viper" };
     readonly Random random = new Random();
     readonly List<string> reports = new List<string>();
+    public IReadOnlyList<string> Reports => reports;
 
     void AccountRoutes()
     {

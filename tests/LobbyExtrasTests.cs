@@ -1,0 +1,131 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// News, announcement, settings, tutorial prompt, bug report, error log and debug keys in the host's Login scene.
+public class LobbyExtrasTests : GameTest
+{
+    readonly List<string> log = new List<string>();
+
+    User LoggedIn()
+    {
+        Application.logMessageReceived += (text, stack, type) => log.Add(text);
+        StartLogin();
+        Until(() => EraDB.GameDatabase != null && EraDB.GameDatabase.IsLogin());
+        return new User { Id = EraDB.GameDatabase.CurrentUserID, Key = EraDB.GameDatabase.CurrentToken };
+    }
+
+    static Text Shown(string name) => GameObject.Find(name).GetComponent<Text>();
+
+    [Fact]
+    public void NewsShowsTheBlogPostsAndTheAnnouncementOpensOncePerTitle()
+    {
+        LoggedIn();
+        NewsItemView[] views = null;
+        Until(() => (views = Object.FindObjectsOfType<NewsItemView>().Where(v => v.item != null && v.titleText.text != "").ToArray()).Length == 2);
+        Assert.Equal(new[] { "Welcome to the arena", "Daily challenges and chests" }, views.Select(v => v.titleText.text));
+        Assert.Equal("Finish the daily challenge to earn a chest.\nOpen it for gold, experience and rubies.", views[1].contentText.text);
+        views[1].OnReadMoreClicked();
+        Assert.Contains("OpenURL: " + views[1].item.link, log);
+
+        var window = AnnouncementWindow.Instance;
+        window.gameObject.SetActive(false);
+        EraDB.GameDatabase.GetAnnouncement();
+        Until(() => window.gameObject.activeSelf);
+        Assert.Equal("Daily challenges and chests", window.titleText.text);
+        window.OnMore();
+        Assert.Contains(log, l => l.StartsWith("OpenURL: http") && l.EndsWith("threads/post.2"));
+        window.gameObject.SetActive(false);
+        EraDB.GameDatabase.GetAnnouncement();
+        Until(() => log.Count(l => l.StartsWith("Get Announcement Successful!")) == 2);
+        Assert.False(window.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void SoundMusicAndNotificationChoicesOutliveARestartAndTheLinkedStatusFollowsTheAccount()
+    {
+        var me = LoggedIn();
+        Assert.True(Options.Sounds && Options.Music && Options.Notification);
+        Options.Sounds = false;
+        Options.Music = false;
+        Options.Notification = false;
+
+        Call(me, "POST", "/users/" + me.Id, new { email = "me@example.com", new_pass = "secret123", current_pass = "" });
+        MainLobbyView.Instance().OnUUIDRegistered();
+        Until(() => EraDB.CurrentUserIsLinked);
+
+        Engine.Reset();
+        Engine.PersistentDataPath = Folder;
+        StartLogin();
+        Until(() => EraDB.GameDatabase != null && EraDB.GameDatabase.IsLogin());
+        Assert.False(Options.Sounds || Options.Music || Options.Notification);
+        EraDB.GameDatabase.UpdateLinkedStatus(false);
+    }
+
+    [Fact]
+    public void TheTutorialPromptShowsOnTheFirstVisitOnly()
+    {
+        LoggedIn();
+        var dialog = GameUI.MenuController.Instance.TutorialDialog;
+        Assert.False(dialog.gameObject.activeSelf);
+        dialog.Show();
+        Assert.True(dialog.gameObject.activeSelf);
+        dialog.OnYes();
+        Assert.Contains("OpenURL: https://youtube.com/watch?v=tutorial", log);
+        dialog.Show();
+        Assert.False(dialog.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ABugReportFromTheRateScreenIsSentAndAnEmptyOneIsNot()
+    {
+        LoggedIn();
+        var rateBad = GameObject.Find("Canvas").transform.Find("RateGameDialog").GetComponent<RateGameDialog>().rateBadScreen;
+        rateBad.OpenRateBadDialog();
+        rateBad.HelpRateBad();
+        var dialog = Object.FindObjectOfType<BugReportDialog>();
+        Assert.True(dialog != null && !rateBad.gameObject.activeSelf);
+        dialog.transform.Find("_subjectInputField").GetComponent<InputField>().text = "Stuck";
+        dialog.OnSendClicked();
+        Frames(5);
+        Assert.True(dialog.gameObject.activeSelf);
+        Assert.Empty(Server.Reports);
+
+        dialog.transform.Find("_messageInputField").GetComponent<InputField>().text = "The hero list stays empty.";
+        dialog.OnSendClicked();
+        Until(() => Shown("_notificationMessage").text == "Support Request! Thank you for your assistance...");
+        Assert.False(dialog.gameObject.activeSelf);
+        Assert.Contains("The hero list stays empty.", Server.Reports.Single());
+    }
+
+    [Fact]
+    public void EachDistinctErrorIsUploadedOnce()
+    {
+        LoggedIn();
+        Debug.LogError("first fault");
+        Debug.LogError("first fault");
+        Debug.LogException(new System.InvalidOperationException("second fault"));
+        Until(() => Server.Reports.Count(r => r.Contains("second fault")) == 1);
+        Frames(5);
+        Assert.Single(Server.Reports, r => r.Contains("first fault"));
+    }
+
+    [Fact]
+    public void DebugKeysSetGoldAndRubies()
+    {
+        var me = LoggedIn();
+        HeroData.Instance.charId = (int)Call(me, "POST", "/character", new { type = 1 })["id"];
+        new GameObject("Debug").AddComponent<LobbyDebugAPI>();
+        int Currency(string what) => (int)Call(me, "GET", "/character/currency?id=" + HeroData.Instance.charId)[what];
+
+        Input.PressKey(KeyCode.F1);
+        Until(() => Currency("gold") == 100000);
+        Input.PressKey(KeyCode.F2);
+        Until(() => Currency("rubies") == 10000);
+        Input.PressKey(KeyCode.F4);
+        Until(() => Currency("rubies") == 0);
+    }
+}
