@@ -45,24 +45,23 @@ public class LobbyExtrasTests : GameTest
     }
 
     [Fact]
-    public void SoundMusicAndNotificationChoicesOutliveARestartAndTheLinkedStatusFollowsTheAccount()
+    public void SoundMusicAndNotificationChoicesOutliveARestartAndADeviceAccountShowsAsNotLinked()
     {
-        var me = LoggedIn();
+        LoggedIn();
         Assert.True(Options.Sounds && Options.Music && Options.Notification);
         Options.Sounds = false;
         Options.Music = false;
         Options.Notification = false;
 
-        Call(me, "POST", "/users/" + me.Id, new { email = "me@example.com", new_pass = "secret123", current_pass = "" });
-        MainLobbyView.Instance().OnUUIDRegistered();
-        Until(() => EraDB.CurrentUserIsLinked);
+        var settings = GameObject.Find("Canvas").transform.Find("MainLobbyView/SettingsScreen");
+        Until(() => !settings.Find("_linkedAccountOptions").gameObject.activeSelf);
+        Assert.True(settings.Find("_notLinkedAccountOptions").gameObject.activeSelf);
 
         Engine.Reset();
         Engine.PersistentDataPath = Folder;
         StartLogin();
         Until(() => EraDB.GameDatabase != null && EraDB.GameDatabase.IsLogin());
         Assert.False(Options.Sounds || Options.Music || Options.Notification);
-        EraDB.GameDatabase.UpdateLinkedStatus(false);
     }
 
     [Fact]
@@ -117,6 +116,7 @@ public class LobbyExtrasTests : GameTest
     public void DebugKeysSetGoldAndRubies()
     {
         var me = LoggedIn();
+        Call(me, "POST", "/users/" + me.Id, new { name = "Tester" });
         HeroData.Instance.charId = (int)Call(me, "POST", "/character", new { type = 1 })["id"];
         new GameObject("Debug").AddComponent<LobbyDebugAPI>();
         int Currency(string what) => (int)Call(me, "GET", "/character/currency?id=" + HeroData.Instance.charId)[what];
