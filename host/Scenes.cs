@@ -58,7 +58,7 @@ public static class Scenes
             "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:']}",
             "UnityAds {'androidGameId':'arena'}",
             "-BattleRecap", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
-            "-BattleTutorialDialog", "-BugReportDialog",
+            "-BattleTutorialDialog", "-BugReportDialog", "-SocialSharePromotion",
         },
         ["ArenaTemplate"] = new[]
         {

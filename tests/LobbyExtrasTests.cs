@@ -128,4 +128,54 @@ public class LobbyExtrasTests : GameTest
         Input.PressKey(KeyCode.F4);
         Until(() => Currency("rubies") == 0);
     }
+
+    [Fact]
+    public void TwitterShareAsksForTheCodeKeepsTheSessionAndTweetsTheInvitation()
+    {
+        LoggedIn();
+        var share = GameObject.Find("Canvas").transform.Find("SocialSharePromotion").GetComponent<SocialSharePromotion>();
+        share.OpenSocialSharingDialog();
+        Frames(1);
+        share.ShareTwitter();
+        Assert.Contains("OnRequestTokenCallback - failed.", log);
+
+        Twitter.API.SetSignedInUser(new Twitter.AccessTokenResponse { UserId = "7", ScreenName = "arena_fan", Token = "t", TokenSecret = "s" });
+        try
+        {
+            share.ShareTwitter();
+            Assert.True(share.transform.Find("twitterConfimationDialogScreen").gameObject.activeSelf);
+            share.SubmitTwitterConfimationText();
+            Assert.Equal("arena_fan", PlayerPrefs.GetString("TwitterUserScreenName"));
+            share.ShareTwitter();
+            Assert.True(share.transform.Find("twitterTweetScreen").gameObject.activeSelf);
+            share.TweetMessage();
+            var status = share.transform.Find("twitterLoadingText").GetComponent<Text>();
+            Assert.Equal("Tweeting...", status.text);
+            Frames(2);
+            Assert.Equal("Tweet sent!", status.text);
+            Assert.Contains(log, l => l.StartsWith("Twitter: no tweet posted here: Join me") && l.EndsWith("as a referral"));
+        }
+        finally { Twitter.API.SetSignedInUser(null); }
+        share.ShareFacebook();
+        Frames(1);
+        share.ShareFacebook();
+        Frames(2);
+        Assert.Contains("Mixpanel event: FbShare", log);
+    }
+
+    [Fact]
+    public void TheConfirmPanelRunsTheChosenActionAndTheLoadScreenShowsItsText()
+    {
+        LoggedIn();
+        GameUI.LoadScreen.Instance.On("Test! Set gold...");
+        Assert.Equal("Test! Set gold...", Shown("loadingInfo").text);
+        GameUI.LoadScreen.Instance.Off();
+        Assert.Null(GameObject.Find("loadingInfo"));
+
+        bool confirmed = false;
+        UIConfirmPanel.Instance.ShowConfirm(true, () => confirmed = true);
+        UIConfirmPanel.Instance.transform.Find("btnConfirm").GetComponent<Button>().onClick.Invoke();
+        Assert.True(confirmed);
+        Assert.Equal(Vector3.zero, UIConfirmPanel.Instance.transform.localScale);
+    }
 }

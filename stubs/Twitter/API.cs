@@ -42,8 +42,8 @@ namespace Twitter
         public static IEnumerator PostTweet(string text, Texture2D image, string consumerKey, string consumerSecret, AccessTokenResponse response, Action<bool> callback)
         {
             Debug.Log("Twitter: no tweet posted here: " + text);
+            yield return null;
             callback(false);
-            yield break;
         }
     }
 }
