@@ -178,4 +178,26 @@ public class LobbyExtrasTests : GameTest
         Assert.True(confirmed);
         Assert.Equal(Vector3.zero, UIConfirmPanel.Instance.transform.localScale);
     }
+
+    [Fact]
+    public void TheSmallEffectsRunEachFrame()
+    {
+        LoggedIn();
+        var go = new GameObject("Effects", typeof(MeshFilter), typeof(MeshRenderer));
+        go.GetComponent<MeshFilter>().sharedMesh = new Mesh { uv = new[] { Vector2.zero, Vector2.one } };
+        var uv = go.AddComponent<UVAnimator>();
+        typeof(UVAnimator).GetField("USpeed", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(uv, 0.5f);
+        var fps = go.AddComponent<FramesPerSecond>();
+        fps.label = new GameObject("label").AddComponent<Text>();
+        go.AddComponent<MaterialFallback>();
+        go.AddComponent<TransparencyAnim>();
+        var scroll = new GameObject("Scroll").AddComponent<UIScrollText>();
+        var plane = new GameObject("Plane").AddComponent<ScalePlane>();
+        Frames(90);
+
+        Assert.Equal(2.5f, go.GetComponent<MeshFilter>().sharedMesh.uv[1].x, 2);
+        Assert.Equal("FPS. 30.0", fps.label.text);
+        Assert.False(scroll.gameObject.activeSelf);
+        Assert.True(plane.transform.localScale.x > 0);
+    }
 }
