@@ -53,12 +53,13 @@ public static class Scenes
                 + "'equipBgSprites':['slot','slot_equipped','slot_empty'],'equippedSkillBgs':['=SkillBg0: Image','=SkillBg1: Image','=SkillBg2: Image'],'equippedSkillIcons':['=SkillIcon0: Image','=SkillIcon1: Image','=SkillIcon2: Image'],"
                 + "'miniEquippedSkillBgs':['=MiniSkillBg0: Image','=MiniSkillBg1: Image','=MiniSkillBg2: Image'],'miniEquippedSkillIcons':['=MiniSkillIcon0: Image','=MiniSkillIcon1: Image','=MiniSkillIcon2: Image'],"
                 + "'previewRawImages':['=PreviewImage0: RawImage','=PreviewImage1: RawImage'],'equippedSkillDropTargets':['=SkillDrop0: UIDropTarget','=SkillDrop1: UIDropTarget','=SkillDrop2: UIDropTarget']}",
-            "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn'}", "VersionNumber", "UIBadVersionPanel",
+            "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn'}", "VersionNumber", "-UIBadVersionPanel",
             "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "-UIPanelChat",
             "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:']}",
             "UnityAds {'androidGameId':'arena'}",
             "-BattleRecap", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
             "-BattleTutorialDialog", "-BugReportDialog", "-SocialSharePromotion",
+            "-LinkEraDialog", "-LinkFacebookDialog", "-EmailEraDialog", "-PasswordEraDialog", "-UIReferalScreen", "-UIChangeUsername",
         },
         ["ArenaTemplate"] = new[]
         {
