@@ -200,4 +200,21 @@ public class LobbyExtrasTests : GameTest
         Assert.False(scroll.gameObject.activeSelf);
         Assert.True(plane.transform.localScale.x > 0);
     }
+
+    [Fact]
+    public void TheBattleLevelLoadsFromTheBuildOrThroughTheBundleManager()
+    {
+        LoggedIn();
+        SceneManager.LoadScene("ArenaTemplate");
+        Until(() => SceneBundleManager.Instance != null && Shown("downloadStatus").text == "Joining Game...");
+        var bundles = SceneBundleManager.Instance;
+        var status = Shown("downloadStatus");
+        status.text = "";
+        bool loaded = false;
+        bundles.StartCoroutine("Initialize");
+        bundles.StartCoroutine(bundles.InitializeLevelAsync(bundles.bundleSettings.sceneName, true, () => loaded = true));
+        Until(() => loaded);
+        Assert.Equal("Joining Game...", status.text);
+        Assert.Contains("AssetBundleManager: no bundle server here; levels load from the build.", log);
+    }
 }
