@@ -127,6 +127,9 @@ public class LobbyExtrasTests : GameTest
         Until(() => Currency("rubies") == 10000);
         Input.PressKey(KeyCode.F4);
         Until(() => Currency("rubies") == 0);
+        Input.PressKey(KeyCode.F3);
+        Until(() => Currency("gold") == 1000000);
+        Until(() => !GameUI.LoadScreen.Instance.loadingInfo.gameObject.activeInHierarchy);
     }
 
     [Fact]
