@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// News, announcement, settings, tutorial prompt, bug report, error log and debug keys in the host's Login scene.
+// News, announcement, settings, tutorial prompt, bug report, error log, share, debug keys, battle level load and small effects in the host's scenes.
 public class LobbyExtrasTests : GameTest
 {
     readonly List<string> log = new List<string>();
