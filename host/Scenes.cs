@@ -61,6 +61,7 @@ public static class Scenes
             "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:']}",
             "UnityAds {'androidGameId':'arena'}",
             "-BattleRecap", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
+            "-BattleTutorialDialog", "-BugReportDialog", "-SocialSharePromotion",
             "-LinkEraDialog", "-LinkFacebookDialog", "-EmailEraDialog", "-PasswordEraDialog", "-UIReferalScreen", "-UIChangeUsername",
             "-AddFriendDialog", "-InvitePartyMember", "-InviteClanMember", "SocialChatMessagePopup", "SocialFriendMessagePopup", "SocialFriendsSection",
             "SocialChatSection {'_socialChatCellPrefab':'UI/SocialChatCell'}", "SocialChatSendMessage", "SocialInboxSection {'_cellPrefab':'UI/SocialInboxCell'}",

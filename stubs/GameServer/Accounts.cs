@@ -12,6 +12,7 @@ public partial class GameServer
     readonly Random random = new Random();
     readonly List<string> reports = new List<string>();
     const int FriendAdded = 2;
+    public IReadOnlyList<string> Reports => reports;
 
     void AccountRoutes()
     {
