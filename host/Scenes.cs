@@ -43,12 +43,12 @@ public static class Scenes
         {
             "TopPanel", "UILobbyController", "MenuController", "UIHeroCustomizeMenu",
             "MainLobbyView {'_lobbyMainToggles':['=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle'],"
-                + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=-BattleScreen:','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
-            "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs'}",
+                + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=BattleScreen','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
+            "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs','previewRawImages':['=Preview0: RawImage','=Preview1: RawImage']}",
             "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn'}", "VersionNumber", "UIBadVersionPanel",
             "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "-UIPanelChat",
             "UnityAds {'androidGameId':'arena'}",
-            "-BattleRecap", "-BattleMatchStarting", "-BattleLevelUpDialog", "-RateGameDialog",
+            "-BattleRecap", "-BattleMatchStarting {'partyLineup':'=LineupRed','partyLineupOpponent':'=LineupBlue'}", "-BattleLevelUpDialog", "-RateGameDialog",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -61,6 +61,13 @@ public static class Scenes
     static readonly Dictionary<string, string> Parts = new Dictionary<string, string>
     {
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
+        ["BattleScreen"] = "BattleScreen: BattlePanel2 {'_partyView':'=PartyView'}",
+        ["PartyView"] = "PartyView {'_itemList':['=PartySlot','=PartySlot','=PartySlot','=PartySlot'],'inviteDialog':'=-InviteDialog: InvitePartyMember',"
+            + "'joinDialog':'=-JoinDialog: JoinPartyDialog','detailsPopup':'=-MemberDetails: PartyMemberDetails'}",
+        ["PartySlot"] = "PartyItem {'_memberIcon':'=MemberIcon'}",
+        ["LineupRed"] = "PartyLineup {'_itemList':['=LineupSlot','=LineupSlot','=LineupSlot','=LineupSlot']}",
+        ["LineupBlue"] = "PartyLineup {'_itemList':['=LineupSlot','=LineupSlot','=LineupSlot','=LineupSlot']}",
+        ["LineupSlot"] = "PartyLineupItem {'_memberIcon':'=MemberIconLineup'}",
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
     };
 
