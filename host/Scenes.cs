@@ -24,7 +24,8 @@ public static class Scenes
                 + "{'id':1,'title':'Clan War','description':'Your clan against another clan.','sprite':'stage_clanwar'},"
                 + "{'id':2,'title':'Ranked','description':'Win medals to climb the leagues.','sprite':'stage_ranked'}]}",
             "RewardManager", "Options", "SoundManager {'AudioSourceObject':'Audio/AudioSourceController'}", "AudioSettings {'_poolObjPrefab':'Audio/SoundPoolObj'}", "LogReporter",
-            "UINotification Canvas", "EventSystem", "Camera AudioListener",
+            "UINotification Canvas CanvasGroup", "EventSystem", "Camera AudioListener",
+            "InviteBattleMessageController",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -48,6 +49,7 @@ public static class Scenes
             "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn'}", "VersionNumber", "UIBadVersionPanel",
             "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "-UIPanelChat",
             "UnityAds {'androidGameId':'arena'}",
+            "SocialPopupNotification {'leftButton':'=Accept: Button Text','rightButton':'=Dismiss: Button Text'}",
             "-BattleRecap", "-BattleMatchStarting {'partyLineup':'=LineupRed','partyLineupOpponent':'=LineupBlue'}", "-BattleLevelUpDialog", "-RateGameDialog",
         },
         ["ArenaTemplate"] = new[]
@@ -76,7 +78,7 @@ public static class Scenes
     const string HeroTypes = "{0} PhotonView HeroView Animator CharacterController NavMeshAgent AIPlayer";
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
-        ["UI/CanvasNotification"] = "UINotification Canvas",
+        ["UI/CanvasNotification"] = "UINotification Canvas CanvasGroup",
         ["UI/ItemMini"] = "UIItemButtonMini",
         ["UI/SkillMini"] = "UISkillButtonMini",
         ["UI/MenuClassBtn"] = "MenuClassBtn {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",

@@ -25,6 +25,8 @@ public class PartyTests : GameTest
     {
         Console.SetOut(console); File.WriteAllText("/tmp/j13screen.txt", screen.ToString() + "\nSTATE " + (PartyManager.currentParty == null ? "noparty" : string.Join(",", PartyManager.currentParty.players.Select(p => p.name))) + " slots " + string.Join(",", Slots()));
         Engine.ShowScreen = false;
+        ((System.Collections.IDictionary)typeof(BaseMessageController).GetField("_messageControllers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+            .Remove((int)MessageCategory.BATTLE_INVITE_MESSAGE);
         PartyManager.currentParty = null;
         PartyManager.currentMmc = null;
         EraDB.inBattle = false;
@@ -55,17 +57,19 @@ public class PartyTests : GameTest
         HeroData.Instance.classId = 1;
         HeroData.Instance.charName = name;
         HeroInventory.Instance().GetEquippedSkills();
+        PlayerPrefs.SetInt("char_id", me.Hero);
         MainLobbyView.Instance().EnableAllButtons();
+        FirebaseGW.ListenToMessages();
         Until(() => HeroData.Instance.charId == me.Hero && HeroInventory.Instance().IsSkillsEquipped());
         me.Key = EraDB.GameDatabase.CurrentSession.Split(',')[1];
         return me;
     }
 
     // What another member's client writes into the party.
-    static void Join(string party, User u, long lastPing = 0) => FirebaseDatabase.Root.Child("parties/" + party + "/players/" + u.Id).SetValue(new JObject
+    static void Join(string party, User u, long lastPing = 0, int skills = 3) => FirebaseDatabase.Root.Child("parties/" + party + "/players/" + u.Id).SetValue(new JObject
     {
         ["id"] = u.Id, ["name"] = u.Name, ["lastPing"] = lastPing == 0 ? JToken.FromObject(ServerValue.Timestamp) : lastPing,
-        ["character"] = JObject.FromObject(new PartyCharacter(u.Hero, 1, 1, new[] { 1, 2, 3 }, new int[0])),
+        ["character"] = JObject.FromObject(new PartyCharacter(u.Hero, 1, 1, new[] { 1, 2, 3 }.Take(skills).ToArray(), new[] { 0, 0 })),
     });
 
     static PartyView View => UnityEngine.Object.FindObjectOfType<PartyView>();
@@ -103,5 +107,159 @@ public class PartyTests : GameTest
         JoinByName("Bob");
         Until(() => PartyManager.currentParty?.id == bobs && Slots().SequenceEqual(new[] { "Alice", "Bob" }));
         Assert.Equal(PartyManager.TERMINATED_STATE, (int)FirebaseDatabase.Root.Child("parties/" + mine + "/status").GetValue().Value);
+    }
+
+    static PartyItem Slot(string name) => View.GetComponentsInChildren<PartyItem>().First(i => i.isInParty &&
+        i.GetComponentsInChildren<Text>().Any(t => t.name == "_nameText" && t.text == name));
+
+    static T Tree<T>(string path) => FirebaseDatabase.Root.Child(path).GetValue().Value.ToObject<T>();
+
+    [Fact]
+    public void AnInviteGoesToEachInviteeAndAcceptingOneJoinsTheInvitersParty()
+    {
+        User bob = NewUser("Bob"), carol = NewUser("Carol");
+        var alice = Login("Alice");
+        OpenBattleTab("Alice");
+        string mine = PartyManager.currentParty.id;
+
+        // An empty slot opens the invite dialog; Alice finds Carol by name, picks her and invites.
+        View.GetComponentsInChildren<PartyItem>().First(i => !i.isInParty).OnClick();
+        var dialog = View.inviteDialog;
+        Assert.True(dialog.gameObject.activeSelf);
+        dialog.GetComponentInChildren<InputField>().text = "Car";
+        InviteCellView cell = null;
+        Until(() => (cell = UnityEngine.Object.FindObjectsOfType<InviteCellView>().FirstOrDefault(c => c.data != null && c.data.name == "Carol")) != null);
+        Assert.Equal("Carol (online)", cell.charNameText.text);
+        cell.OnCick();
+        dialog.OnInviteFriends();
+        Until(() => FirebaseDatabase.Root.Child("messages/userId:" + carol.Id).GetValue().Exists);
+        var sent = ((JObject)FirebaseDatabase.Root.Child("messages/userId:" + carol.Id).GetValue().Value).Properties().Single().Value;
+        Assert.Equal((1, mine, "Alice"), ((int)sent["type"], (string)sent["content"], (string)sent["fromName"]));
+
+        // Bob invites Alice to his party: the popup asks her, and accepting joins his party.
+        string bobs = (string)Call(bob, "POST", "/party", new { character_id = bob.Hero })["party_key"];
+        Join(bobs, bob);
+        Call(bob, "POST", "/message", new Message(1, "userId:" + alice.Id, bobs, bob.Id, "Bob", 0));
+        Until(() => Seen("Bob wants you to join the battle!"));
+        UnityEngine.Object.FindObjectOfType<SocialPopupNotification>().leftButton.onClick.Invoke();
+        Until(() => PartyManager.currentParty?.id == bobs && Slots().SequenceEqual(new[] { "Alice", "Bob" }));
+    }
+
+    [Fact]
+    public void TheOwnerKicksIdleAndChosenMembersAndClosesThePartyAMemberAddsFriendsAndLeaves()
+    {
+        User bob = NewUser("Bob"), carol = NewUser("Carol"), dave = NewUser("Dave");
+        var alice = Login("Alice");
+        OpenBattleTab("Alice");
+        string mine = PartyManager.currentParty.id;
+
+        // Bob's client stopped syncing six minutes ago: the owner's client removes him.
+        Join(mine, bob, FirebaseGW.GetFirebaseTime() - 360000);
+        Join(mine, carol);
+        Until(() => Slots().SequenceEqual(new[] { "Alice", "Bob", "Carol" }));
+        Until(() => Seen("Removed party member Bob due to inactivity: ") && Slots().SequenceEqual(new[] { "Alice", "Carol" }), 60);
+        Assert.Equal(new[] { alice.Id, carol.Id }.Select(i => i.ToString()).OrderBy(n => n), Tree<JObject>("parties/" + mine + "/players").Properties().Select(p => p.Name).OrderBy(n => n));
+
+        // The owner kicks Carol from her slot, then closes the party from his own.
+        var details = View.detailsPopup;
+        Slot("Carol").OnClick();
+        Assert.Equal(PartyMemberDetailsMode.KICK, details.mode);
+        details.OnKickButton();
+        Until(() => Slots().SequenceEqual(new[] { "Alice" }));
+        Assert.False(FirebaseDatabase.Root.Child("parties/" + mine + "/players/" + carol.Id).GetValue().Exists);
+        Slot("Alice").OnClick();
+        Assert.Equal(PartyMemberDetailsMode.CLOSE_PARTY, details.mode);
+        details.OnClosePartyButton();
+        Until(() => PartyManager.currentParty != null && PartyManager.currentParty.id != mine && Slots().SequenceEqual(new[] { "Alice" }));
+        Assert.Equal(PartyManager.TERMINATED_STATE, Tree<int>("parties/" + mine + "/status"));
+
+        // In Dave's party Alice adds him as a friend, then leaves.
+        string daves = (string)Call(dave, "POST", "/party", new { character_id = dave.Hero })["party_key"];
+        Join(daves, dave);
+        JoinByName("Dave");
+        Until(() => PartyManager.currentParty?.id == daves && Slots().SequenceEqual(new[] { "Alice", "Dave" }));
+        Slot("Dave").OnClick();
+        Assert.Equal(PartyMemberDetailsMode.ADD_FRIEND, details.mode);
+        details.OnAddFriendButton();
+        Until(() => Call(alice, "GET", "/users/" + alice.Id + "/friends").Any(f => (string)f["name"] == "Dave"));
+        Slot("Alice").OnClick();
+        Assert.Equal(PartyMemberDetailsMode.LEAVE, details.mode);
+        details.OnLeaveButton();
+        Until(() => PartyManager.currentParty != null && PartyManager.currentParty.id != daves && Slots().SequenceEqual(new[] { "Alice" }));
+        Assert.Equal(new[] { dave.Id.ToString() }, Tree<JObject>("parties/" + daves + "/players").Properties().Select(p => p.Name));
+    }
+
+    [Fact]
+    public void OnlyTheOwnerSwitchesMatchTypesAndStartsAndOnlyWithThreeSkillsEach()
+    {
+        User bob = NewUser("Bob"), carol = NewUser("Carol");
+        var alice = Login("Alice");
+        OpenBattleTab("Alice");
+        string mine = PartyManager.currentParty.id;
+        var stages = BattleObjectiveHandler.Instance;
+
+        stages.Next();
+        Until(() => Seen("You are not in a clan!"));
+        Assert.Equal("Clan War", stages.titleText.text);
+        Assert.Equal(1, Tree<int>("parties/" + mine + "/matchType"));
+        stages.Prev();
+        Until(() => Seen("0 playing now!") && stages.titleText.text == "Skirmish");
+
+        // A member with two skills stops the start.
+        Join(mine, carol, skills: 2);
+        Until(() => Slots().Length == 2);
+        PartyManager.Instance.StartBattleAttempt();
+        Until(() => Seen("The party member 'Carol' has less than three (3) skills equipped!"));
+
+        // In Bob's party Alice can neither switch the match type nor start.
+        string bobs = (string)Call(bob, "POST", "/party", new { character_id = bob.Hero })["party_key"];
+        Join(bobs, bob);
+        JoinByName("Bob");
+        Until(() => PartyManager.currentParty?.id == bobs && Slots().SequenceEqual(new[] { "Alice", "Bob" }));
+        stages.Next();
+        Until(() => Seen("Only the party owner can switch match types."));
+        PartyManager.Instance.StartBattleAttempt();
+        Until(() => Seen("Only the party owner can start a battle! "));
+        Assert.Equal(0, Tree<int>("parties/" + bobs + "/status"));
+
+        // Without three skills worn nobody starts.
+        Call(alice, "POST", "/character/skill/unequip", new { id = alice.Hero, abilityid = Call(alice, "GET", "/character/skill/worn/" + alice.Hero)["ids"][0] });
+        HeroInventory.Instance().GetEquippedSkills();
+        Until(() => !HeroInventory.Instance().IsSkillsEquipped());
+        PartyManager.Instance.StartBattleAttempt();
+        Until(() => Seen("Please equip 3 skills in your heroes tab!"));
+    }
+
+    [Fact]
+    public void FightFindsAMatchCountsDownAndLoadsTheArena()
+    {
+        Login("Alice");
+        OpenBattleTab("Alice");
+
+        PartyManager.Instance.StartBattleAttempt();
+        Until(() => Seen("Finding Battle"));
+        var starting = UnityEngine.Object.FindObjectOfType<BattleMatchStarting>();
+        Until(() => starting != null && starting.gameObject.activeInHierarchy);
+        Until(() => Seen("4!") || Seen("3!"));
+        Assert.Contains("Alice", starting.partyLineup.GetComponentsInChildren<Text>().Select(t => t.text).Concat(
+            starting.partyLineupOpponent.GetComponentsInChildren<Text>().Select(t => t.text)));
+
+        Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ArenaTemplate");
+        Assert.True(EraDB.inBattle);
+        Assert.True(Seen("Loading Battle.."));
+    }
+
+    [Fact]
+    public void AGameModeIsJoinedDirectlyWhenTheServerAllowsIt()
+    {
+        Login("Alice");
+        OpenBattleTab("Alice");
+        var panel = UnityEngine.Object.FindObjectOfType<BattlePanel2>();
+
+        panel.JoinMatch(1);
+        Until(() => Seen("Join Match of mode 0 Failed! "));
+        panel.JoinMatch(0);
+        Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ArenaTemplate");
+        Assert.True(EraDB.inBattle);
     }
 }
