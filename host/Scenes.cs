@@ -69,7 +69,8 @@ public static class Scenes
         ["PartySlot"] = "PartyItem {'_memberIcon':'=MemberIcon'}",
         ["LineupRed"] = "PartyLineup {'_itemList':['=LineupSlot','=LineupSlot','=LineupSlot','=LineupSlot']}",
         ["LineupBlue"] = "PartyLineup {'_itemList':['=LineupSlot','=LineupSlot','=LineupSlot','=LineupSlot']}",
-        ["LineupSlot"] = "PartyLineupItem {'_memberIcon':'=MemberIconLineup'}",
+        ["LineupSlot"] = "PartyLineupItem {'_memberIcon':'=LineupIcon'}",
+        ["LineupIcon"] = "MemberIconLineup {'_iconHeads':['=Head0: Image','=Head1: Image','=Head2: Image']}",
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
     };
 

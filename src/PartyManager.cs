@@ -748,9 +748,8 @@ public class PartyManager : MonoBehaviour
 
                 if (m.id == EraDB.GameDatabase.CurrentUserID)
                 {
-                    // Replacing an item by index keeps the enumeration valid, since the list is
-                    // not resized.
                     c.players[c.players.IndexOf(m)] = GetCurrentPartyPlayer();
+                    break;
                 }
             }
 

@@ -238,9 +238,9 @@ public class PartyTests : GameTest
 
         PartyManager.Instance.StartBattleAttempt();
         Until(() => Seen("Finding Battle"));
-        var starting = UnityEngine.Object.FindObjectOfType<BattleMatchStarting>();
-        Until(() => starting != null && starting.gameObject.activeInHierarchy);
-        Until(() => Seen("4!") || Seen("3!"));
+        var starting = UnityEngine.Object.FindObjectOfType<BattlePanel2>()._matchStarting;
+        Until(() => starting.gameObject.activeInHierarchy && Seen("3!"));
+        Assert.Equal("Skirmish", starting.stage.title);
         Assert.Contains("Alice", starting.partyLineup.GetComponentsInChildren<Text>().Select(t => t.text).Concat(
             starting.partyLineupOpponent.GetComponentsInChildren<Text>().Select(t => t.text)));
 
