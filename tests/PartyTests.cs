@@ -23,17 +23,20 @@ public class PartyTests : GameTest
 
     public override void Dispose()
     {
-        Console.SetOut(console); File.WriteAllText("/tmp/j13screen.txt", screen.ToString() + "\nSTATE " + (PartyManager.currentParty == null ? "noparty" : string.Join(",", PartyManager.currentParty.players.Select(p => p.name))) + " slots " + string.Join(",", Slots()));
+        Console.SetOut(console);
         Engine.ShowScreen = false;
         ((System.Collections.IDictionary)typeof(BaseMessageController).GetField("_messageControllers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
             .Remove((int)MessageCategory.BATTLE_INVITE_MESSAGE);
         PartyManager.currentParty = null;
         PartyManager.currentMmc = null;
+        PartyManager.OnPartyCreated = PartyManager.OnPartyDeleted = PartyManager.OnAddOrUpdateParty = () => { };
+        PartyManager.OnAddMember = PartyManager.OnRemoveMember = p => { };
         EraDB.inBattle = false;
+        SocialInboxSection.messages.Clear();
         FirebaseGW.ResetParty();
         FirebaseGW.ResetMMC();
-        ((System.Collections.ICollection)typeof(UINotification).GetField("_dataList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
-            .GetType().GetMethod("Clear").Invoke(typeof(UINotification).GetField("_dataList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), null);
+        var notices = typeof(UINotification).GetField("_dataList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        notices.GetType().GetMethod("Clear").Invoke(notices, null);
         base.Dispose();
     }
 
