@@ -741,15 +741,16 @@ public class PartyManager : MonoBehaviour
         var c = currentParty;
         if (c != null)
         {
-            foreach (var m in c.players)
+            foreach (var m in new List<PartyPlayer>(c.players))
             {
                 if (m == null)
                     continue;
 
                 if (m.id == EraDB.GameDatabase.CurrentUserID)
                 {
+                    // Replacing an item by index keeps the enumeration valid, since the list is
+                    // not resized.
                     c.players[c.players.IndexOf(m)] = GetCurrentPartyPlayer();
-                    break;
                 }
             }
 
