@@ -58,7 +58,7 @@ public static class Scenes
             "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "-UIPanelChat",
             "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:']}",
             "UnityAds {'androidGameId':'arena'}",
-            "SocialPopupNotification {'leftButton':'=Accept: Button Text','rightButton':'=Dismiss: Button Text'}",
+            "BattleStartNotice", "SocialPopupNotification {'leftButton':'=Accept: Button Text','rightButton':'=Dismiss: Button Text'}",
             "-BattleRecap", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
             "-LinkEraDialog", "-LinkFacebookDialog", "-EmailEraDialog", "-PasswordEraDialog", "-UIReferalScreen", "-UIChangeUsername",
         },

@@ -32,6 +32,7 @@ public class PartyTests : GameTest
         PartyManager.OnPartyCreated = PartyManager.OnPartyDeleted = PartyManager.OnAddOrUpdateParty = () => { };
         PartyManager.OnAddMember = PartyManager.OnRemoveMember = p => { };
         EraDB.inBattle = false;
+        ((System.Collections.IList)typeof(BattleStartNotice).GetField("noticeList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         SocialInboxSection.messages.Clear();
         FirebaseGW.ResetParty();
         FirebaseGW.ResetMMC();
@@ -55,7 +56,7 @@ public class PartyTests : GameTest
         StartLogin();
         MenuCharBtn button = null;
         Until(() => (button = UnityEngine.Object.FindObjectsOfType<MenuCharBtn>().FirstOrDefault(b => b.char_id == me.Hero)) != null);
-        // As picking the hero leaves it (MenuCharBtn.InputAction; its preview model fails in the host's hero prefab, another job's).
+        // As picking the hero leaves it (MenuCharBtn.InputAction, whose hero and inventory loads are another job's).
         HeroData.Instance.charId = me.Hero;
         HeroData.Instance.classId = 1;
         HeroData.Instance.charName = name;
@@ -242,7 +243,7 @@ public class PartyTests : GameTest
         PartyManager.Instance.StartBattleAttempt();
         Until(() => Seen("Finding Battle"));
         var starting = UnityEngine.Object.FindObjectOfType<BattlePanel2>()._matchStarting;
-        Until(() => starting.gameObject.activeInHierarchy && Seen("3!"));
+        Until(() => starting.gameObject.activeInHierarchy && Seen("3!") && screen.ToString().Contains("_noticeText: 3"));
         Assert.Equal("Skirmish", starting.stage.title);
         Assert.Contains("Alice", starting.partyLineup.GetComponentsInChildren<Text>().Select(t => t.text).Concat(
             starting.partyLineupOpponent.GetComponentsInChildren<Text>().Select(t => t.text)));
