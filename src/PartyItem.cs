@@ -41,8 +41,7 @@ public class PartyItem : MonoBehaviour {
     }
 
     /// <summary>
-    /// This is the character id given to the icon, and member removal compares it with the member's
-    /// id.
+    /// This is the character id given to the icon.
     /// </summary>
     public int userId { get { return _memberIcon.userId; } }
 
@@ -104,7 +103,7 @@ public class PartyItem : MonoBehaviour {
 
     void OnRemoveMember(PartyPlayer member)
     {
-        if (_memberIcon.userId == member.id)
+        if (_memberData != null && _memberData.id == member.id)
         {
             isInParty = false;
         }

@@ -54,8 +54,7 @@ public class PartyTests : GameTest
         foreach (var skill in Call(me, "GET", "/character/skill/" + me.Hero)["ids"].Take(3))
             Call(me, "POST", "/character/skill/equip", new { id = me.Hero, abilityid = (int)skill });
         StartLogin();
-        MenuCharBtn button = null;
-        Until(() => (button = UnityEngine.Object.FindObjectsOfType<MenuCharBtn>().FirstOrDefault(b => b.char_id == me.Hero)) != null);
+        Until(() => UnityEngine.Object.FindObjectsOfType<MenuCharBtn>().Any(b => b.char_id == me.Hero));
         // As picking the hero leaves it (MenuCharBtn.InputAction, whose hero and inventory loads are another job's).
         HeroData.Instance.charId = me.Hero;
         HeroData.Instance.classId = 1;
@@ -189,6 +188,7 @@ public class PartyTests : GameTest
         Slot("Alice").OnClick();
         Assert.Equal(PartyMemberDetailsMode.LEAVE, details.mode);
         details.OnLeaveButton();
+        Assert.Single(View.GetComponentsInChildren<MemberIcon>());
         Until(() => PartyManager.currentParty != null && PartyManager.currentParty.id != daves && Slots().SequenceEqual(new[] { "Alice" }));
         Assert.Equal(new[] { dave.Id.ToString() }, Tree<JObject>("parties/" + daves + "/players").Properties().Select(p => p.Name));
     }
