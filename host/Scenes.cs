@@ -27,7 +27,6 @@ public static class Scenes
                 + "{'id':2,'title':'Ranked','description':'Win medals to climb the leagues.','sprite':'stage_ranked'}]}",
             "RewardManager", "Options", "SoundManager {'AudioSourceObject':'Audio/AudioSourceController'}", "AudioSettings {'_poolObjPrefab':'Audio/SoundPoolObj'}", "LogReporter",
             "UINotification Canvas CanvasGroup", "EventSystem", "Camera AudioListener",
-            "InviteBattleMessageController",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -46,7 +45,7 @@ public static class Scenes
         ["Login"] = new[]
         {
             "Canvas: UILobbyController Canvas CanvasScaler",
-            "TopPanel", "MenuController", "UIHeroCustomizeMenu {'_medals':'=Medals'}",
+            "TopPanel", "MenuController", "UIHeroCustomizeMenu {'_medals':'=Medals','SkillPreviewObj':'=SkillPreview','charList':'=CharList'}",
             "MainLobbyView {'_lobbyMainToggles':['=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle'],"
                 + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=BattleScreen','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
             "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs','ItemGrid':'=ItemGrid: UIItemButtonGroup',"
@@ -54,13 +53,24 @@ public static class Scenes
                 + "'equipBgSprites':['slot','slot_equipped','slot_empty'],'equippedSkillBgs':['=SkillBg0: Image','=SkillBg1: Image','=SkillBg2: Image'],'equippedSkillIcons':['=SkillIcon0: Image','=SkillIcon1: Image','=SkillIcon2: Image'],"
                 + "'miniEquippedSkillBgs':['=MiniSkillBg0: Image','=MiniSkillBg1: Image','=MiniSkillBg2: Image'],'miniEquippedSkillIcons':['=MiniSkillIcon0: Image','=MiniSkillIcon1: Image','=MiniSkillIcon2: Image'],"
                 + "'previewRawImages':['=PreviewImage0: RawImage','=PreviewImage1: RawImage'],'equippedSkillDropTargets':['=SkillDrop0: UIDropTarget','=SkillDrop1: UIDropTarget','=SkillDrop2: UIDropTarget']}",
-            "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn'}", "VersionNumber", "-UIBadVersionPanel",
-            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "-UIPanelChat",
+            "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn','scroller':'=ClassScroller: ScrollSnapRect'}", "VersionNumber", "-UIBadVersionPanel",
+            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "-UIPanelChat {'channelPrefab':'UI/ChatChannel','messagePrefab':'UI/ChatMessage','myMessagePrefab':'UI/ChatMyMessage'}",
+            "UICharacterMenu {'charButtonPrefab':'UI/MenuCharBtn','statusLbl':'=statusLbl: Text Animator'}",
+            "UIMenuInventory {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
+            "UIHeroesPreviewer Animator {'heroPositions':['=HeroPos0','=HeroPos1','=HeroPos2']}",
             "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:']}",
             "UnityAds {'androidGameId':'arena'}",
-            "BattleStartNotice", "SocialPopupNotification {'leftButton':'=Accept: Button Text','rightButton':'=Dismiss: Button Text'}",
+            "BattleStartNotice", "-InvitePartyMember",
             "-BattleRecap", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
             "-LinkEraDialog", "-LinkFacebookDialog", "-EmailEraDialog", "-PasswordEraDialog", "-UIReferalScreen", "-UIChangeUsername",
+            "-AddFriendDialog", "-InvitePartyMember", "-InviteClanMember", "SocialChatMessagePopup", "SocialFriendMessagePopup", "SocialFriendsSection",
+            "SocialChatSection {'_socialChatCellPrefab':'UI/SocialChatCell'}", "SocialChatSendMessage", "SocialInboxSection {'_cellPrefab':'UI/SocialInboxCell'}",
+            "SocialPopupNotification {'leftButton':'=Left: Button Text','rightButton':'=Right: Button Text','_popup':'=-Popup:'}",
+            "StandartMessageController", "AddFriendMessageController {'_ctrlGameObjects':['@AddFriendDialog']}", "AddFriendXMessageController {'_ctrlGameObjects':['@AddFriendDialog']}",
+            "InviteBattleMessageController", "InviteBattleXMessageController", "InviteClanMessageController {'_ctrlGameObjects':['@SocialInboxSection']}",
+            "InviteClanXMessageController {'_ctrlGameObjects':['@SocialInboxSection']}", "RequestClanMessageController", "RequestClanXMessageController",
+            "JoinedClanMessageController", "JoinedClanXMessageController",
+            "-SocialPanel {'_sections':['=ClanSection']}", "-CreateEditClanDialog {'_createEditButton':'=SaveButton: Button Text'}", "-JoinClanDialog",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -73,10 +83,10 @@ public static class Scenes
         ["Arena"] = new[] { "Canvas" },
     };
 
-    // Objects built where a JSON names them ("=name").
+    // Objects built where a JSON names them ("=name"); "spec | child | child" builds children under the first.
     static readonly Dictionary<string, string> Parts = new Dictionary<string, string>
     {
-        ["Medals"] = "Medals {'_medalIcons':['=BronzeIcon:','=SilverIcon:','=GoldIcon:']}",
+        ["Medals"] = "Medals {'_medalIcons':['=BronzeIcon:','=SilverIcon:','=GoldIcon:','=SapphireIcon:','=EmeraldIcon:','=RubyIcon:','=DiamondIcon:','=MysticIcon:','=OnyxIcon:']}",
         ["Lineup"] = "PartyLineup {'_itemList':['=LineupItem','=LineupItem','=LineupItem','=LineupItem']}",
         ["LineupItem"] = "PartyLineupItem {'_memberIcon':'=MemberIconLineup {\"_iconHeads\":[\"=Head0: Image\",\"=Head1: Image\",\"=Head2: Image\"]}'}",
         ["Minimap"] = "UIMinimap {'otherPlayersMarker':['=Marker0:','=Marker1:','=Marker2:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
@@ -86,10 +96,19 @@ public static class Scenes
         ["PointC"] = "PointC: CapturePoint PhotonView @0,0,20",
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
         ["BattleScreen"] = "BattleScreen: BattlePanel2 {'_partyView':'=PartyView'}",
-        ["PartyView"] = "PartyView {'_itemList':['=PartySlot','=PartySlot','=PartySlot','=PartySlot'],'inviteDialog':'=-InviteDialog: InvitePartyMember',"
+        ["PartyView"] = "PartyView {'_itemList':['=PartySlot','=PartySlot','=PartySlot','=PartySlot'],"
             + "'joinDialog':'=-JoinDialog: JoinPartyDialog','detailsPopup':'=-MemberDetails: PartyMemberDetails'}",
         ["PartySlot"] = "PartyItem {'_memberIcon':'=MemberIcon'}",
+        ["HeroPos0"] = "HeroPos0: | HeroModel0: CharacterRotater", ["HeroPos1"] = "HeroPos1: | HeroModel1: CharacterRotater",
+        ["HeroPos2"] = "HeroPos2: | HeroModel2: CharacterRotater",
+        ["CharList"] = "CharList: ScrollerCharList {'scroller':'=CharScroller: ScrollSnapRect'}",
+        ["SkillPreview"] = "SkillPreview: Animator" + string.Concat(Enumerable.Range(0, 10).Select(i => " | Skill" + i + ": UISkillPreview")),
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
+        ["ClanSection"] = "SocialClanSection {'_clanLeaderboard':'=ClanLeaderboard','_clanDescription':'=ClanDescription'}",
+        ["ClanLeaderboard"] = "SocialClanLeaderboard {'_clanButtons':['=ViewMyClanButton:','=CreateJoinButtons:'],"
+            + "'_firstText':'=RankHeader: Text','_secondText':'=NameHeader: Text','_thirdText':'=MedalsHeader: Text','_fourthText':'=MembersHeader: Text'}",
+        ["InboxCell"] = "SocialInboxCellView {'mainButton':'=MainButton: Button Text','leftButton':'=LeftButton: Button Text','rightButton':'=RightButton: Button Text'}",
+        ["ClanDescription"] = "SocialClanDescription {'_clanButtons':['=MyClanButtons:','=OtherClanButtons:','=JoinButton:','=RequestButton:']}",
     };
 
     // Prefabs loaded by name, each after the prefabs it names; a hero is named after its class, whose id it holds ({1}).
@@ -104,11 +123,16 @@ public static class Scenes
         ["UI/ItemSlot"] = "UIItemButton",
         ["UI/SkillSlot"] = "UISkillButton",
         ["UI/SkillMini"] = "UISkillButtonMini",
+        ["UI/MenuCharBtn"] = "MenuCharBtn",
+        ["Models/Barbarian"] = "CharacterRotater", ["Models/Huntress"] = "CharacterRotater", ["Models/Mage"] = "CharacterRotater", ["Models/Warrior"] = "CharacterRotater",
         ["UI/MenuClassBtn"] = "MenuClassBtn {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
         ["Audio/SoundPoolObj"] = "SoundPoolObj AudioSource",
         ["Audio/AudioSourceController"] = "AudioSourceController AudioSource",
         ["Items/MeleeWeapon"] = "MeleeWeapon",
         ["Items/RangedWeapon"] = "RangedWeapon",
+        ["UI/SocialChatCell"] = "SocialChatCellView",
+        ["UI/ChatChannel"] = "UIChannel", ["UI/ChatMessage"] = "UIChatMessage", ["UI/ChatMyMessage"] = "UIChatMessage",
+        ["UI/SocialInboxCell"] = "SocialInboxCellView {'mainButton':'=Main: Button Text','leftButton':'=Left: Button Text','rightButton':'=Right: Button Text'}",
     };
 
     // Animator controllers, by the type of the object's first component (or a base type): state, tag, clip length, the
@@ -165,7 +189,7 @@ public static class Scenes
         var go = new GameObject();
         if (spec.StartsWith("-")) go.SetActive(false);
         if (parent != null) go.transform.SetParent(parent, false);
-        return Fill(go, spec);
+        return named[Fill(go, spec).name] = go;
     }
 
     // Names the object and adds the components; a type not in the build is reported and left out.
@@ -246,9 +270,10 @@ public static class Scenes
         }
     }
 
-    // An engine object in the JSON: "." the object being built, "=spec" a new object under it, a number the data asset of
-    // that id, else the path of a resource.
+    // An engine object in the JSON: "." the object being built, "=spec" a new object under it, "@name" one the scene built
+    // before, a number the data asset of that id, else the path of a resource.
     static Transform owner;
+    static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
     class ObjectConverter : JsonConverter
     {
         public override bool CanConvert(Type t) => typeof(UnityEngine.Object).IsAssignableFrom(t);
@@ -258,9 +283,12 @@ public static class Scenes
         {
             if (reader.Value is long id) return Engine.DataAsset(type, id);
             if (!(reader.Value is string s)) return null;
+            if (s.StartsWith("@")) return type == typeof(GameObject) ? named[s.Substring(1)] : (object)named[s.Substring(1)].GetComponent(type);
             if (s == ".") return type == typeof(GameObject) ? owner.gameObject : (object)owner.GetComponent(type);
             if (!s.StartsWith("=")) return Resources.Load(s, type);
-            var go = Build(Parts.TryGetValue(s.Substring(1), out var part) ? part : s.Substring(1), owner);
+            var specs = (Parts.TryGetValue(s.Substring(1), out var part) ? part : s.Substring(1)).Split(" | ");
+            var go = Build(specs[0], owner);
+            foreach (var child in specs.Skip(1)) Build(child, go.transform);
             return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
         }
     }

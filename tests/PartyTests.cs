@@ -25,8 +25,6 @@ public class PartyTests : GameTest
     {
         Console.SetOut(console);
         Engine.ShowScreen = false;
-        ((System.Collections.IDictionary)typeof(BaseMessageController).GetField("_messageControllers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
-            .Remove((int)MessageCategory.BATTLE_INVITE_MESSAGE);
         PartyManager.currentParty = null;
         PartyManager.currentMmc = null;
         PartyManager.OnPartyCreated = PartyManager.OnPartyDeleted = PartyManager.OnAddOrUpdateParty = () => { };
