@@ -47,7 +47,7 @@ public static class Scenes
             "Canvas: UILobbyController Canvas CanvasScaler",
             "TopPanel", "MenuController", "UIHeroCustomizeMenu {'_medals':'=Medals','SkillPreviewObj':'=SkillPreview','charList':'=CharList'}",
             "MainLobbyView {'_lobbyMainToggles':['=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle'],"
-                + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=-BattleScreen:','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
+                + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=BattleScreen','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
             "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs','ItemGrid':'=ItemGrid: UIItemButtonGroup',"
                 + "'SkillGrid':'=SkillGrid: UISkillButtonGroup','ItemSlotPrefab':'UI/ItemSlot','SkillSlotPrefab':'UI/SkillSlot',"
                 + "'equipBgSprites':['slot','slot_equipped','slot_empty'],'equippedSkillBgs':['=SkillBg0: Image','=SkillBg1: Image','=SkillBg2: Image'],'equippedSkillIcons':['=SkillIcon0: Image','=SkillIcon1: Image','=SkillIcon2: Image'],"
@@ -60,6 +60,7 @@ public static class Scenes
             "UIHeroesPreviewer Animator {'heroPositions':['=HeroPos0','=HeroPos1','=HeroPos2']}",
             "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:']}",
             "UnityAds {'androidGameId':'arena'}",
+            "BattleStartNotice", "-InvitePartyMember",
             "-BattleRecap", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
             "-BattleTutorialDialog", "-BugReportDialog", "-SocialSharePromotion",
             "-LinkEraDialog", "-LinkFacebookDialog", "-EmailEraDialog", "-PasswordEraDialog", "-UIReferalScreen", "-UIChangeUsername",
@@ -95,6 +96,10 @@ public static class Scenes
         ["PointA"] = "PointA: CapturePoint PhotonView @0,0,-20", ["PointB"] = "PointB: CapturePoint PhotonView @0,0,0",
         ["PointC"] = "PointC: CapturePoint PhotonView @0,0,20",
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
+        ["BattleScreen"] = "BattleScreen: BattlePanel2 {'_partyView':'=PartyView'}",
+        ["PartyView"] = "PartyView {'_itemList':['=PartySlot','=PartySlot','=PartySlot','=PartySlot'],"
+            + "'joinDialog':'=-JoinDialog: JoinPartyDialog','detailsPopup':'=-MemberDetails: PartyMemberDetails'}",
+        ["PartySlot"] = "PartyItem {'_memberIcon':'=MemberIcon'}",
         ["HeroPos0"] = "HeroPos0: | HeroModel0: CharacterRotater", ["HeroPos1"] = "HeroPos1: | HeroModel1: CharacterRotater",
         ["HeroPos2"] = "HeroPos2: | HeroModel2: CharacterRotater",
         ["CharList"] = "CharList: ScrollerCharList {'scroller':'=CharScroller: ScrollSnapRect'}",
