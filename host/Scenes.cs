@@ -134,7 +134,8 @@ public static class Scenes
         ["UI/HitText"] = "HitTextObject Animator {'meshRenderers':['=Digit0: SkinnedMeshRenderer','=Digit1: SkinnedMeshRenderer','=Digit2: SkinnedMeshRenderer'],"
             + "'numberMeshes':['n0','n1','n2','n3','n4','n5','n6','n7','n8','n9']}",
         ["Items/MeleeWeapon"] = "MeleeWeapon",
-        ["Items/RangedWeapon"] = "RangedWeapon",
+        ["Items/Arrow"] = "Arrow: SphereCollider Projectile {'isTrigger':true}",
+        ["Items/RangedWeapon"] = "RangedWeapon {'projectilePrefab':'Items/Arrow'}",
         ["UI/SocialChatCell"] = "SocialChatCellView",
         ["UI/ChatChannel"] = "UIChannel", ["UI/ChatMessage"] = "UIChatMessage", ["UI/ChatMyMessage"] = "UIChatMessage",
         ["UI/SocialInboxCell"] = "SocialInboxCellView {'mainButton':'=Main: Button Text','leftButton':'=Left: Button Text','rightButton':'=Right: Button Text'}",

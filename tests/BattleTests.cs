@@ -179,4 +179,19 @@ public class BattleTests : GameTest
         Frames(3 * 30);
         Assert.True(GameManager.Instance.GetTeamScore(held.HoldingTeam) >= score + 2 * int.Parse(GameDatabase.GetGameData("CAPTURE_POINT_TICK_SCORE")));
     }
+
+    [Fact]
+    public void TheAttackButtonShootsAnArrowThatHurtsTheEnemyInFront()
+    {
+        EnterArena();
+        Until(() => Hero.LocalHero != null && Bots(PunTeams.Team.blue).Length == 4);
+        var hero = Hero.LocalHero;
+        var bot = Bots(PunTeams.Team.blue)[0];
+        AIPlayerManager.Instance.ResetAllAIs(); // the bots stand still, as at a match's end
+        bot.GetComponent<NavMeshAgent>().enabled = false;
+        bot.transform.position = hero.transform.position + hero.transform.forward * 4;
+        UIManager.Instance.GetButton(UIManager.ActionInput.Attack).OnPointerDown();
+        Until(() => bot.CurrentHealth < bot.MaxHealth, 5);
+        Assert.Equal(bot.MaxHealth - hero.data.baseAttackDamage, bot.CurrentHealth);
+    }
 }
