@@ -44,7 +44,11 @@ public static class Scenes
             "TopPanel", "UILobbyController", "MenuController", "UIHeroCustomizeMenu",
             "MainLobbyView {'_lobbyMainToggles':['=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle'],"
                 + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=-BattleScreen:','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
-            "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs'}",
+            "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs',"
+                + "'ItemSlotPrefab':'UI/ItemSlot','ItemGrid':'=ItemGrid: UIItemButtonGroup','SkillSlotPrefab':'UI/SkillSlot','SkillGrid':'=SkillGrid: UISkillButtonGroup',"
+                + "'equipBgSprites':['slot_set','slot_equipped','slot_empty'],'equippedSkillBgs':['=Image','=Image','=Image'],'equippedSkillIcons':['=Image','=Image','=Image'],"
+                + "'miniEquippedSkillBgs':['=Image','=Image','=Image'],'miniEquippedSkillIcons':['=Image','=Image','=Image'],'previewRawImages':['=RawImage','=RawImage'],"
+                + "'equippedSkillDropTargets':['=Skill1Slot','=Skill2Slot','=Skill3Slot']}",
             "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn'}", "VersionNumber", "UIBadVersionPanel",
             "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "-UIPanelChat",
             "UnityAds {'androidGameId':'arena'}",
@@ -61,12 +65,14 @@ public static class Scenes
     static readonly Dictionary<string, string> Parts = new Dictionary<string, string>
     {
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
+        ["Skill1Slot"] = "UIDropTarget {'myTarget':'Skill1'}", ["Skill2Slot"] = "UIDropTarget {'myTarget':'Skill2'}", ["Skill3Slot"] = "UIDropTarget {'myTarget':'Skill3'}",
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
     };
 
     // Prefabs loaded by name, each after the prefabs it names; "{0}" in a hero's types is its class name.
     static readonly string[] Heroes = { "Barbarian", "Huntress", "Mage", "Warrior" };
-    const string HeroTypes = "{0} PhotonView HeroView Animator CharacterController NavMeshAgent AIPlayer";
+    const string HeroTypes = "{0} PhotonView HeroView Animator CharacterController NavMeshAgent AIPlayer PhotonAnimatorView"
+        + " {{'RhandWeapon':null,'tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: Canvas UIHealthbar'}}";
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
         ["UI/CanvasNotification"] = "UINotification Canvas",
@@ -75,6 +81,8 @@ public static class Scenes
         ["UI/MenuClassBtn"] = "MenuClassBtn {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
         ["Audio/SoundPoolObj"] = "SoundPoolObj AudioSource",
         ["Audio/AudioSourceController"] = "AudioSourceController AudioSource",
+        ["UI/ItemSlot"] = "UIItemButton",
+        ["UI/SkillSlot"] = "UISkillButton",
         ["Items/MeleeWeapon"] = "MeleeWeapon",
         ["Items/RangedWeapon"] = "RangedWeapon",
     };
