@@ -43,7 +43,7 @@ public static class Scenes
         {
             "TopPanel", "UILobbyController", "MenuController", "UIHeroCustomizeMenu",
             "MainLobbyView {'_lobbyMainToggles':['=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle'],"
-                + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=-BattleScreen:','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
+                + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=-BattleScreen:','=ShopScreen','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
             "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs',"
                 + "'ItemSlotPrefab':'UI/ItemSlot','ItemGrid':'=ItemGrid: UIItemButtonGroup','SkillSlotPrefab':'UI/SkillSlot','SkillGrid':'=SkillGrid: UISkillButtonGroup',"
                 + "'equipBgSprites':['slot_set','slot_equipped','slot_empty'],'equippedSkillBgs':['=Image','=Image','=Image'],'equippedSkillIcons':['=Image','=Image','=Image'],"
@@ -53,6 +53,9 @@ public static class Scenes
             "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "Reward", "-UIPanelChat",
             "UnityAds {'androidGameId':'arena'}",
             "-BattleRecap", "-BattleMatchStarting", "-BattleLevelUpDialog", "-RateGameDialog",
+            "-NoGoldDialog", "-NoRubiesDialog", "-ShopWeaponBuyConfirm {'_noGoldDialog':'@NoGoldDialog'}", "-ShopWeaponUpgradeConfirm {'_noGoldDialog':'@NoGoldDialog'}",
+            "ShopWeaponSection {'scroller':'=WeaponScroller: EnhancedScroller','_weaponItemPrefab':'UI/ShopWeaponItem'}",
+            "-ShopSkillBuyConfirm {'_noGoldDialog':'@NoGoldDialog'}", "ShopSkillSection {'scroller':'=SkillScroller: EnhancedScroller','_skillItemPrefab':'UI/ShopSkillItem'}",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -66,6 +69,7 @@ public static class Scenes
     {
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
         ["Skill1Slot"] = "UIDropTarget {'myTarget':'Skill1'}", ["Skill2Slot"] = "UIDropTarget {'myTarget':'Skill2'}", ["Skill3Slot"] = "UIDropTarget {'myTarget':'Skill3'}",
+        ["ShopScreen"] = "-ShopScreen: ShopPanel {'_sections':['=GoldSection:','=-RubySection:']}",
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
     };
 
@@ -83,6 +87,8 @@ public static class Scenes
         ["Audio/AudioSourceController"] = "AudioSourceController AudioSource",
         ["UI/ItemSlot"] = "UIItemButton",
         ["UI/SkillSlot"] = "UISkillButton",
+        ["UI/ShopWeaponItem"] = "ShopWeaponItem",
+        ["UI/ShopSkillItem"] = "ShopSkillItem",
         ["Items/MeleeWeapon"] = "MeleeWeapon",
         ["Items/RangedWeapon"] = "RangedWeapon",
     };
@@ -138,7 +144,7 @@ public static class Scenes
         var go = new GameObject();
         if (spec.StartsWith("-")) go.SetActive(false);
         if (parent != null) go.transform.SetParent(parent, false);
-        return Fill(go, spec);
+        return named[Fill(go, spec).name] = go;
     }
 
     // Names the object and adds the components; a type not in the build is reported and left out.
@@ -212,8 +218,10 @@ public static class Scenes
         }
     }
 
-    // An engine object in the JSON: "=spec" a new object under the one being built, else the path of a resource.
+    // An engine object in the JSON: "=spec" a new object under the one being built, "@name" one the scene built before, else
+    // the path of a resource.
     static Transform owner;
+    static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
     class ObjectConverter : JsonConverter
     {
         public override bool CanConvert(Type t) => typeof(UnityEngine.Object).IsAssignableFrom(t);
@@ -222,6 +230,7 @@ public static class Scenes
         public override object ReadJson(JsonReader reader, Type type, object existing, JsonSerializer serializer)
         {
             if (!(reader.Value is string s)) return null;
+            if (s.StartsWith("@")) return type == typeof(GameObject) ? named[s.Substring(1)] : (object)named[s.Substring(1)].GetComponent(type);
             if (!s.StartsWith("=")) return Resources.Load(s, type);
             var go = Build(Parts.TryGetValue(s.Substring(1), out var part) ? part : s.Substring(1), owner);
             return type == typeof(GameObject) ? go : (object)go.GetComponent(type);

@@ -1,38 +1,103 @@
 using System.Linq;
 using GameUI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
+// Inventory, equip and shop jobs: the player picks a hero in the Login scene and plays the lobby against the server stand-in.
 public class InventoryShopTests : GameTest
 {
-    readonly ITestOutputHelper output;
-    public InventoryShopTests(ITestOutputHelper o) { output = o; }
+    const int Barbarian = 0, IronAxe = 2, SteelAxe = 3, WarHammer = 9;
 
-    // This device's account on the server, named and with a hero, as an earlier session of the game left it.
-    User DeviceUser(string name, int classId = 1)
+    public override void Dispose()
+    {
+        CurrencyManager.Gold = CurrencyManager.Ruby = 0;
+        base.Dispose();
+    }
+
+    // This device's account, named and with a hero, as an earlier session left it; then the game starts and the player picks the hero.
+    User PlayHero(int classId, int gold = -1, int exp = 0)
     {
         string hash = (string)Call(null, "POST", "/uuid/generate", new { unity_uuid = SystemInfo.deviceUniqueIdentifier })["hash"];
         var login = Call(null, "POST", "/users/uuid", new { uuid = hash });
-        var u = new User { Id = (int)login["user_id"], Key = (string)login["key"], Name = name };
-        Call(u, "POST", "/users/" + u.Id, new { name });
+        var u = new User { Id = (int)login["user_id"], Key = (string)login["key"], Name = "Tess" };
+        Call(u, "POST", "/users/" + u.Id, new { name = u.Name });
         u.Hero = (int)Call(u, "POST", "/character", new { type = classId })["id"];
+        if (gold >= 0) Call(u, "POST", "/test/setgold", new { id = u.Hero, gold });
+        if (exp > 0) Call(u, "POST", "/character/data/update", new { id = u.Hero, experience = exp, gold = gold < 0 ? 100 : gold, kills = 0, deaths = 0, wins = 0, losses = 0, medals = 0 });
+        StartLogin();
+        MenuCharBtn hero = null;
+        Until(() => (hero = Object.FindObjectsOfType<MenuCharBtn>().FirstOrDefault(b => b.char_id == u.Hero)) != null);
+        hero.InputAction();
+        u.Key = EraDB.GameDatabase.CurrentSession.Split(',')[1];
+        Until(() => HeroInventory.Instance().EquippedItems[0] != null && UIHeroInventory.Instance.equippedWepIcon.sprite != null);
         return u;
     }
 
+    // An object of the Login canvas that starts hidden, as a button of the scene would reach it.
+    static T Hidden<T>() where T : Component => Object.FindObjectOfType<TopPanel>().transform.parent.GetComponentsInChildren<T>(true).First();
+
+    static string Text(Component under, string name) => under.GetComponentsInChildren<Text>(true).First(t => t.name == name).text;
+
+    static ShopWeaponItem Cell(string itemName) =>
+        Object.FindObjectsOfType<ShopWeaponItem>().FirstOrDefault(c => c.item != null && c.item.gameData.itemName == itemName);
+
+    static string[] Grid() => UIHeroInventory.Instance.GetComponentsInChildren<UIItemButton>().Select(b => b.slotNameText.text).ToArray();
+
     [Fact]
-    public void Probe()
+    public void PickingAHeroLoadsItsInventoryAndEquipsItsFirstWeapon()
     {
-        var log = new System.Collections.Generic.List<string>();
-        Application.logMessageReceived += (text, stack, type) => log.Add(type + ": " + text + (type == LogType.Exception ? stack : ""));
-        var u = DeviceUser("Tess");
-        Engine.ShowScreen = true;
-        StartLogin();
-        MenuCharBtn btn = null;
-        try {
-        Until(() => (btn = Object.FindObjectsOfType<MenuCharBtn>().FirstOrDefault(b => b.char_id == u.Hero)) != null);
-        btn.InputAction();
-        Until(() => HeroInventory.Exists() && HeroInventory.Instance().EquippedItems.Any(i => i != null), 15); Frames(30); }
-        finally { foreach (var l in log) output.WriteLine(l); }
+        var u = PlayHero(Barbarian);
+
+        Assert.Equal(new[] { "Iron Axe" }, Grid());
+        Item axe = DatabaseContainer.Instance.ItemDB.GetItem(IronAxe);
+        Assert.Same(axe, UIHeroInventory.Instance.equippedWepIcon.sprite == axe.merchandiseData.itemIcon ? axe : null);
+        Until(() => Call(u, "GET", "/character/equipeditems/" + u.Hero).FirstOrDefault()?["itemId"]?.ToObject<int>() == IronAxe);
+    }
+
+    [Fact]
+    public void WeaponShopListsItsStatesRefusesABuyWithoutGoldAndSellsWithIt()
+    {
+        var u = PlayHero(Barbarian);
+        var section = Hidden<ShopWeaponSection>();
+        section.gameObject.SetActive(true);
+        Until(() => Cell("War Hammer") != null);
+        Assert.Equal("Purchase Cost", Text(Cell("War Hammer"), "_titleText"));
+        Assert.Equal("500", Text(Cell("War Hammer"), "_priceText"));
+        Assert.Equal("Level 3", Text(Cell("Iron Axe"), "_levelRequiredText"));
+
+        // 100 gold: the server refuses and the NoGold dialog leads to the shop's gold section.
+        Cell("War Hammer").OnBuyButton();
+        Object.FindObjectOfType<ShopWeaponBuyConfirm>().OnBuyButton();
+        NoGoldDialog noGold = null;
+        Until(() => (noGold = Object.FindObjectOfType<NoGoldDialog>()) != null);
+        noGold.OnYes();
+        Assert.True(MainLobbyView.GetScreenGameObject(LobbyScreenType.SHOP).activeInHierarchy);
+        Assert.True(GameObject.Find("GoldSection").activeInHierarchy);
+        Assert.Contains("War Hammer", section.items.Select(i => i.gameData.itemName));
+
+        Call(u, "POST", "/test/setgold", new { id = u.Hero, gold = 600 });
+        Cell("War Hammer").OnBuyButton();
+        Object.FindObjectOfType<ShopWeaponBuyConfirm>().OnBuyButton();
+        var top = Object.FindObjectOfType<TopPanel>();
+        Until(() => Text(top, "_goldText") == "100" && Grid().Contains("War Hammer"));
+        Assert.Equal("Next upgrade at:", Text(Cell("War Hammer"), "_nextLevelAtText"));
+        Assert.Equal(new[] { IronAxe, WarHammer }, Call(u, "GET", "/character/getinventory/" + u.Hero).Select(i => (int)i["itemId"]));
+    }
+
+    [Fact]
+    public void UpgradingAWeaponOwnsAndEquipsTheNextGrade()
+    {
+        var u = PlayHero(Barbarian, gold: 1000, exp: 5000);
+        Hidden<ShopWeaponSection>().gameObject.SetActive(true);
+        Until(() => Cell("Iron Axe") != null);
+        Assert.Equal("Upgrade Cost", Text(Cell("Iron Axe"), "_titleText"));
+
+        Cell("Iron Axe").OnUpgradeButton();
+        Object.FindObjectOfType<ShopWeaponUpgradeConfirm>().OnUpgradeClick();
+        Until(() => HeroInventory.Instance().EquippedItems[0]?.gameData.itemId == SteelAxe && Cell("Steel Axe") != null);
+        Assert.Equal(new[] { "Steel Axe" }, Grid());
+        Assert.Equal(SteelAxe, (int)Call(u, "GET", "/character/equipeditems/" + u.Hero)[0]["itemId"]);
+        Assert.Equal(700, (int)Call(u, "GET", "/character/currency?id=" + u.Hero)["gold"]);
     }
 }
