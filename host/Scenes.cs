@@ -41,7 +41,7 @@ public static class Scenes
     {
         ["Login"] = new[]
         {
-            "TopPanel", "UILobbyController", "MenuController", "UIHeroCustomizeMenu",
+            "TopPanel", "UILobbyController", "MenuController", "UIHeroCustomizeMenu {'itemBadge':['badge_equipped','badge']}",
             "MainLobbyView {'_lobbyMainToggles':['=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle'],"
                 + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=-BattleScreen:','=ShopScreen','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
             "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs',"
@@ -85,7 +85,7 @@ public static class Scenes
         ["UI/MenuClassBtn"] = "MenuClassBtn {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
         ["Audio/SoundPoolObj"] = "SoundPoolObj AudioSource",
         ["Audio/AudioSourceController"] = "AudioSourceController AudioSource",
-        ["UI/ItemSlot"] = "UIItemButton",
+        ["UI/ItemSlot"] = "UIItemButton {'slotEquipGO':'=-slotEquipGO:'}",
         ["UI/SkillSlot"] = "UISkillButton",
         ["UI/ShopWeaponItem"] = "ShopWeaponItem",
         ["UI/ShopSkillItem"] = "ShopSkillItem",

@@ -16,7 +16,7 @@ public class InventoryShopTests : GameTest
     }
 
     // This device's account, named and with a hero, as an earlier session left it; then the game starts and the player picks the hero.
-    User PlayHero(int classId, int gold = -1, int exp = 0)
+    User PlayHero(int classId, int gold = -1, int exp = 0, System.Action<User> setup = null)
     {
         string hash = (string)Call(null, "POST", "/uuid/generate", new { unity_uuid = SystemInfo.deviceUniqueIdentifier })["hash"];
         var login = Call(null, "POST", "/users/uuid", new { uuid = hash });
@@ -25,6 +25,7 @@ public class InventoryShopTests : GameTest
         u.Hero = (int)Call(u, "POST", "/character", new { type = classId })["id"];
         if (gold >= 0) Call(u, "POST", "/test/setgold", new { id = u.Hero, gold });
         if (exp > 0) Call(u, "POST", "/character/data/update", new { id = u.Hero, experience = exp, gold = gold < 0 ? 100 : gold, kills = 0, deaths = 0, wins = 0, losses = 0, medals = 0 });
+        setup?.Invoke(u);
         StartLogin();
         MenuCharBtn hero = null;
         Until(() => (hero = Object.FindObjectsOfType<MenuCharBtn>().FirstOrDefault(b => b.char_id == u.Hero)) != null);
@@ -99,5 +100,48 @@ public class InventoryShopTests : GameTest
         Assert.Equal(new[] { "Steel Axe" }, Grid());
         Assert.Equal(SteelAxe, (int)Call(u, "GET", "/character/equipeditems/" + u.Hero)[0]["itemId"]);
         Assert.Equal(700, (int)Call(u, "GET", "/character/currency?id=" + u.Hero)["gold"]);
+    }
+
+    static UISkillButton SkillButton(string name) =>
+        UIHeroInventory.Instance.GetComponentsInChildren<UISkillButton>().FirstOrDefault(b => b.slotNameText.text == name);
+
+    [Fact]
+    public void SkillShopSellsASkillAndTheGridEquipsIt()
+    {
+        var u = PlayHero(Barbarian, gold: 1000, exp: 5000);
+        Hidden<ShopSkillSection>().gameObject.SetActive(true);
+        ShopSkillItem cell(string name) => Object.FindObjectsOfType<ShopSkillItem>().FirstOrDefault(c => c.skill?.skillData.name == name);
+        Until(() => cell("Recover") != null);
+        Assert.Equal("Purchased!", Text(cell("Backlash"), "_levelText"));
+        Assert.Equal("Gear required:", Text(cell("Earth Breaker"), "_nextLevelAtText"));
+        Assert.Equal(ShopSkillItemType.BUY, cell("Recover").type);
+
+        cell("Recover").OnBuyButton();
+        Object.FindObjectOfType<ShopSkillBuyConfirm>().OnBuyButton();
+        Until(() => cell("Recover")?.type == ShopSkillItemType.BOUGHT && SkillButton("Recover") != null && Text(Object.FindObjectOfType<TopPanel>(), "_goldText") == "600");
+
+        SkillButton("Recover").OnEquipClick();
+        Skill recover = DatabaseContainer.Instance.SkillDB.GetSkill(4);
+        Until(() => HeroInventory.Instance().EquippedSkills.Contains(recover));
+        Assert.Same(recover.skillData.skillIcon, UIHeroInventory.Instance.equippedSkillIcons[0].sprite);
+        Assert.Equal(new[] { 4 }, Call(u, "GET", "/character/skill/worn/" + u.Hero)["ids"].Select(i => (int)i));
+    }
+
+    [Fact]
+    public void EquippingAnotherWeaponPostsItAndUnequipsTheSkills()
+    {
+        var u = PlayHero(Barbarian, gold: 500, setup: h =>
+        {
+            Call(h, "POST", "/character/iapp/weapon/buy", new { id = h.Hero, weapon = WarHammer });
+            Call(h, "POST", "/character/wearitem", new { id = h.Hero, itemid = IronAxe, slot = 0 });
+            Call(h, "POST", "/character/skill/equip", new { id = h.Hero, abilityid = 1 });
+        });
+        Until(() => HeroInventory.Instance().EquippedSkills.Any(s => s != null));
+
+        UIHeroInventory.Instance.GetComponentsInChildren<UIItemButton>().First(b => b.slotNameText.text == "War Hammer").OnEquip();
+        Until(() => HeroInventory.Instance().EquippedItems[0]?.gameData.itemId == WarHammer && Call(u, "GET", "/character/skill/worn/" + u.Hero)["ids"].Count() == 0);
+        Assert.All(HeroInventory.Instance().EquippedSkills, s => Assert.Null(s));
+        Assert.Same(UIHeroInventory.Instance.emptySlotIcon, UIHeroInventory.Instance.equippedSkillIcons[0].sprite);
+        Assert.Equal(WarHammer, (int)Call(u, "GET", "/character/equipeditems/" + u.Hero)[0]["itemId"]);
     }
 }
