@@ -24,7 +24,7 @@ public static class Scenes
                 + "{'id':1,'title':'Clan War','description':'Your clan against another clan.','sprite':'stage_clanwar'},"
                 + "{'id':2,'title':'Ranked','description':'Win medals to climb the leagues.','sprite':'stage_ranked'}]}",
             "RewardManager", "Options", "SoundManager {'AudioSourceObject':'Audio/AudioSourceController'}", "AudioSettings {'_poolObjPrefab':'Audio/SoundPoolObj'}", "LogReporter",
-            "UINotification Canvas", "EventSystem", "Camera AudioListener",
+            "UINotification Canvas CanvasGroup", "EventSystem", "Camera AudioListener",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -79,7 +79,7 @@ public static class Scenes
         + " {{'RhandWeapon':null,'tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: Canvas UIHealthbar'}}";
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
-        ["UI/CanvasNotification"] = "UINotification Canvas",
+        ["UI/CanvasNotification"] = "UINotification Canvas CanvasGroup",
         ["UI/ItemMini"] = "UIItemButtonMini",
         ["UI/SkillMini"] = "UISkillButtonMini",
         ["UI/MenuClassBtn"] = "MenuClassBtn {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",

@@ -144,4 +144,33 @@ public class InventoryShopTests : GameTest
         Assert.Same(UIHeroInventory.Instance.emptySlotIcon, UIHeroInventory.Instance.equippedSkillIcons[0].sprite);
         Assert.Equal(WarHammer, (int)Call(u, "GET", "/character/equipeditems/" + u.Hero)[0]["itemId"]);
     }
+
+    // A store's purchase event with Google's receipt layout: the payload holds the purchase data as a JSON string.
+    static UnityEngine.Purchasing.PurchaseEventArgs Purchase(string productId, string token)
+    {
+        var data = Newtonsoft.Json.JsonConvert.SerializeObject(new { orderId = "order-" + token, packageName = "arena", productId, purchaseTime = 0, purchaseState = 0, purchaseToken = token });
+        var receipt = Newtonsoft.Json.JsonConvert.SerializeObject(new { Store = "GooglePlay", TransactionID = "order-" + token,
+            Payload = Newtonsoft.Json.JsonConvert.SerializeObject(new { json = data, signature = "" }) });
+        var product = (UnityEngine.Purchasing.Product)System.Activator.CreateInstance(typeof(UnityEngine.Purchasing.Product), true);
+        typeof(UnityEngine.Purchasing.Product).GetProperty("receipt").SetValue(product, receipt);
+        var args = (UnityEngine.Purchasing.PurchaseEventArgs)System.Activator.CreateInstance(typeof(UnityEngine.Purchasing.PurchaseEventArgs), true);
+        typeof(UnityEngine.Purchasing.PurchaseEventArgs).GetProperty("purchasedProduct").SetValue(args, product);
+        return args;
+    }
+
+    [Fact]
+    public void InAppPurchaseCreditsRubiesOnlyWhenTheStoreReportsItPaid()
+    {
+        PlayHero(Barbarian);
+        var top = Object.FindObjectOfType<TopPanel>();
+        var verifier = new AndroidPurchaseVerifier();
+        verifier.Set(Purchase("rubies_100", "token-1"));
+        verifier.Verify();
+        Until(() => Text(Object.FindObjectOfType<UINotification>(), "_notificationMessage").StartsWith("Purchase failed! purchase not verified"), 30);
+        Assert.Equal(0, CurrencyManager.Ruby);
+
+        Server.MarkPaid("rubies_100", "token-1", 100);
+        verifier.Verify();
+        Until(() => Text(top, "_rubyText") == "100" && Text(UIHeroCustomizeMenu.Instance, "rubyCountText") == "100");
+    }
 }

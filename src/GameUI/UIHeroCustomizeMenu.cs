@@ -177,6 +177,8 @@ namespace GameUI
             }
 
             HeroData.OnExperienceChanged += OnExperienceChanged;
+            CurrencyManager.OnGoldValueChanged += SetCurrencyLabels;
+            CurrencyManager.OnRubyValueChanged += SetCurrencyLabels;
 		}
 
         /// <summary>
@@ -185,6 +187,8 @@ namespace GameUI
         /// </summary>
         void OnDestroy() {
             HeroData.OnExperienceChanged -= OnExperienceChanged;
+            CurrencyManager.OnGoldValueChanged -= SetCurrencyLabels;
+            CurrencyManager.OnRubyValueChanged -= SetCurrencyLabels;
         }
 
         #region UIManager

@@ -4,6 +4,10 @@ using System.Linq;
 public partial class GameServer
 {
     const int StartGold = 100, GoldPerRuby = 10, SkillSlots = 3;
+    readonly System.Collections.Generic.Dictionary<string, int> paid = new System.Collections.Generic.Dictionary<string, int>();
+
+    /// <summary>What a store reports as paid, for a test only: the purchase token of a product worth the given rubies, credited once.</summary>
+    public void MarkPaid(string productId, string token, int rubies) => paid[productId + "/" + token] = rubies;
 
     object DataOf(Hero h) => new
     {
@@ -173,7 +177,12 @@ public partial class GameServer
             return new { itemId = next, gold = h.Gold };
         });
 
-        On("POST", "/character/iapp/confirm", r => throw new Refusal(402, "purchase not verified: the store reports no payment"));
+        On("POST", "/character/iapp/confirm", r =>
+        {
+            if (!paid.Remove(r.S("productid") + "/" + r.S("token"), out int rubies)) throw new Refusal(402, "purchase not verified: the store reports no payment");
+            r.User.Rubies += rubies;
+            return new { rubies = r.User.Rubies };
+        });
         On("POST", "/character/iapp/buyrubies", r => throw new Refusal(402, "purchase not verified: the store reports no payment"));
 
         On("POST", "/character/iapp/buygold", r =>
