@@ -191,14 +191,14 @@ public class ShopWeaponItem : EnhancedScrollerCellView {
                       // label is hidden.
                       _attackValue.rectTransform.offsetMax = new Vector2( 0, _attackValue.rectTransform.offsetMax.y );
                       _attackValuePlus.gameObject.SetActive( false );
-                      // This still dereferences nextItem, so BUY also needs a next item even
-                      // though the plus label is hidden.
+                      if( _item.nextItem != null )
                       _attackValuePlus.text = "+" + System.Math.Round( _item.nextItem.gameData.attackDamageItem - _item.gameData.attackDamageItem, 2 ).ToString();
                       _defenseSlider.value = 1;
                       _defenseValue.text = _item.gameData.defenceBonusBaseItem.ToString();
                       _defenseValue.rectTransform.offsetMin = new Vector2( _defenseValue.rectTransform.offsetMin.x, _defenseValue.rectTransform.offsetMin.y );
                       _defenseValue.rectTransform.offsetMax = new Vector2( 0, _defenseValue.rectTransform.offsetMax.y );
                       _defenseValuePlus.gameObject.SetActive( false );
+                      if( _item.nextItem != null )
                       _defenseValuePlus.text = "+" + System.Math.Round( _item.nextItem.gameData.defenceBonusBaseItem - _item.gameData.defenceBonusBaseItem, 2 ).ToString();
 
                       _price.SetActive( true );

@@ -7,7 +7,7 @@ using Xunit;
 // Inventory, equip and shop jobs: the player picks a hero in the Login scene and plays the lobby against the server stand-in.
 public class InventoryShopTests : GameTest
 {
-    const int Barbarian = 0, IronAxe = 2, SteelAxe = 3, WarHammer = 9;
+    const int Barbarian = 0, Mage = 2, IronAxe = 2, SteelAxe = 3, WarHammer = 9;
 
     public override void Dispose()
     {
@@ -84,6 +84,20 @@ public class InventoryShopTests : GameTest
         Until(() => Text(top, "_goldText") == "100" && Grid().Contains("War Hammer"));
         Assert.Equal("Next upgrade at:", Text(Cell("War Hammer"), "_nextLevelAtText"));
         Assert.Equal(new[] { IronAxe, WarHammer }, Call(u, "GET", "/character/getinventory/" + u.Hero).Select(i => (int)i["itemId"]));
+    }
+
+    [Fact]
+    public void AWeaponWithoutAHigherGradeIsSoldAndThenShownMaxed()
+    {
+        PlayHero(Mage, gold: 500);
+        Hidden<ShopWeaponSection>().gameObject.SetActive(true);
+        Until(() => Cell("Crystal Wand") != null);
+        Assert.Equal("Purchase Cost", Text(Cell("Crystal Wand"), "_titleText"));
+
+        Cell("Crystal Wand").OnBuyButton();
+        Object.FindObjectOfType<ShopWeaponBuyConfirm>().OnBuyButton();
+        Until(() => Cell("Crystal Wand")?.type == ShopWeaponItemType.MAXED);
+        Assert.True(Cell("Crystal Wand").GetComponentsInChildren<Text>().Any(t => t.name == "_maxedText"));
     }
 
     [Fact]
