@@ -54,6 +54,7 @@ public static class Scenes
             "UnityAds {'androidGameId':'arena'}",
             "-BattleRecap", "-BattleMatchStarting", "-BattleLevelUpDialog", "-RateGameDialog",
             "-NoGoldDialog", "-NoRubiesDialog", "-ShopWeaponBuyConfirm {'_noGoldDialog':'@NoGoldDialog'}", "-ShopWeaponUpgradeConfirm {'_noGoldDialog':'@NoGoldDialog'}",
+            "UIItemDetails {'pointers':['=Pointer']}", "UIItemDetailsMini {'popup':'=MiniPopup: UIItemDetailsMiniPopup PopupEventHandler','pointers':['=Pointer','=Pointer']}",
             "ShopWeaponSection {'scroller':'=WeaponScroller: EnhancedScroller','_weaponItemPrefab':'UI/ShopWeaponItem'}",
             "-ShopSkillBuyConfirm {'_noGoldDialog':'@NoGoldDialog'}", "ShopSkillSection {'scroller':'=SkillScroller: EnhancedScroller','_skillItemPrefab':'UI/ShopSkillItem'}",
         },
@@ -80,12 +81,12 @@ public static class Scenes
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
         ["UI/CanvasNotification"] = "UINotification Canvas CanvasGroup",
-        ["UI/ItemMini"] = "UIItemButtonMini",
+        ["UI/ItemMini"] = "UIItemButtonMini {'pointerPositions':['=Pointer','=Pointer']}",
         ["UI/SkillMini"] = "UISkillButtonMini",
         ["UI/MenuClassBtn"] = "MenuClassBtn {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
         ["Audio/SoundPoolObj"] = "SoundPoolObj AudioSource",
         ["Audio/AudioSourceController"] = "AudioSourceController AudioSource",
-        ["UI/ItemSlot"] = "UIItemButton {'slotEquipGO':'=-slotEquipGO:'}",
+        ["UI/ItemSlot"] = "UIItemButton {'slotEquipGO':'=-slotEquipGO:','pointerPositions':['=Pointer']}",
         ["UI/SkillSlot"] = "UISkillButton",
         ["UI/ShopWeaponItem"] = "ShopWeaponItem",
         ["UI/ShopSkillItem"] = "ShopSkillItem",

@@ -57,6 +57,31 @@ public class InventoryShopTests : GameTest
     }
 
     [Fact]
+    public void AnInventorySlotOpensItsItemDetails()
+    {
+        PlayHero(Barbarian);
+        var slot = UIHeroInventory.Instance.GetComponentsInChildren<UIItemButton>().Single();
+        slot.OnInfo();
+        Assert.Equal("Iron Axe", Text(UIItemDetails.Instance, "itemName"));
+        Assert.Same(slot, UIItemDetails.Instance.selectButton);
+    }
+
+    [Fact]
+    public void TheHeroCreationListShowsAnItemsMiniPopupAndAKeyClosesIt()
+    {
+        StartLogin();
+        UIItemButtonMini mini = null;
+        Until(() => (mini = Object.FindObjectsOfType<UIItemButtonMini>().FirstOrDefault(m => m._item?.gameData.itemName == "War Hammer")) != null);
+        mini.OnClick();
+        var popup = Object.FindObjectOfType<UIItemDetailsMiniPopup>();
+        Assert.Equal("War Hammer", Text(popup, "itemName"));
+        Assert.Equal("Attack 26\nDefence 4\nLevel 1", Text(popup, "itemStats"));
+        Input.PressKey(KeyCode.Alpha1);
+        Frames(2);
+        Assert.Equal(Vector3.zero, popup.transform.localScale);
+    }
+
+    [Fact]
     public void WeaponShopListsItsStatesRefusesABuyWithoutGoldAndSellsWithIt()
     {
         var u = PlayHero(Barbarian);
