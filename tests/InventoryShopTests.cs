@@ -145,7 +145,7 @@ public class InventoryShopTests : GameTest
         UIHeroInventory.Instance.GetComponentsInChildren<UISkillButton>().FirstOrDefault(b => b.slotNameText.text == name);
 
     [Fact]
-    public void SkillShopSellsASkillAndTheGridEquipsIt()
+    public void SkillShopSellsASkillAndADropOnASlotEquipsIt()
     {
         var u = PlayHero(Barbarian, gold: 1000, exp: 5000);
         Hidden<ShopSkillSection>().gameObject.SetActive(true);
@@ -159,7 +159,13 @@ public class InventoryShopTests : GameTest
         Object.FindObjectOfType<ShopSkillBuyConfirm>().OnBuyButton();
         Until(() => cell("Recover")?.type == ShopSkillItemType.BOUGHT && SkillButton("Recover") != null && Text(Object.FindObjectOfType<TopPanel>(), "_goldText") == "600");
 
-        SkillButton("Recover").OnEquipClick();
+        // Dragged onto the first skill slot.
+        var drag = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+        var slot = UIHeroInventory.Instance.equippedSkillDropTargets[0];
+        SkillButton("Recover").OnBeginDrag(drag);
+        slot.OnPointerEnter(drag);
+        slot.OnDrop(drag);
+        SkillButton("Recover").OnEndDrag(drag);
         Skill recover = DatabaseContainer.Instance.SkillDB.GetSkill(4);
         Until(() => HeroInventory.Instance().EquippedSkills.Contains(recover));
         Assert.Same(recover.skillData.skillIcon, UIHeroInventory.Instance.equippedSkillIcons[0].sprite);
