@@ -52,8 +52,9 @@ public class InventoryShopTests : GameTest
 
         Assert.Equal(new[] { "Iron Axe" }, Grid());
         Item axe = DatabaseContainer.Instance.ItemDB.GetItem(IronAxe);
-        Assert.Same(axe, UIHeroInventory.Instance.equippedWepIcon.sprite == axe.merchandiseData.itemIcon ? axe : null);
+        Assert.Same(axe.merchandiseData.itemIcon, UIHeroInventory.Instance.equippedWepIcon.sprite);
         Until(() => Call(u, "GET", "/character/equipeditems/" + u.Hero).FirstOrDefault()?["itemId"]?.ToObject<int>() == IronAxe);
+        Assert.Same(UIHeroInventory.Instance.previewHero.transform, UIHeroInventory.Instance.previewHeroWeapon.transform.parent);
     }
 
     [Fact]
