@@ -67,7 +67,7 @@ public static class Scenes
             "InviteClanXMessageController {'_ctrlGameObjects':['@SocialInboxSection']}", "RequestClanMessageController", "RequestClanXMessageController",
             "JoinedClanMessageController", "JoinedClanXMessageController",
             "-NoGoldDialog", "-NoRubiesDialog", "-ShopWeaponBuyConfirm {'_noGoldDialog':'@NoGoldDialog'}", "-ShopWeaponUpgradeConfirm {'_noGoldDialog':'@NoGoldDialog'}",
-            "UIItemDetails {'pointers':['=Pointer']}", "UIItemDetailsMini {'popup':'=MiniPopup: UIItemDetailsMiniPopup PopupEventHandler','pointers':['=Pointer','=Pointer']}",
+            "UIItemDetails {'pointers':['=Pointer:']}", "UIItemDetailsMini {'popup':'=MiniPopup: UIItemDetailsMiniPopup PopupEventHandler','pointers':['=Pointer:','=Pointer:']}",
             "ShopWeaponSection {'scroller':'=WeaponScroller: EnhancedScroller','_weaponItemPrefab':'UI/ShopWeaponItem'}",
             "-ShopSkillBuyConfirm {'_noGoldDialog':'@NoGoldDialog'}", "ShopSkillSection {'scroller':'=SkillScroller: EnhancedScroller','_skillItemPrefab':'UI/ShopSkillItem'}",
         },
@@ -108,8 +108,8 @@ public static class Scenes
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
         ["UI/CanvasNotification"] = "UINotification Canvas CanvasGroup",
-        ["UI/ItemMini"] = "UIItemButtonMini {'pointerPositions':['=Pointer','=Pointer']}",
-        ["UI/ItemSlot"] = "UIItemButton {'slotEquipGO':'=-slotEquipGO:','pointerPositions':['=Pointer']}",
+        ["UI/ItemMini"] = "UIItemButtonMini {'pointerPositions':['=Pointer:','=Pointer:']}",
+        ["UI/ItemSlot"] = "UIItemButton {'slotEquipGO':'=-slotEquipGO:','pointerPositions':['=Pointer:']}",
         ["UI/SkillSlot"] = "UISkillButton",
         ["UI/SkillMini"] = "UISkillButtonMini",
         ["UI/ShopWeaponItem"] = "ShopWeaponItem",
