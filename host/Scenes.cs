@@ -45,14 +45,14 @@ public static class Scenes
         ["Login"] = new[]
         {
             "Canvas: UILobbyController Canvas CanvasScaler",
-            "TopPanel", "MenuController", "UIHeroCustomizeMenu {'_medals':'=Medals','SkillPreviewObj':'=SkillPreview','charList':'=CharList'}",
+            "TopPanel", "MenuController", "UIHeroCustomizeMenu {'_medals':'=Medals','itemBadge':['badge_equipped','badge'],'SkillPreviewObj':'=SkillPreview','charList':'=CharList'}",
             "MainLobbyView {'_lobbyMainToggles':['=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle'],"
-                + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=BattleScreen','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
+                + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=BattleScreen','=ShopScreen','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
             "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs','ItemGrid':'=ItemGrid: UIItemButtonGroup',"
                 + "'SkillGrid':'=SkillGrid: UISkillButtonGroup','ItemSlotPrefab':'UI/ItemSlot','SkillSlotPrefab':'UI/SkillSlot',"
                 + "'equipBgSprites':['slot','slot_equipped','slot_empty'],'equippedSkillBgs':['=SkillBg0: Image','=SkillBg1: Image','=SkillBg2: Image'],'equippedSkillIcons':['=SkillIcon0: Image','=SkillIcon1: Image','=SkillIcon2: Image'],"
                 + "'miniEquippedSkillBgs':['=MiniSkillBg0: Image','=MiniSkillBg1: Image','=MiniSkillBg2: Image'],'miniEquippedSkillIcons':['=MiniSkillIcon0: Image','=MiniSkillIcon1: Image','=MiniSkillIcon2: Image'],"
-                + "'previewRawImages':['=PreviewImage0: RawImage','=PreviewImage1: RawImage'],'equippedSkillDropTargets':['=SkillDrop0: UIDropTarget','=SkillDrop1: UIDropTarget','=SkillDrop2: UIDropTarget']}",
+                + "'previewRawImages':['=PreviewImage0: RawImage','=PreviewImage1: RawImage'],'equippedSkillDropTargets':['=SkillDrop0','=SkillDrop1','=SkillDrop2']}",
             "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn','scroller':'=ClassScroller: ScrollSnapRect'}", "VersionNumber", "-UIBadVersionPanel",
             "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "-UIPanelChat {'channelPrefab':'UI/ChatChannel','messagePrefab':'UI/ChatMessage','myMessagePrefab':'UI/ChatMyMessage'}",
             "UICharacterMenu {'charButtonPrefab':'UI/MenuCharBtn','statusLbl':'=statusLbl: Text Animator'}",
@@ -71,6 +71,10 @@ public static class Scenes
             "InviteBattleMessageController", "InviteBattleXMessageController", "InviteClanMessageController {'_ctrlGameObjects':['@SocialInboxSection']}",
             "InviteClanXMessageController {'_ctrlGameObjects':['@SocialInboxSection']}", "RequestClanMessageController", "RequestClanXMessageController",
             "JoinedClanMessageController", "JoinedClanXMessageController",
+            "-NoGoldDialog", "-NoRubiesDialog", "-ShopWeaponBuyConfirm {'_noGoldDialog':'@NoGoldDialog'}", "-ShopWeaponUpgradeConfirm {'_noGoldDialog':'@NoGoldDialog'}",
+            "UIItemDetails {'pointers':['=Pointer:']}", "UIItemDetailsMini {'popup':'=MiniPopup: UIItemDetailsMiniPopup PopupEventHandler','pointers':['=Pointer:','=Pointer:']}",
+            "ShopWeaponSection {'scroller':'=WeaponScroller: EnhancedScroller','_weaponItemPrefab':'UI/ShopWeaponItem'}",
+            "-ShopSkillBuyConfirm {'_noGoldDialog':'@NoGoldDialog'}", "ShopSkillSection {'scroller':'=SkillScroller: EnhancedScroller','_skillItemPrefab':'UI/ShopSkillItem'}",
             "-SocialPanel {'_sections':['=ClanSection']}", "-CreateEditClanDialog {'_createEditButton':'=SaveButton: Button Text'}", "-JoinClanDialog",
         },
         ["ArenaTemplate"] = new[]
@@ -104,6 +108,9 @@ public static class Scenes
         ["HeroPos2"] = "HeroPos2: | HeroModel2: CharacterRotater",
         ["CharList"] = "CharList: ScrollerCharList {'scroller':'=CharScroller: ScrollSnapRect'}",
         ["SkillPreview"] = "SkillPreview: Animator" + string.Concat(Enumerable.Range(0, 10).Select(i => " | Skill" + i + ": UISkillPreview")),
+        ["SkillDrop0"] = "SkillDrop0: UIDropTarget {'myTarget':'Skill1'}", ["SkillDrop1"] = "SkillDrop1: UIDropTarget {'myTarget':'Skill2'}",
+        ["SkillDrop2"] = "SkillDrop2: UIDropTarget {'myTarget':'Skill3'}",
+        ["ShopScreen"] = "-ShopScreen: ShopPanel {'_sections':['=GoldSection:','=-RubySection:']}",
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
         ["ClanSection"] = "SocialClanSection {'_clanLeaderboard':'=ClanLeaderboard','_clanDescription':'=ClanDescription'}",
         ["ClanLeaderboard"] = "SocialClanLeaderboard {'_clanButtons':['=ViewMyClanButton:','=CreateJoinButtons:'],"
@@ -116,14 +123,16 @@ public static class Scenes
     static readonly string[] Heroes = { // in class id order
         "Barbarian", "Huntress", "Mage", "Warrior" };
     const string HeroTypes = "{0} PhotonView PhotonAnimatorView HeroView Animator CharacterController NavMeshAgent !AIPlayer "
-        + "{{'data':{1},'characterAnimator':'.','tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: UIHealthbar Canvas'}}";
+        + "{{'data':{1},'RhandWeapon':null,'characterAnimator':'.','tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: UIHealthbar Canvas'}}";
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
         ["UI/CanvasNotification"] = "UINotification Canvas CanvasGroup",
-        ["UI/ItemMini"] = "UIItemButtonMini",
-        ["UI/ItemSlot"] = "UIItemButton",
+        ["UI/ItemMini"] = "UIItemButtonMini {'pointerPositions':['=Pointer:','=Pointer:']}",
+        ["UI/ItemSlot"] = "UIItemButton {'slotEquipGO':'=-slotEquipGO:','pointerPositions':['=Pointer:']}",
         ["UI/SkillSlot"] = "UISkillButton",
         ["UI/SkillMini"] = "UISkillButtonMini",
+        ["UI/ShopWeaponItem"] = "ShopWeaponItem",
+        ["UI/ShopSkillItem"] = "ShopSkillItem",
         ["UI/MenuCharBtn"] = "MenuCharBtn",
         ["Models/Barbarian"] = "CharacterRotater", ["Models/Huntress"] = "CharacterRotater", ["Models/Mage"] = "CharacterRotater", ["Models/Warrior"] = "CharacterRotater",
         ["UI/MenuClassBtn"] = "MenuClassBtn {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
