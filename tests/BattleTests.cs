@@ -194,4 +194,23 @@ public class BattleTests : GameTest
         Until(() => bot.CurrentHealth < bot.MaxHealth, 5);
         Assert.Equal(bot.MaxHealth - hero.data.baseAttackDamage, bot.CurrentHealth);
     }
+
+    [Fact]
+    public void TheNexusStrikesHeroesNearItAndItsFallScoresForTheOtherTeam()
+    {
+        EnterArena();
+        Until(() => Hero.LocalHero != null && Bots(PunTeams.Team.blue).Length == 4);
+        AIPlayerManager.Instance.ResetAllAIs(); // the bots stand still, as at a match's end
+        var red = Object.FindObjectsOfType<Nexus>().First(n => n.ownerTeam == PunTeams.Team.red);
+        var bot = Bots(PunTeams.Team.blue)[0];
+        bot.GetComponent<NavMeshAgent>().enabled = false;
+        bot.transform.position = red.transform.position + Vector3.forward * 3;
+        Until(() => bot.CurrentHealth < bot.MaxHealth, 10);
+        Assert.Equal(bot.MaxHealth - int.Parse(GameDatabase.GetGameData("NEXUS_ATTACK_DAMAGE")), bot.CurrentHealth);
+
+        int blue = GameManager.Instance.GetTeamScore(PunTeams.Team.blue);
+        red.RequestHit(red.MaxHealth, PhotonNetwork.time, -1);
+        Until(() => red.characterAnimator.GetBool("Dead"));
+        Until(() => GameManager.Instance.GetTeamScore(PunTeams.Team.blue) == blue + int.Parse(GameDatabase.GetGameData("NEXUS_KILL_SCORE")));
+    }
 }
