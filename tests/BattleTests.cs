@@ -66,6 +66,7 @@ public class BattleTests : GameTest
         Assert.Equal(-30f, hero.transform.position.x);
         Assert.Same(hero.transform, HeroCamera.Instance.followTarget);
         Assert.IsType<RangedWeapon>(hero.RhandWeapon);
+        Until(() => Shown("pingText") == "0 ms"); // SetPlayerPing reaches the master's PingHandler and the HUD
 
         // Three bots join the player's team and four the other; they set off toward the capture points.
         Assert.Equal(3, Bots(PunTeams.Team.red).Length);
