@@ -31,7 +31,8 @@ public static class Scenes
         ["ArenaTemplate"] = new[]
         {
             "GameManager: SpawnPoints GameManager PhotonView {'RedSpawnPoints':[{'x':-30,'y':0,'z':0}],'BlueSpawnPoints':[{'x':30,'y':0,'z':0}]}",
-            "SceneBundleManager", "AIManager PhotonView {'redNexus':'=RedNexus','blueNexus':'=BlueNexus'}",
+            "SceneBundleManager", "AIManager PhotonView {'redNexus':'=RedNexus','blueNexus':'=BlueNexus','NPCDatabase':[{'nObject':'NPC/Minion','nType':'MeleeMinion'},"
+                + "{'nObject':'NPC/Minion','nType':'RangedMinion'},{'nObject':'NPC/HealingCrystal','nType':'HealingCrystal'}]}",
             "AIPlayerManager PhotonView {'capturePoints':['=PointA','=PointB','=PointC']}",
             "HeroCamera Camera AudioListener", "TelegraphManager", "PerformanceManager",
             "EventSystem",
@@ -99,8 +100,8 @@ public static class Scenes
         ["Minimap"] = "UIMinimap {'otherPlayersMarker':['=Marker0:','=Marker1:','=Marker2:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
         ["RedNexus"] = "RedNexus: Nexus PhotonView Animator @-40,0,0 {'ownerTeam':'red','characterAnimator':'.'}",
         ["BlueNexus"] = "BlueNexus: Nexus PhotonView Animator @40,0,0 {'ownerTeam':'blue','characterAnimator':'.'}",
-        ["PointA"] = "PointA: CapturePoint PhotonView @0,0,-20", ["PointB"] = "PointB: CapturePoint PhotonView @0,0,0",
-        ["PointC"] = "PointC: CapturePoint PhotonView @0,0,20",
+        ["PointA"] = "PointA: CapturePoint PhotonView @0,0,-20 {'NPCToSpawn':'MeleeMinion'}", ["PointB"] = "PointB: CapturePoint PhotonView @0,0,0 {'NPCToSpawn':'HealingCrystal'}",
+        ["PointC"] = "PointC: CapturePoint PhotonView @0,0,20 {'NPCToSpawn':'RangedMinion'}",
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
         ["BattleScreen"] = "BattleScreen: BattlePanel2 {'_partyView':'=PartyView'}",
         ["PartyView"] = "PartyView {'_itemList':['=PartySlot','=PartySlot','=PartySlot','=PartySlot'],"
@@ -145,6 +146,8 @@ public static class Scenes
         ["Items/MeleeWeapon"] = "MeleeWeapon",
         ["Items/Arrow"] = "Arrow: SphereCollider Projectile {'isTrigger':true}",
         ["Items/RangedWeapon"] = "RangedWeapon {'projectilePrefab':'Items/Arrow'}",
+        ["NPC/Minion"] = "Minion NavMeshAgent Animator SphereCollider {'npcType':'MeleeMinion','characterAnimator':'.','navAgent':'.','uiText':'=HitTexts: UITextView {\"textPrefab\":\"UI/HitText\"}'}",
+        ["NPC/HealingCrystal"] = "HealingCrystal Animator SphereCollider {'npcType':'HealingCrystal','characterAnimator':'.','uiText':'=HitTexts: UITextView {\"textPrefab\":\"UI/HitText\"}','tGraph':'=Telecast: UITelecast'}",
         ["UI/SocialChatCell"] = "SocialChatCellView",
         ["UI/ChatChannel"] = "UIChannel", ["UI/ChatMessage"] = "UIChatMessage", ["UI/ChatMyMessage"] = "UIChatMessage",
         ["UI/SocialInboxCell"] = "SocialInboxCellView {'mainButton':'=Main: Button Text','leftButton':'=Left: Button Text','rightButton':'=Right: Button Text'}",

@@ -337,6 +337,7 @@ public class CapturePoint : Photon.MonoBehaviour
         if (PhotonNetwork.isMasterClient && !activePoint)
         {
             StartCoroutine("HoldContest");
+            StartCoroutine("NPCSpawn");
         }
 
         if (!PhotonNetwork.isMasterClient)
@@ -350,6 +351,7 @@ public class CapturePoint : Photon.MonoBehaviour
     {
         print("------- CP Disabled!!");
         StopCoroutine("HoldContest");
+        StopCoroutine("NPCSpawn");
     }
 
     /// <summary>

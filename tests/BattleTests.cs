@@ -7,7 +7,7 @@ using Xunit;
 
 // The battle on the Photon stand-in: the host's Login scene, a match container for the player's party, and the host's
 // "ArenaTemplate" loaded as the lobby loads it when the match starts.
-public class BattleTests : GameTest
+public partial class BattleTests : GameTest
 {
     public override void Dispose()
     {
