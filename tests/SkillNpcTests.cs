@@ -10,10 +10,18 @@ public partial class BattleTests
     {
         EnterArena();
         Until(() => Hero.LocalHero != null && Bots(PunTeams.Team.blue).Length == 4);
+        AIPlayerManager.Instance.ResetAllAIs(); // the bots stand still; the player captures the points alone
+        foreach (var bot in Object.FindObjectsOfType<Hero>().Where(h => h.IsCharacterAI()))
+        {
+            bot.GetComponent<NavMeshAgent>().enabled = false;
+            bot.transform.position = new Vector3(0, 0, 100);
+        }
+        var hero = Hero.LocalHero;
+        var point = GameObject.Find("PointA").GetComponent<CapturePoint>();
+        hero.transform.position = point.transform.position;
         Minion minion = null;
-        Until(() => (minion = Object.FindObjectsOfType<Minion>().FirstOrDefault()) != null, 60);
-        var point = Object.FindObjectsOfType<CapturePoint>().First(c => c.NPCToSpawn != AIManager.NPCType.HealingCrystal && c.HoldingTeam == minion.PlayerTeam());
-        Assert.Equal(point.transform.position + new Vector3(0, 0, 5), minion.transform.position);
+        Until(() => (minion = Object.FindObjectsOfType<Minion>().FirstOrDefault(m => m.transform.position == point.transform.position + new Vector3(0, 0, 5))) != null);
+        Assert.Equal(PunTeams.Team.red, minion.PlayerTeam());
         Assert.Equal(int.Parse(GameDatabase.GetGameData("MINION_HEALTH")), minion.CurrentHealth);
         Frames(30);
         Assert.True(Vector3.Distance(point.transform.position + new Vector3(0, 0, 5), minion.transform.position) > 0.5f);
@@ -23,15 +31,13 @@ public partial class BattleTests
         Until(() => minion.characterAnimator.GetBool("Dead"));
         Until(() => minion == null);
 
-        // The crystal heals the wounded of its team standing beside it.
+        // The crystal of a captured point heals the wounded of its team standing beside it.
+        hero.transform.position = GameObject.Find("PointB").transform.position;
         HealingCrystal crystal = null;
-        Until(() => (crystal = Object.FindObjectOfType<HealingCrystal>()) != null, 60);
-        AIPlayerManager.Instance.ResetAllAIs();
-        var ally = Object.FindObjectsOfType<Hero>().First(h => h.PlayerTeam() == crystal.PlayerTeam());
-        ally.GetComponent<NavMeshAgent>().enabled = false;
-        ally.transform.position = crystal.transform.position + Vector3.right;
-        ally.RequestHit(50, PhotonNetwork.time, -1);
-        Until(() => ally.CurrentHealth == ally.MaxHealth - 50);
-        Until(() => ally.CurrentHealth == ally.MaxHealth - 50 + crystal.healAmount, 5);
+        Until(() => (crystal = Object.FindObjectOfType<HealingCrystal>()) != null);
+        Assert.Equal(PunTeams.Team.red, crystal.PlayerTeam());
+        hero.transform.position = crystal.transform.position + Vector3.right;
+        hero.RequestHit(50, PhotonNetwork.time, -1);
+        Until(() => hero.CurrentHealth == hero.MaxHealth - 50 + crystal.healAmount, 5);
     }
 }
