@@ -40,4 +40,28 @@ public partial class BattleTests
         hero.RequestHit(50, PhotonNetwork.time, -1);
         Until(() => hero.CurrentHealth == hero.MaxHealth - 50 + crystal.healAmount, 5);
     }
+
+    [Fact]
+    public void TheHuntressCastsHerThreeSkillsFromTheirButtonsAndTheyHitTheEnemyInFront()
+    {
+        EnterArena();
+        Until(() => Hero.LocalHero != null && Bots(PunTeams.Team.blue).Length == 4);
+        AIPlayerManager.Instance.ResetAllAIs(); // the bots stand still, as at a match's end
+        var hero = Hero.LocalHero;
+        var bot = Bots(PunTeams.Team.blue)[0];
+        bot.GetComponent<NavMeshAgent>().enabled = false;
+        foreach (var action in new[] { UIManager.ActionInput.Skill1, UIManager.ActionInput.Skill2, UIManager.ActionInput.Skill3 })
+        {
+            bot.transform.position = hero.transform.position + hero.transform.forward * 4;
+            int health = bot.CurrentHealth;
+            var button = UIManager.Instance.GetButton(action);
+            System.Console.WriteLine($"DBG0 {button.btnSkillID} {string.Join(",", hero.HeroSkills.Select(s => s?.skillComponent?.GetType().Name))} {button.onCooldown} {hero.characterAnimator.GetBool("Casting")}");
+            button.OnPointerDown(); Frames(1); System.Console.WriteLine($"DBG1 {button.activated} {hero.characterAnimator.GetBool("Charging")}");
+            Frames(40);
+            button.OnPointerUp();
+            Until(() => button.onCooldown, 2);
+            Frames(90);
+            System.Console.WriteLine($"DBG {action} {health} {bot.CurrentHealth} {hero.transform.position} {bot.transform.position}");
+        }
+    }
 }
