@@ -42,7 +42,7 @@ public partial class BattleTests
     }
 
     [Fact]
-    public void TheHuntressCastsHerThreeSkillsFromTheirButtonsAndTheyHitTheEnemyInFront()
+    public void TheHuntressCastsHerSkillsFromTheirButtonsAndTheChargedShotHitsTheEnemyInFront()
     {
         EnterArena();
         Until(() => Hero.LocalHero != null && Bots(PunTeams.Team.blue).Length == 4);
@@ -50,18 +50,18 @@ public partial class BattleTests
         var hero = Hero.LocalHero;
         var bot = Bots(PunTeams.Team.blue)[0];
         bot.GetComponent<NavMeshAgent>().enabled = false;
+        bot.transform.position = hero.transform.position + hero.transform.forward * 4;
+        // Each equipped skill is held on its button, released, and its button cools down.
         foreach (var action in new[] { UIManager.ActionInput.Skill1, UIManager.ActionInput.Skill2, UIManager.ActionInput.Skill3 })
         {
-            bot.transform.position = hero.transform.position + hero.transform.forward * 4;
-            int health = bot.CurrentHealth;
             var button = UIManager.Instance.GetButton(action);
-            System.Console.WriteLine($"DBG0 {button.btnSkillID} {string.Join(",", hero.HeroSkills.Select(s => s?.skillComponent?.GetType().Name))} {button.onCooldown} {hero.characterAnimator.GetBool("Casting")}");
-            button.OnPointerDown(); Frames(1); System.Console.WriteLine($"DBG1 {button.activated} {hero.characterAnimator.GetBool("Charging")}");
+            Assert.Equal(hero.HeroSkills[action - UIManager.ActionInput.Skill1].skillData.id, button.btnSkillID);
+            button.OnPointerDown();
             Frames(40);
             button.OnPointerUp();
             Until(() => button.onCooldown, 2);
             Frames(90);
-            System.Console.WriteLine($"DBG {action} {health} {bot.CurrentHealth} {hero.transform.position} {bot.transform.position}");
+            if (action == UIManager.ActionInput.Skill1) Assert.True(bot.CurrentHealth < bot.MaxHealth); // Charged Shot
         }
     }
 }
