@@ -57,7 +57,7 @@ public static class Scenes
             "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "-UIPanelChat",
             "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:']}",
             "UnityAds {'androidGameId':'arena'}",
-            "-BattleRecap", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
+            "-BattleRecap {'_capitolLineup':'=Lineup','_wildlingsLineup':'=Lineup','_summary':'=RecapSummary'}", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
             "-LinkEraDialog", "-LinkFacebookDialog", "-EmailEraDialog", "-PasswordEraDialog", "-UIReferalScreen", "-UIChangeUsername",
         },
         ["ArenaTemplate"] = new[]
@@ -82,6 +82,9 @@ public static class Scenes
         ["BlueNexus"] = "BlueNexus: Nexus PhotonView Animator @40,0,0 {'ownerTeam':'blue','characterAnimator':'.'}",
         ["PointA"] = "PointA: CapturePoint PhotonView @0,0,-20", ["PointB"] = "PointB: CapturePoint PhotonView @0,0,0",
         ["PointC"] = "PointC: CapturePoint PhotonView @0,0,20",
+        ["RecapSummary"] = "-RecapSummary {'_capitolScores':['=Score','=Score','=Score','=Score'],'_wildlingsScores':['=Score','=Score','=Score','=Score'],"
+            + "'watchVideoButton':'=WatchVideoButton: Button Animator Image','_extraText':'=-ExtraText: Text'}",
+        ["Score"] = "RecapSummaryScore",
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
     };

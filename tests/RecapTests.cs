@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// Recap, rewards, level-up and rewarded ads: the host's Login scene, a match played in "ArenaTemplate" to its end, and the
+// lobby's recap, level-up, chest and rating dialogs against the server stand-in.
+public class RecapTests : GameTest
+{
+    readonly List<string> log = new List<string>();
+
+    public RecapTests() => Application.logMessageReceived += (text, stack, type) => log.Add(type + ": " + text + (type == LogType.Exception ? "\n" + stack : ""));
+
+    public override void Dispose()
+    {
+        System.IO.File.WriteAllLines("/tmp/j17/log.txt", log);
+        PartyManager.currentParty = null;
+        PartyManager.currentMmc = null;
+        EraDB.inBattle = EraDB.lockBattleStart = EraDB.returnFromBattle = false;
+        base.Dispose();
+    }
+
+    User me;
+
+    // This device's account with a Huntress, picked in the lobby.
+    void Lobby()
+    {
+        string hash = (string)Call(null, "POST", "/uuid/generate", new { unity_uuid = SystemInfo.deviceUniqueIdentifier })["hash"];
+        var login = Call(null, "POST", "/users/uuid", new { uuid = hash });
+        me = new User { Id = (int)login["user_id"], Key = (string)login["key"], Name = "Alice" };
+        Call(me, "POST", "/users/" + me.Id, new { name = me.Name });
+        me.Hero = (int)Call(me, "POST", "/character", new { type = 1 })["id"];
+        Call(me, "POST", "/character/wearitem", new { id = me.Hero, itemid = (int)Call(me, "GET", "/character/getinventory/" + me.Hero)[0]["itemId"], slot = 0 });
+        foreach (var s in Call(me, "GET", "/character/skill/" + me.Hero)["ids"].Take(3))
+            Call(me, "POST", "/character/skill/equip", new { id = me.Hero, abilityid = (int)s });
+        StartLogin();
+        Until(() => EraDB.GameDatabase != null && EraDB.GameDatabase.IsLogin() && HeroData.Instance != null);
+        Until(() => GameUI.UIHeroCustomizeMenu.Instance.charBtnGroup.buttons?.FirstOrDefault() != null);
+        HeroData.Instance.SetData(me.Hero, me.Name, 1);
+        Until(() => HeroInventory.Instance().IsSkillsEquipped() && HeroInventory.Instance().EquippedItems[0] != null);
+    }
+
+    // A match for the player's party, played until the red team reaches the winning score.
+    void PlayMatch(PunTeams.Team team, PunTeams.Team winner)
+    {
+        var party = new Party { id = "party-1", ownerId = me.Id, players = new List<PartyPlayer>() };
+        PartyManager.currentParty = party;
+        PartyManager.team = team;
+        PartyManager.currentMmc = new MultiMatchContainer { id = "match-1", redTeam = new List<Party> { party }, blueTeam = new List<Party>(), startTime = 1 };
+        Until(() => Hero.LocalHero != null, 30);
+        { var g = GameUI.UIHeroCustomizeMenu.Instance.charBtnGroup; log.Add("GRP " + g.selectedButton + " " + (g.buttons == null ? "null" : string.Join(",", g.buttons.Select(b => (object)b == null ? "NULL" : b ? b.name + "/" + b.transform.root.name : "DEAD")))); }
+        GameManager.Instance.photonView.RPC("AddTeamScore", PhotonTargets.All, (int)winner, GameManager.Instance.winScore);
+    }
+
+    static string Shown(string name) => Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.name == name && t.gameObject.activeInHierarchy)?.text;
+
+    [Fact]
+    public void AWonMatchShowsTheRecapSavesTheProgressAndReturnsToTheLobby()
+    {
+        Lobby();
+        PlayMatch(PunTeams.Team.red, PunTeams.Team.red);
+        try { Until(() => SceneManager.GetActiveScene().name == "Login" && Shown("_coins") != null); }
+        finally { var r = UILobbyController.Instance?.matchRecap; log.Add("DBG " + SceneManager.GetActiveScene().name + " " + (r == null ? "norecap" : r.gameObject.activeInHierarchy + " " + r.recapScreen.activeInHierarchy + " " + r.recapScreen.transform.parent?.name) + " " + string.Join(",", Object.FindObjectsOfType<Text>().Where(t => t.name.StartsWith("_")).Select(t => t.name + "=" + t.text))); }
+        Assert.Equal("CAPITOL", Shown("_winnerText"));
+    }
+}
