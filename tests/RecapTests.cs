@@ -37,6 +37,7 @@ public class RecapTests : GameTest
             Call(me, "POST", "/character/skill/equip", new { id = me.Hero, abilityid = (int)s });
         StartLogin();
         Until(() => EraDB.GameDatabase != null && EraDB.GameDatabase.IsLogin() && HeroData.Instance != null);
+        me.Key = EraDB.GameDatabase.CurrentSession.Split(',')[1];
         Until(() => GameUI.UIHeroCustomizeMenu.Instance.charBtnGroup.buttons?.FirstOrDefault() != null);
         HeroData.Instance.SetData(me.Hero, me.Name, 1);
         Until(() => HeroInventory.Instance().IsSkillsEquipped() && HeroInventory.Instance().EquippedItems[0] != null);
@@ -50,7 +51,6 @@ public class RecapTests : GameTest
         PartyManager.team = team;
         PartyManager.currentMmc = new MultiMatchContainer { id = "match-1", redTeam = new List<Party> { party }, blueTeam = new List<Party>(), startTime = 1 };
         Until(() => Hero.LocalHero != null, 30);
-        { var g = GameUI.UIHeroCustomizeMenu.Instance.charBtnGroup; log.Add("GRP " + g.selectedButton + " " + (g.buttons == null ? "null" : string.Join(",", g.buttons.Select(b => (object)b == null ? "NULL" : b ? b.name + "/" + b.transform.root.name : "DEAD")))); }
         GameManager.Instance.photonView.RPC("AddTeamScore", PhotonTargets.All, (int)winner, GameManager.Instance.winScore);
     }
 
@@ -61,8 +61,19 @@ public class RecapTests : GameTest
     {
         Lobby();
         PlayMatch(PunTeams.Team.red, PunTeams.Team.red);
-        try { Until(() => SceneManager.GetActiveScene().name == "Login" && Shown("_coins") != null); }
-        finally { var r = UILobbyController.Instance?.matchRecap; log.Add("DBG " + SceneManager.GetActiveScene().name + " " + (r == null ? "norecap" : r.gameObject.activeInHierarchy + " " + r.recapScreen.activeInHierarchy + " " + r.recapScreen.transform.parent?.name) + " " + string.Join(",", Object.FindObjectsOfType<Text>().Where(t => t.name.StartsWith("_")).Select(t => t.name + "=" + t.text))); }
-        Assert.Equal("CAPITOL", Shown("_winnerText"));
+        Until(() => SceneManager.GetActiveScene().name == "Login" && Shown("_coins") != null);
+        int xp = LevelsXP.WIN_POINTS + LevelsXP.MATCH_COMPLETION_POINTS, gold = Mathf.RoundToInt(xp * LevelsXP.XP_TO_GOLD);
+        Assert.Equal(("CAPITOL", xp + " xp", gold + " coins", "5 medals", "0 points"),
+            (Shown("_winnerText"), Shown("_xp"), Shown("_coins"), Shown("_medals"), Shown("_points")));
+        Until(() => (int)Call(me, "GET", "/character/" + me.Hero + "/data")["wins"] == 1);
+        var saved = Call(me, "GET", "/character/" + me.Hero + "/data");
+        Assert.Equal((xp, 5, 0), ((int)saved["experience"], (int)saved["medals"], (int)saved["losses"]));
+
+        // "Lobby": the recap closes, a played match is counted toward the rating prompt and the lobby loads again.
+        var recap = UILobbyController.Instance.matchRecap;
+        recap.Lobby();
+        Until(() => SceneManager.GetActiveScene().name == "Login" && !PhotonNetwork.inRoom && EraDB.GameDatabase.IsLogin());
+        Assert.False(recap.gameObject.activeSelf);
+        Assert.Equal(2, PlayerPrefs.GetInt("PlayedMatchsToShowRateScreen"));
     }
 }
