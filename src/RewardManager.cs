@@ -430,7 +430,6 @@ public class RewardManager : MonoBehaviour
 			// The challenge counts as done once the counter reaches the server's target.
 			if(currentChallengeCounter >= currentChallengeMaxCount)
 			{
-				availableChests++;
 				CompleteDailyChallenge();
 				return true;
 			}

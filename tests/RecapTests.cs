@@ -39,7 +39,7 @@ public class RecapTests : GameTest
         Until(() => EraDB.GameDatabase != null && EraDB.GameDatabase.IsLogin() && HeroData.Instance != null);
         me.Key = EraDB.GameDatabase.CurrentSession.Split(',')[1];
         Until(() => GameUI.UIHeroCustomizeMenu.Instance.charBtnGroup.buttons?.FirstOrDefault() != null);
-        HeroData.Instance.SetData(me.Hero, me.Name, 1);
+        GameUI.UIHeroCustomizeMenu.Instance.charBtnGroup.buttons[0].InputAction();
         Until(() => HeroInventory.Instance().IsSkillsEquipped() && HeroInventory.Instance().EquippedItems[0] != null);
     }
 
@@ -75,5 +75,36 @@ public class RecapTests : GameTest
         Until(() => SceneManager.GetActiveScene().name == "Login" && !PhotonNetwork.inRoom && EraDB.GameDatabase.IsLogin());
         Assert.False(recap.gameObject.activeSelf);
         Assert.Equal(2, PlayerPrefs.GetInt("PlayedMatchsToShowRateScreen"));
+    }
+
+    [Fact]
+    public void TheDailyChallengeDoneByMatchesUnlocksAChestWhoseRewardsAreClaimed()
+    {
+        Lobby();
+        var rm = RewardManager.Instance;
+        Until(() => rm.hasDailyChallenge && Reward.Instance.status == RewardStatus.LOCKED);
+        Assert.StartsWith("Time left: ", Shown("_lockedTimeText"));
+        Assert.Equal(rm.GetStatDescription(), Shown("_lockedStatDescriptionText"));
+
+        // Matches as the recap reports them, until the challenge is done: the server counts a chest.
+        while (rm.hasDailyChallenge && rm.currentChallengeCounter < rm.currentChallengeMaxCount) rm.SetMatchAchievements(rm.currentChallengeMaxCount, true);
+        string rewards = "/rewards?charId=" + me.Hero;
+        Until(() => (int)Call(me, "GET", rewards)["availableChests"] == 1 && !rm.hasDailyChallenge && rm.currentSecondsUntilNext > 0);
+        Assert.Equal(RewardStatus.UNLOCKED, Reward.Instance.status);
+        Assert.Equal(1, rm.availableChests);
+
+        // The chest: its animation's end shows the dialog with what the server granted; claiming adds it.
+        int gold = CurrencyManager.Gold, exp = HeroData.Instance.experience;
+        Reward.Instance.OnButton();
+        var chest = Object.FindObjectOfType<OpenChestAnim>();
+        chest.OnOpenChestAnimeFinish();
+        var dialog = Object.FindObjectOfType<CanvasScaler>().GetComponentInChildren<RewardUnlockDialog>(true);
+        Until(() => dialog.gameObject.activeSelf);
+        Assert.Equal("100", Shown("_coinsRewardText"));
+        Assert.Equal(("250", "1"), (Shown("_xpRewardText"), Shown("_rubiesRewardText")));
+        dialog.OnClaim();
+        Assert.Equal((gold + 100, exp + 250), (CurrencyManager.Gold, HeroData.Instance.experience));
+        Until(() => rm.availableChests == 0 && Reward.Instance.status == RewardStatus.UNAVAILABLE);
+        Assert.StartsWith("in ", Shown("_unavailableTimeText"));
     }
 }
