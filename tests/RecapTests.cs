@@ -19,6 +19,7 @@ public class RecapTests : GameTest
         PartyManager.currentParty = null;
         PartyManager.currentMmc = null;
         EraDB.inBattle = EraDB.lockBattleStart = EraDB.returnFromBattle = false;
+        typeof(ChartboostSDK.Chartboost).GetField("didCompleteRewardedVideo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         base.Dispose();
     }
 
@@ -68,6 +69,17 @@ public class RecapTests : GameTest
         Until(() => (int)Call(me, "GET", "/character/" + me.Hero + "/data")["wins"] == 1);
         var saved = Call(me, "GET", "/character/" + me.Hero + "/data");
         Assert.Equal((xp, 5, 0), ((int)saved["experience"], (int)saved["medals"], (int)saved["losses"]));
+
+        // The extra-gold video: no ad network, so no ad and no reward; a finished video (reported here) pays gold times AD_WATCH_MULTIPLIER.
+        var summary = UILobbyController.Instance.matchRecap.recapScreen.GetComponent<RecapSummary>();
+        summary.WatchVideo();
+        Frames(5);
+        Assert.Null(Shown("ExtraText"));
+        ChartboostSDK.Chartboost.ReportRewardedVideoCompleted(ChartboostSDK.CBLocation.Default, 0);
+        int extra = (int)(gold * float.Parse(GameDatabase.GetGameData("AD_WATCH_MULTIPLIER")));
+        Assert.Equal("+" + extra + " extra gold", Shown("ExtraText"));
+        Until(() => (int)Call(me, "GET", "/character/" + me.Hero + "/data")["gold"] == HeroData.Instance.gold);
+        Assert.Equal((int)saved["gold"] + extra, HeroData.Instance.gold);
 
         // "Lobby": the recap closes, a played match is counted toward the rating prompt and the lobby loads again.
         var recap = UILobbyController.Instance.matchRecap;
