@@ -119,4 +119,43 @@ public class RecapTests : GameTest
         Until(() => rm.availableChests == 0 && Reward.Instance.status == RewardStatus.UNAVAILABLE);
         Assert.StartsWith("in ", Shown("_unavailableTimeText"));
     }
+
+    [Fact]
+    public void ReachingLevelThreeShowsItsUnlockedBowAndSkillOnceAndVisitShopOpensTheShop()
+    {
+        Lobby();
+        var dialog = UILobbyController.Instance.levelUpDialog;
+        HeroData.Instance.experience = HeroData.expForLevel(3) + 1;
+        Assert.True(dialog.Show());
+        Assert.Equal("Level 3", dialog.GetComponentsInChildren<Text>().First(t => t.name == "_levelText").text);
+        // The Huntress's Long Bow and Volley require level 3.
+        var icons = dialog.GetComponentsInChildren<BattleLevelUpIcon>().Where(i => i.transform.parent.name == "_iconContainer").ToArray();
+        Assert.Equal(2, icons.Length);
+        Assert.Equal(new[] { "item_long_bow", "skill_Volley" }, icons.Select(i => i.GetComponentsInChildren<Image>(true).Last().sprite?.name).ToArray());
+
+        dialog.OnVisitButton();
+        Assert.False(dialog.gameObject.activeSelf);
+        Assert.True(Object.FindObjectOfType<ShopPanel>() != null);
+        Assert.False(dialog.Show());
+    }
+
+    [Fact]
+    public void TheThirdPlayedMatchAsksForARatingAndABadOneOpensTheBugReport()
+    {
+        Lobby();
+        var lobby = UILobbyController.Instance;
+        var rate = lobby.GetComponentInChildren<RateGameDialog>(true);
+        lobby.PlayedMatch();
+        lobby.PlayedMatch();
+        Assert.False(rate.gameObject.activeSelf);
+        lobby.PlayedMatch();
+        Assert.True(rate.gameObject.activeSelf);
+
+        rate.RateGameBad();
+        Assert.False(rate.gameObject.activeSelf);
+        Assert.True(rate.rateBadScreen.gameObject.activeSelf);
+        rate.rateBadScreen.HelpRateBad();
+        Assert.False(rate.rateBadScreen.gameObject.activeSelf);
+        Assert.True(rate.rateBadScreen.settingsPanel.GetComponentInChildren<BugReportDialog>(true).gameObject.activeSelf);
+    }
 }
