@@ -45,20 +45,37 @@ public static class Scenes
         ["Login"] = new[]
         {
             "Canvas: UILobbyController Canvas CanvasScaler",
-            "TopPanel", "MenuController", "UIHeroCustomizeMenu {'_medals':'=Medals'}",
+            "TopPanel", "MenuController", "UIHeroCustomizeMenu {'_medals':'=Medals','itemBadge':['badge_equipped','badge'],'SkillPreviewObj':'=SkillPreview','charList':'=CharList'}",
             "MainLobbyView {'_lobbyMainToggles':['=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle'],"
-                + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=-BattleScreen:','=-ShopScreen: ShopPanel','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
+                + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=BattleScreen','=ShopScreen','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
             "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs','ItemGrid':'=ItemGrid: UIItemButtonGroup',"
                 + "'SkillGrid':'=SkillGrid: UISkillButtonGroup','ItemSlotPrefab':'UI/ItemSlot','SkillSlotPrefab':'UI/SkillSlot',"
                 + "'equipBgSprites':['slot','slot_equipped','slot_empty'],'equippedSkillBgs':['=SkillBg0: Image','=SkillBg1: Image','=SkillBg2: Image'],'equippedSkillIcons':['=SkillIcon0: Image','=SkillIcon1: Image','=SkillIcon2: Image'],"
                 + "'miniEquippedSkillBgs':['=MiniSkillBg0: Image','=MiniSkillBg1: Image','=MiniSkillBg2: Image'],'miniEquippedSkillIcons':['=MiniSkillIcon0: Image','=MiniSkillIcon1: Image','=MiniSkillIcon2: Image'],"
-                + "'previewRawImages':['=PreviewImage0: RawImage','=PreviewImage1: RawImage'],'equippedSkillDropTargets':['=SkillDrop0: UIDropTarget','=SkillDrop1: UIDropTarget','=SkillDrop2: UIDropTarget']}",
-            "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn'}", "VersionNumber", "-UIBadVersionPanel",
-            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "-UIPanelChat",
+                + "'previewRawImages':['=PreviewImage0: RawImage','=PreviewImage1: RawImage'],'equippedSkillDropTargets':['=SkillDrop0','=SkillDrop1','=SkillDrop2']}",
+            "UIHeroCreationWindow: ScrollerClassList UIHeroCreationWindow {'cellViewClassBtnPrefab':'UI/MenuClassBtn','scroller':'=ClassScroller: ScrollSnapRect'}", "VersionNumber", "-UIBadVersionPanel",
+            "MediaPlayerCtrl", "AnnouncementWindow", "NewsPanel", "-UIPanelChat {'channelPrefab':'UI/ChatChannel','messagePrefab':'UI/ChatMessage','myMessagePrefab':'UI/ChatMyMessage'}",
+            "UICharacterMenu {'charButtonPrefab':'UI/MenuCharBtn','statusLbl':'=statusLbl: Text Animator'}",
+            "UIMenuInventory {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
+            "UIHeroesPreviewer Animator {'heroPositions':['=HeroPos0','=HeroPos1','=HeroPos2']}",
             "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:'],'_openChest':'=-OpenChest: Image Animator OpenChestAnim'}", "-RewardUnlockDialog Animator",
             "UnityAds {'androidGameId':'arena'}",
-            "-BattleRecap {'_capitolLineup':'=Lineup','_wildlingsLineup':'=Lineup','_summary':'=RecapSummary'}", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
+            "BattleStartNotice", "-InvitePartyMember",
+            "-BattleRecap {'_summary':'=Summary','_capitolLineup':'=Lineup','_wildlingsLineup':'=Lineup'}", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
+            "-BattleTutorialDialog", "-BugReportDialog", "-SocialSharePromotion",
             "-LinkEraDialog", "-LinkFacebookDialog", "-EmailEraDialog", "-PasswordEraDialog", "-UIReferalScreen", "-UIChangeUsername",
+            "-AddFriendDialog", "-InvitePartyMember", "-InviteClanMember", "SocialChatMessagePopup", "SocialFriendMessagePopup", "SocialFriendsSection",
+            "SocialChatSection {'_socialChatCellPrefab':'UI/SocialChatCell'}", "SocialChatSendMessage", "SocialInboxSection {'_cellPrefab':'UI/SocialInboxCell'}",
+            "SocialPopupNotification {'leftButton':'=Left: Button Text','rightButton':'=Right: Button Text','_popup':'=-Popup:'}",
+            "StandartMessageController", "AddFriendMessageController {'_ctrlGameObjects':['@AddFriendDialog']}", "AddFriendXMessageController {'_ctrlGameObjects':['@AddFriendDialog']}",
+            "InviteBattleMessageController", "InviteBattleXMessageController", "InviteClanMessageController {'_ctrlGameObjects':['@SocialInboxSection']}",
+            "InviteClanXMessageController {'_ctrlGameObjects':['@SocialInboxSection']}", "RequestClanMessageController", "RequestClanXMessageController",
+            "JoinedClanMessageController", "JoinedClanXMessageController",
+            "-NoGoldDialog", "-NoRubiesDialog", "-ShopWeaponBuyConfirm {'_noGoldDialog':'@NoGoldDialog'}", "-ShopWeaponUpgradeConfirm {'_noGoldDialog':'@NoGoldDialog'}",
+            "UIItemDetails {'pointers':['=Pointer:']}", "UIItemDetailsMini {'popup':'=MiniPopup: UIItemDetailsMiniPopup PopupEventHandler','pointers':['=Pointer:','=Pointer:']}",
+            "ShopWeaponSection {'scroller':'=WeaponScroller: EnhancedScroller','_weaponItemPrefab':'UI/ShopWeaponItem'}",
+            "-ShopSkillBuyConfirm {'_noGoldDialog':'@NoGoldDialog'}", "ShopSkillSection {'scroller':'=SkillScroller: EnhancedScroller','_skillItemPrefab':'UI/ShopSkillItem'}",
+            "-SocialPanel {'_sections':['=ClanSection']}", "-CreateEditClanDialog {'_createEditButton':'=SaveButton: Button Text'}", "-JoinClanDialog",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -71,41 +88,66 @@ public static class Scenes
         ["Arena"] = new[] { "Canvas" },
     };
 
-    // Objects built where a JSON names them ("=name").
+    // Objects built where a JSON names them ("=name"); "spec | child | child" builds children under the first.
     static readonly Dictionary<string, string> Parts = new Dictionary<string, string>
     {
-        ["Medals"] = "Medals {'_medalIcons':['=BronzeIcon:','=SilverIcon:','=GoldIcon:']}",
+        ["Medals"] = "Medals {'_medalIcons':['=BronzeIcon:','=SilverIcon:','=GoldIcon:','=SapphireIcon:','=EmeraldIcon:','=RubyIcon:','=DiamondIcon:','=MysticIcon:','=OnyxIcon:']}",
         ["Lineup"] = "PartyLineup {'_itemList':['=LineupItem','=LineupItem','=LineupItem','=LineupItem']}",
         ["LineupItem"] = "PartyLineupItem {'_memberIcon':'=MemberIconLineup {\"_iconHeads\":[\"=Head0: Image\",\"=Head1: Image\",\"=Head2: Image\"]}'}",
+        ["Summary"] = "RecapSummary {'watchVideoButton':'=WatchVideo: Button Animator Image','_extraText':'=-ExtraText: Text','_capitolScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore'],"
+            + "'_wildlingsScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore']}",
         ["Minimap"] = "UIMinimap {'otherPlayersMarker':['=Marker0:','=Marker1:','=Marker2:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
         ["RedNexus"] = "RedNexus: Nexus PhotonView Animator @-40,0,0 {'ownerTeam':'red','characterAnimator':'.'}",
         ["BlueNexus"] = "BlueNexus: Nexus PhotonView Animator @40,0,0 {'ownerTeam':'blue','characterAnimator':'.'}",
         ["PointA"] = "PointA: CapturePoint PhotonView @0,0,-20", ["PointB"] = "PointB: CapturePoint PhotonView @0,0,0",
         ["PointC"] = "PointC: CapturePoint PhotonView @0,0,20",
-        ["RecapSummary"] = "-RecapSummary {'_capitolScores':['=Score','=Score','=Score','=Score'],'_wildlingsScores':['=Score','=Score','=Score','=Score'],"
-            + "'watchVideoButton':'=WatchVideoButton: Button Animator Image','_extraText':'=-ExtraText: Text'}",
-        ["Score"] = "RecapSummaryScore",
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
+        ["BattleScreen"] = "BattleScreen: BattlePanel2 {'_partyView':'=PartyView'}",
+        ["PartyView"] = "PartyView {'_itemList':['=PartySlot','=PartySlot','=PartySlot','=PartySlot'],"
+            + "'joinDialog':'=-JoinDialog: JoinPartyDialog','detailsPopup':'=-MemberDetails: PartyMemberDetails'}",
+        ["PartySlot"] = "PartyItem {'_memberIcon':'=MemberIcon'}",
+        ["HeroPos0"] = "HeroPos0: | HeroModel0: CharacterRotater", ["HeroPos1"] = "HeroPos1: | HeroModel1: CharacterRotater",
+        ["HeroPos2"] = "HeroPos2: | HeroModel2: CharacterRotater",
+        ["CharList"] = "CharList: ScrollerCharList {'scroller':'=CharScroller: ScrollSnapRect'}",
+        ["SkillPreview"] = "SkillPreview: Animator" + string.Concat(Enumerable.Range(0, 10).Select(i => " | Skill" + i + ": UISkillPreview")),
+        ["SkillDrop0"] = "SkillDrop0: UIDropTarget {'myTarget':'Skill1'}", ["SkillDrop1"] = "SkillDrop1: UIDropTarget {'myTarget':'Skill2'}",
+        ["SkillDrop2"] = "SkillDrop2: UIDropTarget {'myTarget':'Skill3'}",
+        ["ShopScreen"] = "-ShopScreen: ShopPanel {'_sections':['=GoldSection:','=-RubySection:']}",
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
+        ["ClanSection"] = "SocialClanSection {'_clanLeaderboard':'=ClanLeaderboard','_clanDescription':'=ClanDescription'}",
+        ["ClanLeaderboard"] = "SocialClanLeaderboard {'_clanButtons':['=ViewMyClanButton:','=CreateJoinButtons:'],"
+            + "'_firstText':'=RankHeader: Text','_secondText':'=NameHeader: Text','_thirdText':'=MedalsHeader: Text','_fourthText':'=MembersHeader: Text'}",
+        ["InboxCell"] = "SocialInboxCellView {'mainButton':'=MainButton: Button Text','leftButton':'=LeftButton: Button Text','rightButton':'=RightButton: Button Text'}",
+        ["ClanDescription"] = "SocialClanDescription {'_clanButtons':['=MyClanButtons:','=OtherClanButtons:','=JoinButton:','=RequestButton:']}",
     };
 
     // Prefabs loaded by name, each after the prefabs it names; a hero is named after its class, whose id it holds ({1}).
     static readonly string[] Heroes = { // in class id order
         "Barbarian", "Huntress", "Mage", "Warrior" };
     const string HeroTypes = "{0} PhotonView PhotonAnimatorView HeroView Animator CharacterController NavMeshAgent !AIPlayer "
-        + "{{'data':{1},'characterAnimator':'.','tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: UIHealthbar Canvas'}}";
+        + "{{'data':{1},'RhandWeapon':null,'uiText':'=HitTexts: UITextView {{\"textPrefab\":\"UI/HitText\"}}','characterAnimator':'.','tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: UIHealthbar Canvas'}}";
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
         ["UI/CanvasNotification"] = "UINotification Canvas CanvasGroup",
-        ["UI/ItemMini"] = "UIItemButtonMini",
-        ["UI/ItemSlot"] = "UIItemButton",
+        ["UI/ItemMini"] = "UIItemButtonMini {'pointerPositions':['=Pointer:','=Pointer:']}",
+        ["UI/ItemSlot"] = "UIItemButton {'slotEquipGO':'=-slotEquipGO:','pointerPositions':['=Pointer:']}",
         ["UI/SkillSlot"] = "UISkillButton",
         ["UI/SkillMini"] = "UISkillButtonMini",
+        ["UI/ShopWeaponItem"] = "ShopWeaponItem",
+        ["UI/ShopSkillItem"] = "ShopSkillItem",
+        ["UI/MenuCharBtn"] = "MenuCharBtn",
+        ["Models/Barbarian"] = "CharacterRotater", ["Models/Huntress"] = "CharacterRotater", ["Models/Mage"] = "CharacterRotater", ["Models/Warrior"] = "CharacterRotater",
         ["UI/MenuClassBtn"] = "MenuClassBtn {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
         ["Audio/SoundPoolObj"] = "SoundPoolObj AudioSource",
         ["Audio/AudioSourceController"] = "AudioSourceController AudioSource",
+        ["UI/HitText"] = "HitTextObject Animator {'meshRenderers':['=Digit0: SkinnedMeshRenderer','=Digit1: SkinnedMeshRenderer','=Digit2: SkinnedMeshRenderer'],"
+            + "'numberMeshes':['n0','n1','n2','n3','n4','n5','n6','n7','n8','n9']}",
         ["Items/MeleeWeapon"] = "MeleeWeapon",
-        ["Items/RangedWeapon"] = "RangedWeapon",
+        ["Items/Arrow"] = "Arrow: SphereCollider Projectile {'isTrigger':true}",
+        ["Items/RangedWeapon"] = "RangedWeapon {'projectilePrefab':'Items/Arrow'}",
+        ["UI/SocialChatCell"] = "SocialChatCellView",
+        ["UI/ChatChannel"] = "UIChannel", ["UI/ChatMessage"] = "UIChatMessage", ["UI/ChatMyMessage"] = "UIChatMessage",
+        ["UI/SocialInboxCell"] = "SocialInboxCellView {'mainButton':'=Main: Button Text','leftButton':'=Left: Button Text','rightButton':'=Right: Button Text'}",
     };
 
     // Animator controllers, by the type of the object's first component (or a base type): state, tag, clip length, the
@@ -147,7 +189,12 @@ public static class Scenes
                 foreach (var spec in SceneCanvas[scene].Skip(1)) Build(spec, canvas.transform);
             });
         foreach (var prefab in Prefabs) Engine.RegisterResource(prefab.Key, Template(prefab.Value));
-        for (int i = 0; i < Heroes.Length; i++) Engine.RegisterResource(Heroes[i], Template(string.Format(HeroTypes, Heroes[i], i)));
+        for (int i = 0; i < Heroes.Length; i++)
+        {
+            var hero = Template(string.Format(HeroTypes, Heroes[i], i));
+            hero.layer = LayerMask.NameToLayer("Player"); // the heroes' layer, which hits, bots and capture points look for
+            Engine.RegisterResource(Heroes[i], hero);
+        }
     }
 
     static GameObject Template(string spec)
@@ -162,7 +209,7 @@ public static class Scenes
         var go = new GameObject();
         if (spec.StartsWith("-")) go.SetActive(false);
         if (parent != null) go.transform.SetParent(parent, false);
-        return Fill(go, spec);
+        return named[Fill(go, spec).name] = go;
     }
 
     // Names the object and adds the components; a type not in the build is reported and left out.
@@ -243,9 +290,10 @@ public static class Scenes
         }
     }
 
-    // An engine object in the JSON: "." the object being built, "=spec" a new object under it, a number the data asset of
-    // that id, else the path of a resource.
+    // An engine object in the JSON: "." the object being built, "=spec" a new object under it, "@name" one the scene built
+    // before, a number the data asset of that id, else the path of a resource.
     static Transform owner;
+    static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
     class ObjectConverter : JsonConverter
     {
         public override bool CanConvert(Type t) => typeof(UnityEngine.Object).IsAssignableFrom(t);
@@ -255,9 +303,12 @@ public static class Scenes
         {
             if (reader.Value is long id) return Engine.DataAsset(type, id);
             if (!(reader.Value is string s)) return null;
+            if (s.StartsWith("@")) return type == typeof(GameObject) ? named[s.Substring(1)] : (object)named[s.Substring(1)].GetComponent(type);
             if (s == ".") return type == typeof(GameObject) ? owner.gameObject : (object)owner.GetComponent(type);
             if (!s.StartsWith("=")) return Resources.Load(s, type);
-            var go = Build(Parts.TryGetValue(s.Substring(1), out var part) ? part : s.Substring(1), owner);
+            var specs = (Parts.TryGetValue(s.Substring(1), out var part) ? part : s.Substring(1)).Split(" | ");
+            var go = Build(specs[0], owner);
+            foreach (var child in specs.Skip(1)) Build(child, go.transform);
             return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
         }
     }

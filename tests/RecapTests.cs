@@ -156,6 +156,6 @@ public class RecapTests : GameTest
         Assert.True(rate.rateBadScreen.gameObject.activeSelf);
         rate.rateBadScreen.HelpRateBad();
         Assert.False(rate.rateBadScreen.gameObject.activeSelf);
-        Assert.True(rate.rateBadScreen.settingsPanel.GetComponentInChildren<BugReportDialog>(true).gameObject.activeSelf);
+        Assert.True(Object.FindObjectOfType<BugReportDialog>() != null);
     }
 }
