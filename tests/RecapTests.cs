@@ -9,13 +9,8 @@ using Xunit;
 // lobby's recap, level-up, chest and rating dialogs against the server stand-in.
 public class RecapTests : GameTest
 {
-    readonly List<string> log = new List<string>();
-
-    public RecapTests() => Application.logMessageReceived += (text, stack, type) => log.Add(type + ": " + text + (type == LogType.Exception ? "\n" + stack : ""));
-
     public override void Dispose()
     {
-        System.IO.File.WriteAllLines("/tmp/j17/log.txt", log);
         PartyManager.currentParty = null;
         PartyManager.currentMmc = null;
         EraDB.inBattle = EraDB.lockBattleStart = EraDB.returnFromBattle = false;
@@ -44,15 +39,26 @@ public class RecapTests : GameTest
         Until(() => HeroInventory.Instance().IsSkillsEquipped() && HeroInventory.Instance().EquippedItems[0] != null);
     }
 
-    // A match for the player's party, played until the red team reaches the winning score.
-    void PlayMatch(PunTeams.Team team, PunTeams.Team winner)
+    // A match for the player's party on the red team, played until the winner reaches the winning score.
+    void PlayMatch(PunTeams.Team winner)
     {
         var party = new Party { id = "party-1", ownerId = me.Id, players = new List<PartyPlayer>() };
         PartyManager.currentParty = party;
-        PartyManager.team = team;
+        PartyManager.team = PunTeams.Team.red;
         PartyManager.currentMmc = new MultiMatchContainer { id = "match-1", redTeam = new List<Party> { party }, blueTeam = new List<Party>(), startTime = 1 };
         Until(() => Hero.LocalHero != null, 30);
         GameManager.Instance.photonView.RPC("AddTeamScore", PhotonTargets.All, (int)winner, GameManager.Instance.winScore);
+    }
+
+    [Fact]
+    public void ALostMatchCostsMedalsButNeverBelowZero()
+    {
+        Lobby();
+        PlayMatch(PunTeams.Team.blue);
+        Until(() => SceneManager.GetActiveScene().name == "Login" && Shown("_medals") != null);
+        Assert.Equal(("WILDLINGS", "-5 medals", LevelsXP.MATCH_COMPLETION_POINTS + " xp"), (Shown("_winnerText"), Shown("_medals"), Shown("_xp")));
+        Until(() => (int)Call(me, "GET", "/character/" + me.Hero + "/data")["losses"] == 1);
+        Assert.Equal(0, (int)Call(me, "GET", "/character/" + me.Hero + "/data")["medals"]);
     }
 
     static string Shown(string name) => Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.name == name && t.gameObject.activeInHierarchy)?.text;
@@ -61,7 +67,7 @@ public class RecapTests : GameTest
     public void AWonMatchShowsTheRecapSavesTheProgressAndReturnsToTheLobby()
     {
         Lobby();
-        PlayMatch(PunTeams.Team.red, PunTeams.Team.red);
+        PlayMatch(PunTeams.Team.red);
         Until(() => SceneManager.GetActiveScene().name == "Login" && Shown("_coins") != null);
         int xp = LevelsXP.WIN_POINTS + LevelsXP.MATCH_COMPLETION_POINTS, gold = Mathf.RoundToInt(xp * LevelsXP.XP_TO_GOLD);
         Assert.Equal(("CAPITOL", xp + " xp", gold + " coins", "5 medals", "0 points"),
