@@ -9,12 +9,18 @@ using Xunit;
 // lobby's recap, level-up, chest and rating dialogs against the server stand-in.
 public class RecapTests : GameTest
 {
+    // The video callback is static: recaps of earlier tests stay subscribed to it.
+    public RecapTests() => NoVideoListeners();
+
+    static void NoVideoListeners() =>
+        typeof(ChartboostSDK.Chartboost).GetField("didCompleteRewardedVideo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+
     public override void Dispose()
     {
         PartyManager.currentParty = null;
         PartyManager.currentMmc = null;
         EraDB.inBattle = EraDB.lockBattleStart = EraDB.returnFromBattle = false;
-        typeof(ChartboostSDK.Chartboost).GetField("didCompleteRewardedVideo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        NoVideoListeners();
         base.Dispose();
     }
 
