@@ -79,6 +79,8 @@ public class ClanTests : GameTest
         Assert.Equal(new[] { "2", "Knights", "0", "1" }, Rows()[1]);
         Assert.Equal("Members", Text(section, "MembersHeader"));
 
+        // The first enable asks for the clans twice (OnEnable and Start): the second answer lands before the tab switches.
+        for (int i = 0; i < 30; i++) { Frames(1); System.Threading.Thread.Sleep(10); }
         // The players' tab ranks each named player by medals; the friends' tab only the player's friends.
         section.clanLeaderboard.LoadPlayerStats();
         Until(() => Rows().Length == 2 && Rows()[0][1] == "Carol");
