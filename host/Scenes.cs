@@ -59,7 +59,7 @@ public static class Scenes
             "UICharacterMenu {'charButtonPrefab':'UI/MenuCharBtn','statusLbl':'=statusLbl: Text Animator'}",
             "UIMenuInventory {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
             "UIHeroesPreviewer Animator {'heroPositions':['=HeroPos0','=HeroPos1','=HeroPos2']}",
-            "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:']}",
+            "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:'],'_openChest':'=-OpenChest: Image Animator OpenChestAnim'}", "-RewardUnlockDialog Animator",
             "UnityAds {'androidGameId':'arena'}",
             "BattleStartNotice", "-InvitePartyMember",
             "-BattleRecap {'_summary':'=Summary','_capitolLineup':'=Lineup','_wildlingsLineup':'=Lineup'}", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
@@ -95,7 +95,7 @@ public static class Scenes
         ["Medals"] = "Medals {'_medalIcons':['=BronzeIcon:','=SilverIcon:','=GoldIcon:','=SapphireIcon:','=EmeraldIcon:','=RubyIcon:','=DiamondIcon:','=MysticIcon:','=OnyxIcon:']}",
         ["Lineup"] = "PartyLineup {'_itemList':['=LineupItem','=LineupItem','=LineupItem','=LineupItem']}",
         ["LineupItem"] = "PartyLineupItem {'_memberIcon':'=MemberIconLineup {\"_iconHeads\":[\"=Head0: Image\",\"=Head1: Image\",\"=Head2: Image\"]}'}",
-        ["Summary"] = "RecapSummary {'watchVideoButton':'=WatchVideo: Button Animator Image','_capitolScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore'],"
+        ["Summary"] = "RecapSummary {'watchVideoButton':'=WatchVideo: Button Animator Image','_extraText':'=-ExtraText: Text','_capitolScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore'],"
             + "'_wildlingsScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore']}",
         ["Minimap"] = "UIMinimap {'otherPlayersMarker':['=Marker0:','=Marker1:','=Marker2:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
         ["RedNexus"] = "RedNexus: Nexus PhotonView Animator @-40,0,0 {'ownerTeam':'red','characterAnimator':'.'}",
