@@ -24,14 +24,7 @@ public partial class BattleTests : GameTest
     // match container, whose start time has passed, as matchmaking leaves it.
     void EnterArena(bool withMatch = true)
     {
-        string hash = (string)Call(null, "POST", "/uuid/generate", new { unity_uuid = SystemInfo.deviceUniqueIdentifier })["hash"];
-        var login = Call(null, "POST", "/users/uuid", new { uuid = hash });
-        var me = new User { Id = (int)login["user_id"], Key = (string)login["key"], Name = "Alice" };
-        Call(me, "POST", "/users/" + me.Id, new { name = me.Name });
-        me.Hero = (int)Call(me, "POST", "/character", new { type = 1 })["id"];
-        Call(me, "POST", "/character/wearitem", new { id = me.Hero, itemid = (int)Call(me, "GET", "/character/getinventory/" + me.Hero)[0]["itemId"], slot = 0 });
-        foreach (var s in Call(me, "GET", "/character/skill/" + me.Hero)["ids"].Take(3))
-            Call(me, "POST", "/character/skill/equip", new { id = me.Hero, abilityid = (int)s });
+        var me = ThisDeviceWithAHero("Alice", 1);
         StartLogin();
         Until(() => EraDB.GameDatabase != null && EraDB.GameDatabase.IsLogin() && HeroData.Instance != null);
         HeroData.Instance.SetData(me.Hero, me.Name, 1);

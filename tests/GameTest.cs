@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -73,5 +74,20 @@ public abstract class GameTest : EngineTest
         Call(u, "POST", "/users/" + u.Id, new { name });
         u.Hero = (int)Call(u, "POST", "/character", new { type = classId })["id"];
         return u;
+    }
+
+    // This device's own account, as its login will find it: named, with a hero of the class wearing its first weapon and
+    // three skills.
+    protected User ThisDeviceWithAHero(string name, int classId)
+    {
+        string hash = (string)Call(null, "POST", "/uuid/generate", new { unity_uuid = SystemInfo.deviceUniqueIdentifier })["hash"];
+        var login = Call(null, "POST", "/users/uuid", new { uuid = hash });
+        var me = new User { Id = (int)login["user_id"], Key = (string)login["key"], Name = name };
+        Call(me, "POST", "/users/" + me.Id, new { name });
+        me.Hero = (int)Call(me, "POST", "/character", new { type = classId })["id"];
+        Call(me, "POST", "/character/wearitem", new { id = me.Hero, itemid = (int)Call(me, "GET", "/character/getinventory/" + me.Hero)[0]["itemId"], slot = 0 });
+        foreach (var s in Call(me, "GET", "/character/skill/" + me.Hero)["ids"].Take(3))
+            Call(me, "POST", "/character/skill/equip", new { id = me.Hero, abilityid = (int)s });
+        return me;
     }
 }
