@@ -76,18 +76,29 @@ public abstract class GameTest : EngineTest
         return u;
     }
 
-    // This device's own account, as its login will find it: named, with a hero of the class wearing its first weapon and
-    // three skills.
-    protected User ThisDeviceWithAHero(string name, int classId)
+    // This device's own account, as its login will find it: named, with a hero of the class.
+    protected User ThisDevice(string name, int classId)
     {
         string hash = (string)Call(null, "POST", "/uuid/generate", new { unity_uuid = SystemInfo.deviceUniqueIdentifier })["hash"];
         var login = Call(null, "POST", "/users/uuid", new { uuid = hash });
         var me = new User { Id = (int)login["user_id"], Key = (string)login["key"], Name = name };
         Call(me, "POST", "/users/" + me.Id, new { name });
         me.Hero = (int)Call(me, "POST", "/character", new { type = classId })["id"];
-        Call(me, "POST", "/character/wearitem", new { id = me.Hero, itemid = (int)Call(me, "GET", "/character/getinventory/" + me.Hero)[0]["itemId"], slot = 0 });
+        return me;
+    }
+
+    protected void EquipThreeSkills(User me)
+    {
         foreach (var s in Call(me, "GET", "/character/skill/" + me.Hero)["ids"].Take(3))
             Call(me, "POST", "/character/skill/equip", new { id = me.Hero, abilityid = (int)s });
+    }
+
+    // This device's account whose hero wears its first weapon and three skills.
+    protected User ThisDeviceWithAHero(string name, int classId)
+    {
+        var me = ThisDevice(name, classId);
+        Call(me, "POST", "/character/wearitem", new { id = me.Hero, itemid = (int)Call(me, "GET", "/character/getinventory/" + me.Hero)[0]["itemId"], slot = 0 });
+        EquipThreeSkills(me);
         return me;
     }
 }

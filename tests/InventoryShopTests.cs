@@ -18,11 +18,7 @@ public class InventoryShopTests : GameTest
     // This device's account, named and with a hero, as an earlier session left it; then the game starts and the player picks the hero.
     User PlayHero(int classId, int gold = -1, int exp = 0, System.Action<User> setup = null)
     {
-        string hash = (string)Call(null, "POST", "/uuid/generate", new { unity_uuid = SystemInfo.deviceUniqueIdentifier })["hash"];
-        var login = Call(null, "POST", "/users/uuid", new { uuid = hash });
-        var u = new User { Id = (int)login["user_id"], Key = (string)login["key"], Name = "Tess" };
-        Call(u, "POST", "/users/" + u.Id, new { name = u.Name });
-        u.Hero = (int)Call(u, "POST", "/character", new { type = classId })["id"];
+        var u = ThisDevice("Tess", classId);
         if (gold >= 0) Call(u, "POST", "/test/setgold", new { id = u.Hero, gold });
         if (exp > 0) Call(u, "POST", "/character/data/update", new { id = u.Hero, experience = exp, gold = gold < 0 ? 100 : gold, kills = 0, deaths = 0, wins = 0, losses = 0, medals = 0 });
         setup?.Invoke(u);

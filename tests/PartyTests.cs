@@ -44,13 +44,8 @@ public class PartyTests : GameTest
     // This device's account with a name and a hero wearing three skills; the game logs it in and lists the hero.
     User Login(string name)
     {
-        var hash = (string)Call(null, "POST", "/uuid/generate", new { unity_uuid = SystemInfo.deviceUniqueIdentifier })["hash"];
-        var login = Call(null, "POST", "/users/uuid", new { uuid = hash });
-        var me = new User { Id = (int)login["user_id"], Key = (string)login["key"], Name = name };
-        Call(me, "POST", "/users/" + me.Id, new { name });
-        me.Hero = (int)Call(me, "POST", "/character", new { type = 1 })["id"];
-        foreach (var skill in Call(me, "GET", "/character/skill/" + me.Hero)["ids"].Take(3))
-            Call(me, "POST", "/character/skill/equip", new { id = me.Hero, abilityid = (int)skill });
+        var me = ThisDevice(name, 1);
+        EquipThreeSkills(me);
         StartLogin();
         Until(() => UnityEngine.Object.FindObjectsOfType<MenuCharBtn>().Any(b => b.char_id == me.Hero));
         // As picking the hero leaves it (MenuCharBtn.InputAction, whose hero and inventory loads are another job's).
