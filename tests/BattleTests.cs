@@ -20,18 +20,18 @@ public partial class BattleTests : GameTest
         base.Dispose();
     }
 
-    // This device's account with a Huntress wearing her weapon and three skills, picked in the lobby; then the party's
-    // match container, whose start time has passed, as matchmaking leaves it.
-    void EnterArena(bool withMatch = true)
+    // This device's account with a hero (a Huntress unless told) wearing its weapon and three skills, picked in the lobby;
+    // then the party's match container, whose start time has passed, as matchmaking leaves it.
+    void EnterArena(bool withMatch = true, int classId = 1, params int[] skills)
     {
-        var me = ThisDeviceWithAHero("Alice", 1);
+        var me = ThisDeviceWithAHero("Alice", classId, skills);
         StartLogin();
         Until(() => EraDB.GameDatabase != null && EraDB.GameDatabase.IsLogin() && HeroData.Instance != null);
         HeroData.Instance.SetData(me.Hero, me.Name, 1);
         Until(() => HeroInventory.Instance().IsSkillsEquipped() && HeroInventory.Instance().EquippedItems[0] != null);
         // The lobby shows the hero list with the hero picked.
         Until(() => GameUI.UIHeroCustomizeMenu.Instance.charBtnGroup.buttons?.FirstOrDefault() != null);
-        PartyManager.currentParty = new Party { id = "party-1", ownerId = me.Id, players = new List<PartyPlayer> { new PartyPlayer(me.Id, new PartyCharacter(me.Hero, 1, 1, new[] { 1, 2, 3 }, new int[0]), me.Name) } };
+        PartyManager.currentParty = new Party { id = "party-1", ownerId = me.Id, players = new List<PartyPlayer> { new PartyPlayer(me.Id, new PartyCharacter(me.Hero, classId, 1, new[] { 1, 2, 3 }, new int[0]), me.Name) } };
         if (withMatch) Match("match-1");
         else SceneManager.LoadScene("ArenaTemplate");
     }
