@@ -1,14 +1,18 @@
 // The start: the server stand-in on 127.0.0.1, the game's scenes registered, "Login" loaded, 30 frames a second until
 // Application.Quit or --seconds N; the screen's texts and the log go to the console.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -22,6 +26,53 @@ public static class Program
         return url;
     }
 
+    // The user's part, read from lines: "Type.Method [argument]" calls that public method of the first active object holding
+    // the component ("Type[label]" the first showing that text), as its button would; "ObjectName=text" types into that active
+    // InputField. As a person would, each line waits until neither the line before nor the loading screen was on for a
+    // second and its object is active, or is given up ten seconds later. Call once a frame.
+    public static Action User(TextReader input)
+    {
+        var lines = new Queue<string>(input.ReadToEnd().Split('\n').Select(l => l.Trim()).Where(l => l != ""));
+        int frames = 0;
+        return () =>
+        {
+            if (UnityEngine.Object.FindObjectOfType<GameUI.LoadScreen>() != null) frames = 0;
+            if (lines.Count == 0 || ++frames < 30) return;
+            bool done = Do(lines.Peek());
+            if (!done && frames < 330) return;
+            if (!done) Console.WriteLine("Host: nothing active for '" + lines.Peek() + "', line given up");
+            lines.Dequeue();
+            frames = 0;
+        };
+    }
+
+    static bool Do(string line)
+    {
+        var typing = Regex.Match(line, @"^([^=\s\[]+)=(.*)$");
+        if (typing.Success)
+        {
+            var field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.name == typing.Groups[1].Value);
+            if (field == null) return false;
+            Console.WriteLine("Host: " + line);
+            field.text = typing.Groups[2].Value;
+            return true;
+        }
+        var call = Regex.Match(line, @"^([\w.]+)(?:\[(.*)\])?\.(\w+)(?: (.*))?$");
+        string typeName = call.Groups[1].Value, label = call.Groups[2].Success ? call.Groups[2].Value : null, arg = call.Groups[4].Success ? call.Groups[4].Value : null;
+        Type type = typeof(EraDB).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName || t.FullName == typeName);
+        var target = type == null ? null : UnityEngine.Object.FindObjectsOfType(type)
+            .FirstOrDefault(o => label == null || ((Component)o).GetComponentsInChildren<Text>().Any(t => t.text == label));
+        if (target == null) return false;
+        var method = type.GetMethods().First(m => m.Name == call.Groups[3].Value && m.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1));
+        var args = method.GetParameters().Select((p, i) => i == 0 && arg != null
+            ? (p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, arg) : Convert.ChangeType(arg, p.ParameterType, CultureInfo.InvariantCulture))
+            : p.DefaultValue).ToArray();
+        Console.WriteLine("Host: " + line);
+        try { method.Invoke(target, args); }
+        catch (System.Reflection.TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
+        return true;
+    }
+
     static void Main(string[] args)
     {
         int at = Array.IndexOf(args, "--seconds");
@@ -33,10 +84,12 @@ public static class Program
         Engine.ShowScreen = true;
         Scenes.Register();
         SceneManager.LoadScene("Login");
+        var user = User(Console.IsInputRedirected ? Console.In : TextReader.Null);
         var clock = Stopwatch.StartNew();
         for (int frame = 1; !Engine.QuitRequested && frame <= seconds * 30; frame++)
         {
             Engine.Step(1f / 30);
+            user();
             var wait = TimeSpan.FromSeconds(frame / 30.0) - clock.Elapsed;
             if (wait > TimeSpan.Zero) Thread.Sleep(wait);
         }
