@@ -126,7 +126,8 @@ public static class Scenes
     static readonly string[] Heroes = { // in class id order
         "Barbarian", "Huntress", "Mage", "Warrior" };
     const string HeroTypes = "{0} PhotonView PhotonAnimatorView HeroView Animator CharacterController NavMeshAgent !AIPlayer "
-        + "{{'data':{1},'RhandWeapon':null,'HeroSkills':[null,null,null],'uiText':'=HitTexts: UITextView {{\"textPrefab\":\"UI/HitText\"}}','characterAnimator':'.','tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: UIHealthbar Canvas'}}";
+        + "{{'data':{1},'RhandWeapon':null,'HeroSkills':[null,null,null],'uiText':'=HitTexts: UITextView {{\"textPrefab\":\"UI/HitText\"}}','characterAnimator':'.','tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: UIHealthbar Canvas',"
+        + "'uiStatusBar':'=StatusEffects: UIHeroStatusEffects {{\"IconPrefab\":\"UI/StatusIcon\"}}'}}";
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
         ["UI/CanvasNotification"] = "UINotification Canvas CanvasGroup",
@@ -147,6 +148,7 @@ public static class Scenes
         ["Items/Arrow"] = "Arrow: SphereCollider Projectile {'isTrigger':true}",
         ["Items/RangedWeapon"] = "RangedWeapon {'projectilePrefab':'Items/Arrow'}",
         ["FX/Effect"] = "Effect:",
+        ["UI/StatusIcon"] = "StatusIcon: Image",
         ["NPC/Minion"] = "Minion NavMeshAgent Animator SphereCollider {'npcType':'MeleeMinion','characterAnimator':'.','navAgent':'.','uiText':'=HitTexts: UITextView {\"textPrefab\":\"UI/HitText\"}'}",
         ["NPC/HealingCrystal"] = "HealingCrystal Animator SphereCollider {'npcType':'HealingCrystal','characterAnimator':'.','uiText':'=HitTexts: UITextView {\"textPrefab\":\"UI/HitText\"}','tGraph':'=Telecast: UITelecast'}",
         ["UI/SocialChatCell"] = "SocialChatCellView",

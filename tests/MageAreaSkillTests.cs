@@ -1,0 +1,61 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+// The Mage's Void Rush, Crystal Tomb, Brimstone Ground, Explosive Escape and Expanding Chrysalis, cast from their buttons.
+public partial class BattleTests
+{
+    // An enemy bot standing still where an aim to the right lands: the reach less the aim radius to the hero's right.
+    static Hero StoppedBot()
+    {
+        Until(() => Hero.LocalHero != null && Bots(PunTeams.Team.blue).Length == 4);
+        AIPlayerManager.Instance.ResetAllAIs(); // the bots stand still, as at a match's end
+        var bot = Bots(PunTeams.Team.blue)[0];
+        bot.GetComponent<NavMeshAgent>().enabled = false;
+        bot.transform.position = Hero.LocalHero.transform.position + Camera.main.transform.right * 5;
+        return bot;
+    }
+
+    // The skill on button n is held (its joystick dragged fully to the right for an aimed one) and released.
+    static UIAbilityButton Cast(int n, bool aim = false)
+    {
+        var button = UIManager.Instance.GetButton(UIManager.ActionInput.Skill1 + n - 1);
+        button.OnPointerDown();
+        if (aim) button.OnDrag(new PointerEventData(EventSystem.current) { position = button.startPos + Vector2.right * 2 * button.joystickRadius });
+        Frames(20);
+        button.OnPointerUp();
+        Until(() => button.onCooldown, 2);
+        return button;
+    }
+
+    [Fact]
+    public void TheMageRushesForwardEntombsAnEnemyAndSlowsItOnBrimstoneGround()
+    {
+        EnterArena(true, 2, 17, 18, 19);
+        var bot = StoppedBot();
+        var hero = Hero.LocalHero;
+        // Void Rush: the hero dashes forward, two metres and more the longer it is held.
+        Vector3 start = hero.transform.position, forward = hero.transform.forward;
+        Cast(1);
+        Frames(2);
+        Assert.InRange(Vector3.Dot(hero.transform.position - start, forward), 3f, 4f);
+
+        // Crystal Tomb at the aimed point: the enemy there is held stunned, its pose frozen, for two seconds.
+        bot.transform.position = hero.transform.position + Camera.main.transform.right * 5;
+        Cast(2, aim: true);
+        Until(() => bot.characterAnimator.GetBool("Stunned"), 2);
+        Assert.Equal(0f, bot.characterAnimator.speed);
+        Until(() => !bot.characterAnimator.GetBool("Stunned"), 3);
+
+        // Brimstone Ground burns the enemy standing on it and slows it, showing the slow's icon over it.
+        float speed = bot.characterAnimator.GetFloat("MoveSpeedMod");
+        Cast(3, aim: true);
+        Until(() => bot.CurrentHealth < bot.MaxHealth, 2);
+        Assert.Equal(bot.MaxHealth - hero.HeroSkills[2].skillData.skillDamage, bot.CurrentHealth);
+        Until(() => bot.characterAnimator.GetFloat("MoveSpeedMod") == 0.5f, 3);
+        Assert.True(bot.statusEffects[(int)ExtensionMethods.StatusEffectNames.Slowed]);
+        Assert.Equal("SlowSpeed", bot.uiStatusBar.icons.Values.Single().GetComponent<UnityEngine.UI.Image>().sprite.name);
+        Until(() => bot.characterAnimator.GetFloat("MoveSpeedMod") == speed, 8); // back to its speed once off the ground
+    }
+}
