@@ -96,7 +96,7 @@ public static class Scenes
         ["Lineup"] = "PartyLineup {'_itemList':['=LineupItem','=LineupItem','=LineupItem','=LineupItem']}",
         ["LineupItem"] = "PartyLineupItem {'_memberIcon':'=MemberIconLineup {\"_iconHeads\":[\"=Head0: Image\",\"=Head1: Image\",\"=Head2: Image\"]}'}",
         ["Summary"] = "RecapSummary {'watchVideoButton':'=WatchVideo: Button Animator Image','_extraText':'=-ExtraText: Text','_capitolScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore'],"
-            + "'_wildlingsScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore']}",
+            + "'_wildlingsScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore']} | Continue: RecapProgression Button {'_points':null,'_medals':null,'_xp':null,'_coins':null}",
         ["Minimap"] = "UIMinimap {'otherPlayersMarker':['=Marker0:','=Marker1:','=Marker2:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
         ["RedNexus"] = "RedNexus: Nexus PhotonView Animator @-40,0,0 {'ownerTeam':'red','characterAnimator':'.'}",
         ["BlueNexus"] = "BlueNexus: Nexus PhotonView Animator @40,0,0 {'ownerTeam':'blue','characterAnimator':'.'}",

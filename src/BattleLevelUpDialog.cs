@@ -192,11 +192,10 @@ public class BattleLevelUpDialog : MonoBehaviour
 
     public void OnContinue()
     {
-        gameObject.SetActive(false);
         if (parent != null)
         {
             parent.Lobby();
         }
-        
+        gameObject.SetActive(false);
     }
 }

@@ -66,6 +66,7 @@ public class RecapTests : GameTest
     public void AWonMatchShowsTheRecapSavesTheProgressAndReturnsToTheLobby()
     {
         Lobby();
+        HeroData.Instance.experience = 1000;
         PlayMatch(PunTeams.Team.red);
         Until(() => SceneManager.GetActiveScene().name == "Login" && Shown("_coins") != null);
         int xp = LevelsXP.WIN_POINTS + LevelsXP.MATCH_COMPLETION_POINTS, gold = Mathf.RoundToInt(xp * LevelsXP.XP_TO_GOLD);
@@ -73,7 +74,7 @@ public class RecapTests : GameTest
             (Shown("_winnerText"), Shown("_xp"), Shown("_coins"), Shown("_medals"), Shown("_points")));
         Until(() => (int)Call(me, "GET", "/character/" + me.Hero + "/data")["wins"] == 1);
         var saved = Call(me, "GET", "/character/" + me.Hero + "/data");
-        Assert.Equal((xp, 5, 0), ((int)saved["experience"], (int)saved["medals"], (int)saved["losses"]));
+        Assert.Equal((1000 + xp, 5, 0), ((int)saved["experience"], (int)saved["medals"], (int)saved["losses"]));
 
         // The extra-gold video: no ad network, so no ad and no reward; a finished video (reported here) pays gold times AD_WATCH_MULTIPLIER.
         var summary = UILobbyController.Instance.matchRecap.recapScreen.GetComponent<RecapSummary>();
@@ -86,9 +87,13 @@ public class RecapTests : GameTest
         Until(() => (int)Call(me, "GET", "/character/" + me.Hero + "/data")["gold"] == HeroData.Instance.gold);
         Assert.Equal((int)saved["gold"] + extra, HeroData.Instance.gold);
 
-        // "Lobby": the recap closes, a played match is counted toward the rating prompt and the lobby loads again.
+        // "Continue": the match took the hero to level 2, so the level-up dialog shows first; its "Continue" closes the recap,
+        // a played match is counted toward the rating prompt and the lobby loads again.
         var recap = UILobbyController.Instance.matchRecap;
-        recap.Lobby();
+        var dialog = UILobbyController.Instance.levelUpDialog;
+        Object.FindObjectOfType<RecapProgression>().OnContinueButton();
+        Assert.Equal("Level 2", dialog.GetComponentsInChildren<Text>().First(t => t.name == "_levelText").text);
+        dialog.OnContinue();
         Until(() => SceneManager.GetActiveScene().name == "Login" && !PhotonNetwork.inRoom && EraDB.GameDatabase.IsLogin());
         Assert.False(recap.gameObject.activeSelf);
         Assert.Equal(2, PlayerPrefs.GetInt("PlayedMatchsToShowRateScreen"));
