@@ -1,0 +1,42 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The battle HUD, in the arena as BattleTests enters it.
+public partial class BattleTests
+{
+    [Fact]
+    public void TheHudShowsTheHerosHealthAndHitNumberTheMinimapMarkersAndReportsFrameDrops()
+    {
+        EnterArena();
+        Until(() => Hero.LocalHero != null && Bots(PunTeams.Team.blue).Length == 4);
+        AIPlayerManager.Instance.ResetAllAIs();
+        var hero = Hero.LocalHero;
+
+        // A hit of 123 lowers the health bar at once, its trail follows, and a floating "-123" rises over the hero.
+        hero.RequestHit(123, PhotonNetwork.time, -1);
+        Until(() => hero.CurrentHealth == hero.MaxHealth - 123);
+        var bars = hero.Healthbar.GetComponentsInChildren<Image>();
+        Frames(5);
+        Assert.Equal((float)(hero.MaxHealth - 123) / hero.MaxHealth, bars.First(b => b.name == "Healthbar").fillAmount, 3);
+        Assert.InRange(bars.First(b => b.name == "HealthbarTrail").fillAmount, bars.First(b => b.name == "Healthbar").fillAmount + 0.001f, 0.999f);
+        var hit = hero.uiText.GetComponentsInChildren<HitTextObject>().Single(h => h.IsPlaying());
+        Assert.Equal(new[] { "n1", "n2", "n3" }, hit.GetComponentsInChildren<SkinnedMeshRenderer>().Select(r => r.sharedMesh.name).ToArray());
+
+        // The minimap puts the player and the three bots of the player's team where they stand (as of the last frame), scaled to the map.
+        var map = UIManager.Instance.Minimap;
+        Assert.Equal(map.GetMapPos(hero.transform.position), (Vector2)map.playerMarker.localPosition);
+        Assert.Equal(Bots(PunTeams.Team.red).Select(b => b.transform).OrderBy(t => t.GetInstanceID()), map.otherPlayers.OrderBy(t => t.GetInstanceID()));
+        Assert.InRange(Vector2.Distance(map.GetMapPos(map.otherPlayers[0].position), map.otherPlayersMarker[0].localPosition), 0, 1);
+
+        // Frames at 10 a second are reported once as a frame drop.
+        var reports = new System.Collections.Generic.List<string>();
+        Application.LogCallback log = (text, stack, type) => { if (text.StartsWith("Mixpanel event: FrameDropEvent")) reports.Add(text); };
+        Application.logMessageReceived += log;
+        Frames(80, 0.1f);
+        Application.logMessageReceived -= log;
+        Assert.Single(reports);
+        Assert.InRange((float)Newtonsoft.Json.Linq.JObject.Parse(reports[0].Substring(reports[0].IndexOf('{')))["FPS"], 9.5f, 10.5f);
+    }
+}
