@@ -58,4 +58,28 @@ public partial class BattleTests
         Assert.Equal("SlowSpeed", bot.uiStatusBar.icons.Values.Single().GetComponent<UnityEngine.UI.Image>().sprite.name);
         Until(() => bot.characterAnimator.GetFloat("MoveSpeedMod") == speed, 8); // back to its speed once off the ground
     }
+
+    [Fact]
+    public void TheMageEscapesWithABlastThatHurtsTheEnemyBesideHerAndRaisesAHealingChrysalis()
+    {
+        EnterArena(true, 2, 20, 21, 17);
+        var bot = StoppedBot();
+        var hero = Hero.LocalHero;
+        // Explosive Escape: a blast where the hero stands hurts the enemy beside her, and she leaps to the aimed point.
+        bot.transform.position = hero.transform.position - Camera.main.transform.right * 2;
+        Vector3 target = hero.transform.position + Camera.main.transform.right * 5;
+        Cast(1, aim: true);
+        Until(() => bot.CurrentHealth < bot.MaxHealth, 2);
+        Assert.Equal(bot.MaxHealth - hero.HeroSkills[0].skillData.skillDamage, bot.CurrentHealth);
+        Until(() => !hero.characterAnimator.GetBool("Escaping"), 2);
+        Assert.True(Vector3.Distance(target, hero.transform.position) < 0.01f);
+
+        // Expanding Chrysalis: a healing crystal of the hero's team rises where it is aimed.
+        target = hero.transform.position + Camera.main.transform.right * 5;
+        Cast(2, aim: true);
+        HealingCrystal crystal = null;
+        Until(() => (crystal = Object.FindObjectOfType<HealingCrystal>()) != null, 2);
+        Assert.Equal(PunTeams.Team.red, crystal.PlayerTeam());
+        Assert.True(Vector3.Distance(target, crystal.transform.position) < 0.01f);
+    }
 }
