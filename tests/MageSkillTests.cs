@@ -51,4 +51,22 @@ public partial class BattleTests
         CastFromButton(2, 10, dragUp: true);
         Assert.True(Vector3.Distance(from + new Vector3(0, 0, 5), hero.transform.position) < 0.01f);
     }
+
+    [Fact]
+    public void TheMagesMeteorShowerStrikesWhereAimedAndHerTachyonRayBurnsThroughTheEnemyInFront()
+    {
+        var (hero, bot) = MageFacingABot(6, 15, 16, 12);
+        // Tachyon Ray: fully charged, it channels a second, then hurts the bot in front every tenth of a second for four.
+        CastFromButton(1, 40);
+        Frames(30 + 4 * 30 + 10);
+        int rayed = bot.MaxHealth - 40 * ((TachyonRay)hero.HeroSkills[1].skillComponent).damagePerTick;
+        Assert.Equal(rayed, bot.CurrentHealth);
+        Assert.False(hero.characterAnimator.GetBool("Casting"));
+
+        // Meteor Shower: aimed up the screen, it falls five units ahead a second later on the bot standing there.
+        bot.transform.position = hero.transform.position + new Vector3(0, 0, 5);
+        CastFromButton(0, 10, dragUp: true);
+        Frames(40);
+        Assert.Equal(rayed - hero.HeroSkills[0].skillData.skillDamage, bot.CurrentHealth);
+    }
 }
