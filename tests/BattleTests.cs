@@ -27,7 +27,7 @@ public partial class BattleTests : GameTest
         var me = ThisDeviceWithAHero("Alice", classId, skills);
         StartLogin();
         Until(() => EraDB.GameDatabase != null && EraDB.GameDatabase.IsLogin() && HeroData.Instance != null);
-        HeroData.Instance.SetData(me.Hero, me.Name, 1);
+        HeroData.Instance.SetData(me.Hero, me.Name, classId);
         Until(() => HeroInventory.Instance().IsSkillsEquipped() && HeroInventory.Instance().EquippedItems[0] != null);
         // The lobby shows the hero list with the hero picked.
         Until(() => GameUI.UIHeroCustomizeMenu.Instance.charBtnGroup.buttons?.FirstOrDefault() != null);
