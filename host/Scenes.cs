@@ -147,6 +147,7 @@ public static class Scenes
         ["Items/Arrow"] = "Arrow: SphereCollider Projectile {'isTrigger':true}",
         ["Items/RangedWeapon"] = "RangedWeapon {'projectilePrefab':'Items/Arrow'}",
         ["FX/Effect"] = "Effect:",
+        ["Skills/EarthWall"] = "EarthWall: BoxCollider",
         ["NPC/Minion"] = "Minion NavMeshAgent Animator SphereCollider {'npcType':'MeleeMinion','characterAnimator':'.','navAgent':'.','uiText':'=HitTexts: UITextView {\"textPrefab\":\"UI/HitText\"}'}",
         ["NPC/HealingCrystal"] = "HealingCrystal Animator SphereCollider {'npcType':'HealingCrystal','characterAnimator':'.','uiText':'=HitTexts: UITextView {\"textPrefab\":\"UI/HitText\"}','tGraph':'=Telecast: UITelecast'}",
         ["UI/SocialChatCell"] = "SocialChatCellView",

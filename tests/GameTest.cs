@@ -93,14 +93,20 @@ public abstract class GameTest : EngineTest
             Call(me, "POST", "/character/skill/equip", new { id = me.Hero, abilityid = (int)s });
     }
 
-    // This device's account whose hero wears its first weapon and three skills: its first three, or the ones given, bought
-    // at the level and with the gold they need.
+    // This device's account whose hero wears its first weapon (or Weapon, when set, bought before the skills) and three
+    // skills: its first three, or the ones given, bought at the level and with the gold they need.
+    protected int Weapon;
     protected User ThisDeviceWithAHero(string name, int classId, params int[] skills)
     {
         var me = ThisDevice(name, classId);
         Call(me, "POST", "/character/wearitem", new { id = me.Hero, itemid = (int)Call(me, "GET", "/character/getinventory/" + me.Hero)[0]["itemId"], slot = 0 });
         if (skills.Length == 0) EquipThreeSkills(me);
         else Call(me, "POST", "/character/data/update", new { id = me.Hero, experience = LevelsXP.ExpForLevel(16) + 1, gold = 100000, kills = 0, deaths = 0, wins = 0, losses = 0, medals = 0 });
+        if (Weapon > 0)
+        {
+            Call(me, "POST", "/character/iapp/weapon/buy", new { id = me.Hero, weapon = Weapon });
+            Call(me, "POST", "/character/wearitem", new { id = me.Hero, itemid = Weapon, slot = 0 });
+        }
         var owned = Call(me, "GET", "/character/skill/" + me.Hero)["ids"].Select(s => (int)s).ToArray();
         foreach (var s in skills)
         {
