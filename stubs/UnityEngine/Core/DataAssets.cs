@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
@@ -35,7 +36,7 @@ namespace UnityEngine
             assetsById = new Dictionary<(Type, long), ScriptableObject>();
             loadedAssets = new List<ScriptableObject>();
             string dir = Path.Combine(Path.GetDirectoryName(assembly.Location), "Resources");
-            var serializer = JsonSerializer.Create(new JsonSerializerSettings { Converters = { new AssetConverter() } });
+            var serializer = JsonSerializer.Create(new JsonSerializerSettings { ContractResolver = new UnityFields(), Converters = { new AssetConverter() } });
             foreach (string file in Directory.Exists(dir) ? Directory.GetFiles(dir, "*.json") : new string[0])
             {
                 Type t = assembly.GetType(Path.GetFileNameWithoutExtension(file));
@@ -60,6 +61,25 @@ namespace UnityEngine
         {
             if (!assetsById.TryGetValue((type, id), out var a)) assetsById[(type, id)] = a = NewAsset(concrete);
             return a;
+        }
+
+        // As Unity serializes them: public fields and private ones marked [SerializeField].
+        class UnityFields : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type type)
+            {
+                var list = base.GetSerializableMembers(type);
+                for (var t = type; t != null; t = t.BaseType)
+                    list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => f.IsDefined(typeof(SerializeField), false)));
+                return list;
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization ms)
+            {
+                var p = base.CreateProperty(member, ms);
+                if (member is FieldInfo f && f.IsDefined(typeof(SerializeField), false)) p.Writable = true;
+                return p;
+            }
         }
 
         // A string is a resource path; a number the asset of that id; an object an asset whose id is its first "...id" number

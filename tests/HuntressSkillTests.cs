@@ -1,0 +1,43 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The Huntress's Volley, Hunter's Eyes and Healing Circle cast from their buttons in the arena.
+public partial class BattleTests
+{
+    [Fact]
+    public void TheHuntressVolleyHurtsTheEnemyHuntersEyesZoomsOutAndHealingCircleHeals()
+    {
+        EnterArena(true, 1, 9, 10, 11);
+        Until(() => Hero.LocalHero != null && Bots(PunTeams.Team.blue).Length == 4);
+        AIPlayerManager.Instance.ResetAllAIs(); // the bots stand still, as at a match's end
+        var hero = Hero.LocalHero;
+        hero.transform.position = new Vector3(-15, 0, -10); // out of the nexus's reach
+        var bots = Bots(PunTeams.Team.blue);
+        for (int i = 0; i < bots.Length; i++) // around the hero, where the unaimed volley falls
+        {
+            bots[i].GetComponent<NavMeshAgent>().enabled = false;
+            bots[i].transform.position = hero.transform.position + new Vector3(i % 2 * 2 - 1, 0, i / 2 * 2 - 1);
+        }
+        void Cast(int n)
+        {
+            var button = UIManager.Instance.GetButton(UIManager.ActionInput.Skill1 + n);
+            button.OnPointerDown();
+            Frames(20);
+            button.OnPointerUp();
+            Until(() => button.onCooldown, 2);
+        }
+        Cast(0); // Volley: arrows rain on the aimed ground for four seconds
+        Until(() => bots.Any(b => b.CurrentHealth < b.MaxHealth), 5);
+        Assert.All(bots, b => Assert.Equal(0, (b.MaxHealth - b.CurrentHealth) % hero.data.baseAttackDamage)); // arrows' hits
+
+        Cast(1); // Hunter's Eyes: the camera pulls back, then returns
+        Until(() => HeroCamera.Instance.zoomOffset != Vector3.zero, 1);
+        Until(() => HeroCamera.Instance.zoomOffset == Vector3.zero, 4);
+
+        hero.RequestHit(50, PhotonNetwork.time, -1);
+        Until(() => hero.CurrentHealth == hero.MaxHealth - 50);
+        Cast(2); // Healing Circle: heals allies standing in the aimed circle
+        Until(() => hero.CurrentHealth > hero.MaxHealth - 50, 3);
+    }
+}
