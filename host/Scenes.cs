@@ -175,6 +175,9 @@ public static class Scenes
         ["Nexus"] = new[] { ("Idle", "", 1f, (string)null, (string)null), ("Attack", "attack", 1f, "Attack", null), ("Die", "", 2f, "Dead", "OnNexusAnimationDie") },
     };
 
+    // States whose clip moves the root forward: units per second, and the float parameter that scales them.
+    static readonly Dictionary<string, (float speed, string multiplier)> RootMotion = new Dictionary<string, (float, string)> { ["Moving"] = (4.5f, "MoveSpeedMod") };
+
     static Dictionary<string, Type> types;
     static readonly HashSet<string> missing = new HashSet<string>();
     static readonly JsonSerializerSettings FieldsOnly = new JsonSerializerSettings { ContractResolver = new FieldResolver(), Converters = { new ObjectConverter() } };
@@ -252,6 +255,7 @@ public static class Scenes
                 if (Controllers.TryGetValue(t.Name, out var states))
                 {
                     foreach (var st in states) animator.AddState(st.name, st.tag, st.length, st.when, Behaviours(st.behaviours));
+                    foreach (var st in states) if (RootMotion.TryGetValue(st.name, out var rm)) animator.SetRootMotion(st.name, rm.speed, rm.multiplier);
                     break;
                 }
         return go;

@@ -40,4 +40,27 @@ public partial class BattleTests
         Cast(2); // Healing Circle: heals allies standing in the aimed circle
         Until(() => hero.CurrentHealth > hero.MaxHealth - 50, 3);
     }
+
+    [Fact]
+    public void TheJoystickHeldInADirectionMovesTheHeroThatWayAndLettingGoStopsIt()
+    {
+        EnterArena();
+        Until(() => Hero.LocalHero != null);
+        var hero = Hero.LocalHero;
+        var joystick = UIManager.Instance.MoveJoystick;
+        Vector3 start = hero.transform.position;
+        ETCInput.SetAxis("Horizontal", 1); // held to the right, as the camera sees it
+        joystick.onMoveStart.Invoke();
+        Frames(30);
+        Vector3 right = Quaternion.Euler(0, HeroCamera.Instance.transform.eulerAngles.y, 0) * Vector3.right;
+        Assert.True(Vector3.Dot(hero.transform.position - start, right) > 3f);
+        Assert.True(Vector3.Cross(hero.transform.position - start, right).magnitude < 0.5f);
+
+        ETCInput.SetAxis("Horizontal", 0);
+        joystick.onMoveEnd.Invoke();
+        Frames(2);
+        Vector3 stop = hero.transform.position;
+        Frames(30);
+        Assert.Equal(stop, hero.transform.position);
+    }
 }

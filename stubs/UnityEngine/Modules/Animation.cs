@@ -3,6 +3,8 @@
 //   the first state declared without `when` is the default one; a state with `when` is entered from any other state when that
 //   bool or trigger parameter reads true (states declared earlier win; a trigger is consumed on entry and may re-enter its state);
 //   it is left for the default state when its bool reads false, or, if entered by a trigger, when its clip (length s) has played.
+//   Animator.SetRootMotion(state, speed, multiplier) gives a state's clip a root moving forward at speed units/s (times that float
+//   parameter when named); each frame deltaPosition holds the current state's root motion and OnAnimatorMove is sent to the object.
 using System;
 using System.Collections.Generic;
 
@@ -26,7 +28,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        class State { public string name, tag = "", when; public float length = 1f; public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>(); }
+        class State { public string name, tag = "", when, multiplier; public float length = 1f, rootSpeed; public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>(); }
 
         List<State> states = new List<State>();
         [NonSerialized] Dictionary<string, bool> bools = new Dictionary<string, bool>();
@@ -37,11 +39,17 @@ namespace UnityEngine
         [NonSerialized] float time;
         public float speed = 1f;
         public bool applyRootMotion;
-        public Vector3 deltaPosition => Vector3.zero;
+        public Vector3 deltaPosition { get; private set; }
 
         public void AddState(string name, string tag = "", float length = 1f, string when = null, params StateMachineBehaviour[] behaviours)
         {
             states.Add(new State { name = name, tag = tag ?? "", length = length, when = when, behaviours = new List<StateMachineBehaviour>(behaviours) });
+        }
+
+        public void SetRootMotion(string state, float speed, string multiplier = null)
+        {
+            var s = states.Find(x => x.name == state);
+            s.rootSpeed = speed; s.multiplier = multiplier;
         }
 
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
@@ -86,6 +94,9 @@ namespace UnityEngine
                 Enter(next, trigger);
             }
             if (current != null) foreach (var b in current.behaviours.ToArray()) Run(() => b.OnStateUpdate(this, Info(current), 0));
+            float root = current == null ? 0f : current.rootSpeed * (current.multiplier != null ? GetFloat(current.multiplier) : 1f);
+            deltaPosition = transform.forward * (root * speed * Time.deltaTime);
+            foreach (var mb in GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Engine.Send(mb, "OnAnimatorMove");
         }
 
         void Enter(State s, bool trigger)
