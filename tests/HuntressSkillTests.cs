@@ -14,30 +14,25 @@ public partial class BattleTests
         var hero = Hero.LocalHero;
         hero.transform.position = new Vector3(-15, 0, -10); // out of the nexus's reach
         var bots = Bots(PunTeams.Team.blue);
-        for (int i = 0; i < bots.Length; i++) // around the hero, where the unaimed volley falls
+        for (int i = 0; i < bots.Length; i++) // around the spot five units up the screen
         {
             bots[i].GetComponent<NavMeshAgent>().enabled = false;
-            bots[i].transform.position = hero.transform.position + new Vector3(i % 2 * 2 - 1, 0, i / 2 * 2 - 1);
+            bots[i].transform.position = hero.transform.position + new Vector3(i % 2 * 2 - 1, 0, 5 + i / 2 * 2 - 1);
         }
-        void Cast(int n)
-        {
-            var button = UIManager.Instance.GetButton(UIManager.ActionInput.Skill1 + n);
-            button.OnPointerDown();
-            Frames(20);
-            button.OnPointerUp();
-            Until(() => button.onCooldown, 2);
-        }
-        Cast(0); // Volley: arrows rain on the aimed ground for four seconds
+        // Volley, aimed up the screen: arrows rain there for four seconds and hurt the bots they fall on.
+        CastFromButton(0, 20, dragUp: true);
         Until(() => bots.Any(b => b.CurrentHealth < b.MaxHealth), 5);
         Assert.All(bots, b => Assert.Equal(0, (b.MaxHealth - b.CurrentHealth) % hero.data.baseAttackDamage)); // arrows' hits
 
-        Cast(1); // Hunter's Eyes: the camera pulls back, then returns
-        Until(() => HeroCamera.Instance.zoomOffset != Vector3.zero, 1);
+        // Hunter's Eyes: the camera pulls back for three seconds, then returns.
+        CastFromButton(1, 1);
+        Assert.NotEqual(Vector3.zero, HeroCamera.Instance.zoomOffset);
         Until(() => HeroCamera.Instance.zoomOffset == Vector3.zero, 4);
 
+        // Healing Circle, cast where the hero stands: it heals the hurt hero.
         hero.RequestHit(50, PhotonNetwork.time, -1);
         Until(() => hero.CurrentHealth == hero.MaxHealth - 50);
-        Cast(2); // Healing Circle: heals allies standing in the aimed circle
+        CastFromButton(2, 20);
         Until(() => hero.CurrentHealth > hero.MaxHealth - 50, 3);
     }
 
