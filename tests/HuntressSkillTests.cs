@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The Huntress's Volley, Hunter's Eyes and Healing Circle cast from their buttons in the arena.
+// The Huntress's Volley, Hunter's Eyes and Healing Circle cast from their buttons in the arena; the hero moved with the joystick.
 public partial class BattleTests
 {
     [Fact]
