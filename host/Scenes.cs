@@ -96,7 +96,7 @@ public static class Scenes
         ["Lineup"] = "PartyLineup {'_itemList':['=LineupItem','=LineupItem','=LineupItem','=LineupItem']}",
         ["LineupItem"] = "PartyLineupItem {'_memberIcon':'=MemberIconLineup {\"_iconHeads\":[\"=Head0: Image\",\"=Head1: Image\",\"=Head2: Image\"]}'}",
         ["Summary"] = "RecapSummary {'watchVideoButton':'=WatchVideo: Button Animator Image','_extraText':'=-ExtraText: Text','_capitolScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore'],"
-            + "'_wildlingsScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore']}",
+            + "'_wildlingsScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore']} | Continue: RecapProgression Button {'_points':null,'_medals':null,'_xp':null,'_coins':null}",
         ["Minimap"] = "UIMinimap {'otherPlayersMarker':['=Marker0:','=Marker1:','=Marker2:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
         ["RedNexus"] = "RedNexus: Nexus PhotonView Animator @-40,0,0 {'ownerTeam':'red','characterAnimator':'.'}",
         ["BlueNexus"] = "BlueNexus: Nexus PhotonView Animator @40,0,0 {'ownerTeam':'blue','characterAnimator':'.'}",
@@ -126,7 +126,8 @@ public static class Scenes
     static readonly string[] Heroes = { // in class id order
         "Barbarian", "Huntress", "Mage", "Warrior" };
     const string HeroTypes = "{0} PhotonView PhotonAnimatorView HeroView Animator CharacterController NavMeshAgent !AIPlayer "
-        + "{{'data':{1},'RhandWeapon':null,'HeroSkills':[null,null,null],'uiText':'=HitTexts: UITextView {{\"textPrefab\":\"UI/HitText\"}}','characterAnimator':'.','tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: UIHealthbar Canvas'}}";
+        + "{{'data':{1},'RhandWeapon':null,'HeroSkills':[null,null,null],'uiText':'=HitTexts: UITextView {{\"textPrefab\":\"UI/HitText\"}}','characterAnimator':'.','tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: UIHealthbar Canvas',"
+        + "'uiStatusBar':'=StatusEffects: UIHeroStatusEffects {{\"IconPrefab\":\"UI/StatusIcon\"}}'}}";
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {
         ["UI/CanvasNotification"] = "UINotification Canvas CanvasGroup",
@@ -147,6 +148,9 @@ public static class Scenes
         ["Items/Arrow"] = "Arrow: SphereCollider Projectile {'isTrigger':true}",
         ["Items/RangedWeapon"] = "RangedWeapon {'projectilePrefab':'Items/Arrow'}",
         ["FX/Effect"] = "Effect:",
+        ["UI/StatusIcon"] = "StatusIcon: Image",
+        ["FX/Particles"] = "Particles: ParticleSystem",
+        ["Skills/EarthWall"] = "EarthWall: BoxCollider",
         ["NPC/Minion"] = "Minion NavMeshAgent Animator SphereCollider {'npcType':'MeleeMinion','characterAnimator':'.','navAgent':'.','uiText':'=HitTexts: UITextView {\"textPrefab\":\"UI/HitText\"}'}",
         ["NPC/HealingCrystal"] = "HealingCrystal Animator SphereCollider {'npcType':'HealingCrystal','characterAnimator':'.','uiText':'=HitTexts: UITextView {\"textPrefab\":\"UI/HitText\"}','tGraph':'=Telecast: UITelecast'}",
         ["UI/SocialChatCell"] = "SocialChatCellView",
@@ -174,6 +178,9 @@ public static class Scenes
         ["Hero"] = HeroStates,
         ["Nexus"] = new[] { ("Idle", "", 1f, (string)null, (string)null), ("Attack", "attack", 1f, "Attack", null), ("Die", "", 2f, "Dead", "OnNexusAnimationDie") },
     };
+
+    // States whose clip moves the root forward: units per second, and the float parameter that scales them.
+    static readonly Dictionary<string, (float speed, string multiplier)> RootMotion = new Dictionary<string, (float, string)> { ["Moving"] = (4.5f, "MoveSpeedMod") };
 
     static Dictionary<string, Type> types;
     static readonly HashSet<string> missing = new HashSet<string>();
@@ -252,6 +259,7 @@ public static class Scenes
                 if (Controllers.TryGetValue(t.Name, out var states))
                 {
                     foreach (var st in states) animator.AddState(st.name, st.tag, st.length, st.when, Behaviours(st.behaviours));
+                    foreach (var st in states) if (RootMotion.TryGetValue(st.name, out var rm)) animator.SetRootMotion(st.name, rm.speed, rm.multiplier);
                     break;
                 }
         return go;
