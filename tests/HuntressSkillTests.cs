@@ -20,19 +20,19 @@ public partial class BattleTests
             bots[i].transform.position = hero.transform.position + new Vector3(i % 2 * 2 - 1, 0, 5 + i / 2 * 2 - 1);
         }
         // Volley, aimed up the screen: arrows rain there for four seconds and hurt the bots they fall on.
-        CastFromButton(0, 20, dragUp: true);
+        Cast(0, 20, Up);
         Until(() => bots.Any(b => b.CurrentHealth < b.MaxHealth), 5);
         Assert.All(bots, b => Assert.Equal(0, (b.MaxHealth - b.CurrentHealth) % hero.data.baseAttackDamage)); // arrows' hits
 
         // Hunter's Eyes: the camera pulls back for three seconds, then returns.
-        CastFromButton(1, 1);
+        Cast(1, 1);
         Assert.NotEqual(Vector3.zero, HeroCamera.Instance.zoomOffset);
         Until(() => HeroCamera.Instance.zoomOffset == Vector3.zero, 4);
 
         // Healing Circle, cast where the hero stands: it heals the hurt hero.
         hero.RequestHit(50, PhotonNetwork.time, -1);
         Until(() => hero.CurrentHealth == hero.MaxHealth - 50);
-        CastFromButton(2, 20);
+        Cast(2, 20);
         Until(() => hero.CurrentHealth > hero.MaxHealth - 50, 3);
     }
 

@@ -1,56 +1,31 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 // The Mage's Void Rush, Crystal Tomb, Brimstone Ground, Explosive Escape and Expanding Chrysalis, cast from their buttons.
 public partial class BattleTests
 {
-    // An enemy bot standing still where an aim to the right lands: the reach less the aim radius to the hero's right.
-    static Hero AreaBot()
-    {
-        Until(() => Hero.LocalHero != null && Bots(PunTeams.Team.blue).Length == 4);
-        AIPlayerManager.Instance.ResetAllAIs(); // the bots stand still, as at a match's end
-        var bot = Bots(PunTeams.Team.blue)[0];
-        bot.GetComponent<NavMeshAgent>().enabled = false;
-        bot.transform.position = Hero.LocalHero.transform.position + Camera.main.transform.right * 5;
-        return bot;
-    }
-
-    // The skill on button n is held (its joystick dragged fully to the right for an aimed one) and released.
-    static UIAbilityButton AreaCast(int n, bool aim = false)
-    {
-        var button = UIManager.Instance.GetButton(UIManager.ActionInput.Skill1 + n - 1);
-        button.OnPointerDown();
-        if (aim) button.OnDrag(new PointerEventData(EventSystem.current) { position = button.startPos + Vector2.right * 2 * button.joystickRadius });
-        Frames(20);
-        button.OnPointerUp();
-        Until(() => button.onCooldown, 2);
-        return button;
-    }
-
     [Fact]
     public void TheMageRushesForwardEntombsAnEnemyAndSlowsItOnBrimstoneGround()
     {
         EnterArena(true, 2, 17, 18, 19);
-        var bot = AreaBot();
+        var bot = EnemyInFront(5);
         var hero = Hero.LocalHero;
         // Void Rush: the hero dashes forward, two metres and more the longer it is held.
         Vector3 start = hero.transform.position, forward = hero.transform.forward;
-        AreaCast(1);
-        Frames(2);
+        Cast(0, 20);
         Assert.InRange(Vector3.Dot(hero.transform.position - start, forward), 3f, 4f);
 
         // Crystal Tomb at the aimed point: the enemy there is held stunned, its pose frozen, for two seconds.
         bot.transform.position = hero.transform.position + Camera.main.transform.right * 5;
-        AreaCast(2, aim: true);
+        Cast(1, 20, Right);
         Until(() => bot.characterAnimator.GetBool("Stunned"), 2);
         Assert.Equal(0f, bot.characterAnimator.speed);
         Until(() => !bot.characterAnimator.GetBool("Stunned"), 3);
 
         // Brimstone Ground burns the enemy standing on it and slows it, showing the slow's icon over it.
         float speed = bot.characterAnimator.GetFloat("MoveSpeedMod");
-        AreaCast(3, aim: true);
+        Cast(2, 20, Right);
         Until(() => bot.CurrentHealth < bot.MaxHealth, 2);
         Assert.Equal(bot.MaxHealth - hero.HeroSkills[2].skillData.skillDamage, bot.CurrentHealth);
         Until(() => bot.characterAnimator.GetFloat("MoveSpeedMod") == 0.5f, 3);
@@ -63,12 +38,12 @@ public partial class BattleTests
     public void TheMageEscapesWithABlastThatHurtsTheEnemyBesideHerAndRaisesAHealingChrysalis()
     {
         EnterArena(true, 2, 20, 21, 17);
-        var bot = AreaBot();
+        var bot = EnemyInFront(5);
         var hero = Hero.LocalHero;
         // Explosive Escape: a blast where the hero stands hurts the enemy beside her, and she leaps to the aimed point.
         bot.transform.position = hero.transform.position - Camera.main.transform.right * 2;
         Vector3 target = hero.transform.position + Camera.main.transform.right * 5;
-        AreaCast(1, aim: true);
+        Cast(0, 20, Right);
         Until(() => bot.CurrentHealth < bot.MaxHealth, 2);
         Assert.Equal(bot.MaxHealth - hero.HeroSkills[0].skillData.skillDamage, bot.CurrentHealth);
         Until(() => !hero.characterAnimator.GetBool("Escaping"), 2);
@@ -76,7 +51,7 @@ public partial class BattleTests
 
         // Expanding Chrysalis: a healing crystal of the hero's team rises where it is aimed.
         target = hero.transform.position + Camera.main.transform.right * 5;
-        AreaCast(2, aim: true);
+        Cast(1, 20, Right);
         HealingCrystal crystal = null;
         Until(() => (crystal = Object.FindObjectOfType<HealingCrystal>()) != null, 2);
         Assert.Equal(PunTeams.Team.red, crystal.PlayerTeam());

@@ -45,23 +45,40 @@ public partial class BattleTests
     public void TheHuntressCastsHerSkillsFromTheirButtonsAndTheChargedShotHitsTheEnemyInFront()
     {
         EnterArena();
+        var bot = EnemyInFront(4);
+        for (int slot = 0; slot < 3; slot++)
+        {
+            Cast(slot);
+            Frames(90);
+            if (slot == 0) Assert.True(bot.CurrentHealth < bot.MaxHealth); // Charged Shot
+        }
+    }
+
+    // Once the hero and the bots are in, the bots stand still, as at a match's end, and the first enemy bot stands in
+    // front of the hero at the distance given.
+    static Hero EnemyInFront(float distance)
+    {
         Until(() => Hero.LocalHero != null && Bots(PunTeams.Team.blue).Length == 4);
-        AIPlayerManager.Instance.ResetAllAIs(); // the bots stand still, as at a match's end
-        var hero = Hero.LocalHero;
+        AIPlayerManager.Instance.ResetAllAIs();
         var bot = Bots(PunTeams.Team.blue)[0];
         bot.GetComponent<NavMeshAgent>().enabled = false;
-        bot.transform.position = hero.transform.position + hero.transform.forward * 4;
-        // Each equipped skill is held on its button, released, and its button cools down.
-        foreach (var action in new[] { UIManager.ActionInput.Skill1, UIManager.ActionInput.Skill2, UIManager.ActionInput.Skill3 })
-        {
-            var button = UIManager.Instance.GetButton(action);
-            Assert.Equal(hero.HeroSkills[action - UIManager.ActionInput.Skill1].skillData.id, button.btnSkillID);
-            button.OnPointerDown();
-            Frames(40);
-            button.OnPointerUp();
-            Until(() => button.onCooldown, 2);
-            Frames(90);
-            if (action == UIManager.ActionInput.Skill1) Assert.True(bot.CurrentHealth < bot.MaxHealth); // Charged Shot
-        }
+        bot.transform.position = Hero.LocalHero.transform.position + Hero.LocalHero.transform.forward * distance;
+        return bot;
+    }
+
+    static readonly Vector2 Up = new Vector2(0, 1000), Right = new Vector2(1000, 0);
+
+    // The skill's button (slot 0 to 2) held for the frames given, its joystick dragged by the screen offset given, and
+    // released; the button matches the skill and cools down.
+    static void Cast(int slot, int holdFrames = 40, Vector2 drag = default)
+    {
+        var button = UIManager.Instance.GetButton(UIManager.ActionInput.Skill1 + slot);
+        Assert.Equal(Hero.LocalHero.HeroSkills[slot].skillData.id, button.btnSkillID);
+        button.OnPointerDown();
+        if (drag != Vector2.zero) button.OnDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = button.startPos + drag });
+        Frames(holdFrames);
+        button.OnPointerUp();
+        Until(() => button.onCooldown, 2);
+        Frames(2);
     }
 }
