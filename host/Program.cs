@@ -1,7 +1,6 @@
 // The start: the server stand-in on 127.0.0.1, the game's scenes registered, "Login" loaded, 30 frames a second until
 // Application.Quit or --seconds N; the screen's texts and the log go to the console.
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -32,16 +31,17 @@ public static class Program
     // second and its object is active, or is given up ten seconds later. Call once a frame.
     public static Action User(TextReader input)
     {
-        var lines = new Queue<string>(input.ReadToEnd().Split('\n').Select(l => l.Trim()).Where(l => l != ""));
+        var lines = new System.Collections.Concurrent.ConcurrentQueue<string>();
+        new Thread(() => { for (string l; (l = input.ReadLine()) != null;) if (l.Trim() != "") lines.Enqueue(l.Trim()); }) { IsBackground = true }.Start();
         int frames = 0;
         return () =>
         {
             if (UnityEngine.Object.FindObjectOfType<GameUI.LoadScreen>() != null) frames = 0;
-            if (lines.Count == 0 || ++frames < 30) return;
-            bool done = Do(lines.Peek());
+            if (!lines.TryPeek(out string line) || ++frames < 30) return;
+            bool done = Do(line);
             if (!done && frames < 330) return;
-            if (!done) Console.WriteLine("Host: nothing active for '" + lines.Peek() + "', line given up");
-            lines.Dequeue();
+            if (!done) Console.WriteLine("Host: nothing active for '" + line + "', line given up");
+            lines.TryDequeue(out line);
             frames = 0;
         };
     }
