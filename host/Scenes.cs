@@ -169,7 +169,7 @@ public static class Scenes
             "MeleeAttackBehaviour ParameterControllerBehaviour {'EnterParameters':[{'ParameterName':'Attacking','Status':true}],'ExitParameters':[{'ParameterName':'Attacking','Status':false}]}"),
         ("Moving", "", 1f, "Moving", null),
     }
-    .Concat(new[] { "OverheadSwing", "GreaterSwing", "Backlash", "TripleSlash", "Meteor", "EvasiveShot", "CrystalTomb", "Brimstone", "Blink" }
+    .Concat(new[] { "OverheadSwing", "GreaterSwing", "Backlash", "TripleSlash", "Meteor", "EvasiveShot", "CrystalTomb", "Brimstone", "Blink", "WarCry", "Shockwave" }
         .Select(t => (t, "", 1f, t, "CastAnimBehaviour")))
     .Concat(new[] { "Whirlwind", "TachyonRay", "IceBarrage", "Escaping", "Dash" }.Select(b => (b, "", 1f, b, (string)null))).ToArray();
     static readonly Dictionary<string, (string name, string tag, float length, string when, string behaviours)[]> Controllers =

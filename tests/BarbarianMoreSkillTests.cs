@@ -27,4 +27,28 @@ public partial class BattleTests
         Frames(40);
         Assert.True(Vector3.Distance(from + new Vector3(0, 0, 5), hero.transform.position) < 0.01f);
     }
+
+    [Fact]
+    public void TheBarbarianWarCryPullsTheEnemyInAndHisShockwaveLandsWhereAimedHurtingAndStunningIt()
+    {
+        EnterArena(true, 0, 25, 26, 1);
+        var bot = EnemyInFront(4);
+        var hero = Hero.LocalHero;
+        // War Cry, fully charged: the enemy within six units is pulled to the hero.
+        Cast(0);
+        Frames(20);
+        Assert.True(Vector3.Distance(hero.transform.position, bot.transform.position) < 1.5f);
+        Assert.True(hero.characterAnimator.GetCurrentAnimatorStateInfo(0).IsName("WarCry"));
+        Until(() => !hero.characterAnimator.GetBool("Casting"), 2); // the next skill waits for the cry to end
+
+        // Shockwave, aimed up the screen: the hero leaps five units ahead and the blast there hurts and stuns the enemy.
+        var landing = hero.transform.position + new Vector3(0, 0, 5);
+        bot.transform.position = landing + Vector3.right * 2;
+        Cast(1, 10, Up);
+        Until(() => bot.CurrentHealth < bot.MaxHealth, 2);
+        Assert.Equal(bot.MaxHealth - hero.HeroSkills[1].skillData.skillDamage, bot.CurrentHealth);
+        Assert.True(bot.characterAnimator.GetBool("Stunned"));
+        Until(() => Vector3.Distance(landing, hero.transform.position) < 0.01f, 2);
+        Until(() => !bot.characterAnimator.GetBool("Stunned"), 2);
+    }
 }
