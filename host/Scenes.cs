@@ -126,7 +126,7 @@ public static class Scenes
     static readonly string[] Heroes = { // in class id order
         "Barbarian", "Huntress", "Mage", "Warrior" };
     const string HeroTypes = "{0} PhotonView PhotonAnimatorView HeroView Animator CharacterController NavMeshAgent !AIPlayer "
-        + "{{'data':{1},'RhandWeapon':null,'HeroSkills':[null,null,null],'uiText':'=HitTexts: UITextView {{\"textPrefab\":\"UI/HitText\"}}','characterAnimator':'.','tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: UIHealthbar Canvas',"
+        + "{{'data':{1},'RhandWeapon':null,'HeroSkills':[null,null,null],'uiText':'=HitTexts: UITextView {{\"textPrefab\":\"UI/HitText\"}}','characterAnimator':'.','tGraph':'=Telecast: UITelecast','Healthbar':'=PlayerScreenCanvas: CameraFacingBillboard UIHealthbar Canvas {{\"m_Camera\":null}}',"
         + "'uiStatusBar':'=StatusEffects: UIHeroStatusEffects {{\"IconPrefab\":\"UI/StatusIcon\"}}'}}";
     static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
     {

@@ -21,6 +21,7 @@ public partial class BattleTests
         Frames(5);
         Assert.Equal((float)(hero.MaxHealth - 123) / hero.MaxHealth, bars.First(b => b.name == "Healthbar").fillAmount, 3);
         Assert.InRange(bars.First(b => b.name == "HealthbarTrail").fillAmount, bars.First(b => b.name == "Healthbar").fillAmount + 0.001f, 0.999f);
+        Assert.True(hero.Healthbar.transform.rotation == HeroCamera.Instance.transform.rotation); // the bar faces the camera
         var hit = hero.uiText.GetComponentsInChildren<HitTextObject>().Single(h => h.IsPlaying());
         Assert.Equal(new[] { "n1", "n2", "n3" }, hit.GetComponentsInChildren<SkinnedMeshRenderer>().Select(r => r.sharedMesh.name).ToArray());
 

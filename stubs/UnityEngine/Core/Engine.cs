@@ -385,6 +385,7 @@ namespace UnityEngine
             {
                 root = CloneTree(src, null, map, created);
                 foreach (var pair in map.ToArray()) if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map, 0);
+                foreach (var u in unset.ToArray()) if (map.TryGetValue(u.Item1, out var c)) unset.Add((c, u.Item2)); // a prefab's empty references stay empty
                 root.name = src.name + "(Clone)";
                 if (parent != null) Reparent(root.transform, parent, worldStays);
                 if (pos.HasValue) { root.transform.position = pos.Value; root.transform.rotation = rot.Value; }
