@@ -7,7 +7,7 @@ using Xunit;
 public partial class BattleTests
 {
     [Fact]
-    public void TheHudShowsTheHerosHealthAndHitNumberTheMinimapMarkersAndReportsFrameDrops()
+    public void TheHudShowsHealthHitNumbersTheSkillsAreaTheMinimapMarkersAndReportsFrameDrops()
     {
         EnterArena();
         Until(() => Hero.LocalHero != null && Bots(PunTeams.Team.blue).Length == 4);
@@ -24,6 +24,17 @@ public partial class BattleTests
         Assert.True(hero.Healthbar.transform.rotation == HeroCamera.Instance.transform.rotation); // the bar faces the camera
         var hit = hero.uiText.GetComponentsInChildren<HitTextObject>().Single(h => h.IsPlaying());
         Assert.Equal(new[] { "n1", "n2", "n3" }, hit.GetComponentsInChildren<SkinnedMeshRenderer>().Select(r => r.sharedMesh.name).ToArray());
+
+        // Charging a skill shows its area on the ground, the inner marker filled as far as the charge; the cast takes it away.
+        var button = UIManager.Instance.GetButton(UIManager.ActionInput.Skill1);
+        button.OnPointerDown();
+        Frames(10);
+        var telegraph = hero.tGraph;
+        Assert.True(telegraph.MainTelegraph.gameObject.activeSelf);
+        Assert.Equal(telegraph.MainTelegraph.orthographicSize * hero.uiPlayerChargeFillImage.fillAmount, telegraph.SubTelegraph.orthographicSize, 3);
+        Assert.InRange(hero.uiPlayerChargeFillImage.fillAmount, 0.1f, 1f);
+        button.OnPointerUp();
+        Until(() => !telegraph.MainTelegraph.gameObject.activeSelf, 2);
 
         // The minimap puts the player and the three bots of the player's team where they stand (as of the last frame), scaled to the map.
         var map = UIManager.Instance.Minimap;
