@@ -50,12 +50,12 @@ public partial class GameServer
 
     void Send(int type, string destination, string content, Account from)
     {
-        if (!Messages.ContainsKey(destination)) Messages[destination] = new List<JObject>();
         var message = JObject.FromObject(new
         {
             handled = 0, createdAt = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), type, fromName = from.Name, fromId = from.Id, content, destination
         });
-        Messages[destination].Add(message);
+        if (Messages.TryGetValue(destination, out var list)) list.Add(message);
+        else Messages[destination] = new List<JObject> { message };
         Deliver(message);
     }
 
