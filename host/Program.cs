@@ -26,9 +26,14 @@ public static class Program
     }
 
     // The user's part, read from lines: "Type.Method [argument]" calls that public method of the first active object holding
-    // the component ("Type[label]" the first showing that text), as its button would; "ObjectName=text" types into that active
-    // InputField. As a person would, each line waits until neither the line before nor the loading screen was on for a
-    // second and its object is active, or is given up ten seconds later. Call once a frame.
+    // the component ("Type[label]" the first showing that text, "Type(name)" the one on that object or at that place among
+    // its kind), as its button would; "ObjectName=text" types into that active InputField; "open Name" and "close Name" show
+    // or hide that object as a scene button does; "press Label" clicks the active Button showing that text or so named (else the first beside such a text, as a list row's);
+    // "toggle Name on|off" switches that Toggle; "key KeyCode" presses a key; "joystick x,y seconds" holds the move joystick;
+    // "pause" and "resume" send the app's pause; "Name> METHOD /path {json}" plays another user (made on first use with a
+    // hero) through the server, where "$me" is this device's user id and "$field" a field of that user's earlier replies.
+    // As a person would, each line waits until neither the line before nor the loading screen was on for a second and its
+    // object is active, or is given up ten seconds later. Call once a frame.
     public static Action User(TextReader input)
     {
         var lines = new System.Collections.Concurrent.ConcurrentQueue<string>();
@@ -37,6 +42,8 @@ public static class Program
         return () =>
         {
             if (UnityEngine.Object.FindObjectOfType<GameUI.LoadScreen>() != null) frames = 0;
+            if (held > 0 && --held == 0) Joystick(Vector2.zero);
+            if (held > 0) frames = 0;
             if (!lines.TryPeek(out string line) || ++frames < 30) return;
             bool done = Do(line);
             if (!done && frames < 330) return;
@@ -46,8 +53,102 @@ public static class Program
         };
     }
 
-    static bool Do(string line)
+    static int held;
+    static readonly System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, string>> others =
+        new System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, string>>();
+
+    // The move joystick set to a direction (zero lets go), as a thumb on it would.
+    static void Joystick(Vector2 to)
     {
+        ETCInput.SetAxis("Horizontal", to.x);
+        ETCInput.SetAxis("Vertical", to.y);
+        (to == Vector2.zero ? UIManager.Instance.MoveJoystick.onMoveEnd : UIManager.Instance.MoveJoystick.onMoveStart).Invoke();
+    }
+
+    // Another user's request to the server, sent as that user's client would; its reply's fields are kept for later lines.
+    static void Other(string name, string method, string path, string body)
+    {
+        if (!others.TryGetValue(name, out var vars))
+        {
+            others[name] = vars = new System.Collections.Generic.Dictionary<string, string>();
+            Other(name, "POST", "/users/uuid", "{\"uuid\":\"device-" + name + "\"}");
+            Other(name, "POST", "/users/$user_id", "{\"name\":\"" + name + "\"}");
+            Other(name, "POST", "/character", "{\"type\":1}");
+            vars["hero"] = vars["id"];
+        }
+        vars["me"] = EraDB.GameDatabase == null ? "0" : EraDB.GameDatabase.CurrentUserID.ToString();
+        string Fill(string text) => Regex.Replace(text ?? "", @"\$(\w+)", m => vars.TryGetValue(m.Groups[1].Value, out var v) ? v : m.Value);
+        var request = new HttpRequestMessage(new HttpMethod(method), Environment.GetEnvironmentVariable("GAME_API_URL") + Fill(path));
+        if (vars.ContainsKey("key")) request.Headers.Add("X-Authentication", vars["user_id"] + "," + vars["key"]);
+        if (body != null) request.Content = new StringContent(Fill(body), System.Text.Encoding.UTF8, "application/json");
+        using (var http = new HttpClient(new HttpClientHandler { UseProxy = false }))
+        {
+            var answer = http.Send(request);
+            string text = answer.Content.ReadAsStringAsync().Result;
+            Console.WriteLine("Host: " + name + " " + method + " " + Fill(path) + " -> " + (int)answer.StatusCode + " " + text);
+            var reply = Newtonsoft.Json.Linq.JToken.Parse(text == "" ? "null" : text);
+            if ((reply is Newtonsoft.Json.Linq.JArray list && list.Count > 0 ? list[0] : reply) is Newtonsoft.Json.Linq.JObject fields)
+                foreach (var f in fields.Properties()) if (f.Value is Newtonsoft.Json.Linq.JValue v) vars[f.Name] = v.ToString(CultureInfo.InvariantCulture);
+        }
+    }
+
+    // Every object of the scene, shown or hidden.
+    static System.Collections.Generic.IEnumerable<Transform> All() =>
+        UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).SelectMany(t => t.GetComponentsInChildren<Transform>(true));
+
+    public static bool Do(string line)
+    {
+        var word = Regex.Match(line, @"^(open|close|press|toggle|key|joystick|pause|resume) ?(.*)$");
+        if (word.Success)
+        {
+            string what = word.Groups[2].Value;
+            switch (word.Groups[1].Value)
+            {
+                case "open":
+                case "close":
+                    var shown = All().FirstOrDefault(t => t.name == what);
+                    if (shown == null) return false;
+                    Console.WriteLine("Host: " + line);
+                    shown.gameObject.SetActive(word.Groups[1].Value == "open");
+                    return true;
+                case "press":
+                    var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable).ToArray();
+                    var button = buttons.FirstOrDefault(b => b.name == what || b.GetComponentsInChildren<Text>().Any(t => t.text == what))
+                        ?? buttons.FirstOrDefault(b => b.transform.parent != null && b.transform.parent.GetComponentsInChildren<Text>().Any(t => t.text == what));
+                    if (button == null) return false;
+                    Console.WriteLine("Host: " + line);
+                    button.onClick.Invoke();
+                    return true;
+                case "toggle":
+                    var parts = what.Split(' ');
+                    var toggle = UnityEngine.Object.FindObjectsOfType<Toggle>().FirstOrDefault(t => t.name == parts[0]);
+                    if (toggle == null) return false;
+                    Console.WriteLine("Host: " + line);
+                    toggle.isOn = parts.Last() == "on";
+                    return true;
+                case "key":
+                    Console.WriteLine("Host: " + line);
+                    Input.PressKey(Enum.Parse<KeyCode>(what));
+                    return true;
+                case "joystick":
+                    if (UIManager.Instance == null || UIManager.Instance.MoveJoystick == null) return false;
+                    var xy = what.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                    Console.WriteLine("Host: " + line);
+                    Joystick(new Vector2(xy[0], xy[1]));
+                    held = Math.Max(1, (int)(xy[2] * 30));
+                    return true;
+                default:
+                    Console.WriteLine("Host: " + line);
+                    Engine.Broadcast("OnApplicationPause", word.Groups[1].Value == "pause");
+                    return true;
+            }
+        }
+        var other = Regex.Match(line, @"^(\w+)> (\w+) (\S+)(?: (.*))?$");
+        if (other.Success)
+        {
+            Other(other.Groups[1].Value, other.Groups[2].Value, other.Groups[3].Value, other.Groups[4].Success ? other.Groups[4].Value : null);
+            return true;
+        }
         var typing = Regex.Match(line, @"^([^=\s\[]+)=(.*)$");
         if (typing.Success)
         {
@@ -57,13 +158,17 @@ public static class Program
             field.text = typing.Groups[2].Value;
             return true;
         }
-        var call = Regex.Match(line, @"^([\w.]+)(?:\[(.*)\])?\.(\w+)(?: (.*))?$");
-        string typeName = call.Groups[1].Value, label = call.Groups[2].Success ? call.Groups[2].Value : null, arg = call.Groups[4].Success ? call.Groups[4].Value : null;
+        var call = Regex.Match(line, @"^([\w.]+)(?:\[(.*)\]|\((.*)\))?\.(\w+)(?: (.*))?$");
+        string typeName = call.Groups[1].Value, label = call.Groups[2].Success ? call.Groups[2].Value : null, arg = call.Groups[5].Success ? call.Groups[5].Value : null;
+        string at = call.Groups[3].Success ? call.Groups[3].Value : null;
         Type type = typeof(EraDB).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName || t.FullName == typeName);
-        var target = type == null ? null : UnityEngine.Object.FindObjectsOfType(type)
-            .FirstOrDefault(o => label == null || ((Component)o).GetComponentsInChildren<Text>().Any(t => t.text == label));
+        var found = type == null ? new UnityEngine.Object[0] : UnityEngine.Object.FindObjectsOfType(type)
+            .Where(o => (label == null || ((Component)o).GetComponentsInChildren<Text>().Any(t => t.text == label)) && (at == null || int.TryParse(at, out _) || o.name == at)).ToArray();
+        var target = at != null && int.TryParse(at, out int place) ? found.ElementAtOrDefault(place) : found.FirstOrDefault();
         if (target == null) return false;
-        var method = type.GetMethods().First(m => m.Name == call.Groups[3].Value && m.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1));
+        var method = type.GetMethods().FirstOrDefault(m => m.Name == call.Groups[4].Value && m.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1));
+        if (method == null) Console.WriteLine("Host: " + typeName + " has no public method " + call.Groups[4].Value + ", line skipped");
+        if (method == null) return true;
         var args = method.GetParameters().Select((p, i) => i == 0 && arg != null
             ? (p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, arg) : Convert.ChangeType(arg, p.ParameterType, CultureInfo.InvariantCulture))
             : p.DefaultValue).ToArray();

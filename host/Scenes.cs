@@ -26,7 +26,7 @@ public static class Scenes
                 + "{'id':1,'title':'Clan War','description':'Your clan against another clan.','sprite':'stage_clanwar'},"
                 + "{'id':2,'title':'Ranked','description':'Win medals to climb the leagues.','sprite':'stage_ranked'}]}",
             "RewardManager", "Options", "SoundManager {'AudioSourceObject':'Audio/AudioSourceController'}", "AudioSettings {'_poolObjPrefab':'Audio/SoundPoolObj'}", "LogReporter",
-            "UINotification Canvas CanvasGroup", "EventSystem", "Camera AudioListener",
+            "UINotification Canvas CanvasGroup", "EventSystem", "Camera AudioListener", "LobbyDebugAPI",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -48,7 +48,7 @@ public static class Scenes
             "Canvas: UILobbyController Canvas CanvasScaler",
             "TopPanel", "MenuController", "UIHeroCustomizeMenu {'_medals':'=Medals','itemBadge':['badge_equipped','badge'],'SkillPreviewObj':'=SkillPreview','charList':'=CharList'}",
             "MainLobbyView {'_lobbyMainToggles':['=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle','=LobbyToggle'],"
-                + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=BattleScreen','=ShopScreen','=-SocialScreen: SocialCenters','=-SettingsScreen: SettingsPanel']}",
+                + "'_lobbyScreenList':['=HeroesScreen: CharactersPanel','=BattleScreen','=ShopScreen','=SocialScreen','=-SettingsScreen: SettingsPanel']}",
             "LoadScreen", "UIConfirmPanel", "UIHeroInventory {'previewHero':null,'tabButtonGroup':'=HeroTabs','ItemGrid':'=ItemGrid: UIItemButtonGroup',"
                 + "'SkillGrid':'=SkillGrid: UISkillButtonGroup','ItemSlotPrefab':'UI/ItemSlot','SkillSlotPrefab':'UI/SkillSlot',"
                 + "'equipBgSprites':['slot','slot_equipped','slot_empty'],'equippedSkillBgs':['=SkillBg0: Image','=SkillBg1: Image','=SkillBg2: Image'],'equippedSkillIcons':['=SkillIcon0: Image','=SkillIcon1: Image','=SkillIcon2: Image'],"
@@ -62,21 +62,19 @@ public static class Scenes
             "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:'],'_openChest':'=-OpenChest: Image Animator OpenChestAnim'}", "-RewardUnlockDialog Animator",
             "UnityAds {'androidGameId':'arena'}",
             "BattleStartNotice", "-InvitePartyMember",
-            "-BattleRecap {'_summary':'=Summary','_capitolLineup':'=Lineup','_wildlingsLineup':'=Lineup'}", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
-            "-BattleTutorialDialog", "-BugReportDialog", "-SocialSharePromotion",
-            "-LinkEraDialog", "-LinkFacebookDialog", "-EmailEraDialog", "-PasswordEraDialog", "-UIReferalScreen", "-UIChangeUsername",
+            "-BattleRecap {'_summary':'=Summary','_capitolLineup':'=Lineup','_wildlingsLineup':'=Lineup'}", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateBadScreen", "-RateGameDialog",
+            "-BattleTutorialDialog", "-BugReportDialog", "-SocialSharePromotion {'shareImage':'UI/ShareImage'}",
+            "-LinkEraDialog", "-LinkFacebookDialog", "-EmailEraDialog", "-PasswordEraDialog", "-UIReferalScreen {'usernameField':'=ReferralInputField: InputField Text {\"m_TextComponent\":\".\"}'}", "-UIChangeUsername {'usernameField':'=UsernameInputField: InputField Text {\"m_TextComponent\":\".\"}'}",
             "-AddFriendDialog", "-InvitePartyMember", "-InviteClanMember", "SocialChatMessagePopup", "SocialFriendMessagePopup", "SocialFriendsSection",
             "SocialChatSection {'_socialChatCellPrefab':'UI/SocialChatCell'}", "SocialChatSendMessage", "SocialInboxSection {'_cellPrefab':'UI/SocialInboxCell'}",
-            "SocialPopupNotification {'leftButton':'=Left: Button Text','rightButton':'=Right: Button Text','_popup':'=-Popup:'}",
+            "SocialPopupNotification {'_popup':'=Popup','leftButton':'@Left','rightButton':'@Right','subjectText':'@Subject','messageTypeIcon':'@TypeIcon'}",
             "StandartMessageController", "AddFriendMessageController {'_ctrlGameObjects':['@AddFriendDialog']}", "AddFriendXMessageController {'_ctrlGameObjects':['@AddFriendDialog']}",
             "InviteBattleMessageController", "InviteBattleXMessageController", "InviteClanMessageController {'_ctrlGameObjects':['@SocialInboxSection']}",
             "InviteClanXMessageController {'_ctrlGameObjects':['@SocialInboxSection']}", "RequestClanMessageController", "RequestClanXMessageController",
             "JoinedClanMessageController", "JoinedClanXMessageController",
             "-NoGoldDialog", "-NoRubiesDialog", "-ShopWeaponBuyConfirm {'_noGoldDialog':'@NoGoldDialog'}", "-ShopWeaponUpgradeConfirm {'_noGoldDialog':'@NoGoldDialog'}",
             "UIItemDetails {'pointers':['=Pointer:']}", "UIItemDetailsMini {'popup':'=MiniPopup: UIItemDetailsMiniPopup PopupEventHandler','pointers':['=Pointer:','=Pointer:']}",
-            "ShopWeaponSection {'scroller':'=WeaponScroller: EnhancedScroller','_weaponItemPrefab':'UI/ShopWeaponItem'}",
-            "-ShopSkillBuyConfirm {'_noGoldDialog':'@NoGoldDialog'}", "ShopSkillSection {'scroller':'=SkillScroller: EnhancedScroller','_skillItemPrefab':'UI/ShopSkillItem'}",
-            "-SocialPanel {'_sections':['=ClanSection']}", "-CreateEditClanDialog {'_createEditButton':'=SaveButton: Button Text'}", "-JoinClanDialog",
+            "-ShopSkillBuyConfirm {'_noGoldDialog':'@NoGoldDialog'}", "-CreateEditClanDialog {'_createEditButton':'=SaveButton: Button Text'}", "-JoinClanDialog",
         },
         ["ArenaTemplate"] = new[]
         {
@@ -113,7 +111,11 @@ public static class Scenes
         ["SkillPreview"] = "SkillPreview: Animator" + string.Concat(Enumerable.Range(0, 10).Select(i => " | Skill" + i + ": UISkillPreview")),
         ["SkillDrop0"] = "SkillDrop0: UIDropTarget {'myTarget':'Skill1'}", ["SkillDrop1"] = "SkillDrop1: UIDropTarget {'myTarget':'Skill2'}",
         ["SkillDrop2"] = "SkillDrop2: UIDropTarget {'myTarget':'Skill3'}",
-        ["ShopScreen"] = "-ShopScreen: ShopPanel {'_sections':['=GoldSection:','=-RubySection:']}",
+        ["ShopScreen"] = "-ShopScreen: ShopPanel {'_sections':['=GoldSection:','=-RubySection:']}"
+            + " | ShopWeaponSection {'scroller':'=WeaponScroller: EnhancedScroller','_weaponItemPrefab':'UI/ShopWeaponItem'}"
+            + " | ShopSkillSection {'scroller':'=SkillScroller: EnhancedScroller','_skillItemPrefab':'UI/ShopSkillItem'}",
+        ["SocialScreen"] = "-SocialScreen: SocialCenters | SocialPanel {'_sections':['=ClanSection']}",
+        ["Popup"] = "-Popup: | Left: Button Text | Right: Button Text | Subject: Text | TypeIcon: Image",
         ["Tab0"] = "UITabButton Button {'id':0}", ["Tab1"] = "UITabButton Button {'id':1}", ["Tab2"] = "UITabButton Button {'id':2}",
         ["ClanSection"] = "SocialClanSection {'_clanLeaderboard':'=ClanLeaderboard','_clanDescription':'=ClanDescription'}",
         ["ClanLeaderboard"] = "SocialClanLeaderboard {'_clanButtons':['=ViewMyClanButton:','=CreateJoinButtons:'],"

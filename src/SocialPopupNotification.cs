@@ -47,9 +47,9 @@ public class SocialPopupNotification : MonoBehaviour
         Message msg = _queue.Dequeue();
         _controller = BaseMessageController.GetMessageController(msg.type);
         if (_controller == null) return;
+        _popup.SetActive(true);
         _controller.SetMessageNotification(msg, this);
         _shown = msg;
-        _popup.SetActive(true);
     }
 
     public void Dismiss()

@@ -136,7 +136,7 @@ public class AccountTests : GameTest
     {
         User alice = NewUser("Alice"), bob = NewUser("Bob");
         Call(bob, "POST", "/users/uuid/update", new { name = "bob@arena.example", password = "secret1", type = 1 });
-        Call(alice, "POST", "/users/" + alice.Id + "/friends", new { action = "friend", friendId = bob.Id });
+        Call(bob, "POST", "/users/" + bob.Id + "/friends", new { action = "friend", friendId = alice.Id });
         Call(bob, "POST", "/clans", new { clan_name = "Wolves", type = 0 });
         Login();
         var dialog = Open<LinkEraDialog>();
@@ -206,7 +206,7 @@ public class AccountTests : GameTest
         Assert.False(menu.LobbyHeroAliasWindow.activeSelf);
 
         var change = Open<UIChangeUsername>();
-        Part<Text>(change, "usernameField").text = "Renamed";
+        Line("UsernameInputField=Renamed");
         change.ChangeUsername();
         Until(() => Db.CurrentUserName == "Renamed");
         Assert.Equal("Renamed", Part<Text>(Db, "nameFieldOnHome").text);
@@ -258,12 +258,12 @@ public class AccountTests : GameTest
         NewUser("Alice");
         Login();
         var screen = Open<UIReferalScreen>();
-        Part<Text>(screen, "usernameField").text = "Nobody";
+        Line("ReferralInputField=Nobody");
         screen.AddReferal();
         Until(() => Notice() == "referral add failed! no player named Nobody");
 
         Open<UIReferalScreen>();
-        Part<Text>(screen, "usernameField").text = "Alice";
+        Line("ReferralInputField=Alice");
         screen.AddReferal();
         Assert.False(screen.gameObject.activeSelf);
         Until(() => PlayerPrefs.GetInt("ReferralSet") == 1);

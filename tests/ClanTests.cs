@@ -34,9 +34,7 @@ public class ClanTests : GameTest
     {
         StartLogin();
         Until(() => UIHeroCustomizeMenu.Instance != null && UIHeroCustomizeMenu.Instance.isLoggedIn);
-        var panel = Object.FindObjectOfType<UILobbyController>().GetComponentInChildren<SocialPanel>(true);
-        panel.gameObject.SetActive(true);
-        panel.activeSocial = SocialSectionType.CLAN_SECTION;
+        Line("MainLobbyView.ManualScreenSelect 3");
         Frames(2);
         return Object.FindObjectOfType<SocialClanSection>();
     }
@@ -85,7 +83,8 @@ public class ClanTests : GameTest
         section.clanLeaderboard.LoadPlayerStats();
         Until(() => Rows().Length == 2 && Rows()[0][1] == "Carol");
         Assert.Equal(new[] { "2", "Bob", "0", "" }, Rows()[1]);
-        Call(bob, "POST", "/users/" + bob.Id + "/friends", new { action = "friend", friendId = EraDB.GameDatabase.CurrentUserID });
+        var me = new User { Id = EraDB.GameDatabase.CurrentUserID, Key = EraDB.GameDatabase.CurrentToken };
+        Call(me, "POST", "/users/" + me.Id + "/friends", new { action = "friend", friendId = bob.Id });
         section.clanLeaderboard.LoadFriendStats();
         Until(() => Rows().Length == 1);
         Assert.Equal(new[] { "1", "Bob", "0", "" }, Rows()[0]);

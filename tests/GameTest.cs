@@ -55,6 +55,9 @@ public abstract class GameTest : EngineTest
         }
     }
 
+    // A user's input line, played as the host plays it (host/Program.cs) once its object is there.
+    protected static void Line(string line) => Until(() => Program.Do(line));
+
     protected JToken Call(User u, string method, string path, object body = null)
     {
         var rq = new HttpRequestMessage(new HttpMethod(method), Url + path);

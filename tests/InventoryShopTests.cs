@@ -31,8 +31,13 @@ public class InventoryShopTests : GameTest
         return u;
     }
 
-    // An object of the Login canvas that starts hidden, as a button of the scene would reach it.
-    static T Hidden<T>() where T : Component => Object.FindObjectOfType<TopPanel>().transform.parent.GetComponentsInChildren<T>(true).First();
+    // A section of the shop screen, opened as the user picks it.
+    static T Open<T>() where T : Component
+    {
+        Line("MainLobbyView.ManualScreenSelect 2");
+        Line("open " + typeof(T).Name);
+        return Object.FindObjectOfType<T>();
+    }
 
     static string Text(Component under, string name) => under.GetComponentsInChildren<Text>(true).First(t => t.name == name).text;
 
@@ -82,8 +87,7 @@ public class InventoryShopTests : GameTest
     public void WeaponShopListsItsStatesRefusesABuyWithoutGoldAndSellsWithIt()
     {
         var u = PlayHero(Barbarian);
-        var section = Hidden<ShopWeaponSection>();
-        section.gameObject.SetActive(true);
+        var section = Open<ShopWeaponSection>();
         Until(() => Cell("War Hammer") != null);
         Assert.Equal("Purchase Cost", Text(Cell("War Hammer"), "_titleText"));
         Assert.Equal("500", Text(Cell("War Hammer"), "_priceText"));
@@ -112,7 +116,7 @@ public class InventoryShopTests : GameTest
     public void AWeaponWithoutAHigherGradeIsSoldAndThenShownMaxed()
     {
         PlayHero(Mage, gold: 500);
-        Hidden<ShopWeaponSection>().gameObject.SetActive(true);
+        Open<ShopWeaponSection>();
         Until(() => Cell("Crystal Wand") != null);
         Assert.Equal("Purchase Cost", Text(Cell("Crystal Wand"), "_titleText"));
 
@@ -126,7 +130,7 @@ public class InventoryShopTests : GameTest
     public void UpgradingAWeaponOwnsAndEquipsTheNextGrade()
     {
         var u = PlayHero(Barbarian, gold: 1000, exp: 5000);
-        Hidden<ShopWeaponSection>().gameObject.SetActive(true);
+        Open<ShopWeaponSection>();
         Until(() => Cell("Iron Axe") != null);
         Assert.Equal("Upgrade Cost", Text(Cell("Iron Axe"), "_titleText"));
 
@@ -145,7 +149,7 @@ public class InventoryShopTests : GameTest
     public void SkillShopSellsASkillAndADropOnASlotEquipsIt()
     {
         var u = PlayHero(Barbarian, gold: 1000, exp: 5000);
-        Hidden<ShopSkillSection>().gameObject.SetActive(true);
+        Open<ShopSkillSection>();
         ShopSkillItem cell(string name) => Object.FindObjectsOfType<ShopSkillItem>().FirstOrDefault(c => c.skill?.skillData.name == name);
         Until(() => cell("Recover") != null);
         Assert.Equal("Purchased!", Text(cell("Backlash"), "_levelText"));

@@ -118,7 +118,6 @@ public class LobbyExtrasTests : GameTest
         var me = LoggedIn();
         Call(me, "POST", "/users/" + me.Id, new { name = "Tester" });
         HeroData.Instance.charId = (int)Call(me, "POST", "/character", new { type = 1 })["id"];
-        new GameObject("Debug").AddComponent<LobbyDebugAPI>();
         int Currency(string what) => (int)Call(me, "GET", "/character/currency?id=" + HeroData.Instance.charId)[what];
 
         Input.PressKey(KeyCode.F1);
@@ -164,6 +163,8 @@ public class LobbyExtrasTests : GameTest
         share.ShareFacebook();
         Frames(2);
         Assert.Contains("Mixpanel event: FbShare", log);
+        share.ShareWhatsapp();
+        Assert.True(System.IO.File.Exists(Application.persistentDataPath + "/ShareImage.png"));
     }
 
     [Fact]

@@ -163,7 +163,7 @@ public class RecapTests : GameTest
 
         rate.RateGameBad();
         Assert.False(rate.gameObject.activeSelf);
-        Assert.True(rate.rateBadScreen.gameObject.activeSelf);
+        Assert.True(rate.rateBadScreen.gameObject.activeInHierarchy);
         rate.rateBadScreen.HelpRateBad();
         Assert.False(rate.rateBadScreen.gameObject.activeSelf);
         Assert.True(Object.FindObjectOfType<BugReportDialog>() != null);

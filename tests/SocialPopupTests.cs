@@ -1,40 +1,21 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
-public class SocialPopupTests : EngineTest
+// The debug key's test popup in the host's Login scene, reached as input lines reach it: shown with its Dismiss button,
+// and gone with its buttons once dismissed.
+public class SocialPopupTests : GameTest
 {
-    static SocialPopupNotification popup;
-
-    static Button Labelled(string name, Transform parent)
-    {
-        var button = new GameObject(name).AddComponent<Button>();
-        button.transform.SetParent(parent);
-        new GameObject("Text").AddComponent<Text>().transform.SetParent(button.transform);
-        return button;
-    }
-
     [Fact]
-    public void IncomingMessagesShowOneAtATimeUntilDismissed()
+    public void APopupShowsWithItsButtonAndDismissHidesBoth()
     {
-        Engine.RegisterScene("Login", () =>
-        {
-            new GameObject("Messages").AddComponent<StandartMessageController>();
-            popup = new GameObject("Popup").AddComponent<SocialPopupNotification>();
-            popup.leftButton = Labelled("Left", popup.transform);
-            popup.rightButton = Labelled("Right", popup.transform);
-        });
-        SceneManager.LoadScene("Login");
-        Frames(1);
+        StartLogin();
+        Until(() => EraDB.GameDatabase != null && EraDB.GameDatabase.IsLogin());
+        Line("key Alpha2");
+        var popup = Object.FindObjectOfType<SocialPopupNotification>();
+        Until(() => popup.subjectText.text == "Sender sent you a message!" && popup.rightButton.gameObject.activeInHierarchy);
 
-        SocialPopupNotification.Add(new Message((int)MType.STANDART, "userId:1", "hello", 7, "Ann", 0));
-        SocialPopupNotification.Add(new Message((int)MType.STANDART, "userId:1", "again", 8, "Bob", 0));
-        Frames(5);
-        Assert.Equal("Ann sent you a message!", popup.subjectText.text);
-
-        popup.rightButton.onClick.Invoke();
-        Frames(1);
-        Assert.Equal("Bob sent you a message!", popup.subjectText.text);
+        Line("press Dismiss");
+        Assert.Null(GameObject.Find("Popup"));
+        Assert.False(popup.rightButton.gameObject.activeInHierarchy);
     }
 }

@@ -118,7 +118,6 @@ public partial class GameServer
             if (friend == r.User) throw new Refusal(400, "you cannot befriend yourself");
             if (r.User.Friends.Contains(friend.Id)) throw new Refusal(409, "already friends with " + friend.Name);
             r.User.Friends.Add(friend.Id);
-            if (!friend.Friends.Contains(r.User.Id)) friend.Friends.Add(r.User.Id);
             Send(FriendAdded, "userId:" + friend.Id, r.User.Name, r.User);
             return Ok;
         });
