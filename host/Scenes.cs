@@ -12,8 +12,8 @@ using UnityEngine;
 
 public static class Scenes
 {
-    // An object: "-Name: TypeA !TypeB @x,y,z {json}" ('-' builds it inactive; without a name it is named after its first
-    // type): its components ('!' adds one disabled), its local position, and the JSON of the first one's serialized fields,
+    // An object: "-Name: TypeA !TypeB @x,y,z #Layer {json}" ('-' builds it inactive; without a name it is named after its first
+    // type): its components ('!' adds one disabled), its local position, its layer, and the JSON of the first one's serialized fields,
     // where an engine object is "=object" (a part below or a line, built under it), "." the object itself, a number the data
     // asset of that id, a resource path, or null (a reference the scene leaves empty).
     static readonly Dictionary<string, string[]> SceneRoots = new Dictionary<string, string[]>
@@ -98,8 +98,8 @@ public static class Scenes
         ["Summary"] = "RecapSummary {'watchVideoButton':'=WatchVideo: Button Animator Image','_extraText':'=-ExtraText: Text','_capitolScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore'],"
             + "'_wildlingsScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore']} | Continue: RecapProgression Button {'_points':null,'_medals':null,'_xp':null,'_coins':null}",
         ["Minimap"] = "UIMinimap {'otherPlayersMarker':['=Marker0:','=Marker1:','=Marker2:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
-        ["RedNexus"] = "RedNexus: Nexus PhotonView Animator @-40,0,0 {'ownerTeam':'red','characterAnimator':'.'}",
-        ["BlueNexus"] = "BlueNexus: Nexus PhotonView Animator @40,0,0 {'ownerTeam':'blue','characterAnimator':'.'}",
+        ["RedNexus"] = "RedNexus: Nexus PhotonView Animator SphereCollider @-40,0,0 #Minion {'ownerTeam':'red','characterAnimator':'.'}",
+        ["BlueNexus"] = "BlueNexus: Nexus PhotonView Animator SphereCollider @40,0,0 #Minion {'ownerTeam':'blue','characterAnimator':'.'}",
         ["PointA"] = "PointA: CapturePoint PhotonView @0,0,-20 {'NPCToSpawn':'MeleeMinion'}", ["PointB"] = "PointB: CapturePoint PhotonView @0,0,0 {'NPCToSpawn':'HealingCrystal'}",
         ["PointC"] = "PointC: CapturePoint PhotonView @0,0,20 {'NPCToSpawn':'RangedMinion'}",
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
@@ -240,6 +240,7 @@ public static class Scenes
                 go.transform.localPosition = new Vector3(xyz[0], xyz[1], xyz[2]);
                 continue;
             }
+            if (name.StartsWith("#")) { go.layer = LayerMask.NameToLayer(name.Substring(1)); continue; }
             if (!types.TryGetValue(name.TrimStart('!'), out var t)) { Missing(name); continue; }
             var c = go.GetComponent(t) ?? go.AddComponent(t);
             if (name.StartsWith("!")) ((Behaviour)c).enabled = false;

@@ -192,7 +192,7 @@ public partial class BattleTests : GameTest
     [Fact]
     public void TheNexusStrikesHeroesNearItAndItsFallScoresForTheOtherTeam()
     {
-        EnterArena();
+        EnterArena(true, 0); // a Barbarian
         Until(() => Hero.LocalHero != null && Bots(PunTeams.Team.blue).Length == 4);
         AIPlayerManager.Instance.ResetAllAIs(); // the bots stand still, as at a match's end
         var red = Object.FindObjectsOfType<Nexus>().First(n => n.ownerTeam == PunTeams.Team.red);
@@ -202,9 +202,14 @@ public partial class BattleTests : GameTest
         Until(() => bot.CurrentHealth < bot.MaxHealth, 10);
         Assert.Equal(bot.MaxHealth - int.Parse(GameDatabase.GetGameData("NEXUS_ATTACK_DAMAGE")), bot.CurrentHealth);
 
-        int blue = GameManager.Instance.GetTeamScore(PunTeams.Team.blue);
-        red.RequestHit(red.MaxHealth, PhotonNetwork.time, -1);
-        Until(() => red.characterAnimator.GetBool("Dead"));
-        Until(() => GameManager.Instance.GetTeamScore(PunTeams.Team.blue) == blue + int.Parse(GameDatabase.GetGameData("NEXUS_KILL_SCORE")));
+        // The hero's swing hits the enemy nexus in front, worn down to its last point of health; its fall scores for the hero's team.
+        var hero = Hero.LocalHero;
+        var blue = Object.FindObjectsOfType<Nexus>().First(n => n.ownerTeam == PunTeams.Team.blue);
+        hero.transform.position = blue.transform.position - hero.transform.forward * 2;
+        blue.CurrentHealth = 1;
+        int score = GameManager.Instance.GetTeamScore(PunTeams.Team.red);
+        UIManager.Instance.GetButton(UIManager.ActionInput.Attack).OnPointerDown();
+        Until(() => blue.characterAnimator.GetBool("Dead"), 5);
+        Until(() => GameManager.Instance.GetTeamScore(PunTeams.Team.red) == score + int.Parse(GameDatabase.GetGameData("NEXUS_KILL_SCORE")));
     }
 }
