@@ -59,7 +59,7 @@ public static class Scenes
             "UICharacterMenu {'charButtonPrefab':'UI/MenuCharBtn','statusLbl':'=statusLbl: Text Animator'}",
             "UIMenuInventory {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
             "UIHeroesPreviewer Animator {'heroPositions':['=HeroPos0','=HeroPos1','=HeroPos2']}",
-            "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:'],'_openChest':'=-OpenChest: Image Animator OpenChestAnim'}", "-RewardUnlockDialog Animator",
+            "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:'],'_openChest':'=-OpenChest: OpenChestAnim Image Animator'}", "-RewardUnlockDialog Animator",
             "UnityAds {'androidGameId':'arena'}",
             "BattleStartNotice", "-InvitePartyMember",
             "-BattleRecap {'_summary':'=Summary','_capitolLineup':'=Lineup','_wildlingsLineup':'=Lineup'}", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateGameDialog",
@@ -177,10 +177,13 @@ public static class Scenes
     {
         ["Hero"] = HeroStates,
         ["Nexus"] = new[] { ("Idle", "", 1f, (string)null, (string)null), ("Attack", "attack", 1f, "Attack", null), ("Die", "", 2f, "Dead", "OnNexusAnimationDie") },
+        ["OpenChestAnim"] = new[] { ("Closed", "", 1f, (string)null, (string)null), ("OpenChest", "", 1f, "play", null) },
     };
 
-    // States whose clip moves the root forward: units per second, and the float parameter that scales them.
-    static readonly Dictionary<string, (float speed, string multiplier)> RootMotion = new Dictionary<string, (float, string)> { ["Moving"] = (4.5f, "MoveSpeedMod") };
+    // States whose clip moves the root forward (backward when negative): units per second, and the float parameter that scales them.
+    static readonly Dictionary<string, (float speed, string multiplier)> RootMotion = new Dictionary<string, (float, string)> { ["Moving"] = (4.5f, "MoveSpeedMod"), ["EvasiveShot"] = (-6f, null) };
+    // States whose clip ends with an animation event: the function it calls.
+    static readonly Dictionary<string, string> EndEvents = new Dictionary<string, string> { ["OpenChest"] = "OnOpenChestAnimeFinish" };
 
     static Dictionary<string, Type> types;
     static readonly HashSet<string> missing = new HashSet<string>();
@@ -261,6 +264,7 @@ public static class Scenes
                 {
                     foreach (var st in states) animator.AddState(st.name, st.tag, st.length, st.when, Behaviours(st.behaviours));
                     foreach (var st in states) if (RootMotion.TryGetValue(st.name, out var rm)) animator.SetRootMotion(st.name, rm.speed, rm.multiplier);
+                    foreach (var st in states) if (EndEvents.TryGetValue(st.name, out var ev)) animator.SetEndEvent(st.name, ev);
                     break;
                 }
         return go;

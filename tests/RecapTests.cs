@@ -118,8 +118,6 @@ public class RecapTests : GameTest
         // The chest: its animation's end shows the dialog with what the server granted; claiming adds it.
         int gold = CurrencyManager.Gold, exp = HeroData.Instance.experience;
         Reward.Instance.OnButton();
-        var chest = Object.FindObjectOfType<OpenChestAnim>();
-        chest.OnOpenChestAnimeFinish();
         var dialog = Object.FindObjectOfType<CanvasScaler>().GetComponentInChildren<RewardUnlockDialog>(true);
         Until(() => dialog.gameObject.activeSelf);
         Assert.Equal("100", Shown("_coinsRewardText"));

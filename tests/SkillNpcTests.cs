@@ -42,15 +42,18 @@ public partial class BattleTests
     }
 
     [Fact]
-    public void TheHuntressCastsHerSkillsFromTheirButtonsAndTheChargedShotHitsTheEnemyInFront()
+    public void TheHuntressCastsHerSkillsFromTheirButtonsTheChargedShotHitsTheEnemyInFrontAndEvasiveShotLeapsBack()
     {
         EnterArena();
         var bot = EnemyInFront(4);
+        var hero = Hero.LocalHero;
         for (int slot = 0; slot < 3; slot++)
         {
+            var from = hero.transform.position;
             Cast(slot);
             Frames(90);
             if (slot == 0) Assert.True(bot.CurrentHealth < bot.MaxHealth); // Charged Shot
+            if (slot == 2) Assert.True(Vector3.Dot(hero.transform.position - from, hero.transform.forward) < -3f); // Evasive Shot
         }
     }
 

@@ -4,7 +4,9 @@
 //   bool or trigger parameter reads true (states declared earlier win; a trigger is consumed on entry and may re-enter its state);
 //   it is left for the default state when its bool reads false, or, if entered by a trigger, when its clip (length s) has played.
 //   Animator.SetRootMotion(state, speed, multiplier) gives a state's clip a root moving forward at speed units/s (times that float
-//   parameter when named); each frame deltaPosition holds the current state's root motion and OnAnimatorMove is sent to the object.
+//   parameter when named, backward when speed is negative); each frame deltaPosition holds the current state's root motion and
+//   OnAnimatorMove is sent to the object. Animator.SetEndEvent(state, function) ends a state's clip with an animation event: when
+//   the clip has played to its end, that function is sent to the object's scripts (once each time the state is entered).
 using System;
 using System.Collections.Generic;
 
@@ -28,7 +30,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        class State { public string name, tag = "", when, multiplier; public float length = 1f, rootSpeed; public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>(); }
+        class State { public string name, tag = "", when, multiplier, endEvent; public float length = 1f, rootSpeed; public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>(); }
 
         List<State> states = new List<State>();
         [NonSerialized] Dictionary<string, bool> bools = new Dictionary<string, bool>();
@@ -51,6 +53,8 @@ namespace UnityEngine
             var s = states.Find(x => x.name == state);
             s.rootSpeed = speed; s.multiplier = multiplier;
         }
+
+        public void SetEndEvent(string state, string function) => states.Find(x => x.name == state).endEvent = function;
 
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetBool(string name, bool value) => bools[name] = value;
@@ -82,6 +86,8 @@ namespace UnityEngine
         {
             if (current == null && states.Count == 0) return;
             time += Time.deltaTime * speed;
+            if (current?.endEvent != null && time >= current.length && time - Time.deltaTime * speed < current.length)
+                foreach (var mb in GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Engine.Send(mb, current.endEvent);
             State next = null;
             bool trigger = false;
             foreach (var s in states)
