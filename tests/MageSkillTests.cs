@@ -16,11 +16,11 @@ public partial class BattleTests
         int burnt = bot.MaxHealth - 2 * hero.HeroSkills[0].skillData.skillDamage;
         Assert.Equal(burnt, bot.CurrentHealth);
 
-        // Ice Barrage: its particles (the engine's contacts, played here) hurt the bot they reach.
+        // Ice Barrage: its particles reach the bot in front, each hit hurting it.
         Cast(1);
         Assert.True(hero.characterAnimator.GetBool("IceBarrage"));
-        Engine.Broadcast("OnParticleCollision", bot.gameObject);
-        Until(() => bot.CurrentHealth == burnt - ((IceBarrage)hero.HeroSkills[1].skillComponent).damage, 2);
+        Until(() => bot.CurrentHealth < burnt, 2);
+        Assert.Equal(0, (burnt - bot.CurrentHealth) % ((IceBarrage)hero.HeroSkills[1].skillComponent).damage);
 
         // Blink: aimed up the screen, the hero lands five units ahead of the camera's view.
         var from = hero.transform.position;

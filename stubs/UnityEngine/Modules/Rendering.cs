@@ -1,4 +1,7 @@
-// Stand-in of Unity's Renderer, MeshRenderer, SkinnedMeshRenderer, MeshFilter, Projector and ParticleSystem: they hold their values; nothing is drawn or emitted.
+// Stand-in of Unity's Renderer, MeshRenderer, SkinnedMeshRenderer, MeshFilter, Projector and ParticleSystem: they hold their values; nothing is drawn.
+// A ParticleSystem plays from when its object is enabled (Play On Awake) and emits emissionRate particles a second straight ahead,
+// in cycles of 5 s (Unity's default duration) while loop is on, else to the end of the cycle; each one reaches the first collider
+// ahead within 25 units (Unity's default start speed 5 times start lifetime 5), sent to the system's scripts as OnParticleCollision(its object).
 using System;
 
 namespace UnityEngine
@@ -41,11 +44,23 @@ namespace UnityEngine
         public float emissionRate = 10f;
         public bool loop = true;
         [NonSerialized] bool playing;
+        [NonSerialized] float cycle, due;
 
         public bool isPlaying => playing && gameObject.activeInHierarchy;
         public void Play(bool withChildren = true) { foreach (var p in Systems(withChildren)) p.playing = true; }
         public void Stop(bool withChildren = true) { foreach (var p in Systems(withChildren)) p.playing = false; }
         public void Clear(bool withChildren = true) { }
+
+        void OnEnable() { cycle = 0f; playing = true; }
+
+        void Update()
+        {
+            if (!playing) return;
+            if ((cycle += Time.deltaTime) >= 5f) { cycle -= 5f; if (!loop) { playing = false; return; } }
+            for (due += emissionRate * Time.deltaTime; due >= 1f; due--)
+                if (Physics.Raycast(new Ray(transform.position, transform.forward), out var hit, 25f))
+                    foreach (var mb in GetComponents<MonoBehaviour>()) Engine.Send(mb, "OnParticleCollision", hit.collider.gameObject);
+        }
 
         ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
     }
