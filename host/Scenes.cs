@@ -98,8 +98,8 @@ public static class Scenes
         ["Summary"] = "RecapSummary {'watchVideoButton':'=WatchVideo: Button Animator Image','_extraText':'=-ExtraText: Text','_capitolScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore'],"
             + "'_wildlingsScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore']} | Continue: RecapProgression Button {'_points':null,'_medals':null,'_xp':null,'_coins':null}",
         ["Minimap"] = "UIMinimap {'otherPlayersMarker':['=Marker0:','=Marker1:','=Marker2:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
-        ["RedNexus"] = "RedNexus: Nexus PhotonView Animator SphereCollider @-40,0,0 #Minion {'ownerTeam':'red','characterAnimator':'.'}",
-        ["BlueNexus"] = "BlueNexus: Nexus PhotonView Animator SphereCollider @40,0,0 #Minion {'ownerTeam':'blue','characterAnimator':'.'}",
+        ["RedNexus"] = "RedNexus: Nexus PhotonView Animator SphereCollider @-40,0,0 #Minion {'ownerTeam':'red','characterAnimator':'.','uiText':'=HitTexts: UITextView {\"textPrefab\":\"UI/HitText\"}'}",
+        ["BlueNexus"] = "BlueNexus: Nexus PhotonView Animator SphereCollider @40,0,0 #Minion {'ownerTeam':'blue','characterAnimator':'.','uiText':'=HitTexts: UITextView {\"textPrefab\":\"UI/HitText\"}'}",
         ["PointA"] = "PointA: CapturePoint PhotonView @0,0,-20 {'NPCToSpawn':'MeleeMinion'}", ["PointB"] = "PointB: CapturePoint PhotonView @0,0,0 {'NPCToSpawn':'HealingCrystal'}",
         ["PointC"] = "PointC: CapturePoint PhotonView @0,0,20 {'NPCToSpawn':'RangedMinion'}",
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
