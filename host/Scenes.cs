@@ -12,8 +12,8 @@ using UnityEngine;
 
 public static class Scenes
 {
-    // An object: "-Name: TypeA !TypeB @x,y,z {json}" ('-' builds it inactive; without a name it is named after its first
-    // type): its components ('!' adds one disabled), its local position, and the JSON of the first one's serialized fields,
+    // An object: "-Name: TypeA !TypeB @x,y,z #Layer {json}" ('-' builds it inactive; without a name it is named after its first
+    // type): its components ('!' adds one disabled), its local position, its layer, and the JSON of the first one's serialized fields,
     // where an engine object is "=object" (a part below or a line, built under it), "." the object itself, a number the data
     // asset of that id, a resource path, or null (a reference the scene leaves empty).
     static readonly Dictionary<string, string[]> SceneRoots = new Dictionary<string, string[]>
@@ -59,7 +59,7 @@ public static class Scenes
             "UICharacterMenu {'charButtonPrefab':'UI/MenuCharBtn','statusLbl':'=statusLbl: Text Animator'}",
             "UIMenuInventory {'itemMiniPrefab':'UI/ItemMini','skillMiniPrefab':'UI/SkillMini'}",
             "UIHeroesPreviewer Animator {'heroPositions':['=HeroPos0','=HeroPos1','=HeroPos2']}",
-            "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:'],'_openChest':'=-OpenChest: Image Animator OpenChestAnim'}", "-RewardUnlockDialog Animator",
+            "Reward {'_modeScreens':['=LockedScreen:','=-UnlockedScreen:','=-UnavailableScreen:'],'_openChest':'=-OpenChest: OpenChestAnim Image Animator'}", "-RewardUnlockDialog Animator",
             "UnityAds {'androidGameId':'arena'}",
             "BattleStartNotice", "-InvitePartyMember",
             "-BattleRecap {'_summary':'=Summary','_capitolLineup':'=Lineup','_wildlingsLineup':'=Lineup'}", "-BattleMatchStarting {'partyLineup':'=Lineup','partyLineupOpponent':'=Lineup'}", "-BattleLevelUpDialog", "-RateBadScreen", "-RateGameDialog",
@@ -96,8 +96,8 @@ public static class Scenes
         ["Summary"] = "RecapSummary {'watchVideoButton':'=WatchVideo: Button Animator Image','_extraText':'=-ExtraText: Text','_capitolScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore'],"
             + "'_wildlingsScores':['=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore','=RecapSummaryScore']} | Continue: RecapProgression Button {'_points':null,'_medals':null,'_xp':null,'_coins':null}",
         ["Minimap"] = "UIMinimap {'otherPlayersMarker':['=Marker0:','=Marker1:','=Marker2:'],'mapSize':{'x':256,'y':256},'sceneSize':{'x':100,'y':100}}",
-        ["RedNexus"] = "RedNexus: Nexus PhotonView Animator @-40,0,0 {'ownerTeam':'red','characterAnimator':'.'}",
-        ["BlueNexus"] = "BlueNexus: Nexus PhotonView Animator @40,0,0 {'ownerTeam':'blue','characterAnimator':'.'}",
+        ["RedNexus"] = "RedNexus: Nexus PhotonView Animator SphereCollider @-40,0,0 #Minion {'ownerTeam':'red','characterAnimator':'.','uiText':'=HitTexts: UITextView {\"textPrefab\":\"UI/HitText\"}'}",
+        ["BlueNexus"] = "BlueNexus: Nexus PhotonView Animator SphereCollider @40,0,0 #Minion {'ownerTeam':'blue','characterAnimator':'.','uiText':'=HitTexts: UITextView {\"textPrefab\":\"UI/HitText\"}'}",
         ["PointA"] = "PointA: CapturePoint PhotonView @0,0,-20 {'NPCToSpawn':'MeleeMinion'}", ["PointB"] = "PointB: CapturePoint PhotonView @0,0,0 {'NPCToSpawn':'HealingCrystal'}",
         ["PointC"] = "PointC: CapturePoint PhotonView @0,0,20 {'NPCToSpawn':'RangedMinion'}",
         ["HeroTabs"] = "UITabButtonGroup {'buttons':['=Tab0','=Tab1','=Tab2'],'tabPanels':['=ItemsPanel:','=-StatsPanel:','=-SkillsPanel:'],'normalSprites':['tab','tab','tab']}",
@@ -179,10 +179,13 @@ public static class Scenes
     {
         ["Hero"] = HeroStates,
         ["Nexus"] = new[] { ("Idle", "", 1f, (string)null, (string)null), ("Attack", "attack", 1f, "Attack", null), ("Die", "", 2f, "Dead", "OnNexusAnimationDie") },
+        ["OpenChestAnim"] = new[] { ("Closed", "", 1f, (string)null, (string)null), ("OpenChest", "", 1f, "play", null) },
     };
 
-    // States whose clip moves the root forward: units per second, and the float parameter that scales them.
-    static readonly Dictionary<string, (float speed, string multiplier)> RootMotion = new Dictionary<string, (float, string)> { ["Moving"] = (4.5f, "MoveSpeedMod") };
+    // States whose clip moves the root forward (backward when negative): units per second, and the float parameter that scales them.
+    static readonly Dictionary<string, (float speed, string multiplier)> RootMotion = new Dictionary<string, (float, string)> { ["Moving"] = (4.5f, "MoveSpeedMod"), ["EvasiveShot"] = (-6f, null) };
+    // States whose clip ends with an animation event: the function it calls.
+    static readonly Dictionary<string, string> EndEvents = new Dictionary<string, string> { ["OpenChest"] = "OnOpenChestAnimeFinish" };
 
     static Dictionary<string, Type> types;
     static readonly HashSet<string> missing = new HashSet<string>();
@@ -242,6 +245,7 @@ public static class Scenes
                 go.transform.localPosition = new Vector3(xyz[0], xyz[1], xyz[2]);
                 continue;
             }
+            if (name.StartsWith("#")) { go.layer = LayerMask.NameToLayer(name.Substring(1)); continue; }
             if (!types.TryGetValue(name.TrimStart('!'), out var t)) { Missing(name); continue; }
             var c = go.GetComponent(t) ?? go.AddComponent(t);
             if (name.StartsWith("!")) ((Behaviour)c).enabled = false;
@@ -262,6 +266,7 @@ public static class Scenes
                 {
                     foreach (var st in states) animator.AddState(st.name, st.tag, st.length, st.when, Behaviours(st.behaviours));
                     foreach (var st in states) if (RootMotion.TryGetValue(st.name, out var rm)) animator.SetRootMotion(st.name, rm.speed, rm.multiplier);
+                    foreach (var st in states) if (EndEvents.TryGetValue(st.name, out var ev)) animator.SetEndEvent(st.name, ev);
                     break;
                 }
         return go;
