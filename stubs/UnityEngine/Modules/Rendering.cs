@@ -1,4 +1,5 @@
-// Stand-in of Unity's Renderer, MeshRenderer, SkinnedMeshRenderer, MeshFilter, Projector and ParticleSystem: they hold their values; nothing is drawn.
+// Stand-in of Unity's Renderer, MeshRenderer, SkinnedMeshRenderer, MeshFilter, Projector and ParticleSystem: they hold their values; nothing is
+// drawn, but with the screen on a shown SkinnedMeshRenderer's new mesh is written by name.
 // A ParticleSystem plays from when its object is enabled (Play On Awake) and emits emissionRate particles a second straight ahead,
 // in cycles of 5 s (Unity's default duration) while loop is on, else to the end of the cycle; each one reaches the first collider
 // ahead within 25 units (Unity's default start speed 5 times start lifetime 5), sent to the system's scripts as OnParticleCollision(its object).
@@ -23,7 +24,13 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh;
+        [SerializeField] Mesh m_Mesh;
+        // The screen: a shown renderer's new mesh (a hit number's digit) is written as its name.
+        public Mesh sharedMesh
+        {
+            get => m_Mesh;
+            set { m_Mesh = value; if (Engine.ShowScreen && value != null && gameObject.activeInHierarchy) Console.WriteLine("[screen] " + name + ": " + value.name); }
+        }
     }
 
     public sealed class MeshFilter : Component
