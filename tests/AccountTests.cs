@@ -169,10 +169,13 @@ public class AccountTests : GameTest
         dialog.OnLinkEraClicked();
         NoNotice();
 
-        FB.SetSignedInUser("fb-me", "t1");
+        // The link also sends the profile's e-mail as the account's.
+        FB.SetSignedInUser("fb-me", "t1", "me@fb.example");
         dialog.OnLinkEraClicked();
-        Until(() => Notice() == "Linking account successfull.");
+        var shown = new System.Collections.Generic.HashSet<string>();
+        Until(() => { shown.Add(Notice()); return shown.Contains("Linking account successfull.") && shown.Contains("Succesfully updated email"); });
         Assert.Equal("true", (string)Call(me, "GET", "/users/uuid/linked")["hasUUID"]);
+        Call(null, "POST", "/users/uuid/link", new { name = "me@fb.example", password = "fb:fb-me:t1", type = 1, uuid = "other" });
 
         FB.SetSignedInUser("fb-bob", "t2");
         Open<LinkFacebookDialog>().OnExistingLink();

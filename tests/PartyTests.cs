@@ -29,7 +29,10 @@ public class PartyTests : GameTest
         PartyManager.currentMmc = null;
         PartyManager.OnPartyCreated = PartyManager.OnPartyDeleted = PartyManager.OnAddOrUpdateParty = () => { };
         PartyManager.OnAddMember = PartyManager.OnRemoveMember = p => { };
-        EraDB.inBattle = false;
+        EraDB.inBattle = EraDB.lockBattleStart = false;
+        Hero.LocalHero = null;
+        foreach (var e in new[] { "OnTick", "OnMatchStart", "OnCharacterLoad", "OnMatchEnd" })
+            typeof(GameManager).GetField(e, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         ((System.Collections.IList)typeof(BattleStartNotice).GetField("noticeList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         SocialInboxSection.messages.Clear();
         FirebaseGW.ResetParty();
@@ -41,11 +44,12 @@ public class PartyTests : GameTest
 
     bool Seen(string text) => screen.ToString().Contains(": " + text);
 
-    // This device's account with a name and a hero wearing three skills; the game logs it in and lists the hero.
-    User Login(string name)
+    // This device's account with a name and a hero wearing three skills (in a clan, when given); the game logs it in and lists the hero.
+    User Login(string name, int clan = 0)
     {
         var me = ThisDevice(name, 1);
         EquipThreeSkills(me);
+        if (clan != 0) Call(me, "POST", "/clans/requestinvite", new { clan_id = clan });
         StartLogin();
         Until(() => UnityEngine.Object.FindObjectsOfType<MenuCharBtn>().Any(b => b.char_id == me.Hero));
         // As picking the hero leaves it (MenuCharBtn.InputAction, whose hero and inventory loads are another job's).
@@ -88,9 +92,9 @@ public class PartyTests : GameTest
     }
 
     [Fact]
-    public void TheBattleTabMakesAPartyAndJoiningAnotherByNameShowsBothMembers()
+    public void TheBattleTabMakesAPartyAndJoiningAnotherByAMembersNameShowsTheMembers()
     {
-        var bob = NewUser("Bob");
+        User bob = NewUser("Bob"), carol = NewUser("Carol");
         Login("Alice");
         OpenBattleTab("Alice");
         string mine = PartyManager.currentParty.id;
@@ -100,8 +104,9 @@ public class PartyTests : GameTest
 
         string bobs = (string)Call(bob, "POST", "/party", new { character_id = bob.Hero })["party_key"];
         Join(bobs, bob);
-        JoinByName("Bob");
-        Until(() => PartyManager.currentParty?.id == bobs && Slots().SequenceEqual(new[] { "Alice", "Bob" }));
+        Join(bobs, carol);
+        JoinByName("Carol");
+        Until(() => PartyManager.currentParty?.id == bobs && Slots().SequenceEqual(new[] { "Alice", "Bob", "Carol" }));
         Assert.Equal(PartyManager.TERMINATED_STATE, (int)FirebaseDatabase.Root.Child("parties/" + mine + "/status").GetValue().Value);
     }
 
@@ -247,7 +252,7 @@ public class PartyTests : GameTest
     }
 
     [Fact]
-    public void AGameModeIsJoinedDirectlyWhenTheServerAllowsIt()
+    public void AGameModeIsJoinedDirectlyWhenTheServerAllowsItAndTheLobbyStartsTheNextBattle()
     {
         Login("Alice");
         OpenBattleTab("Alice");
@@ -256,7 +261,41 @@ public class PartyTests : GameTest
         panel.JoinMatch(1);
         Until(() => Seen("Join Match of mode 0 Failed! "));
         panel.JoinMatch(0);
-        Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ArenaTemplate");
-        Assert.True(EraDB.inBattle);
+        Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ArenaTemplate" && Hero.LocalHero != null, 30);
+        Assert.Equal("Alice", Hero.LocalHero.uiPlayerNameText.text);
+
+        // After the match the lobby starts another battle.
+        GameManager.Instance.photonView.RPC("AddTeamScore", PhotonTargets.All, (int)PunTeams.Team.red, GameManager.Instance.winScore);
+        Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Login" && !EraDB.inBattle, 30);
+        PartyManager.Instance.StartBattleAttempt();
+        Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ArenaTemplate" && Hero.LocalHero != null, 30);
+    }
+
+    [Fact]
+    public void ClanWarWaitsForFourPartiesASideThenCountsDownAndLoadsTheArena()
+    {
+        var others = new[] { "Bob", "Carol", "Dave", "Erin", "Finn", "Gina", "Hugo" }.Select(n => NewUser(n)).ToArray();
+        int wolves = (int)Call(others[0], "POST", "/clans", new { clan_name = "Wolves", type = 0 })["id"];
+        int bears = (int)Call(others[3], "POST", "/clans", new { clan_name = "Bears", type = 0 })["id"];
+        foreach (int i in new[] { 1, 2, 4, 5, 6 }) Call(others[i], "POST", "/clans/requestinvite", new { clan_id = i < 3 ? wolves : bears });
+        Login("Alice", wolves);
+        OpenBattleTab("Alice");
+        BattleObjectiveHandler.Instance.Next();
+        PartyManager.Instance.StartBattleAttempt();
+        var starting = UnityEngine.Object.FindObjectOfType<BattlePanel2>()._matchStarting;
+        Until(() => starting.gameObject.activeInHierarchy && Seen("Waiting for match fill!"));
+        Assert.False(Seen("3!"));
+
+        // The other seven search Clan War from parties of their own, as their clients do.
+        foreach (var u in others)
+        {
+            string party = (string)Call(u, "POST", "/party", new { character_id = u.Hero })["party_key"];
+            Join(party, u);
+            FirebaseDatabase.Root.Child("parties/" + party).UpdateChildren(new System.Collections.Generic.Dictionary<string, object> { ["matchType"] = 1, ["status"] = 1 });
+        }
+        Until(() => Seen("3!"));
+        string Lineup(PartyLineup l) => string.Join(",", l.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => others.Any(o => o.Name == t) || t == "Alice").OrderBy(t => t));
+        Assert.Equal(("Alice,Bob,Carol,Dave", "Erin,Finn,Gina,Hugo"), (Lineup(starting.partyLineup), Lineup(starting.partyLineupOpponent)));
+        Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ArenaTemplate" && Hero.LocalHero != null, 30);
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in of the Facebook SDK (Facebook.Unity): no Facebook here; Init succeeds, a login is cancelled unless a test signed a user in, Graph calls and shares fail.
-// Callbacks run on the next frame. Test hook (not Facebook's): FB.SetSignedInUser(userId, tokenString) makes later logins succeed as that user; null signs out.
+// Stand-in of the Facebook SDK (Facebook.Unity): no Facebook here; Init succeeds, a login is cancelled unless a test signed a user in, shares fail,
+// and Graph calls fail but "/me" of a logged-in user, answered with the asked fields the test gave (id, email).
+// Callbacks run on the next frame. Test hook (not Facebook's): FB.SetSignedInUser(userId, tokenString, email) makes later logins succeed as that user; null signs out.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,13 +40,13 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        static string userId, token;
+        static string userId, token, email;
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
-        public static void SetSignedInUser(string id, string tokenString)
+        public static void SetSignedInUser(string id, string tokenString, string emailAddress = null)
         {
-            userId = id; token = tokenString;
+            userId = id; token = tokenString; email = emailAddress;
             if (id == null) AccessToken.CurrentAccessToken = null;
         }
 
@@ -66,8 +67,16 @@ namespace Facebook.Unity
             });
         }
 
-        public static void API(string query, HttpMethod method, Action<IGraphResult> callback, IDictionary<string, string> formData = null) =>
-            Engine.Post(() => callback?.Invoke(Result.Failure("No Graph API here: " + method + " " + query)));
+        public static void API(string query, HttpMethod method, Action<IGraphResult> callback, IDictionary<string, string> formData = null) => Engine.Post(() =>
+        {
+            string[] parts = query.Split("?fields=");
+            if (!IsLoggedIn || parts[0] != "/me") { callback?.Invoke(Result.Failure("No Graph API here: " + method + " " + query)); return; }
+            var r = new Result();
+            var known = new Dictionary<string, string> { ["id"] = AccessToken.CurrentAccessToken.UserId, ["email"] = email };
+            foreach (string field in parts.Length > 1 ? parts[1].Split(',') : new string[0])
+                if (known.TryGetValue(field, out var value) && value != null) r.ResultDictionary[field] = value;
+            callback?.Invoke(r);
+        });
 
         public static void FeedShare(string toId, Uri link, string linkName, string linkCaption, string linkDescription, Uri picture, string mediaSource, Action<IShareResult> callback) =>
             Engine.Post(() => callback?.Invoke(Result.Failure("No Facebook here: " + link + " not shared")));

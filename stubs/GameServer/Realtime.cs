@@ -6,10 +6,15 @@ using Newtonsoft.Json.Linq;
 
 public partial class GameServer
 {
-    const int Searching = 1, InBattle = 2, TeamSize = 4, StartDelay = 5000;
+    const int Searching = 1, InBattle = 2, Terminated = 10, TeamSize = 4, StartDelay = 5000, FillWait = 999;
     readonly object matching = new object();
     Timer matchmaker;
     int lastMatch;
+    string filling;
+
+    /// <summary>The party the account is in now: the latest one listing it that is not terminated.</summary>
+    string PartyOf(Account a) => (Tree("parties").GetValue().Value as JObject)?.Properties()
+        .LastOrDefault(p => p.Value["players"]?[a.Id.ToString()] != null && (int?)p.Value["status"] != Terminated)?.Name;
 
     static IFirebase Tree(string path) => FirebaseDatabase.Root.Child(path);
 
@@ -22,7 +27,9 @@ public partial class GameServer
     void Deliver(JObject message) => Tree("messages/" + (string)message["destination"]).Push().SetValue(message);
 
     /// <summary>Every half second: the searching parties of each match type are shared out between red and blue
-    /// (fewest players first, four at most a side; bots fill the rest in battle) in a container starting a few seconds later.</summary>
+    /// (fewest players first, four at most a side; bots fill the rest in battle) in a container starting a few seconds later.
+    /// A Clan War container is filled as parties search, four parties a side, a clan to a side; while it fills, its start
+    /// stays under a second ahead (the client shows "Waiting for match fill!"), and once full it starts a few seconds later.</summary>
     void Matchmake()
     {
         if (!Monitor.TryEnter(matching)) return;
@@ -33,25 +40,31 @@ public partial class GameServer
                 .OrderByDescending(p => p["players"].Count()).ToList() ?? new List<JObject>();
             foreach (var group in searching.GroupBy(p => (int?)p["matchType"] ?? 0))
             {
-                var red = new JArray();
-                var blue = new JArray();
-                int Size(JArray team) => team.Sum(p => p["players"].Count());
+                bool war = group.Key == ClanWar;
+                var open = war && filling != null ? (JObject)Tree("mmc/" + filling).GetValue().Value : null;
+                var red = (JArray)open?["redTeam"] ?? new JArray();
+                var blue = (JArray)open?["blueTeam"] ?? new JArray();
+                int Weight(JToken p) => war ? 1 : p["players"].Count();
+                int Size(JArray team) => team.Sum(Weight);
+                int Clan(JToken p) => accounts.TryGetValue((int)p["ownerId"], out var owner) ? owner.Clan : 0;
                 var placed = new List<string>();
                 foreach (var party in group)
                 {
-                    var team = Size(red) <= Size(blue) ? red : blue;
-                    if (Size(team) + party["players"].Count() > TeamSize) continue;
+                    var team = !war ? (Size(red) <= Size(blue) ? red : blue) : new[] { red, blue }.FirstOrDefault(t => t.Count == 0 || Clan(t[0]) == Clan(party));
+                    if (team == null || Size(team) + Weight(party) > TeamSize) continue;
                     var entry = (JObject)party.DeepClone();
                     entry["players"] = new JArray(((JObject)party["players"]).Properties().Select(p => p.Value));
                     team.Add(entry);
                     placed.Add((string)party["id"]);
                 }
                 if (placed.Count == 0) continue;
-                string id = "m:" + Interlocked.Increment(ref lastMatch);
+                string id = open != null ? filling : "m:" + Interlocked.Increment(ref lastMatch);
+                bool waiting = war && Size(red) + Size(blue) < 2 * TeamSize;
+                filling = waiting ? id : war ? null : filling;
                 long now = FirebaseDatabase.ServerTime;
                 Tree("mmc/" + id).SetValue(new JObject
                 {
-                    ["id"] = id, ["currentMatch"] = id, ["redTeam"] = red, ["blueTeam"] = blue, ["startTime"] = now + StartDelay, ["lastServerUpdate"] = now
+                    ["id"] = id, ["currentMatch"] = id, ["redTeam"] = red, ["blueTeam"] = blue, ["startTime"] = now + (waiting ? FillWait : StartDelay), ["lastServerUpdate"] = now
                 });
                 foreach (string party in placed)
                     Tree("parties/" + party).UpdateChildren(new Dictionary<string, object> { ["mmcId"] = id, ["status"] = InBattle });

@@ -72,7 +72,7 @@ public partial class GameServer
         On("GET", "/party", r =>
         {
             var a = ByName(r.Q("username")) ?? throw new Refusal(404, "no player named " + r.Q("username"));
-            return a.Party != null ? new { party_key = a.Party } : throw new Refusal(404, a.Name + " is in no party");
+            return PartyOf(a) is string party ? new { party_key = party } : throw new Refusal(404, a.Name + " is in no party");
         });
 
         On("POST", "/match/selectgamemode", r =>
@@ -81,7 +81,14 @@ public partial class GameServer
             int mode = r.I("gamemode");
             if (mode < 0 || mode >= MatchTypes) throw new Refusal(400, "no match type " + mode);
             if (mode == ClanWar && !clans.ContainsKey(r.User.Clan)) throw new Refusal(403, "clan wars need a clan");
+            string party = PartyOf(r.User) ?? throw new Refusal(409, "you are in no party");
             r.User.Match = mode;
+            // The party searches this mode and is put into a match before the answer, so the client has its container.
+            lock (matching)
+            {
+                Tree("parties/" + party).UpdateChildren(new Dictionary<string, object> { ["matchType"] = mode, ["status"] = Searching, ["mmcId"] = null });
+                Matchmake();
+            }
             return Ok;
         });
 
