@@ -125,11 +125,10 @@ public class LinkFacebookDialog : MonoBehaviour {
             // below sends it with an "fb:" prefix as the current password.
             var password = accessToken.UserId + ":" + accessToken.TokenString;
 
-            UUID_Controller.CreateNewLink(EraDB.GameDatabase.CurrentUserID.ToString(), password, 2, OnLinkSuccessful, OnLinkFailed);
-
-            // Sends the Facebook email as the account email. This requires the email permission,
-            // or the "email" key is missing from the result.
-            UpdateAccountEmail(data["email"].ToString(), "fb:" + password);
+            // Once linked, sends the Facebook email as the account email (its current password is the
+            // Facebook one the link makes). This requires the email permission, or the "email" key is
+            // missing from the result.
+            UUID_Controller.CreateNewLink(EraDB.GameDatabase.CurrentUserID.ToString(), password, 2, s => { OnLinkSuccessful(s); UpdateAccountEmail(data["email"].ToString(), "fb:" + password); }, OnLinkFailed);
         }
     }
 
