@@ -58,6 +58,7 @@ public class LoginSceneController : MonoBehaviour
         // The session is ended before the version check, so sign-in always starts from a fresh
         // session.
         GameDatabase.EndSession();
+        EraDB.OnUnAuth += SignInAgain;
 
         UTNotifications.Manager.Instance.Initialize(false, 0, false);
         // Start time for SendEventForLoadingTime.
@@ -79,7 +80,15 @@ public class LoginSceneController : MonoBehaviour
         if (_instance == this)
         {
             _instance = null;
+            EraDB.OnUnAuth -= SignInAgain;
         }
+    }
+
+    // A log out (EndSession) signs in again from the version check, as at the start.
+    void SignInAgain()
+    {
+        UIHeroCustomizeMenu.Instance.isLoggedIn = false;
+        CheckVersion();
     }
 
     public void OnUUID_LoginSuccess(string success)

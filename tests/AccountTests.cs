@@ -241,15 +241,18 @@ public class AccountTests : GameTest
     }
 
     [Fact]
-    public void BackFromTheHeroListLogsOutToTheLoginScene()
+    public void BackFromTheHeroListLogsOutAndSignsInAgain()
     {
         Login();
+        int me = Db.CurrentUserID;
         var camera = Object.FindObjectOfType<Camera>();
         MenuController.Instance.ShowSelectMenu();
         MenuController.Instance.BackPress();
         Assert.False(Db.IsLogin());
         Until(() => camera == null);
         Assert.Equal("Login", SceneManager.GetActiveScene().name);
+        Until(() => Db.IsLogin() && UIHeroCustomizeMenu.Instance.isLoggedIn);
+        Assert.Equal(me, Db.CurrentUserID);
     }
 
     [Fact]
