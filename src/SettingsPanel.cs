@@ -1,8 +1,10 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Newtonsoft.Json;
 
 /// <summary>
-/// The settings lobby screen: the account options (linked or not) and the bug report dialog.
+/// The settings lobby screen: the sound, music and notification toggles, the account options (linked or not) and the
+/// bug report dialog.
 /// </summary>
 public class SettingsPanel : MonoBehaviour
 {
@@ -12,6 +14,23 @@ public class SettingsPanel : MonoBehaviour
     private GameObject _notLinkedAccountOptions;
     [SerializeField]
     private BugReportDialog _bugReportDialog;
+    [SerializeField]
+    private Toggle _soundToggle;
+    [SerializeField]
+    private Toggle _musicToggle;
+    [SerializeField]
+    private Toggle _notificationToggle;
+
+    void Start()
+    {
+        // The toggles show the stored options and set them when switched.
+        _soundToggle.isOn = Options.Sounds;
+        _musicToggle.isOn = Options.Music;
+        _notificationToggle.isOn = Options.Notification;
+        _soundToggle.onValueChanged.AddListener(on => Options.Sounds = on);
+        _musicToggle.onValueChanged.AddListener(on => Options.Music = on);
+        _notificationToggle.onValueChanged.AddListener(on => Options.Notification = on);
+    }
 
     /// <summary>
     /// Asks the server whether this device's account is linked and shows the matching options.

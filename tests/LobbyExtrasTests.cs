@@ -49,11 +49,10 @@ public class LobbyExtrasTests : GameTest
     {
         LoggedIn();
         Assert.True(Options.Sounds && Options.Music && Options.Notification);
-        Options.Sounds = false;
-        Options.Music = false;
-        Options.Notification = false;
-
+        MainLobbyView.Instance().ManualScreenSelect(4);
         var settings = GameObject.Find("Canvas").transform.Find("MainLobbyView/SettingsScreen");
+        Until(() => settings.Find("_soundToggle").GetComponent<Toggle>().isOn);
+        foreach (var name in new[] { "_soundToggle", "_musicToggle", "_notificationToggle" }) settings.Find(name).GetComponent<Toggle>().isOn = false;
         Until(() => !settings.Find("_linkedAccountOptions").gameObject.activeSelf);
         Assert.True(settings.Find("_notLinkedAccountOptions").gameObject.activeSelf);
 
