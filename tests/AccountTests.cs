@@ -128,6 +128,7 @@ public class AccountTests : GameTest
         Until(() => Notice() == "Linking account successfull.");
         Assert.False(dialog.gameObject.activeSelf);
         Assert.True(Part<Transform>(InCanvas<SettingsPanel>(), "_linkedAccountOptions").gameObject.activeSelf);
+        Assert.True(Part<Transform>(UIHeroCustomizeMenu.Instance, "lobbyMainMenuAccountLinkedOptions").gameObject.activeSelf);
         Assert.Equal("true", (string)Call(new User { Id = Db.CurrentUserID, Key = Db.CurrentToken }, "GET", "/users/uuid/linked")["hasUUID"]);
     }
 

@@ -96,7 +96,7 @@ public class HeroTests : GameTest
         Assert.Equal(0, heroes.activeIndex);
         var skills = Object.FindObjectsOfType<UISkillPreview>().Take(heroes.activeClass.classSkills.Length).ToArray();
         Assert.Equal(heroes.activeClass.classSkills.Select(s => s.skillData.skillIcon), skills.Select(s => s.Icon.sprite));
-        Assert.All(skills, s => Assert.NotEqual("", s.Name.text));
+        Assert.Equal(heroes.activeClass.classSkills.Select(s => s.skillData.name), skills.Select(s => s.Name.text));
 
         var carousel = UIHeroesPreviewer.Instance;
         Menu.LoginToHeroSelection();

@@ -329,9 +329,7 @@ namespace GameUI
                 UISkillPreview skillPreview = SkillPreviewObj.GetComponentsInChildren<UISkillPreview>()[i];
                 //Get skill name minus last character which is a _
                 string name = currentClass.classSkills[i].skillData.name;
-                // Drops the last character of the skill asset name; an empty name would throw
-                // here.
-                skillPreview.Name.text = name.Remove(name.Length - 1);
+                skillPreview.Name.text = name.TrimEnd('_');
 
                 skillPreview.Icon.sprite = currentClass.classSkills[i].skillData.skillIcon;
             }

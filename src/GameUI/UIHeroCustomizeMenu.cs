@@ -197,14 +197,10 @@ namespace GameUI
             PlayNowMainMenu();
         }
 
-        /// <summary>
-        /// The linked argument is not read: the not-linked options are always shown and the linked
-        /// ones hidden.
-        /// </summary>
         public void UpdateMainMenuAccountOptions(bool linked){
             lobbyMainMenuAccountStatus.SetActive(true);
-            lobbyMainMenuAccountLinkedOptions.SetActive(false);
-            lobbyMainMenuAccountNotLinkedOptions.SetActive(true);
+            lobbyMainMenuAccountLinkedOptions.SetActive(linked);
+            lobbyMainMenuAccountNotLinkedOptions.SetActive(!linked);
         }
 
         public void DisableMainMenuLinking(){
@@ -584,9 +580,8 @@ namespace GameUI
                 UISkillPreview preview = SkillPreviewObj.GetComponentsInChildren<UISkillPreview>()[i];
 
                 string name = activeClass.classSkills[i].skillData.name;
-                // Drops the last character of the skill name; a skill name of length 0 would throw
-                // here.
-                preview.Name.text = name.Remove(name.Length - 1);
+                // Drops a trailing "_" of the skill name.
+                preview.Name.text = name.TrimEnd('_');
                 preview.Icon.sprite = activeClass.classSkills[i].skillData.skillIcon;
             }
             SkillPreviewObj.GetComponent<Animator>().SetTrigger("preview");
