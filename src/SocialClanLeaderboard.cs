@@ -182,6 +182,7 @@ public class SocialClanLeaderboard : MonoBehaviour {
 	}
 	
 	public void OnSearchButton() {
+		ClanManager.Instance.FindTopData(_searchInput.text);
 	}
 	
 	/// <summary>

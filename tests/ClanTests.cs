@@ -81,6 +81,11 @@ public class ClanTests : GameTest
 
         // The first enable asks for the clans twice (OnEnable and Start): the second answer lands before the tab switches.
         for (int i = 0; i < 30; i++) { Frames(1); System.Threading.Thread.Sleep(10); }
+        // The search lists the clans whose names hold the text typed.
+        Input(section, "_searchInput").text = "rook";
+        section.clanLeaderboard.OnSearchButton();
+        Until(() => Rows().Length == 1);
+        Assert.Equal("Rooks", Rows()[0][1]);
         // The players' tab ranks each named player by medals; the friends' tab only the player's friends.
         section.clanLeaderboard.LoadPlayerStats();
         Until(() => Rows().Length == 2 && Rows()[0][1] == "Carol");
