@@ -157,6 +157,7 @@ public class SocialClanDescription : MonoBehaviour {
 					string message = "Request clan join..." + hResp.response.Text;
 					LoadScreen.Instance.Off();
 					ClanManager.Instance.playerClanId = _clanData.data.id;
+					GameDatabase.GetClan();
 					ClanManager.Instance.buttonUpdateRequired = true;
 					ClanManager.Instance.updateRequired = true;
 					descType = ClanDescriptionType.MY_CLAN;

@@ -171,6 +171,9 @@ public class ClanTests : GameTest
         Until(() => Members(desc).Length == 2);
         Assert.Equal(knights, ClanManager.Instance.playerClanId);
         Assert.True(Shown(desc, "MyClanButtons") && !Shown(desc, "JoinButton"));
+        Until(() => Text(ClanManager.Instance, "myClanText") == "Member of Knights");
+        Call(bob, "POST", "/message", new Message((int)MType.STANDART, "clan:" + knights, "hi knights", bob.Id, bob.Name, 0));
+        Until(() => ChatManager.Instance.GetChatMessages((int)ChatManager.Channels.CLAN).Count == 1);
         desc.OnLeaveButton();
         Until(() => Members(desc).Length == 1);
         Assert.Null(ClanManager.Instance.playerClan);
