@@ -130,9 +130,13 @@ public class SocialTests : GameTest
         }
         Until(() => EraDB.friends.Count == 1);
 
-        // The friends tab's popup for Bob invites him to a party or a clan by name.
-        var popup = Hidden<SocialFriendMessagePopup>();
-        popup.ShowAt(EraDB.friends[0], Vector2.zero);
+        // The friends tab lists Bob; his row opens his popup, which invites him to a party or a clan by name.
+        var friends = Hidden<SocialFriendsSection>();
+        friends.gameObject.SetActive(true);
+        Assert.Equal(new[] { "Bob" }, Texts(friends, "_nameText"));
+        friends.GetComponentInChildren<SocialFriendCellView>().OnButton();
+        var popup = Find<SocialFriendMessagePopup>();
+        Assert.Equal("Bob", Texts(popup, "_nameText").Single());
         popup.OnPartyInviteBtn();
         Assert.Equal("Bob", Find<InvitePartyMember>().GetComponentInChildren<InputField>().text);
         popup.OnClanInviteBtn();
