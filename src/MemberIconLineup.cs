@@ -38,8 +38,7 @@ public class MemberIconLineup : MonoBehaviour
         _nameText.text = charName;
         _classId = classId;
         _charLevel = charLevel;
-        // Level is shown one higher than stored, so a stored 0 reads "Level 1".
-        _levelText.text = "Level "+(charLevel+1);
+        _levelText.text = "Level "+charLevel;
         UpdateView();
     }
 

@@ -58,7 +58,7 @@ public class PartyLineupItem : MonoBehaviour {
 
     public void SetMemberData(string name, int charType)
     {
-        // No id is given and the stored level is 0, which the icon shows as "Level 1".
-        _memberIcon.SetData(0, name, charType, 0);
+        // No id or level is given; the icon shows "Level 1".
+        _memberIcon.SetData(0, name, charType, 1);
     }
 }

@@ -33,13 +33,17 @@ public class HostRunTests : GameTest
         var user = Program.User(new StringReader(Lines));
         StartLogin();
         Hero[] bots = null;
+        string lineupLevel = null;
         Until(() =>
         {
             user();
+            lineupLevel = Object.FindObjectsOfType<MemberIconLineup>().SelectMany(i => i.GetComponentsInChildren<UnityEngine.UI.Text>())
+                .FirstOrDefault(t => t.name == "_levelText")?.text ?? lineupLevel;
             bots = Object.FindObjectsOfType<Hero>().Where(h => h.IsCharacterAI()).ToArray();
             return Hero.LocalHero != null && bots.Length == 7;
         }, 90);
         Assert.Equal("ArenaTemplate", SceneManager.GetActiveScene().name);
+        Assert.Equal("Level 1", lineupLevel);
         Assert.Equal(("Barbarian(Clone)", "Alice", "Lvl 1"), (Hero.LocalHero.name, Hero.LocalHero.uiPlayerNameText.text, Hero.LocalHero.uiPlayerLevelText.text));
         Vector3 start = bots[0].transform.position;
         Frames(60);
