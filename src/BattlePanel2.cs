@@ -87,13 +87,13 @@ public class BattlePanel2 : MonoBehaviour {
 					MenuController.Instance.EnterGame();
 				}
 				else {
-					var output = "Join Match of mode " + BattleObjectiveHandler.activeStageId + " Failed! ";
+					var output = "Join Match of mode " + modeInt + " Failed! ";
 
 					UINotification.Add(output, Color.red);
 				}
 			}
 			else {
-				var output = "Join Match of mode " + BattleObjectiveHandler.activeStageId + " Failed! ";
+				var output = "Join Match of mode " + modeInt + " Failed! ";
 
 				UINotification.Add(output, Color.red);
 			}

@@ -254,7 +254,7 @@ public class PartyTests : GameTest
         var panel = UnityEngine.Object.FindObjectOfType<BattlePanel2>();
 
         panel.JoinMatch(1);
-        Until(() => Seen("Join Match of mode 0 Failed! "));
+        Until(() => Seen("Join Match of mode 1 Failed! "));
         panel.JoinMatch(0);
         Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ArenaTemplate");
         Assert.True(EraDB.inBattle);
