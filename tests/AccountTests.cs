@@ -128,6 +128,7 @@ public class AccountTests : GameTest
         Until(() => Notice() == "Linking account successfull.");
         Assert.False(dialog.gameObject.activeSelf);
         Assert.True(Part<Transform>(InCanvas<SettingsPanel>(), "_linkedAccountOptions").gameObject.activeSelf);
+        Assert.True(Part<Transform>(UIHeroCustomizeMenu.Instance, "lobbyMainMenuAccountLinkedOptions").gameObject.activeSelf);
         Assert.Equal("true", (string)Call(new User { Id = Db.CurrentUserID, Key = Db.CurrentToken }, "GET", "/users/uuid/linked")["hasUUID"]);
     }
 
@@ -244,15 +245,18 @@ public class AccountTests : GameTest
     }
 
     [Fact]
-    public void BackFromTheHeroListLogsOutToTheLoginScene()
+    public void BackFromTheHeroListLogsOutAndSignsInAgain()
     {
         Login();
+        int me = Db.CurrentUserID;
         var camera = Object.FindObjectOfType<Camera>();
         MenuController.Instance.ShowSelectMenu();
         MenuController.Instance.BackPress();
         Assert.False(Db.IsLogin());
         Until(() => camera == null);
         Assert.Equal("Login", SceneManager.GetActiveScene().name);
+        Until(() => Db.IsLogin() && UIHeroCustomizeMenu.Instance.isLoggedIn);
+        Assert.Equal(me, Db.CurrentUserID);
     }
 
     [Fact]

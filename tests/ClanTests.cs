@@ -79,6 +79,11 @@ public class ClanTests : GameTest
 
         // The first enable asks for the clans twice (OnEnable and Start): the second answer lands before the tab switches.
         for (int i = 0; i < 30; i++) { Frames(1); System.Threading.Thread.Sleep(10); }
+        // The search lists the clans whose names hold the text typed.
+        Input(section, "_searchInput").text = "rook";
+        section.clanLeaderboard.OnSearchButton();
+        Until(() => Rows().Length == 1);
+        Assert.Equal("Rooks", Rows()[0][1]);
         // The players' tab ranks each named player by medals; the friends' tab only the player's friends.
         section.clanLeaderboard.LoadPlayerStats();
         Until(() => Rows().Length == 2 && Rows()[0][1] == "Carol");
@@ -165,6 +170,9 @@ public class ClanTests : GameTest
         Until(() => Members(desc).Length == 2);
         Assert.Equal(knights, ClanManager.Instance.playerClanId);
         Assert.True(Shown(desc, "MyClanButtons") && !Shown(desc, "JoinButton"));
+        Until(() => Text(ClanManager.Instance, "myClanText") == "Member of Knights");
+        Call(bob, "POST", "/message", new Message((int)MType.STANDART, "clan:" + knights, "hi knights", bob.Id, bob.Name, 0));
+        Until(() => ChatManager.Instance.GetChatMessages((int)ChatManager.Channels.CLAN).Count == 1);
         desc.OnLeaveButton();
         Until(() => Members(desc).Length == 1);
         Assert.Null(ClanManager.Instance.playerClan);
