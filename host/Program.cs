@@ -28,12 +28,13 @@ public static class Program
     // The user's part, read from lines: "Type.Method [argument]" calls that public method of the first active object holding
     // the component ("Type[label]" the first showing that text, "Type(name)" the one on that object or at that place among
     // its kind), as its button would; "ObjectName=text" types into that active InputField; "open Name" and "close Name" show
-    // or hide that object as a scene button does; "press Label" clicks the active Button showing that text or so named (else the first beside such a text, as a list row's);
-    // "toggle Name on|off" switches that Toggle; "key KeyCode" presses a key; "joystick x,y seconds" holds the move joystick of the player's hero;
-    // "pause" and "resume" send the app's pause; "Name> METHOD /path {json}" plays another user (made on first use with a
-    // hero) through the server, where "$me" is this device's user id and "$field" a field of that user's earlier replies.
-    // As a person would, each line waits until neither the line before nor the loading screen was on for a second and its
-    // object is active, or is given up ten seconds later. Call once a frame.
+    // or hide that object as a scene button does; "press Label" clicks the active Button showing that text or so named (else
+    // the first beside such a text, as a list row's); "toggle Name on|off" switches that Toggle; "key KeyCode" presses a key;
+    // "joystick x,y seconds" holds the move joystick of the player's hero; "pause" and "resume" send the app's pause;
+    // "Name> METHOD /path {json}" plays another user (made on first use with a hero) through the server, where "$me" is this
+    // device's user id and "$field" a field of that user's earlier replies. As a person would, each line waits until neither
+    // the line before nor the loading screen was on for a second and its object is active, or is given up ten seconds later.
+    // Call once a frame.
     public static Action User(TextReader input)
     {
         var lines = new System.Collections.Concurrent.ConcurrentQueue<string>();
