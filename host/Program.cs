@@ -55,6 +55,7 @@ public static class Program
     }
 
     static int held;
+    static readonly HttpClient http = new HttpClient(new HttpClientHandler { UseProxy = false });
     static readonly System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, string>> others =
         new System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, string>>();
 
@@ -82,15 +83,12 @@ public static class Program
         var request = new HttpRequestMessage(new HttpMethod(method), Environment.GetEnvironmentVariable("GAME_API_URL") + Fill(path));
         if (vars.ContainsKey("key")) request.Headers.Add("X-Authentication", vars["user_id"] + "," + vars["key"]);
         if (body != null) request.Content = new StringContent(Fill(body), System.Text.Encoding.UTF8, "application/json");
-        using (var http = new HttpClient(new HttpClientHandler { UseProxy = false }))
-        {
-            var answer = http.Send(request);
-            string text = answer.Content.ReadAsStringAsync().Result;
-            Console.WriteLine("Host: " + name + " " + method + " " + Fill(path) + " -> " + (int)answer.StatusCode + " " + text);
-            var reply = Newtonsoft.Json.Linq.JToken.Parse(text == "" ? "null" : text);
-            if ((reply is Newtonsoft.Json.Linq.JArray list && list.Count > 0 ? list[0] : reply) is Newtonsoft.Json.Linq.JObject fields)
-                foreach (var f in fields.Properties()) if (f.Value is Newtonsoft.Json.Linq.JValue v) vars[f.Name] = v.ToString(CultureInfo.InvariantCulture);
-        }
+        var answer = http.Send(request);
+        string text = answer.Content.ReadAsStringAsync().Result;
+        Console.WriteLine("Host: " + name + " " + method + " " + Fill(path) + " -> " + (int)answer.StatusCode + " " + text);
+        var reply = Newtonsoft.Json.Linq.JToken.Parse(text == "" ? "null" : text);
+        if ((reply is Newtonsoft.Json.Linq.JArray list && list.Count > 0 ? list[0] : reply) is Newtonsoft.Json.Linq.JObject fields)
+            foreach (var f in fields.Properties()) if (f.Value is Newtonsoft.Json.Linq.JValue v) vars[f.Name] = v.ToString(CultureInfo.InvariantCulture);
     }
 
     // Every object of the scene, shown or hidden.
@@ -168,8 +166,11 @@ public static class Program
         var target = at != null && int.TryParse(at, out int place) ? found.ElementAtOrDefault(place) : found.FirstOrDefault();
         if (target == null) return false;
         var method = type.GetMethods().FirstOrDefault(m => m.Name == call.Groups[4].Value && m.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1));
-        if (method == null) Console.WriteLine("Host: " + typeName + " has no public method " + call.Groups[4].Value + ", line skipped");
-        if (method == null) return true;
+        if (method == null)
+        {
+            Console.WriteLine("Host: " + typeName + " has no public method " + call.Groups[4].Value + ", line skipped");
+            return true;
+        }
         var args = method.GetParameters().Select((p, i) => i == 0 && arg != null
             ? (p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, arg) : Convert.ChangeType(arg, p.ParameterType, CultureInfo.InvariantCulture))
             : p.DefaultValue).ToArray();

@@ -22,9 +22,9 @@ public class ClanTests : GameTest
     {
         ForgetControllers();
         SocialInboxSection.messages.Clear();
-        // The queued popups and notices the messages left.
-        foreach (var f in new[] { typeof(SocialPopupNotification).GetField("_queue", Hidden), typeof(UINotification).GetField("_dataList", Hidden) })
-            f.FieldType.GetMethod("Clear").Invoke(f.GetValue(null), null);
+        // The queued notices the messages left (GameTest clears the queued popups).
+        var notices = typeof(UINotification).GetField("_dataList", Hidden);
+        notices.FieldType.GetMethod("Clear").Invoke(notices.GetValue(null), null);
         FirebaseGW.StopClanChannel();
         base.Dispose();
     }

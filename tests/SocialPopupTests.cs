@@ -5,10 +5,6 @@ using Xunit;
 // and gone with its buttons once dismissed.
 public class SocialPopupTests : GameTest
 {
-    // Messages other tests left queued would show first.
-    public SocialPopupTests() => ((System.Collections.Generic.Queue<Message>)typeof(SocialPopupNotification)
-        .GetField("_queue", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
-
     [Fact]
     public void APopupShowsWithItsButtonAndDismissHidesBoth()
     {
