@@ -49,8 +49,9 @@ public class LobbyExtrasTests : GameTest
     {
         LoggedIn();
         Assert.True(Options.Sounds && Options.Music && Options.Notification);
-        MainLobbyView.Instance().ManualScreenSelect(4);
         var settings = GameObject.Find("Canvas").transform.Find("MainLobbyView/SettingsScreen");
+        // Selected until it shows: the lobby's own Start selects the first screen, and may come after the login.
+        Until(() => { MainLobbyView.Instance().ManualScreenSelect(4); return settings.gameObject.activeSelf; });
         Until(() => settings.Find("_soundToggle").GetComponent<Toggle>().isOn);
         foreach (var name in new[] { "_soundToggle", "_musicToggle", "_notificationToggle" }) settings.Find(name).GetComponent<Toggle>().isOn = false;
         Until(() => !settings.Find("_linkedAccountOptions").gameObject.activeSelf);
