@@ -32,7 +32,8 @@ public static class Program
     // the first beside such a text, as a list row's); "toggle Name on|off" switches that Toggle; "key KeyCode" presses a key;
     // "joystick x,y seconds" holds the move joystick of the player's hero; "pause" and "resume" send the app's pause;
     // "Name> METHOD /path {json}" plays another user (made on first use with a hero) through the server, where "$me" is this
-    // device's user id and "$field" a field of that user's earlier replies. As a person would, each line waits until neither
+    // device's user id and "$field" a field of that user's earlier replies; "Name> SET path {json}" is that user's client
+    // writing into the realtime tree. As a person would, each line waits until neither
     // the line before nor the loading screen was on for a second and its object is active, or is given up ten seconds later.
     // Call once a frame.
     public static Action User(TextReader input)
@@ -68,6 +69,7 @@ public static class Program
     }
 
     // Another user's request to the server, sent as that user's client would; its reply's fields are kept for later lines.
+    // "SET path {json}" writes the value into the realtime tree instead, as that user's client would ("$now" is the server time).
     static void Other(string name, string method, string path, string body)
     {
         if (!others.TryGetValue(name, out var vars))
@@ -79,7 +81,14 @@ public static class Program
             vars["hero"] = vars["id"];
         }
         vars["me"] = EraDB.GameDatabase == null ? "0" : EraDB.GameDatabase.CurrentUserID.ToString();
+        vars["now"] = FirebaseDatabase.ServerTime.ToString(CultureInfo.InvariantCulture);
         string Fill(string text) => Regex.Replace(text ?? "", @"\$(\w+)", m => vars.TryGetValue(m.Groups[1].Value, out var v) ? v : m.Value);
+        if (method == "SET")
+        {
+            Console.WriteLine("Host: " + name + " SET " + Fill(path) + " " + Fill(body));
+            FirebaseDatabase.Root.Child(Fill(path)).SetValue(Newtonsoft.Json.Linq.JToken.Parse(Fill(body)));
+            return;
+        }
         var request = new HttpRequestMessage(new HttpMethod(method), Environment.GetEnvironmentVariable("GAME_API_URL") + Fill(path));
         if (vars.ContainsKey("key")) request.Headers.Add("X-Authentication", vars["user_id"] + "," + vars["key"]);
         if (body != null) request.Content = new StringContent(Fill(body), System.Text.Encoding.UTF8, "application/json");

@@ -34,6 +34,8 @@ public abstract class GameTest : EngineTest
         Environment.SetEnvironmentVariable("GAME_API_URL", null);
         Environment.SetEnvironmentVariable("http_proxy", null);
         FirebaseDatabase.Reset();
+        // The other users the input lines played belong to this test's server.
+        ((System.Collections.IDictionary)typeof(Program).GetField("others", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
         // Popups a test's messages left queued would show first in the next test.
         ((System.Collections.Generic.Queue<Message>)typeof(SocialPopupNotification)
             .GetField("_queue", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();

@@ -45,11 +45,11 @@ public class PartyTests : GameTest
     bool Seen(string text) => screen.ToString().Contains(": " + text);
 
     // This device's account with a name and a hero wearing three skills (in a clan, when given); the game logs it in and lists the hero.
-    User Login(string name, int clan = 0)
+    User Login(string name, string clan = null)
     {
         var me = ThisDevice(name, 1);
         EquipThreeSkills(me);
-        if (clan != 0) Call(me, "POST", "/clans/requestinvite", new { clan_id = clan });
+        if (clan != null) Call(me, "POST", "/clans/requestinvite", new { clan_id = (int)Call(me, "GET", "/clans?type=4&search=" + clan)[0]["id"] });
         StartLogin();
         Until(() => UnityEngine.Object.FindObjectsOfType<MenuCharBtn>().Any(b => b.char_id == me.Hero));
         // As picking the hero leaves it (MenuCharBtn.InputAction, whose hero and inventory loads are another job's).
@@ -65,12 +65,22 @@ public class PartyTests : GameTest
         return me;
     }
 
-    // What another member's client writes into the party.
-    static void Join(string party, User u, long lastPing = 0, int skills = 3) => FirebaseDatabase.Root.Child("parties/" + party + "/players/" + u.Id).SetValue(new JObject
+    // Another player's client finds the party of the named player and writes its own entry into it, as the host's input lines do.
+    static void Join(string name, string owner, string lastPing = "$now", string skills = "1,2,3")
     {
-        ["id"] = u.Id, ["name"] = u.Name, ["lastPing"] = lastPing == 0 ? JToken.FromObject(ServerValue.Timestamp) : lastPing,
-        ["character"] = JObject.FromObject(new PartyCharacter(u.Hero, 1, 1, new[] { 1, 2, 3 }.Take(skills).ToArray(), new[] { 0, 0 })),
-    });
+        Line(name + "> GET /party?username=" + owner);
+        Line(name + "> SET parties/$party_key/players/$user_id {\"id\":$user_id,\"name\":\"" + name + "\",\"lastPing\":" + lastPing
+            + ",\"character\":{\"id\":$hero,\"type\":1,\"level\":1,\"visibleSkills\":[" + skills + "],\"visibleItems\":[0,0]}}");
+    }
+
+    // Another player makes a party of their own through the server; its key.
+    static string NewParty(string name)
+    {
+        Line(name + "> POST /party {\"character_id\":$hero}");
+        return (string)FirebaseDatabase.Root.Child("parties").GetValue().Value.Children<JProperty>().Last().Value["id"];
+    }
+
+    static string[] Members(string party) => Tree<JObject>("parties/" + party + "/players").Properties().Select(p => (string)p.Value["name"]).OrderBy(n => n).ToArray();
 
     static PartyView View => UnityEngine.Object.FindObjectOfType<PartyView>();
 
@@ -94,7 +104,6 @@ public class PartyTests : GameTest
     [Fact]
     public void TheBattleTabMakesAPartyAndJoiningAnotherByAMembersNameShowsTheMembers()
     {
-        User bob = NewUser("Bob"), carol = NewUser("Carol");
         Login("Alice");
         OpenBattleTab("Alice");
         string mine = PartyManager.currentParty.id;
@@ -102,10 +111,10 @@ public class PartyTests : GameTest
         JoinByName("Nobody");
         Until(() => Seen("Get party by username failed! no player named Nobody"));
 
-        string bobs = (string)Call(bob, "POST", "/party", new { character_id = bob.Hero })["party_key"];
-        Join(bobs, bob);
-        Join(bobs, carol);
-        JoinByName("Carol");
+        // Bob's party lists him from the server; Carol's client adds her.
+        string bobs = NewParty("Bob");
+        Join("Carol", "Bob");
+        JoinByName("Bob");
         Until(() => PartyManager.currentParty?.id == bobs && Slots().SequenceEqual(new[] { "Alice", "Bob", "Carol" }));
         Assert.Equal(PartyManager.TERMINATED_STATE, (int)FirebaseDatabase.Root.Child("parties/" + mine + "/status").GetValue().Value);
     }
@@ -118,7 +127,7 @@ public class PartyTests : GameTest
     [Fact]
     public void AnInviteGoesToEachInviteeAndAcceptingOneJoinsTheInvitersParty()
     {
-        User bob = NewUser("Bob"), carol = NewUser("Carol");
+        var carol = NewUser("Carol");
         var alice = Login("Alice");
         OpenBattleTab("Alice");
         string mine = PartyManager.currentParty.id;
@@ -138,9 +147,8 @@ public class PartyTests : GameTest
         Assert.Equal((1, mine, "Alice"), ((int)sent["type"], (string)sent["content"], (string)sent["fromName"]));
 
         // Bob invites Alice to his party: the popup asks her, and accepting joins his party.
-        string bobs = (string)Call(bob, "POST", "/party", new { character_id = bob.Hero })["party_key"];
-        Join(bobs, bob);
-        Call(bob, "POST", "/message", new Message(1, "userId:" + alice.Id, bobs, bob.Id, "Bob", 0));
+        string bobs = NewParty("Bob");
+        Line("Bob> POST /message {\"type\":1,\"destination\":\"userId:$me\",\"content\":\"$party_key\",\"fromId\":$user_id,\"fromName\":\"Bob\"}");
         Until(() => Seen("Bob wants you to join the battle!"));
         UnityEngine.Object.FindObjectOfType<SocialPopupNotification>().leftButton.onClick.Invoke();
         Until(() => PartyManager.currentParty?.id == bobs && Slots().SequenceEqual(new[] { "Alice", "Bob" }));
@@ -149,17 +157,16 @@ public class PartyTests : GameTest
     [Fact]
     public void TheOwnerKicksIdleAndChosenMembersAndClosesThePartyAMemberAddsFriendsAndLeaves()
     {
-        User bob = NewUser("Bob"), carol = NewUser("Carol"), dave = NewUser("Dave");
         var alice = Login("Alice");
         OpenBattleTab("Alice");
         string mine = PartyManager.currentParty.id;
 
         // Bob's client stopped syncing six minutes ago: the owner's client removes him.
-        Join(mine, bob, FirebaseGW.GetFirebaseTime() - 360000);
-        Join(mine, carol);
+        Join("Bob", "Alice", (FirebaseGW.GetFirebaseTime() - 360000).ToString());
+        Join("Carol", "Alice");
         Until(() => Slots().SequenceEqual(new[] { "Alice", "Bob", "Carol" }));
         Until(() => Seen("Removed party member Bob due to inactivity: ") && Slots().SequenceEqual(new[] { "Alice", "Carol" }), 60);
-        Assert.Equal(new[] { alice.Id, carol.Id }.Select(i => i.ToString()).OrderBy(n => n), Tree<JObject>("parties/" + mine + "/players").Properties().Select(p => p.Name).OrderBy(n => n));
+        Assert.Equal(new[] { "Alice", "Carol" }, Members(mine));
 
         // The owner kicks Carol from her slot, then closes the party from his own.
         var details = View.detailsPopup;
@@ -167,7 +174,7 @@ public class PartyTests : GameTest
         Assert.Equal(PartyMemberDetailsMode.KICK, details.mode);
         details.OnKickButton();
         Until(() => Slots().SequenceEqual(new[] { "Alice" }));
-        Assert.False(FirebaseDatabase.Root.Child("parties/" + mine + "/players/" + carol.Id).GetValue().Exists);
+        Assert.Equal(new[] { "Alice" }, Members(mine));
         Slot("Alice").OnClick();
         Assert.Equal(PartyMemberDetailsMode.CLOSE_PARTY, details.mode);
         details.OnClosePartyButton();
@@ -175,8 +182,7 @@ public class PartyTests : GameTest
         Assert.Equal(PartyManager.TERMINATED_STATE, Tree<int>("parties/" + mine + "/status"));
 
         // In Dave's party Alice adds him as a friend, then leaves.
-        string daves = (string)Call(dave, "POST", "/party", new { character_id = dave.Hero })["party_key"];
-        Join(daves, dave);
+        string daves = NewParty("Dave");
         JoinByName("Dave");
         Until(() => PartyManager.currentParty?.id == daves && Slots().SequenceEqual(new[] { "Alice", "Dave" }));
         Slot("Dave").OnClick();
@@ -188,13 +194,12 @@ public class PartyTests : GameTest
         details.OnLeaveButton();
         Assert.Single(View.GetComponentsInChildren<MemberIcon>());
         Until(() => PartyManager.currentParty != null && PartyManager.currentParty.id != daves && Slots().SequenceEqual(new[] { "Alice" }));
-        Assert.Equal(new[] { dave.Id.ToString() }, Tree<JObject>("parties/" + daves + "/players").Properties().Select(p => p.Name));
+        Assert.Equal(new[] { "Dave" }, Members(daves));
     }
 
     [Fact]
     public void OnlyTheOwnerSwitchesMatchTypesAndStartsAndOnlyWithThreeSkillsEach()
     {
-        User bob = NewUser("Bob"), carol = NewUser("Carol");
         var alice = Login("Alice");
         OpenBattleTab("Alice");
         string mine = PartyManager.currentParty.id;
@@ -208,14 +213,13 @@ public class PartyTests : GameTest
         Until(() => Seen("0 playing now!") && stages.titleText.text == "Skirmish");
 
         // A member with two skills stops the start.
-        Join(mine, carol, skills: 2);
+        Join("Carol", "Alice", skills: "1,2");
         Until(() => Slots().Length == 2);
         PartyManager.Instance.StartBattleAttempt();
         Until(() => Seen("The party member 'Carol' has less than three (3) skills equipped!"));
 
         // In Bob's party Alice can neither switch the match type nor start.
-        string bobs = (string)Call(bob, "POST", "/party", new { character_id = bob.Hero })["party_key"];
-        Join(bobs, bob);
+        string bobs = NewParty("Bob");
         JoinByName("Bob");
         Until(() => PartyManager.currentParty?.id == bobs && Slots().SequenceEqual(new[] { "Alice", "Bob" }));
         stages.Next();
@@ -274,11 +278,18 @@ public class PartyTests : GameTest
     [Fact]
     public void ClanWarWaitsForFourPartiesASideThenCountsDownAndLoadsTheArena()
     {
-        var others = new[] { "Bob", "Carol", "Dave", "Erin", "Finn", "Gina", "Hugo" }.Select(n => NewUser(n)).ToArray();
-        int wolves = (int)Call(others[0], "POST", "/clans", new { clan_name = "Wolves", type = 0 })["id"];
-        int bears = (int)Call(others[3], "POST", "/clans", new { clan_name = "Bears", type = 0 })["id"];
-        foreach (int i in new[] { 1, 2, 4, 5, 6 }) Call(others[i], "POST", "/clans/requestinvite", new { clan_id = i < 3 ? wolves : bears });
-        Login("Alice", wolves);
+        var others = new[] { "Bob", "Carol", "Dave", "Erin", "Finn", "Gina", "Hugo" };
+        foreach (var (name, i) in others.Select((n, i) => (n, i)))
+        {
+            string clan = i < 3 ? "Wolves" : "Bears";
+            if (i == 0 || i == 3) Line(name + "> POST /clans {\"clan_name\":\"" + clan + "\",\"type\":0}");
+            else
+            {
+                Line(name + "> GET /clans?type=4&search=" + clan);
+                Line(name + "> POST /clans/requestinvite {\"clan_id\":$id}");
+            }
+        }
+        Login("Alice", "Wolves");
         OpenBattleTab("Alice");
         BattleObjectiveHandler.Instance.Next();
         PartyManager.Instance.StartBattleAttempt();
@@ -286,15 +297,14 @@ public class PartyTests : GameTest
         Until(() => starting.gameObject.activeInHierarchy && Seen("Waiting for match fill!"));
         Assert.False(Seen("3!"));
 
-        // The other seven search Clan War from parties of their own, as their clients do.
-        foreach (var u in others)
+        // The other seven search Clan War from parties of their own.
+        foreach (var name in others)
         {
-            string party = (string)Call(u, "POST", "/party", new { character_id = u.Hero })["party_key"];
-            Join(party, u);
-            FirebaseDatabase.Root.Child("parties/" + party).UpdateChildren(new System.Collections.Generic.Dictionary<string, object> { ["matchType"] = 1, ["status"] = 1 });
+            NewParty(name);
+            Line(name + "> POST /match/selectgamemode {\"id\":$hero,\"gamemode\":1}");
         }
         Until(() => Seen("3!"));
-        string Lineup(PartyLineup l) => string.Join(",", l.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => others.Any(o => o.Name == t) || t == "Alice").OrderBy(t => t));
+        string Lineup(PartyLineup l) => string.Join(",", l.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => others.Contains(t) || t == "Alice").OrderBy(t => t));
         Assert.Equal(("Alice,Bob,Carol,Dave", "Erin,Finn,Gina,Hugo"), (Lineup(starting.partyLineup), Lineup(starting.partyLineupOpponent)));
         Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ArenaTemplate" && Hero.LocalHero != null, 30);
     }

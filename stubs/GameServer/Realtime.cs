@@ -18,10 +18,24 @@ public partial class GameServer
 
     static IFirebase Tree(string path) => FirebaseDatabase.Root.Child(path);
 
-    void NewParty(Account owner) => Tree("parties/" + owner.Party).SetValue(new JObject
+    /// <summary>A new party listing its maker, with the entry the game's client writes for itself (PartyPlayer): the hero's
+    /// id, class, level, worn skills (empty slots 0) and the items worn in each slot.</summary>
+    void NewParty(Account owner, Hero hero) => Tree("parties/" + owner.Party).SetValue(new JObject
     {
         ["id"] = owner.Party, ["ownerId"] = owner.Id, ["status"] = 0,
-        ["created"] = JToken.FromObject(ServerValue.Timestamp), ["lastServerUpdate"] = JToken.FromObject(ServerValue.Timestamp)
+        ["created"] = JToken.FromObject(ServerValue.Timestamp), ["lastServerUpdate"] = JToken.FromObject(ServerValue.Timestamp),
+        ["players"] = new JObject
+        {
+            [owner.Id.ToString()] = new JObject
+            {
+                ["id"] = owner.Id, ["name"] = owner.Name, ["lastPing"] = JToken.FromObject(ServerValue.Timestamp),
+                ["character"] = JObject.FromObject(new
+                {
+                    id = hero.Id, type = hero.Type, level = Level(hero.Exp), visibleSkills = hero.Worn.Concat(Enumerable.Repeat(0, SkillSlots)).Take(SkillSlots),
+                    visibleItems = new[] { 0, 1 }.Select(slot => hero.Equipped.TryGetValue(slot, out int item) ? item : 0)
+                })
+            }
+        }
     });
 
     void Deliver(JObject message) => Tree("messages/" + (string)message["destination"]).Push().SetValue(message);

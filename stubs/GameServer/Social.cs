@@ -63,9 +63,9 @@ public partial class GameServer
     {
         On("POST", "/party", r =>
         {
-            MyHero(r, r.I("character_id"));
+            var hero = MyHero(r, r.I("character_id"));
             r.User.Party = "p:" + NewId();
-            NewParty(r.User);
+            NewParty(r.User, hero);
             return new { party_key = r.User.Party };
         });
 
