@@ -56,7 +56,7 @@ public class ClanManager : MonoBehaviour
     public Clan playerClan
     {
         get { return _playerClan; }
-        // Null is ignored, so this setter cannot clear the clan either.
+        // Null clears the player's clan: no label, and the clan channel stopped.
         set
         {
             if (value != null)
@@ -87,6 +87,16 @@ public class ClanManager : MonoBehaviour
                     FirebaseGW.SetClanChannel(playerClanId);
                     FirebaseGW.ListenToClanMessages();
                 }
+            }
+            else
+            {
+                _playerClanId = 0;
+                _playerClan = null;
+                if (myClanText != null)
+                {
+                    myClanText.text = string.Empty;
+                }
+                FirebaseGW.StopClanChannel();
             }
         }
     }

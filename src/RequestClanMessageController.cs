@@ -39,7 +39,6 @@ public class RequestClanMessageController : BaseMessageController
         notification.messageTypeIcon.sprite = MessageIcon;
         notification.subjectText.text = subjectTxt;
         notification.leftButton.gameObject.SetActive(true);
-        // The pop-up offers Accept and Decline, but both buttons only dismiss it.
         notification.leftButton.GetComponentInChildren<Text>().text = "Accept";
         notification.rightButton.gameObject.SetActive(true);
         notification.rightButton.GetComponentInChildren<Text>().text = "Decline";
@@ -64,6 +63,9 @@ public class RequestClanMessageController : BaseMessageController
     public override void OnNotificationLeftButton(Message msg, SocialPopupNotification notification)
     {
         notification.Dismiss();
+
+        // As the inbox row's Accept: the invite screen opens on the requester.
+        ClanManager.Instance.ShowClanInviteScreen(msg.content);
     }
 
     public override void OnNotificationRightButton(Message msg, SocialPopupNotification notification)

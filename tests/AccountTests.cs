@@ -247,16 +247,21 @@ public class AccountTests : GameTest
     [Fact]
     public void BackFromTheHeroListLogsOutAndSignsInAgain()
     {
+        var me = ThisDevice("Alice", 1);
         Login();
-        int me = Db.CurrentUserID;
+        Until(() => Object.FindObjectsOfType<MenuCharBtn>().Any(b => b.char_id == me.Hero));
         var camera = Object.FindObjectOfType<Camera>();
-        MenuController.Instance.ShowSelectMenu();
-        MenuController.Instance.BackPress();
+        Line("MenuController.BackPress");
         Assert.False(Db.IsLogin());
         Until(() => camera == null);
         Assert.Equal("Login", SceneManager.GetActiveScene().name);
         Until(() => Db.IsLogin() && UIHeroCustomizeMenu.Instance.isLoggedIn);
-        Assert.Equal(me, Db.CurrentUserID);
+        Assert.Equal(me.Id, Db.CurrentUserID);
+        // The new session saves a rename.
+        var change = Open<UIChangeUsername>();
+        Line("UsernameInputField=Renamed");
+        change.ChangeUsername();
+        Until(() => Db.CurrentUserName == "Renamed");
     }
 
     [Fact]

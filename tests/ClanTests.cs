@@ -165,7 +165,7 @@ public class ClanTests : GameTest
         Assert.Equal("Bob", Text(popup, "_nameText"));
         Assert.False(Shown(popup, "_kickButton"));
 
-        // Joining makes it the player's clan; leaving clears it.
+        // Joining makes it the player's clan; leaving clears it, its label and its chat.
         desc.OnJoinButton();
         Until(() => Members(desc).Length == 2);
         Assert.Equal(knights, ClanManager.Instance.playerClanId);
@@ -176,9 +176,12 @@ public class ClanTests : GameTest
         desc.OnLeaveButton();
         Until(() => Members(desc).Length == 1);
         Assert.Null(ClanManager.Instance.playerClan);
+        Assert.Equal("", Text(ClanManager.Instance, "myClanText"));
         Assert.True(Shown(desc, "JoinButton"));
+        Call(bob, "POST", "/message", new Message((int)MType.STANDART, "clan:" + knights, "anyone?", bob.Id, bob.Name, 0));
         desc.OnLeaveButton();
         Until(() => Notice() == "Leave clan failed! you are not in a clan");
+        Assert.DoesNotContain(ChatManager.Instance.GetChatMessages((int)ChatManager.Channels.CLAN), m => m.message == "anyone?");
 
         // A private clan takes a request, which reaches its owner.
         desc.OnBackButton();
@@ -188,6 +191,12 @@ public class ClanTests : GameTest
         Until(() => Server.Messages.ContainsKey("userId:" + carol.Id));
         Assert.Equal((int)MType.REQUEST_CLAN, (int)Server.Messages["userId:" + carol.Id][0]["type"]);
         Assert.Null(ClanManager.Instance.playerClan);
+
+        // Joining again after leaving.
+        desc.OnBackButton();
+        Open("Knights");
+        desc.OnJoinButton();
+        Until(() => Text(ClanManager.Instance, "myClanText") == "Member of Knights");
     }
 
     [Fact]
@@ -231,12 +240,9 @@ public class ClanTests : GameTest
         int wolves = ClanManager.Instance.playerClanId;
         FirebaseGW.ListenToMessages();
 
-        // Bob asks to join; the request reaches the owner's inbox, whose "Invite" opens the invite screen on his name.
+        // Bob asks to join; the request's popup Accepts by opening the invite screen on his name.
         Assert.Equal("request_sent", (string)Call(bob, "POST", "/clans/requestinvite", new { clan_id = wolves })["result"]);
-        Until(() => SocialInboxSection.messages.Count == 1);
-        var inbox = Inbox();
-        Cell(inbox).mainButton.onClick.Invoke();
-        Cell(inbox).leftButton.onClick.Invoke();
+        Line("press Accept");
         var screen = Object.FindObjectOfType<InviteClanMember>();
         Until(() => screen.GetComponentsInChildren<InviteClanCellView>().Any(c => c.active && c.data.name == "Bob"));
         screen.GetComponentsInChildren<InviteClanCellView>().First(c => c.active && c.data.name == "Bob").OnCick();
@@ -248,5 +254,14 @@ public class ClanTests : GameTest
 
         // With the invitation, Bob's request lets him in.
         Assert.Equal("joined_succesfully", (string)Call(bob, "POST", "/clans/requestinvite", new { clan_id = wolves })["result"]);
+
+        // Carol's request is Accepted from its inbox row the same way.
+        Call(NewUser("Carol"), "POST", "/clans/requestinvite", new { clan_id = wolves });
+        Until(() => SocialInboxSection.messages.Count == 2);
+        var inbox = Inbox();
+        SocialInboxCellView Row() => inbox.GetComponentsInChildren<SocialInboxCellView>().First(c => c.active && c.data.fromName == "Carol");
+        Row().mainButton.onClick.Invoke();
+        Row().leftButton.onClick.Invoke();
+        Until(() => screen.GetComponentsInChildren<InviteClanCellView>().Any(c => c.active && c.data.name == "Carol"));
     }
 }

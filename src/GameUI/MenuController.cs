@@ -125,6 +125,8 @@ namespace GameUI
 		{
 			LobbyWindow.SetActive(true);
 			LoginWindow.SetActive(false);
+			// From the lobby's hero list, as from the select menu, Back ends the session.
+			backButton = ReloadGame;
 
 			if(!PlayerPrefsX.GetBool("hasCharacter", false))
 			{
@@ -452,8 +454,7 @@ namespace GameUI
 
 		public void BackPress()
 		{
-			// backButton is set only by ShowCreateMenu or ShowSelectMenu; it must be set before
-			// Back is pressed.
+			// backButton is set by LoginToLobby, ShowCreateMenu or ShowSelectMenu.
 			backButton();
 		}
 

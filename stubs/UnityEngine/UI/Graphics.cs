@@ -42,10 +42,10 @@ namespace UnityEngine.UI
 
         void OnEnable() => Show();
 
-        // The screen: each new non-empty text of a shown Text, once.
+        // The screen: each new text of a shown Text, once; a shown text cleared shows empty.
         void Show()
         {
-            if (!Engine.ShowScreen || m_Text == "" || m_Text == shown || !isActiveAndEnabled) return;
+            if (!Engine.ShowScreen || m_Text == (shown ?? "") || !isActiveAndEnabled) return;
             shown = m_Text;
             Console.WriteLine("[screen] " + name + ": " + m_Text);
         }
