@@ -30,7 +30,8 @@ public static class Program
     // its kind), as its button would; "ObjectName=text" types into that active InputField; "open Name" and "close Name" show
     // or hide that object as a scene button does; "press Label" clicks the active Button showing that text or so named (else
     // the first beside such a text, as a list row's); "toggle Name on|off" switches that Toggle; "key KeyCode" presses a key;
-    // "joystick x,y seconds" holds the move joystick of the player's hero; "pause" and "resume" send the app's pause;
+    // "joystick x,y seconds" holds the move joystick of the player's hero; "drag Name x,y seconds" holds that ability button
+    // dragged that way (a fraction of its radius) and releases it; "pause" and "resume" send the app's pause;
     // "Name> METHOD /path {json}" plays another user (made on first use with a hero) through the server, where "$me" is this
     // device's user id and "$field" a field of that user's earlier replies; "Name> SET path {json}" is that user's client
     // writing into the realtime tree. As a person would, each line waits until neither
@@ -44,7 +45,7 @@ public static class Program
         return () =>
         {
             if (UnityEngine.Object.FindObjectOfType<GameUI.LoadScreen>() != null) frames = 0;
-            if (held > 0 && --held == 0) Joystick(Vector2.zero);
+            if (held > 0 && --held == 0) release();
             if (held > 0) frames = 0;
             if (!lines.TryPeek(out string line) || ++frames < 30) return;
             bool done = Do(line);
@@ -56,6 +57,7 @@ public static class Program
     }
 
     static int held;
+    static Action release;
     static readonly HttpClient http = new HttpClient(new HttpClientHandler { UseProxy = false });
     static readonly System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, string>> others =
         new System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, string>>();
@@ -106,7 +108,7 @@ public static class Program
 
     public static bool Do(string line)
     {
-        var word = Regex.Match(line, @"^(open|close|press|toggle|key|joystick|pause|resume) ?(.*)$");
+        var word = Regex.Match(line, @"^(open|close|press|toggle|key|joystick|drag|pause|resume) ?(.*)$");
         if (word.Success)
         {
             string what = word.Groups[2].Value;
@@ -139,10 +141,24 @@ public static class Program
                     Input.PressKey(Enum.Parse<KeyCode>(what));
                     return true;
                 case "joystick":
+                case "drag":
                     if (Hero.LocalHero == null || UIManager.Instance == null) return false;
-                    var xy = what.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                    var drag = word.Groups[1].Value == "drag" ? what.Split(' ')[0] : null;
+                    var ability = UnityEngine.Object.FindObjectsOfType<UIAbilityButton>().FirstOrDefault(b => b.name == drag);
+                    if (drag != null && ability == null) return false;
+                    var xy = what.Substring(drag?.Length ?? 0).Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
                     Console.WriteLine("Host: " + line);
-                    Joystick(new Vector2(xy[0], xy[1]));
+                    if (ability == null)
+                    {
+                        Joystick(new Vector2(xy[0], xy[1]));
+                        release = () => Joystick(Vector2.zero);
+                    }
+                    else
+                    {
+                        ability.OnPointerDown();
+                        ability.OnDrag(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = ability.startPos + new Vector2(xy[0], xy[1]) * ability.joystickRadius });
+                        release = ability.OnPointerUp;
+                    }
                     held = Math.Max(1, (int)(xy[2] * 30));
                     return true;
                 default:

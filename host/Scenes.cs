@@ -180,12 +180,15 @@ public static class Scenes
         ["Hero"] = HeroStates,
         ["Nexus"] = new[] { ("Idle", "", 1f, (string)null, (string)null), ("Attack", "attack", 1f, "Attack", null), ("Die", "", 2f, "Dead", "OnNexusAnimationDie") },
         ["OpenChestAnim"] = new[] { ("Closed", "", 1f, (string)null, (string)null), ("OpenChest", "", 1f, "play", null) },
+        ["HitTextObject"] = new[] { ("Idle", "", 1f, (string)null, (string)null), ("HitTextRise", "", 1f, null, null) },
     };
 
     // States whose clip moves the root forward (backward when negative): units per second, and the float parameter that scales them.
     static readonly Dictionary<string, (float speed, string multiplier)> RootMotion = new Dictionary<string, (float, string)> { ["Moving"] = (4.5f, "MoveSpeedMod"), ["EvasiveShot"] = (-6f, null) };
     // States whose clip ends with an animation event: the function it calls.
     static readonly Dictionary<string, string> EndEvents = new Dictionary<string, string> { ["OpenChest"] = "OnOpenChestAnimeFinish" };
+    // States whose clip plays a float field of the object's script: the field, from and to.
+    static readonly Dictionary<string, (string field, float from, float to)> Curves = new Dictionary<string, (string, float, float)> { ["HitTextRise"] = ("alpha", 1f, 0f) };
 
     static Dictionary<string, Type> types;
     static readonly HashSet<string> missing = new HashSet<string>();
@@ -267,6 +270,7 @@ public static class Scenes
                     foreach (var st in states) animator.AddState(st.name, st.tag, st.length, st.when, Behaviours(st.behaviours));
                     foreach (var st in states) if (RootMotion.TryGetValue(st.name, out var rm)) animator.SetRootMotion(st.name, rm.speed, rm.multiplier);
                     foreach (var st in states) if (EndEvents.TryGetValue(st.name, out var ev)) animator.SetEndEvent(st.name, ev);
+                    foreach (var st in states) if (Curves.TryGetValue(st.name, out var c)) animator.SetCurve(st.name, c.field, c.from, c.to);
                     break;
                 }
         return go;

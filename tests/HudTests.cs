@@ -24,6 +24,14 @@ public partial class BattleTests
         Assert.True(hero.Healthbar.transform.rotation == HeroCamera.Instance.transform.rotation); // the bar faces the camera
         var hit = hero.uiText.GetComponentsInChildren<HitTextObject>().Single(h => h.IsPlaying());
         Assert.Equal(new[] { "n1", "n2", "n3" }, hit.GetComponentsInChildren<SkinnedMeshRenderer>().Select(r => r.sharedMesh.name).ToArray());
+        // Ten more hits each show their number: a shown number fades out and its object takes a later one.
+        for (int i = 1; i <= 10; i++)
+        {
+            hero.RequestHit(i, PhotonNetwork.time, -1);
+            Until(() => hero.uiText.GetComponentsInChildren<HitTextObject>().Any(h => h.IsPlaying()
+                && string.Concat(h.GetComponentsInChildren<SkinnedMeshRenderer>().Select(r => r.sharedMesh.name.Substring(1))) == i.ToString()), 2);
+            Frames(10);
+        }
 
         // Charging a skill shows its area on the ground, the inner marker filled as far as the charge; the cast takes it away.
         var button = UIManager.Instance.GetButton(UIManager.ActionInput.Skill1);

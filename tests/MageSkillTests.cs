@@ -22,10 +22,13 @@ public partial class BattleTests
         Until(() => bot.CurrentHealth < burnt, 2);
         Assert.Equal(0, (burnt - bot.CurrentHealth) % ((IceBarrage)hero.HeroSkills[1].skillComponent).damage);
 
-        // Blink: aimed up the screen, the hero lands five units ahead of the camera's view.
-        var from = hero.transform.position;
-        Cast(2, 10, Up);
-        Assert.True(Vector3.Distance(from + new Vector3(0, 0, 5), hero.transform.position) < 0.01f);
+        // Blink, its button dragged up the screen from seven units below PointC: the hero lands five units up, on the point, and takes it.
+        var point = GameObject.Find("PointC").transform.position;
+        hero.transform.position = point - new Vector3(0, 0, 7);
+        var user = Program.User(new System.IO.StringReader("drag Skill3Button 0,1 0.4"));
+        Until(() => { user(); return hero.transform.position.z > point.z - 6; }, 5);
+        Assert.True(Vector3.Distance(point - new Vector3(0, 0, 2), hero.transform.position) < 0.01f);
+        Until(() => Shown("announcementText") == "Team Red captured PointC", 15);
     }
 
     [Fact]

@@ -107,6 +107,12 @@ public class RecapTests : GameTest
         Until(() => rm.hasDailyChallenge && Reward.Instance.status == RewardStatus.LOCKED);
         Assert.StartsWith("Time left: ", Shown("_lockedTimeText"));
         Assert.Equal(rm.GetStatDescription(), Shown("_lockedStatDescriptionText"));
+        // A press on the locked chest is refused once its opening has played; a match hides and shows the lobby again.
+        Reward.Instance.OnButton();
+        Until(() => Shown("_notificationMessage") == "Unlock chest failed! no chest to open");
+        Frames(45);
+        PlayMatch(PunTeams.Team.red);
+        Until(() => SceneManager.GetActiveScene().name == "Login" && Shown("_coins") != null);
 
         // Matches as the recap reports them, until the challenge is done: the server counts a chest.
         while (rm.hasDailyChallenge && rm.currentChallengeCounter < rm.currentChallengeMaxCount) rm.SetMatchAchievements(rm.currentChallengeMaxCount, true);

@@ -7,6 +7,9 @@
 //   parameter when named, backward when speed is negative); each frame deltaPosition holds the current state's root motion and
 //   OnAnimatorMove is sent to the object. Animator.SetEndEvent(state, function) ends a state's clip with an animation event: when
 //   the clip has played to its end, that function is sent to the object's scripts (once each time the state is entered).
+//   Animator.SetCurve(state, field, from, to) makes a state's clip play a float field of the object's scripts: each frame of the
+//   state it is set from `from` to `to` in step with the clip, and holds `to` once the clip has played.
+//   As in Unity, an Animator whose object is disabled leaves its state, so the next enable enters it anew.
 using System;
 using System.Collections.Generic;
 
@@ -30,7 +33,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        class State { public string name, tag = "", when, multiplier, endEvent; public float length = 1f, rootSpeed; public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>(); }
+        class State { public string name, tag = "", when, multiplier, endEvent, field; public float length = 1f, rootSpeed, from, to; public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>(); }
 
         List<State> states = new List<State>();
         [NonSerialized] Dictionary<string, bool> bools = new Dictionary<string, bool>();
@@ -55,6 +58,12 @@ namespace UnityEngine
         }
 
         public void SetEndEvent(string state, string function) => states.Find(x => x.name == state).endEvent = function;
+
+        public void SetCurve(string state, string field, float from, float to)
+        {
+            var s = states.Find(x => x.name == state);
+            s.field = field; s.from = from; s.to = to;
+        }
 
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetBool(string name, bool value) => bools[name] = value;
@@ -82,10 +91,16 @@ namespace UnityEngine
                 for (int i = 0; i < s.behaviours.Count; i++) s.behaviours[i] = Instantiate(s.behaviours[i]);
         }
 
+        void OnDisable() { current = null; time = 0f; }
+
         void Update()
         {
             if (current == null && states.Count == 0) return;
             time += Time.deltaTime * speed;
+            if (current?.field != null)
+                foreach (var mb in GetComponents<MonoBehaviour>())
+                    mb.GetType().GetField(current.field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                        ?.SetValue(mb, Mathf.Lerp(current.from, current.to, Info(current).normalizedTime));
             if (current?.endEvent != null && time >= current.length && time - Time.deltaTime * speed < current.length)
                 foreach (var mb in GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Engine.Send(mb, current.endEvent);
             State next = null;
