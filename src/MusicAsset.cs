@@ -22,7 +22,7 @@ public class MusicAsset : MonoBehaviour {
 	private bool _isInit = false; 
 	// Use this for initialization
 	void Awake () {
-		// _isInit is never set, so each call to Awake registers again.
+		// _isInit is never set, so Awake runs again when called by hand; the asset is registered once.
 		if(!_isInit) {
 			_musicSource = GetComponent<AudioSource>();
 
@@ -36,11 +36,14 @@ public class MusicAsset : MonoBehaviour {
 			_musicSource.spatialBlend = 0;
 			_musicSource.loop = true;
 
-			// Index is list count at registration; Remove in OnDestroy shifts later entries, so
-			// stored indices can stop matching list positions.
-			_musicIdx = _musicAssetList.Count;
+			// Index is the list position at registration; OnDestroy renumbers the later entries
+			// when it removes one.
+			_musicIdx = _musicAssetList.IndexOf(this);
 
-			_musicAssetList.Add(this);
+			if(_musicIdx < 0) {
+				_musicIdx = _musicAssetList.Count;
+				_musicAssetList.Add(this);
+			}
 
 			if(_audioListenerTransform == null) {
 				FindAudioListenerTransform();
@@ -70,8 +73,13 @@ public class MusicAsset : MonoBehaviour {
 			_musicSource.Stop();
 			_currentActiveMusic = -1;
 		}
+		else if(_musicIdx < _currentActiveMusic)
+			_currentActiveMusic--;
 
 		_musicAssetList.Remove(this);
+
+		for(int i = _musicIdx; i < _musicAssetList.Count; i++)
+			_musicAssetList[i]._musicIdx = i;
 
 		if(_musicAssetList.Count == 0)
 			_audioListenerTransform = null;
@@ -193,7 +201,7 @@ public class MusicAsset : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Unmuting starts every registered track, not only the active one.
+	/// Unmuting starts the active track again, not the others.
 	/// </summary>
 	public static void SetMute(bool isMute)
 	{
@@ -201,7 +209,7 @@ public class MusicAsset : MonoBehaviour {
 		{
 			_musicAssetList[i]._musicSource.mute = isMute;
 
-			if(!isMute && !_musicAssetList[i]._musicSource.isPlaying)
+			if(!isMute && i == _currentActiveMusic && !_musicAssetList[i]._musicSource.isPlaying)
 				_musicAssetList[i]._musicSource.Play();
 		}
 	}

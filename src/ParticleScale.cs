@@ -8,8 +8,8 @@ public class ParticleScale : MonoBehaviour {
         ParticleSystem[] pSys = GetComponentsInChildren<ParticleSystem>();
         foreach (ParticleSystem particle in pSys)
         {
-            // Halves the start size of every child particle system once, on Awake.
-            particle.startSize = particle.startSize * .5f;
+            // Scales the start size of every child particle system by scaleAmount once, on Awake.
+            particle.startSize = particle.startSize * scaleAmount;
         }
     }
 }

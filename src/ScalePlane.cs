@@ -7,11 +7,11 @@ public class ScalePlane : MonoBehaviour
 	{
 		// So that neither the near plane nor the far plane are rendered 
 		Camera cam = Camera.main;
-		// The plane sits 10 units past the near clip plane along the camera's forward direction.
+		// The plane sits 10 units past the near clip plane, and zoomAmount further, along the camera's forward direction.
 		float dist = cam.nearClipPlane + 10;
 
-		Vector3 point = cam.transform.position + cam.transform.forward * dist;
-		this.transform.position = new Vector3(point.x,point.y,point.z + zoomAmount);
+		Vector3 point = cam.transform.position + cam.transform.forward * (dist + zoomAmount);
+		this.transform.position = point;
 		this.transform.LookAt (cam.transform);
 		this.transform.Rotate (90, 0, 0);
 		// A Unity plane is 10 units wide, hence the division by 10; 60° FOV at dist 10.3 gives a

@@ -183,8 +183,8 @@ public class SoundManager : MonoBehaviour {
         // A voice line plays only when none is active and at least 3 seconds have passed since the
         // last one ended. It then plays on a roll of 0 to 5 out of 0 to 9, a 60% chance.
         if (!isPlayingSpeechSound && Time.time > lastSpeechSoundTime + 3.0f && Random.Range(0, 10) < 6) {
-            Play3D(snd, pos, soundParent, true);
-            isPlayingSpeechSound = true;
+            if (Play3D(snd, pos, soundParent, true) != null)
+                isPlayingSpeechSound = true;
         }
     }
 

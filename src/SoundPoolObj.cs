@@ -49,6 +49,7 @@ public class SoundPoolObj : PooledObject
 
     public override void OnActivateFromPool()
     {
+        this._playTime = 0f;
         StartCoroutine(CoRtnSoundActive(0f));
     }
 

@@ -21,7 +21,7 @@ public class TransparencyAnim : MonoBehaviour {
     void Start () {
         // A full loop spans two animTime periods, e.g. 1.5 seconds gives 3.
         this._loopAnimTime = 2 * this._animTime;
-        this._material = this.GetComponent<Material>();
+        this._material = this.GetComponent<Renderer>().material;
     }
 
     // Update is called once per frame

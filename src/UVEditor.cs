@@ -14,20 +14,25 @@ public class UVEditor : MonoBehaviour
     [SerializeField]
     private bool updateEveryFrame;
     private Mesh mMesh;
+    [SerializeField]
     private Vector2[] mOriginalUVs;
 
     /// <summary>
-    /// The UVs are copied once here, so offsets apply to the originals and never build up.
+    /// The UVs are copied once, the first time, and kept serialized with the component, so offsets apply to the
+    /// originals and never build up when Start runs again.
     /// </summary>
     void Start()
     {
         // sharedMesh is edited, in edit mode too, so every user of this mesh sees the offset.
         mMesh = GetComponent<MeshFilter>().sharedMesh;
 
-        mOriginalUVs = new Vector2[mMesh.uv.Length];
-        for (int i = 0; i < mOriginalUVs.Length; i++)
+        if (mOriginalUVs == null || mOriginalUVs.Length != mMesh.uv.Length)
         {
-            mOriginalUVs[i] = new Vector2(mMesh.uv[i].x, mMesh.uv[i].y);
+            mOriginalUVs = new Vector2[mMesh.uv.Length];
+            for (int i = 0; i < mOriginalUVs.Length; i++)
+            {
+                mOriginalUVs[i] = new Vector2(mMesh.uv[i].x, mMesh.uv[i].y);
+            }
         }
 
         // For example, a uOffset of 0.25 moves every UV 0.25 from its original position, however

@@ -206,6 +206,73 @@ public class LobbyExtrasTests : GameTest
     }
 
     [Fact]
+    public void TheEffectsFollowTheirSettingsAndTheCamera()
+    {
+        LoggedIn();
+        // Particles scaled by the set amount; a transparency effect finds its renderer's material.
+        var fx = new GameObject("Fx", typeof(MeshRenderer));
+        var particles = new GameObject("Sparks", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        particles.transform.SetParent(fx.transform);
+        fx.SetActive(false);
+        fx.AddComponent<ParticleScale>().scaleAmount = 2;
+        fx.AddComponent<TransparencyAnim>();
+        fx.SetActive(true);
+        Frames(1);
+        Assert.Equal(2f, particles.startSize);
+        Assert.NotNull(typeof(TransparencyAnim).GetField("_material", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(fx.GetComponent<TransparencyAnim>()));
+
+        // The backdrop plane stays ahead of a camera turned sideways.
+        var cam = Camera.main.transform;
+        cam.rotation = Quaternion.Euler(0, 90, 0);
+        var plane = new GameObject("Plane").AddComponent<ScalePlane>();
+        Frames(1);
+        Assert.True(Vector3.Distance(cam.position + cam.forward * (Camera.main.nearClipPlane + 10 + plane.zoomAmount), plane.transform.position) < 0.01f);
+
+        // A UV offset on a shared mesh, started again (a copy of its object), is not applied twice.
+        var uvs = new GameObject("Uvs", typeof(MeshFilter));
+        uvs.GetComponent<MeshFilter>().sharedMesh = new Mesh { uv = new[] { Vector2.zero } };
+        uvs.SetActive(false);
+        uvs.AddComponent<UVEditor>().uOffset = 0.25f;
+        uvs.SetActive(true);
+        Frames(1);
+        Object.Instantiate(uvs);
+        Frames(1);
+        Assert.Equal(0.25f, uvs.GetComponent<MeshFilter>().sharedMesh.uv[0].x);
+    }
+
+    [Fact]
+    public void MusicPlaysOneTrackAtATimeAndVoiceLinesComeBackWithTheSound()
+    {
+        LoggedIn();
+        var settings = GameObject.Find("Canvas").transform.Find("MainLobbyView/SettingsScreen");
+        Until(() => { MainLobbyView.Instance().ManualScreenSelect(4); return settings.gameObject.activeSelf; });
+        Until(() => settings.Find("_soundToggle").GetComponent<Toggle>().isOn);
+        Toggle sound = settings.Find("_soundToggle").GetComponent<Toggle>(), music = settings.Find("_musicToggle").GetComponent<Toggle>();
+
+        // Music: the lobby's track, then the battle's; music off and on again, then the lobby's track gone and a third one.
+        var clips = new[] { "Lobby", "Battle", "Victory" }.Select(n => new AudioClip { name = n, length = 60 }).ToArray();
+        MusicAsset.Play(clips[0]);
+        MusicAsset.Play(clips[1]);
+        music.isOn = false;
+        music.isOn = true;
+        string[] Playing() => Object.FindObjectsOfType<MusicAsset>().Select(m => m.GetComponent<AudioSource>()).Where(a => a.isPlaying).Select(a => a.clip.name).ToArray();
+        Assert.Equal(new[] { "Battle" }, Playing());
+        Object.Destroy(GameObject.Find("Lobby"));
+        Frames(1);
+        MusicAsset.Play(clips[2]);
+        Assert.Equal(new[] { "Victory" }, Playing());
+
+        // A hero's voice lines while the sound is off play nothing, and do not silence the later ones.
+        SoundManager.Instance.sounds = System.Enum.GetNames(typeof(SoundManager.Sounds)).Select(n => new AudioClip { name = n, length = 2 }).ToArray();
+        Frames(100);
+        sound.isOn = false;
+        for (int i = 0; i < 10; i++) SoundManager.Instance.PlaySpeechSound(SoundManager.Sounds.HuntressTaunt1, Vector3.zero);
+        sound.isOn = true;
+        for (int i = 0; i < 10; i++) SoundManager.Instance.PlaySpeechSound(SoundManager.Sounds.HuntressTaunt1, Vector3.zero);
+        Assert.Contains(Object.FindObjectsOfType<AudioSourceController>(), c => c.GetComponent<AudioSource>().isPlaying && c.GetComponent<AudioSource>().clip.name == "HuntressTaunt1");
+    }
+
+    [Fact]
     public void TheBattleLevelLoadsFromTheBuildOrThroughTheBundleManager()
     {
         LoggedIn();
