@@ -240,7 +240,7 @@ public class AIPlayer : Photon.MonoBehaviour
             while (lockedOnEnemy != null && lockedOnEnemy.CurrentHealth > 0)
             {
                 chaseTimer += Time.deltaTime;
-                float distFromTarget = (lockedOnEnemy.transform.position - transform.position).sqrMagnitude;
+                float distFromTarget = (lockedOnEnemy.transform.position - transform.position).magnitude;
                 if (distFromTarget > chaseDistance)
                 {
                     attacking = false;

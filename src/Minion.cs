@@ -81,10 +81,8 @@ public class Minion : NPC
 
         while (CurrentTarget && PhotonNetwork.isMasterClient)
         {
-            // Both distances are squared but compared with AttackDistance and ChaseDistance as
-            // given, so the reach is their square roots: 1.25 allows about 1.12 units.
-            float distFromTarget = (CurrentTarget.transform.position - transform.position).sqrMagnitude;
-            float distFromChasePoint = (CurrentTarget.transform.position - ChasePoint).sqrMagnitude;
+            float distFromTarget = (CurrentTarget.transform.position - transform.position).magnitude;
+            float distFromChasePoint = (CurrentTarget.transform.position - ChasePoint).magnitude;
 
             if (distFromTarget <= AttackDistance && distFromChasePoint <= ChaseDistance)
             {

@@ -71,6 +71,20 @@ public partial class BattleTests : GameTest
     }
 
     [Fact]
+    public void ABotOnItsWayToAPointChasesAndStrikesAnEnemyItSees()
+    {
+        EnterArena();
+        Until(() => Hero.LocalHero != null && Bots(PunTeams.Team.blue).Length == 4);
+        // A melee bot heading for a point (not hunting heroes) sees the player eight units away: it chases and strikes.
+        var style = typeof(AIPlayer).GetField("aiPlayStyle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var bot = Bots(PunTeams.Team.blue).First(b => !b.GetComponent<RangedHero>() && (AIPlayStyle)style.GetValue(b.GetComponent<AIPlayer>()) == AIPlayStyle.Capture);
+        var hero = Hero.LocalHero;
+        hero.transform.position = new Vector3(0, 0, 40);
+        bot.transform.position = hero.transform.position + new Vector3(8, 0, 0);
+        Until(() => hero.CurrentHealth < hero.MaxHealth, 10);
+    }
+
+    [Fact]
     public void WithoutAMatchContainerTheArenaReturnsToLogin()
     {
         EnterArena(withMatch: false);

@@ -26,6 +26,11 @@ public partial class BattleTests
         Frames(30);
         Assert.True(Vector3.Distance(point.transform.position + new Vector3(0, 0, 5), minion.transform.position) > 0.5f);
 
+        // An enemy five units off its way: the minion chases it and strikes.
+        var enemy = Bots(PunTeams.Team.blue)[0];
+        enemy.transform.position = minion.transform.position + new Vector3(-5, 0, 0);
+        Until(() => enemy.CurrentHealth == enemy.MaxHealth - int.Parse(GameDatabase.GetGameData("MINION_ATTACK_DAMAGE")), 6);
+
         // Hits reach a minion through the AIManager's commands; at no health it falls and is removed.
         minion.RequestHit(minion.MaxHealth, PhotonNetwork.time, PhotonNetwork.player.ID);
         Until(() => minion.characterAnimator.GetBool("Dead"));
