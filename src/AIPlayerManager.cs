@@ -87,8 +87,7 @@ public class AIPlayerManager : Photon.MonoBehaviour {
     }
 
     /// <summary>
-    /// After this both queues are null, so RequestAISpot and AddBotsToMinimap would throw until new
-    /// queues are assigned.
+    /// Stops the bots and empties both queues; bots spawned later are queued again.
     /// </summary>
     public void ResetAllAIs()
     {
@@ -96,18 +95,20 @@ public class AIPlayerManager : Photon.MonoBehaviour {
 
         foreach (Transform obj in blueTeamBots)
         {
+            if (!obj) continue; // a bot destroyed with the room when the connection dropped
             obj.GetComponent<AIPlayer>().StopAllCoroutines();
             obj.GetComponent<AIPlayer>().active = false;
         }
 
         foreach (Transform obj in redTeamBots)
         {
+            if (!obj) continue;
             obj.GetComponent<AIPlayer>().StopAllCoroutines();
             obj.GetComponent<AIPlayer>().active = false;
         }
 
-        blueTeamBots = null;
-        redTeamBots = null;
+        blueTeamBots.Clear();
+        redTeamBots.Clear();
     }
 
     public void SpawnAI(PunTeams.Team botTeam, Vector3 position, Vector3 eulerAngels)
