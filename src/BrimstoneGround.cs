@@ -41,8 +41,9 @@ public class BrimstoneGround : AimedSkill {
 
 			List<Character> hitCharacters;
 			if(caster.HitCharacters(castPos, damageRadius, caster.PlayerTeam(), out hitCharacters, -1.1f)){
-				// This runs on every client without an ownership check.
-				hitCharacters.RequestHitsRPC(data.skillDamage, PhotonNetwork.time, caster.photonView.owner.ID);
+				// This runs on every client; only the caster's own client sends the hits.
+				if (caster.photonView.isMine)
+					hitCharacters.RequestHitsRPC(data.skillDamage, PhotonNetwork.time, caster.photonView.owner.ID);
 
 				for(int i = 0; i < hitCharacters.Count; i++){
 					// The slow is started again on every tick that hits a target.
