@@ -34,6 +34,8 @@ public class CharacterData : ScriptableObject
         this.baseSpeed = data.baseSpeed;
         this.baseAttackSpeed = data.baseAttackSpeed;
         this.baseAttackDamage = data.baseAttackDamage;
+        this.attackRange = data.attackRange;
+        this.basicAttackLength = data.basicAttackLength;
         this.modelScale = data.modelScale;
         this.uiScale = data.uiScale;
         this.locked = data.locked;
@@ -41,6 +43,8 @@ public class CharacterData : ScriptableObject
         this.classItems = data.classItems;
         this.CharacterAvatar = data.CharacterAvatar;
         this.CharacterModel = data.CharacterModel;
+        this.redSkin = data.redSkin;
+        this.blueSkin = data.blueSkin;
         this.ClassDescription = data.ClassDescription;
     }
 }
