@@ -76,9 +76,8 @@ public class Pool : MonoBehaviour
         bool isCreated;
         Pool pool = GetOrCreatePool(newPoolName, out isCreated);
 
-        // With objectCount 0 nothing is instantiated and basePrefab stays unset, so
-        // GetAndActivateObject cannot create objects until the pool is populated.
-        if (isCreated == true && objectCount > 0)
+        // With objectCount 0 nothing is instantiated, but the prefab and name are still recorded.
+        if (isCreated == true)
             pool.Populate(newPoolName, prefab, objectCount);
 
         return pool;
@@ -95,7 +94,7 @@ public class Pool : MonoBehaviour
         bool isCreated;
         Pool pool = GetOrCreatePool(prefab.name, out isCreated);
 
-        if (isCreated == true && objectCount > 0)
+        if (isCreated == true)
             pool.Populate(prefab.name, prefab, objectCount);
 
         return pool;
