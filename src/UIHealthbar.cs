@@ -32,14 +32,15 @@ public class UIHealthbar : MonoBehaviour
 	IEnumerator UpdateHealthTrail()
 	{
 		// Each SetHealth starts another coroutine, and earlier ones keep running alongside it.
-		while(HealthbarTrail.fillAmount != Healthbar.fillAmount)
+		while(Mathf.Abs(HealthbarTrail.fillAmount - Healthbar.fillAmount) > 0.001f)
 		{
-			// The lerp closes a fraction of the gap each frame and may only reach the target after
-			// float rounding, so the loop can last long.
+			// The lerp closes a fraction of the gap each frame; float rounding would stop it short
+			// of the target, so the last thousandth is closed at once.
 			HealthbarTrail.fillAmount = Mathf.Lerp(HealthbarTrail.fillAmount, Healthbar.fillAmount,
 			                                       1f * Time.deltaTime);
 			yield return null;
 		}
+		HealthbarTrail.fillAmount = Healthbar.fillAmount;
 	}
 	
 	public void SetColor(Color c)

@@ -32,6 +32,9 @@ public partial class BattleTests
                 && string.Concat(h.GetComponentsInChildren<SkinnedMeshRenderer>().Select(r => r.sharedMesh.name.Substring(1))) == i.ToString()), 2);
             Frames(10);
         }
+        // The trail comes to rest on the bar.
+        Frames(300);
+        Assert.Equal(bars.First(b => b.name == "Healthbar").fillAmount, bars.First(b => b.name == "HealthbarTrail").fillAmount);
 
         // Charging a skill shows its area on the ground, the inner marker filled as far as the charge; the cast takes it away.
         var button = UIManager.Instance.GetButton(UIManager.ActionInput.Skill1);
