@@ -29,7 +29,7 @@ public class BehaviourRepeatUntilFail : BehaviourNode {
             nodeStatus = BehaviourNodeStatus.Success;
         }else if(nodeStatus == BehaviourNodeStatus.Success)
         {
-            nodeStatus = BehaviourNodeStatus.Failure;
+            nodeStatus = BehaviourNodeStatus.Running;
         }
 
         CheckStatus();

@@ -24,6 +24,11 @@ public class BehaviourRepeatUntilSuccess : BehaviourNode{
         BehaviourNode child = children.Peek();
         nodeStatus = child.Tick();
 
+        if(nodeStatus == BehaviourNodeStatus.Failure)
+        {
+            nodeStatus = BehaviourNodeStatus.Running;
+        }
+
         CheckStatus();
         return nodeStatus;
     }

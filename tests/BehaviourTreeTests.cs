@@ -69,7 +69,7 @@ public class BehaviourTreeTests : EngineTest
     }
 
     [Fact]
-    public void RepeatNodesInvertOrPassTheirChild()
+    public void RepeatNodesRunUntilTheirChildFailsOrSucceeds()
     {
         var status = BehaviourNodeStatus.Success;
         var untilFail = new BehaviourRepeatUntilFail("untilFail");
@@ -78,12 +78,12 @@ public class BehaviourTreeTests : EngineTest
         untilSuccess.AddChild(Leaf(() => status));
 
         Engine.Step(0.1f);
-        Assert.Equal(BehaviourNodeStatus.Failure, untilFail.Tick());
+        Assert.Equal(BehaviourNodeStatus.Running, untilFail.Tick());
         Assert.Equal(BehaviourNodeStatus.Success, untilSuccess.Tick());
         status = BehaviourNodeStatus.Failure;
         Engine.Step(0.1f);
         Assert.Equal(BehaviourNodeStatus.Success, untilFail.Tick());
-        Assert.Equal(BehaviourNodeStatus.Failure, untilSuccess.Tick());
+        Assert.Equal(BehaviourNodeStatus.Running, untilSuccess.Tick());
         status = BehaviourNodeStatus.Running;
         Engine.Step(0.1f);
         Assert.Equal(BehaviourNodeStatus.Running, untilFail.Tick());
