@@ -165,7 +165,7 @@ public class CapturePoint : Photon.MonoBehaviour
     System.Collections.IEnumerator HoldContest()
     {
         // The flag stops a second loop from starting while this one runs. It is cleared when this
-        // client stops being master.
+        // client stops being master or the match ends.
         activePoint = true;
         while(PhotonNetwork.isMasterClient)
         {
@@ -352,6 +352,7 @@ public class CapturePoint : Photon.MonoBehaviour
         print("------- CP Disabled!!");
         StopCoroutine("HoldContest");
         StopCoroutine("NPCSpawn");
+        activePoint = false;
     }
 
     /// <summary>
