@@ -43,6 +43,7 @@ public class HeroView : Photon.MonoBehaviour
 			Vector3 diff = myPos - startPosSync;
 			if (diff.magnitude > maxDifference) {
 				mTransform.position = myPos;
+				startPosSync = myPos;
 			}
 			Vector3 dir = diff * syncDelay;
 			targetPosSync = myPos + dir;

@@ -15,9 +15,9 @@ public class SpawnPoints : MonoBehaviour
         get
         {
             if (t == PunTeams.Team.red)
-                return RedSpawnPoints != null ? RedSpawnPoints[UnityEngine.Random.Range(0, RedSpawnPoints.Length)] : Vector3.zero;
+                return RedSpawnPoints != null && RedSpawnPoints.Length > 0 ? RedSpawnPoints[UnityEngine.Random.Range(0, RedSpawnPoints.Length)] : Vector3.zero;
             if (t == PunTeams.Team.blue)
-                return BlueSpawnPoints != null ? BlueSpawnPoints[UnityEngine.Random.Range(0, BlueSpawnPoints.Length)] : Vector3.zero;
+                return BlueSpawnPoints != null && BlueSpawnPoints.Length > 0 ? BlueSpawnPoints[UnityEngine.Random.Range(0, BlueSpawnPoints.Length)] : Vector3.zero;
 
             // Teams other than red and blue spawn at the origin.
             return Vector3.zero;

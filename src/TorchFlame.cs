@@ -98,7 +98,8 @@ public class TorchFlame : ChargedSkillshot
         }
 
         // Forces a full fill in case the last step overshot 1.
-        source.tGraph.DoFill(1f);
+        if (source.tGraph.DoFill != null)
+            source.tGraph.DoFill(1f);
         source.StartCoroutine(RayAction(source));
     }
 
