@@ -60,6 +60,10 @@ public class RecapSummary : MonoBehaviour {
 
 		Chartboost.didCompleteRewardedVideo += didCompleteRewardedVideo;
 	}
+
+	void OnDestroy() {
+		Chartboost.didCompleteRewardedVideo -= didCompleteRewardedVideo;
+	}
 	#endregion
 
 	#region METHODS

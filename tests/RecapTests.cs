@@ -97,6 +97,13 @@ public class RecapTests : GameTest
         Until(() => SceneManager.GetActiveScene().name == "Login" && !PhotonNetwork.inRoom && EraDB.GameDatabase.IsLogin());
         Assert.False(recap.gameObject.activeSelf);
         Assert.Equal(2, PlayerPrefs.GetInt("PlayedMatchsToShowRateScreen"));
+
+        // Once the recap screen is destroyed, a video finished later pays nothing.
+        Object.Destroy(recap.recapScreen);
+        Frames(1);
+        int kept = HeroData.Instance.gold;
+        ChartboostSDK.Chartboost.ReportRewardedVideoCompleted(ChartboostSDK.CBLocation.Default, 0);
+        Assert.Equal(kept, HeroData.Instance.gold);
     }
 
     [Fact]
