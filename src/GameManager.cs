@@ -386,12 +386,16 @@ public class GameManager : Photon.MonoBehaviour
         EraDB.returnFromBattle = true;
         EraDB.lockBattleStart = true;
 
-        if (lobbyController == null || lobbyController.matchRecap == null)
+        // Without the lobby's recap the player goes to the lobby scene; the cleanup below still runs.
+        bool hasRecap = lobbyController != null && lobbyController.matchRecap != null;
+        if (!hasRecap)
         {
             SceneManager.LoadScene("Login");
         }
-
-        lobbyController.matchRecap.SetupRecap();
+        else
+        {
+            lobbyController.matchRecap.SetupRecap();
+        }
 
         if (PartyManager.currentMmc != null)
         {
@@ -405,8 +409,11 @@ public class GameManager : Photon.MonoBehaviour
             }
         }
         
-        UIManager.Instance.MatchRecapLoader.Setup(3f, 
-            UILobbyController.Instance.matchRecap.playerTeamWinText);
+        if (hasRecap)
+        {
+            UIManager.Instance.MatchRecapLoader.Setup(3f, 
+                UILobbyController.Instance.matchRecap.playerTeamWinText);
+        }
 
         StopCoroutine(updateNPCs);
         if (isMaster)
@@ -426,7 +433,10 @@ public class GameManager : Photon.MonoBehaviour
             }
         }
 
-        EraDB.GameDatabase.StartCoroutine(UILobbyController.Instance.ResetLobby());
+        if (hasRecap)
+        {
+            EraDB.GameDatabase.StartCoroutine(UILobbyController.Instance.ResetLobby());
+        }
         StartCoroutine(ExtensionMethods.DoAfterSeconds(3 + (isMaster ? 2 : 0), Disconnect));
     }
 
@@ -797,6 +807,7 @@ public class GameManager : Photon.MonoBehaviour
         if (disconnectAttempt >= 3)
         {
             ExitToMenu();
+            yield break;
         }
 
         if (MatchActive)

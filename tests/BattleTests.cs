@@ -174,6 +174,23 @@ public partial class BattleTests : GameTest
     }
 
     [Fact]
+    public void AfterThreeDroppedReconnectsTheGameStopsReconnectingAndReturnsToLogin()
+    {
+        EnterArena();
+        Until(() => Hero.LocalHero != null);
+        // The connection drops, and drops again each time the game has reconnected before the hero is back.
+        PhotonNetwork.Disconnect();
+        for (int i = 0; i < 2; i++)
+        {
+            Until(() => PhotonNetwork.inRoom);
+            PhotonNetwork.Disconnect();
+        }
+        Until(() => SceneManager.GetActiveScene().name == "Login", 40);
+        Frames(30);
+        Assert.Equal(ConnectionState.Disconnected, PhotonNetwork.connectionState);
+    }
+
+    [Fact]
     public void BotsCaptureAPointWhichIsAnnouncedCountedAndScoresEachTick()
     {
         EnterArena();
