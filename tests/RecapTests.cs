@@ -9,7 +9,7 @@ using Xunit;
 // lobby's recap, level-up, chest and rating dialogs against the server stand-in.
 public class RecapTests : GameTest
 {
-    // The video callback is static: recaps of earlier tests stay subscribed to it.
+    // The video callback is static: each test starts with no listeners on it.
     public RecapTests() => NoVideoListeners();
 
     static void NoVideoListeners() =>
