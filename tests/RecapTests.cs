@@ -9,7 +9,7 @@ using Xunit;
 // lobby's recap, level-up, chest and rating dialogs against the server stand-in.
 public class RecapTests : GameTest
 {
-    // The video callback is static: recaps of earlier tests stay subscribed to it.
+    // The video callback is static: each test starts with no listeners on it.
     public RecapTests() => NoVideoListeners();
 
     static void NoVideoListeners() =>
@@ -97,6 +97,13 @@ public class RecapTests : GameTest
         Until(() => SceneManager.GetActiveScene().name == "Login" && !PhotonNetwork.inRoom && EraDB.GameDatabase.IsLogin());
         Assert.False(recap.gameObject.activeSelf);
         Assert.Equal(2, PlayerPrefs.GetInt("PlayedMatchsToShowRateScreen"));
+
+        // Once the recap screen is destroyed, a video finished later pays nothing.
+        Object.Destroy(recap.recapScreen);
+        Frames(1);
+        int kept = HeroData.Instance.gold;
+        ChartboostSDK.Chartboost.ReportRewardedVideoCompleted(ChartboostSDK.CBLocation.Default, 0);
+        Assert.Equal(kept, HeroData.Instance.gold);
     }
 
     [Fact]
