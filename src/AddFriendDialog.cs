@@ -20,7 +20,7 @@ public class AddFriendDialog : MonoBehaviour
 	public void OnAddFriendButton()
 	{
 		int userId = 0;
-		string url = "https://api.game-service.example/users/?q=" + _nameInputfield.text;
+		string url = "https://api.game-service.example/users/?q=" + System.Uri.EscapeDataString(_nameInputfield.text);
 		GameDatabase.Get(url, (resp) => {
 			if(resp.exception == null)
 			{
@@ -30,9 +30,9 @@ public class AddFriendDialog : MonoBehaviour
 
 					User [] users = JsonConvert.DeserializeObject <User[]> (resp.response.Text);
 
-					// Only the first result is used. It is accepted when its name has the same
-					// length as the input.
-					if(users.Length > 0 && users[0].name.Length == _nameInputfield.text.Length)
+					// Only the first result is used. It is accepted when its name equals the input,
+					// ignoring case as the search does.
+					if(users.Length > 0 && string.Equals(users[0].name, _nameInputfield.text, System.StringComparison.OrdinalIgnoreCase))
 					{
 						userId = users[0].id;
 						GameDatabase.AddFriend(userId, "friend");

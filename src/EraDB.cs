@@ -94,7 +94,7 @@ public class EraDB : MonoBehaviour
 
     public const string ClanCreateAddress = ApiBase + "/clans";
     public const string ClanUpdateAddress = ApiBase + "/clans/update";
-    public const string ClanEditAddress = ApiBase + "/character/skill/unequip";
+    public const string ClanEditAddress = ApiBase + "/clans/update";
     public const string ClanRequestJoinAddress = ApiBase + "/clans/requestinvite";
     public const string ClanInviteAddress = ApiBase + "/clans/invite";
 
@@ -395,10 +395,10 @@ public class EraDB : MonoBehaviour
                 {
                     Debug.Log("Get friends! " + resp.response.Text);
 
-                    // friends is replaced outright, but friendNames is only appended to, so each
-                    // reload adds duplicates and names of removed friends stay. isFriend uses
-                    // friendNames.
+                    // friends and friendNames are both replaced, so isFriend, which uses
+                    // friendNames, knows only the friends of this reply.
                     friends = JsonConvert.DeserializeObject<List<User>>(resp.response.Text);
+                    friendNames.Clear();
                     foreach (User user in friends)
                     {
                         friendNames.Add(user.name);

@@ -116,13 +116,15 @@ public class SocialTests : GameTest
     }
 
     [Fact]
-    public void AddFriendTakesOnlyAnExactLengthMatchOnceAndTheFriendPopupInvites()
+    public void AddFriendTakesOnlyTheTypedNameOnceAndTheFriendPopupInvites()
     {
         Lobby("Alice");
-        NewUser("Bob");
+        var bob = NewUser("Bob");
+        NewUser("Zedd");
         var dialog = Hidden<AddFriendDialog>();
         foreach (var (name, notice) in new[] { ("Zed", "User not found. Please try again."), ("Bob", "Friend has been added"),
-                     ("Bo", "User not found. Please try again."), ("Bob", "friend add failed! already friends with Bob") })
+                     ("Bo", "User not found. Please try again."), ("Bob", "friend add failed! already friends with Bob"),
+                     ("Zed ", "User not found. Please try again.") })
         {
             dialog.SetName(name);
             dialog.OnAddFriendButton();
@@ -141,6 +143,13 @@ public class SocialTests : GameTest
         Assert.Equal("Bob", Find<InvitePartyMember>().GetComponentInChildren<InputField>().text);
         popup.OnClanInviteBtn();
         Assert.Equal("Bob", Find<InviteClanMember>().GetComponentInChildren<InputField>().text);
+
+        // Once Bob is renamed, the next reload counts Robert as a friend, and Bob no more.
+        Call(bob, "POST", "/users/" + bob.Id, new { name = "Robert" });
+        dialog.SetName("Zedd");
+        dialog.OnAddFriendButton();
+        Until(() => EraDB.isFriend("Zedd"));
+        Assert.False(EraDB.isFriend("Bob"));
     }
 
     static SocialInboxCellView Cell(int type) =>
