@@ -37,6 +37,8 @@ public static class FirebaseGW
     public static void AuthFirebase()
     {
         _root = FirebaseDatabase.Root;
+        // A party create refused while offline left the block set, and no party update comes to clear it.
+        if (!firebaseOnline && PartyManager.Instance != null) PartyManager.Instance.blockPartyCreation = false;
         firebaseOnline = true;
         SetFirebaseTime();
     }

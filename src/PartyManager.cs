@@ -75,11 +75,6 @@ public class PartyManager : MonoBehaviour
                 return new PartyPlayer[0];
             }
 
-            if (currentMmc.redTeam == null)
-            {
-                return new PartyPlayer[0];
-            }
-
             var allParties = new List<PartyPlayer>();
             foreach (var party in currentMmc.blueTeam)
             {
@@ -368,7 +363,8 @@ public class PartyManager : MonoBehaviour
 
         blockPartyCreation = true;
         // Returns with blockPartyCreation still set, so while offline further creates are refused
-        // until a party update clears the flag.
+        // until the realtime backend is online again (FirebaseGW.AuthFirebase) or a party update
+        // clears the flag.
         if (!FirebaseGW.firebaseOnline)
         {
             string text = "Firebase offline! Please contact support@partygame.example. ";
@@ -402,14 +398,14 @@ public class PartyManager : MonoBehaviour
                     }
                     else
                     {
-                        ErrorResponse errorResp = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text);
-                        string text = "Party Failed! " + errorResp.errorMessage;
                         if (withLoadingBar)
                         {
                             GameUI.LoadScreen.Instance.Off();
                         }
 
                         blockPartyCreation = false;
+                        ErrorResponse errorResp = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text);
+                        string text = "Party Failed! " + errorResp.errorMessage;
                         UINotification.Add(text, Color.red);
                         return;
                     }
@@ -750,8 +746,7 @@ public class PartyManager : MonoBehaviour
 
                 if (m.id == EraDB.GameDatabase.CurrentUserID)
                 {
-                    // Replacing an item by index keeps the enumeration valid, since the list is
-                    // not resized.
+                    // The loop runs over a copy, so replacing an item by index leaves it valid.
                     c.players[c.players.IndexOf(m)] = GetCurrentPartyPlayer();
                 }
             }
@@ -838,9 +833,10 @@ public class PartyManager : MonoBehaviour
         }
 
         //Room FULL
-        if (currentParty.players.Count > MAX_PARTY_MEMBER_COUNT)
+        if (currentParty.players.Count >= MAX_PARTY_MEMBER_COUNT && !isInParty(p))
         {
             string text = "Party is full! Please remove some of the party member first.";
+            UINotification.Add(text, Color.red);
             return;
         }
 

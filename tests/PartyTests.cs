@@ -117,6 +117,13 @@ public class PartyTests : GameTest
         JoinByName("Bob");
         Until(() => PartyManager.currentParty?.id == bobs && Slots().SequenceEqual(new[] { "Alice", "Bob", "Carol" }));
         Assert.Equal(PartyManager.TERMINATED_STATE, (int)FirebaseDatabase.Root.Child("parties/" + mine + "/status").GetValue().Value);
+
+        // Dave's party of four takes no fifth member.
+        string daves = NewParty("Dave");
+        foreach (var name in new[] { "Erin", "Finn", "Gina" }) Join(name, "Dave");
+        JoinByName("Dave");
+        Until(() => Seen("Party is full! Please remove some of the party member first."));
+        Assert.Equal(new[] { "Dave", "Erin", "Finn", "Gina" }, Members(daves));
     }
 
     static PartyItem Slot(string name) => View.GetComponentsInChildren<PartyItem>().First(i => i.isInParty &&
