@@ -201,10 +201,10 @@ public class CreateEditClanDialog : MonoBehaviour
                     }
                     else
                     {
+                        GameUI.LoadScreen.Instance.Off();
                         ErrorResponse error = JsonConvert.DeserializeObject<ErrorResponse>(hResp.response.Text);
                         string message = "Create clan failed! " +error.errorMessage;
                         UINotification.Add(message, Color.red);
-                        GameUI.LoadScreen.Instance.Off();
                         gameObject.SetActive(false);
                     }
                     
@@ -251,10 +251,10 @@ public class CreateEditClanDialog : MonoBehaviour
                     }
                     else
                     {
+                        GameUI.LoadScreen.Instance.Off();
                         ErrorResponse error = JsonConvert.DeserializeObject<ErrorResponse>(hResp.response.Text);
                         string message = "Create clan failed! " +error.errorMessage;
                         UINotification.Add(message, Color.red);
-                        GameUI.LoadScreen.Instance.Off();
                         gameObject.SetActive(false);
                     }
                     

@@ -225,13 +225,14 @@ public class InviteClanMember : MonoBehaviour, IEnhancedScrollerDelegate {
     }
 
     /// <summary>
-    /// Resets the list before handing over the selection; the array is a copy of the list, so
-    /// DefaultState does not change it.
+    /// Resets the list before handing over the selection, then clears the selection; the array is
+    /// a copy of the list, so neither changes it.
     /// </summary>
     public void OnInviteFriends()
     {
         DefaultState();
         ClanManager.Instance.AddMembersFromInviteDialog(_selectedFriends.ToArray());
+        _selectedFriends.Clear();
         gameObject.SetActive(false);
     }
 
@@ -247,20 +248,21 @@ public class InviteClanMember : MonoBehaviour, IEnhancedScrollerDelegate {
 
     public void OnCancel()
     {
+        _selectedFriends.Clear();
         DefaultState();
         gameObject.SetActive(false);
     }
 
     /// <summary>
-    /// Shows the friends list, and stores the current text as already handled so Update does not
-    /// search it again.
+    /// Shows the friends list, less those selected, and stores the current text as already handled
+    /// so Update does not search it again.
     /// </summary>
     public void DefaultState()
     {
         _searchedFriends.Clear();
         
         lastInputState = _nameInputfield.text;
-        _searchedFriends.AddRange(EraDB.friends);
+        _searchedFriends.AddRange(EraDB.friends.FindAll(f => !_selectedFriends.Exists(s => s.id == f.id)));
 
         if (scroller != null)
         {

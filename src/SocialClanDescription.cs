@@ -163,12 +163,12 @@ public class SocialClanDescription : MonoBehaviour {
 					descType = ClanDescriptionType.MY_CLAN;
 					ReloadMembers();
 				} else {
-					// A non-OK reply is read as an ErrorResponse body; a body of another shape
-					// throws inside the callback.
+					// A non-OK reply is read as an ErrorResponse body once the load screen is off;
+					// a body of another shape throws inside the callback.
+					LoadScreen.Instance.Off();
 					ErrorResponse error = JsonConvert.DeserializeObject<ErrorResponse>(hResp.response.Text);
 					string message = "Request failed! " + error.errorMessage;
 					UINotification.Add(message, Color.red);
-					LoadScreen.Instance.Off();
 				}
             }
 			else {
@@ -199,10 +199,10 @@ public class SocialClanDescription : MonoBehaviour {
 						descType = ClanDescriptionType.MY_CLAN;
 					}
 				} else {
+					LoadScreen.Instance.Off();
 					ErrorResponse error = JsonConvert.DeserializeObject<ErrorResponse>(hResp.response.Text);
 					string message = "Request failed! " + error.errorMessage;
 					UINotification.Add(message, Color.red);
-					LoadScreen.Instance.Off();
 				}
             }
 			else {
@@ -234,10 +234,10 @@ public class SocialClanDescription : MonoBehaviour {
 					ReloadMembers();
 					descType = ClanDescriptionType.OTHER_CLAN;
                 } else {
+					LoadScreen.Instance.Off();
 					ErrorResponse error = JsonConvert.DeserializeObject<ErrorResponse>(hResp.response.Text);
 					string message = "Leave clan failed! " + error.errorMessage;
 					UINotification.Add(message, Color.red);
-					LoadScreen.Instance.Off();
 				}
             }
 			else {

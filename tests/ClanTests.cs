@@ -256,12 +256,20 @@ public class ClanTests : GameTest
         Assert.Equal("joined_succesfully", (string)Call(bob, "POST", "/clans/requestinvite", new { clan_id = wolves })["result"]);
 
         // Carol's request is Accepted from its inbox row the same way.
-        Call(NewUser("Carol"), "POST", "/clans/requestinvite", new { clan_id = wolves });
+        var carol = NewUser("Carol");
+        Call(carol, "POST", "/clans/requestinvite", new { clan_id = wolves });
         Until(() => SocialInboxSection.messages.Count == 2);
         var inbox = Inbox();
         SocialInboxCellView Row() => inbox.GetComponentsInChildren<SocialInboxCellView>().First(c => c.active && c.data.fromName == "Carol");
         Row().mainButton.onClick.Invoke();
         Row().leftButton.onClick.Invoke();
         Until(() => screen.GetComponentsInChildren<InviteClanCellView>().Any(c => c.active && c.data.name == "Carol"));
+
+        // Only Carol is selected and invited: Bob's earlier selection is gone.
+        screen.GetComponentsInChildren<InviteClanCellView>().First(c => c.active && c.data.name == "Carol").OnCick();
+        Until(() => screen.GetComponentsInChildren<InviteClanCellView>().Where(c => c.active).Select(c => c.data.name).SequenceEqual(new[] { "Carol" }));
+        screen.OnInviteFriends();
+        Until(() => Server.Messages.ContainsKey("userId:" + carol.Id));
+        Assert.Single(Server.Messages["userId:" + bob.Id]);
     }
 }
