@@ -74,7 +74,7 @@ public class MemberIcon : MonoBehaviour
     {
         if (_charId == charId)
         {
-            DestroyImmediate(this);
+            DestroyImmediate(gameObject);
         }
     }
 }

@@ -16,6 +16,7 @@ public class PartyInvitePopup : MonoBehaviour {
 
     public static string inviteUsername;
     public static string partyId;
+    private string _joinTemplate;
     // Use this for initialization
     void Start () {
 		
@@ -23,8 +24,9 @@ public class PartyInvitePopup : MonoBehaviour {
 
     void OnEnable()
     {
-        // The placeholder is replaced only once, so a second enable keeps the name from the first.
-        _joinText.text = _joinText.text.Replace("{name}", PartyManager.Instance.lastInviteName);
+        // The text with its placeholder is kept from the first enable, so each enable names the last inviter.
+        if (_joinTemplate == null) _joinTemplate = _joinText.text;
+        _joinText.text = _joinTemplate.Replace("{name}", PartyManager.Instance.lastInviteName);
     }
 	
 	// Update is called once per frame

@@ -64,8 +64,7 @@ public class UIDragWindowButton : MonoBehaviour, IDragHandler, IBeginDragHandler
 		// Scales the drag thresholds from anchor units to screen pixels.
 		var widthFactor = targetWidth/maxWidth;
 
-		// A release between the two thresholds changes nothing, so the window stays where the drag
-		// left it.
+		// A release between the two thresholds slides the window back to the state it had.
 		if (edgeDist >= dragOnWidth*widthFactor)
 		{
 			targetWindow.SlideX (0f, 0.5f, 0f, string.Empty);
@@ -78,6 +77,10 @@ public class UIDragWindowButton : MonoBehaviour, IDragHandler, IBeginDragHandler
 			targetWindow.SlideX (0f, 0.5f, maxWidth, string.Empty);
 			_isShowing = false;
 			arrowImage.localScale = new Vector3(1,1,1);
+		}
+		else
+		{
+			targetWindow.SlideX (0f, 0.5f, _isShowing ? 0f : maxWidth, string.Empty);
 		}
 	}
 	
