@@ -168,13 +168,14 @@ public static class ExtensionMethods
     //Retrives a skill with a specific ID number from an array of skills
     public static Skill GetSkill(this Skill[] skillList, int skillID)
     {
-        return Array.Find(skillList, s => s.skillComponent.data.id == skillID);
+        return Array.Find(skillList, s => s != null && s.skillComponent.data.id == skillID);
     }
 
     //Retrives a charged skill with a specific ID number from an array of skills
     public static ChargedSkill GetChargedSkill(this Skill[] skillList, int skillID)
     {
-        return (ChargedSkill)(Array.Find(skillList, s => s.skillData.id == skillID).skillComponent);
+        Skill skill = Array.Find(skillList, s => s != null && s.skillData.id == skillID);
+        return skill == null ? null : (ChargedSkill)skill.skillComponent;
     }
 
     //Serializes the given values with the Photon protocol
