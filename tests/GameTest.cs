@@ -49,13 +49,13 @@ public abstract class GameTest : EngineTest
         SceneManager.LoadScene("Login");
     }
 
-    protected static void Until(Func<bool> done, int seconds = 20)
+    protected static void Until(Func<bool> done, int seconds = 20, float frame = 1f / 30)
     {
         var end = DateTime.UtcNow.AddSeconds(seconds);
         while (!done())
         {
             Assert.True(DateTime.UtcNow < end, "timed out");
-            Frames(1);
+            Frames(1, frame);
             System.Threading.Thread.Sleep(5);
         }
     }

@@ -77,7 +77,8 @@ public class HeroTests : GameTest
         Menu.LoginAliasToContinue();
         Until(() => !string.IsNullOrEmpty(EraDB.GameDatabase.CurrentUserName));
         UIHeroCreationWindow.Instance.ChooseClass();
-        Until(() => PlayerPrefs.GetInt("char_id", -1) > -1 && Active("LobbyHeroDetailsWindow"));
+        // Half-second frames, as a slow device draws them: the list's buttons come after the wait for them began.
+        Until(() => PlayerPrefs.GetInt("char_id", -1) > -1 && Active("LobbyHeroDetailsWindow"), frame: 0.5f);
         Assert.Equal(new[] { "Barbarian lvl 1" }, HeroButtons());
         Assert.False(Active("LobbyHeroCreationWindow"));
         Assert.Equal("Barbarian lvl 1", PlayerPrefs.GetString("name"));
@@ -105,12 +106,16 @@ public class HeroTests : GameTest
         carousel.SelectHero();
         carousel.PrevHero();
         carousel.SelectHero();
+        Assert.Equal(new[] { "HeroModel0" }, Object.FindObjectsOfType<CharacterRotater>().Where(r => r.enabled && r.name.StartsWith("HeroModel")).Select(r => r.name));
         carousel.PrevHero();
         Assert.Equal("Mage", Shown("characterName"));
 
         string before = Shown("previewButtonText");
         UIHeroCreationWindow.Instance.TogglePreview();
         Assert.NotEqual(before, Shown("previewButtonText"));
+        var shownClass = Object.FindObjectsOfType<MenuClassBtn>().First(b => b.charPreview.activeSelf);
+        shownClass.HidePreview();
+        Assert.False(shownClass.charPreview.activeSelf);
     }
 
     [Fact]

@@ -72,7 +72,7 @@ namespace GameUI
 
 		public void HidePreview()
 		{
-			charPreview.SetActive(true);
+			charPreview.SetActive(false);
 		}
 
 		public void SelectClass()

@@ -400,8 +400,8 @@ namespace GameUI
             charList.gameObject.SetActive(true);
 
             if(charBtnGroup.selectedButton >= 0 && lastCharCreatedID > -1){
-                // Short wait so the list's buttons exist before searching them for the new id.
-                yield return new WaitForSeconds(.3f);
+                // Waits until the list's buttons exist before searching them for the new id.
+                while (Array.IndexOf(charBtnGroup.buttons, null) >= 0) yield return 0;
                 // FindIndex returns -1 when no button matches; ChooseChar would then index buttons
                 // with -1 and throw.
                 charBtnGroup.selectedButton = Array.FindIndex(charBtnGroup.buttons, delegate(MenuCharBtn btn) { return btn.char_id == lastCharCreatedID; });

@@ -88,6 +88,7 @@ namespace GameUI
         {
             if (isSpinning) { return; }
             isSpinning = true;
+            go[currentSelectedHero].GetComponent<CharacterRotater>().enabled = false;
             anim.SetTrigger("Prev");
             currentSelectedHero--;
             // Wraps below zero to the last class. For example, 0 goes to 2.
