@@ -42,8 +42,8 @@ public class HeroData : MonoBehaviour
 
     public bool isRetrieveItemSkillData
     {
-        // True only while both inventory requests are pending. The setter marks both at once.
-        get { return _isItemInventoryRetrieving && _isSkillInventoryRetrieving; }
+        // True while either inventory request is pending. The setter marks both at once.
+        get { return _isItemInventoryRetrieving || _isSkillInventoryRetrieving; }
         set 
         {
             _isItemInventoryRetrieving = value;

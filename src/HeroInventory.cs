@@ -507,14 +507,13 @@ public class HeroInventory : MonoBehaviour
 				{
 					var message = "Get equipped skills successful..." + hResp.response.Text;
 
-					//If no equip item, set it to default.
+					//If no equipped skill, leave the three slots empty.
 					//No equip item might happen when logging in the first time.
 					if (string.IsNullOrEmpty(hResp.response.Text))
 					{
-						// An empty skill response equips the default item rather than any skills,
-						// and leaves the equipped skill list as it was.
-						SetEquippedItems(Instance().itemList[0]);
-						EquipItem(Instance().itemList[0]);
+						// The default weapon is GetEquippedItems' part, not this reply's.
+						_equippedSkills.Clear();
+						_equippedSkills.AddRange(new Skill[3]);
 						Debug.Log("The character has no equipped skill!");
 						OnGetEquippedSkills(true, null);
 						return;

@@ -65,10 +65,10 @@ public class SkillDatabase : ScriptableObject
             }
             for (int i = 0; i < Skills.Count; ++i)
             {
-                // Throws KeyNotFoundException if any listed skill has no entry in the server
-                // response.
-                var data = level_dict[Skills[i].skillData.id];
-                Skills[i].FromInventorySkillData(data);
+                // A listed skill with no entry in the server response keeps its local data.
+                InventorySkillDataResponse data;
+                if (level_dict.TryGetValue(Skills[i].skillData.id, out data))
+                    Skills[i].FromInventorySkillData(data);
             }
         }
         else

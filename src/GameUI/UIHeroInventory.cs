@@ -92,7 +92,7 @@ namespace GameUI
             {
                 instance = this;
             }
-            else
+            else if (instance != this)
             {
                 Destroy(this);
             }
