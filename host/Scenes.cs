@@ -109,8 +109,8 @@ public static class Scenes
         ["HeroPos2"] = "HeroPos2: | HeroModel2: CharacterRotater",
         ["CharList"] = "CharList: ScrollerCharList {'scroller':'=CharScroller: ScrollSnapRect'}",
         ["SkillPreview"] = "SkillPreview: Animator" + string.Concat(Enumerable.Range(0, 10).Select(i => " | Skill" + i + ": UISkillPreview")),
-        ["SkillDrop0"] = "SkillDrop0: UIDropTarget {'myTarget':'Skill1'}", ["SkillDrop1"] = "SkillDrop1: UIDropTarget {'myTarget':'Skill2'}",
-        ["SkillDrop2"] = "SkillDrop2: UIDropTarget {'myTarget':'Skill3'}",
+        ["SkillDrop0"] = "SkillDrop0: UIDropTarget UIEquipIcon {'myTarget':'Skill1'}", ["SkillDrop1"] = "SkillDrop1: UIDropTarget UIEquipIcon {'myTarget':'Skill2'}",
+        ["SkillDrop2"] = "SkillDrop2: UIDropTarget UIEquipIcon {'myTarget':'Skill3'}",
         ["ShopScreen"] = "-ShopScreen: ShopPanel {'_sections':['=GoldSection:','=-RubySection:']}"
             + " | ShopWeaponSection {'scroller':'=WeaponScroller: EnhancedScroller','_weaponItemPrefab':'UI/ShopWeaponItem'}"
             + " | ShopSkillSection {'scroller':'=SkillScroller: EnhancedScroller','_skillItemPrefab':'UI/ShopSkillItem'}",

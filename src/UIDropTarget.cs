@@ -33,16 +33,16 @@ public class UIDropTarget : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
                     Item weapon = null;
                     for (int i = 0; i < items.Length; i++)
                     {
-                        if (items[i].itemType == ItemType.Weapon)
+                        if (items[i] != null && items[i].itemType == ItemType.Weapon)
                         {
                             weapon = items[i];
                             break;
                         }
                     }
 
-                    // Only bindings above 2 must match the weapon's category; skills bound to 2 or
-                    // below fit any weapon.
-                    if (UIDragIcon.Instance.selectSkill._item.skillData.weaponBinding > 2 && UIDragIcon.Instance.selectSkill._item.skillData.weaponBinding != weapon.gameData.categoryId)
+                    // Only bindings above 2 must match the weapon's category, and without a weapon
+                    // they are refused; skills bound to 2 or below fit any weapon.
+                    if (UIDragIcon.Instance.selectSkill._item.skillData.weaponBinding > 2 && (weapon == null || UIDragIcon.Instance.selectSkill._item.skillData.weaponBinding != weapon.gameData.categoryId))
                     {
                         UINotification.Add("Cannot equip skill! The skill " + UIDragIcon.Instance.selectSkill._item.skillData.name + " is for the weapon " + DatabaseContainer.Instance.ItemDB.GetItemCategoryName(UIDragIcon.Instance.selectSkill._item.skillData.weaponBinding) + "!", Color.red);
                     }
@@ -79,10 +79,11 @@ public class UIDropTarget : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
                                     else
                                         skills[i] = UIDragIcon.Instance.selectSkill._item;
                                 }
-                                // Uses the count from before the change, which is the index just
-                                // past the filled slots, e.g. 2 when two skills are equipped.
-                                skills[EquippedSkillsCount()] = equippedSkill._item;
-                                UIHeroInventory.Instance.equippedSkillDropTargets[EquippedSkillsCount()].equippedSkill = equippedSkill;
+                                // The replaced skill takes the first empty slot, e.g. 2 when slots 0
+                                // and 1 are filled.
+                                int free = System.Array.IndexOf(skills, null);
+                                skills[free] = equippedSkill._item;
+                                UIHeroInventory.Instance.equippedSkillDropTargets[free].equippedSkill = equippedSkill;
                                 HeroInventory.Instance().SetRefreshEquippedSkillPostAPI(skills[0], skills[1], skills[2]);
                                 equippedSkill = UIDragIcon.Instance.selectSkill;
                                 // Subscribes for one reply; UpdateSkills unsubscribes itself when

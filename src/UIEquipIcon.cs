@@ -70,7 +70,8 @@ public class UIEquipIcon : MonoBehaviour,
     public void OnEndDrag(PointerEventData eventData)
     {
          //Drag fails if it fails outside of a drop target, just reevaluate and equip the item
-        if (!iconDragged.onTarget)
+        // An empty slot began no drag, so the icon's flag is another drag's.
+        if (!iconDragged.onTarget && GetComponent<UIDropTarget>().equippedSkill != null)
         {
             iconDragged.gameObject.SetActive(false);
             iconDragged.selectSkill.OnEquipClick();

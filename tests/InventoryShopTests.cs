@@ -174,6 +174,20 @@ public class InventoryShopTests : GameTest
     }
 
     [Fact]
+    public void DraggingFromAnEmptySlotAfterADropOffTheSlotsEquipsNothing()
+    {
+        PlayHero(Barbarian);
+        var empty = UIHeroInventory.Instance.equippedSkillDropTargets[0].GetComponent<UIEquipIcon>();
+        Until(() => SkillButton("Backlash") != null && empty.GetComponent<UIDropTarget>().equippedSkill == null);
+        var drag = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+        SkillButton("Backlash").OnBeginDrag(drag);
+        SkillButton("Backlash").OnEndDrag(drag);
+        empty.OnBeginDrag(drag);
+        empty.OnEndDrag(drag);
+        Assert.False(SkillButton("Backlash").equipped);
+    }
+
+    [Fact]
     public void EquippingAnotherWeaponPostsItAndUnequipsTheSkills()
     {
         var u = PlayHero(Barbarian, gold: 500, setup: h =>
