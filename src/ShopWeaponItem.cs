@@ -93,8 +93,8 @@ public class ShopWeaponItem : EnhancedScrollerCellView {
 
     /// <summary>
     /// Every case sets the active state of each toggled widget, so a cell reused by the scroller
-    /// keeps no visibility from its previous state. Colors are not reset in every case. UPGRADE,
-    /// CANNOT_UPGRADE and BUY all read _item.nextItem, so they need it to be non-null.
+    /// keeps no visibility from its previous state. Colors are not reset in every case. UPGRADE
+    /// and CANNOT_UPGRADE read _item.nextItem, so they need it to be non-null.
     /// </summary>
     public ShopWeaponItemType type {
         get { return _type; }
