@@ -34,7 +34,8 @@ public static class GameDatabase
                 else
                 {
                     //game data is CRITICAL, show an error if it doesn't work
-                    ErrorResponse errorResponse = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text);
+                    ErrorResponse errorResponse = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
+                        ?? new ErrorResponse { errorMessage = resp.response.message };
 
                     if(!string.IsNullOrEmpty(errorResponse.errorMessage))
                     {

@@ -481,7 +481,8 @@ public class RewardManager : MonoBehaviour
 				}
 				else
 				{
-					ErrorResponse err = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text);
+					ErrorResponse err = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
+						?? new ErrorResponse { errorMessage = resp.response.message };
 
 					string displayMessage = "Get daily challenge failed! " + err.errorMessage;
 
@@ -524,7 +525,8 @@ public class RewardManager : MonoBehaviour
 				}
 				else
 				{
-					ErrorResponse err = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text);
+					ErrorResponse err = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
+						?? new ErrorResponse { errorMessage = resp.response.message };
 
 					string displayMessage = "Complete daily challenge failed! " + err.errorMessage;
 				}
@@ -558,7 +560,8 @@ public class RewardManager : MonoBehaviour
 				}
 				else
 				{
-					ErrorResponse err = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text);
+					ErrorResponse err = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
+						?? new ErrorResponse { errorMessage = resp.response.message };
 
 					string displayMessage = "Unlock chest failed! " + err.errorMessage;
 					UINotification.Add(displayMessage, Color.red);

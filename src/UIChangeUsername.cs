@@ -37,7 +37,7 @@ public class UIChangeUsername : MonoBehaviour
 			if (hResp.exception == null)
 			{
 				// Only an "OK" message counts as success; any other reply is read as an
-				// ErrorResponse JSON body.
+				// ErrorResponse JSON body, or shows its status text when it has none.
 				if (hResp.response.message == "OK")
 				{
 					var popupMsg = "Save username successful..." + hResp.response.Text;
@@ -52,7 +52,8 @@ public class UIChangeUsername : MonoBehaviour
 				}
 				else
 				{
-					ErrorResponse error = JsonConvert.DeserializeObject<ErrorResponse> (hResp.response.Text);
+					ErrorResponse error = JsonConvert.DeserializeObject<ErrorResponse> (hResp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
+						?? new ErrorResponse { errorMessage = hResp.response.message };
 
 					var popupMsg = "Save username failed... " + error.errorMessage;
 					UINotification.Add (popupMsg, Color.red);

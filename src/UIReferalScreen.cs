@@ -17,7 +17,7 @@ public class UIReferalScreen : MonoBehaviour
 		{
 			if (resp.exception == null)
 			{
-				// A non-OK reply is expected to carry an ErrorResponse JSON body.
+				// A non-OK reply is read as an ErrorResponse JSON body, or shows its status text when it has none.
 				if (resp.response.message == "OK")
 				{
 					PlayerPrefs.SetInt("ReferralSet", 1);
@@ -25,7 +25,8 @@ public class UIReferalScreen : MonoBehaviour
 				}
 				else
 				{
-					ErrorResponse errorResp = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text);
+					ErrorResponse errorResp = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new Newtonsoft.Json.JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
+						?? new ErrorResponse { errorMessage = resp.response.message };
 
 					string notifyMessage = "referral add failed! " + errorResp.errorMessage;
 

@@ -38,7 +38,8 @@ public class UUID_Controller {
                     // An empty body would fail to deserialize, so it gets a fixed message instead.
                     if (hResp.response.Text != string.Empty)
                     {
-                        ErrorResponse errorResponse = JsonConvert.DeserializeObject<ErrorResponse>(hResp.response.Text);
+                        ErrorResponse errorResponse = JsonConvert.DeserializeObject<ErrorResponse>(hResp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
+                            ?? new ErrorResponse { errorMessage = hResp.response.message };
 
                         message = "Acct Linking Failed..." + errorResponse.errorMessage;
                     }
@@ -60,7 +61,7 @@ public class UUID_Controller {
                 Debug.Log(message);
                 // OnFail is called only on a transport exception. A non-success response only
                 // notifies and hides the load screen.
-                OnFail(hResp.response.Text);
+                OnFail(hResp.exception.Message);
             }
         };
 
@@ -100,7 +101,8 @@ public class UUID_Controller {
                 }
                 else
                 {
-                    ErrorResponse errorResponse = JsonConvert.DeserializeObject<ErrorResponse>(hResp.response.Text);
+                    ErrorResponse errorResponse = JsonConvert.DeserializeObject<ErrorResponse>(hResp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
+                        ?? new ErrorResponse { errorMessage = hResp.response.message };
 
                     string message = "Acct Linking Failed..." + errorResponse.errorMessage;
 
@@ -115,7 +117,7 @@ public class UUID_Controller {
 
                 UINotification.Add(message, Color.red);
                 Debug.Log(message);
-                OnFail(hResp.response.Text);
+                OnFail(hResp.exception.Message);
             }
         };
 
@@ -182,8 +184,10 @@ public class UUID_Controller {
                 OnSuccess(success);
 
             }), new Action<string>((registerFail) => {
+                OnFail(registerFail);
             }));
         }), new Action<string>((fail) => {
+            OnFail(fail);
         }));
     }
     /// <summary>
@@ -206,8 +210,6 @@ public class UUID_Controller {
                 }
                 else
                 {
-                    ErrorResponse errorResponse = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text);
-
                     if (!string.IsNullOrEmpty(resp.response.message))
                     {
                         OnFail(resp.response.message);

@@ -19,6 +19,7 @@ public class AccountTests : GameTest
         FirebaseGW.StopClanChannel();
         typeof(EraDB).GetProperty("CurrentUserIsLinked").SetValue(null, false);
         FB.SetSignedInUser(null, null);
+        gateway?.Close();
         typeof(FB).GetProperty("IsInitialized").SetValue(null, false);
         ((System.Collections.Generic.Queue<NotificationData>)typeof(UINotification).GetField("_dataList", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
         base.Dispose();
@@ -280,6 +281,52 @@ public class AccountTests : GameTest
         Assert.False(screen.gameObject.activeSelf);
         Until(() => PlayerPrefs.GetInt("ReferralSet") == 1);
         Assert.False(LoadScreen.Instance.gameObject.activeSelf);
+    }
+
+    // A gateway in front of the server while the server is down: it answers 502 Bad Gateway with no body.
+    System.Net.HttpListener gateway;
+    string Gateway()
+    {
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        gateway = new System.Net.HttpListener();
+        gateway.Prefixes.Add(url + "/");
+        gateway.Start();
+        System.Threading.Tasks.Task.Run(async () => { while (true) { var c = await gateway.GetContextAsync(); c.Response.StatusCode = 502; c.Response.Close(); } });
+        return url;
+    }
+
+    [Fact]
+    public void WithTheServerDownEachAccountRequestSaysSoAndEndsItsWait()
+    {
+        var bob = NewUser("Bob");
+        Call(bob, "POST", "/users/uuid/update", new { name = "bob@arena.example", password = "secret1", type = 1 });
+        Login();
+        System.Environment.SetEnvironmentVariable("GAME_API_URL", Gateway());
+        var change = Open<UIChangeUsername>();
+        Line("UsernameInputField=Renamed");
+        change.ChangeUsername();
+        Until(() => Notice() == "Save username failed... Bad Gateway" && !LoadScreen.Instance.gameObject.activeSelf);
+        var referral = Open<UIReferalScreen>();
+        Line("ReferralInputField=Bob");
+        referral.AddReferal();
+        Until(() => Notice() == "referral add failed! Bad Gateway" && !LoadScreen.Instance.gameObject.activeSelf);
+        var dialog = Open<LinkEraDialog>();
+        Type(dialog, "_usernameInputField", "bob@arena.example");
+        Type(dialog, "_passwordInputField", "secret1");
+        dialog.OnExistingLink();
+        Until(() => Notice() == "Acct Linking Failed...Bad Gateway" && !dialog.gameObject.activeSelf && !LoadScreen.Instance.gameObject.activeSelf);
+        GameDatabase.UpdateGameDataFromLogin();
+        Until(() => Notice() == "Get All Game Data Failed! Bad Gateway");
+
+        // No network: a new or existing link fails with the transport's message and ends its wait too.
+        gateway.Stop();
+        Open<LinkEraDialog>().OnLinkEraClicked();
+        Until(() => (Notice() ?? "").StartsWith("Acct Linking Failed...Connection refused") && !dialog.gameObject.activeSelf && !LoadScreen.Instance.gameObject.activeSelf);
+        Open<LinkEraDialog>().OnExistingLink();
+        Until(() => !dialog.gameObject.activeSelf && !LoadScreen.Instance.gameObject.activeSelf);
     }
 
     [Fact]

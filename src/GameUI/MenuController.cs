@@ -199,7 +199,8 @@ namespace GameUI
 					}
 					else
 					{
-						ErrorResponse err = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text);
+						ErrorResponse err = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new Newtonsoft.Json.JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
+							?? new ErrorResponse { errorMessage = resp.response.message };
 						if(!string.IsNullOrEmpty(err.errorMessage))
 						{
 							string msg = "Get Random Names Failed! " + err.errorMessage;
@@ -256,7 +257,8 @@ namespace GameUI
 					}
 					else
 					{
-						ErrorResponse err = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorResponse>(hResp.response.Text);
+						ErrorResponse err = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorResponse>(hResp.response.Text, new Newtonsoft.Json.JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
+							?? new ErrorResponse { errorMessage = hResp.response.message };
 						string msg = "Save username failed... " + err.errorMessage;
 						UINotification.Add(msg, Color.red);
 						Debug.Log(msg);
