@@ -33,7 +33,7 @@ public class RewardManager : MonoBehaviour
 	private double _secondsUntilNextTask;
 
 	/// <summary>
-	/// Time.realtimeSinceStartup when the last challenge arrived; countdowns subtract the time
+	/// Time.realtimeSinceStartup when the last fetch arrived; countdowns subtract the time
 	/// elapsed since then from the server's seconds.
 	/// </summary>
 	private double _realtimeOffset;
@@ -470,12 +470,11 @@ public class RewardManager : MonoBehaviour
 						description = string.Empty;
 						statDescription = gRewardResult.currentChallenge.statDescription;
 						statDescription = statDescription.Replace("{current}", "$");
-
-						_realtimeOffset = Time.realtimeSinceStartup;
 					}
 
 					availableChests = gRewardResult.availableChests;
 					secondsUntilNextTask = gRewardResult.secondsUntilNextTask;
+					_realtimeOffset = Time.realtimeSinceStartup;
 
 					OnRewardManagerReload();
 				}
@@ -554,7 +553,6 @@ public class RewardManager : MonoBehaviour
 				{
 					RewardChestUnlockResponse result = JsonConvert.DeserializeObject<RewardChestUnlockResponse>(resp.response.Text);
 
-					ResetChallenge();
 					availableChests--;
 					OnUnlockChest(result.expGiven, result.goldGiven, result.rubiesGiven);
 				}

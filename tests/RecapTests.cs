@@ -114,10 +114,13 @@ public class RecapTests : GameTest
         PlayMatch(PunTeams.Team.red);
         Until(() => SceneManager.GetActiveScene().name == "Login" && Shown("_coins") != null);
 
-        // Matches as the recap reports them, until the challenge is done: the server counts a chest.
+        // Ten minutes in the lobby, then matches as the recap reports them, until the challenge is done: the server counts a
+        // chest, and the wait for the next challenge counts down from the server's.
+        Frames(1, 600);
         while (rm.hasDailyChallenge && rm.currentChallengeCounter < rm.currentChallengeMaxCount) rm.SetMatchAchievements(rm.currentChallengeMaxCount, true);
         string rewards = "/rewards?charId=" + me.Hero;
         Until(() => (int)Call(me, "GET", rewards)["availableChests"] == 1 && !rm.hasDailyChallenge && rm.currentSecondsUntilNext > 0);
+        Assert.InRange(rm.currentSecondsUntilNext, (double)Call(me, "GET", rewards)["secondsUntilNextTask"] - 60, double.MaxValue);
         Assert.Equal(RewardStatus.UNLOCKED, Reward.Instance.status);
         Assert.Equal(1, rm.availableChests);
 
