@@ -487,13 +487,13 @@ public class AIPlayer : Photon.MonoBehaviour
     //update game data
     private void UpdateGameData()
     {
-        attackWaitTime = float.Parse(GameDatabase.GetGameData("BOTS_ATTACK_WAIT_TIME"));
-        checkEnemiesRadius = float.Parse(GameDatabase.GetGameData("BOTS_CHECK_ENEMIES_RADIUS"));
-        rotationSpeed = float.Parse(GameDatabase.GetGameData("BOTS_ROTATION_SPEED"));
-        rangedHeroAttackStoppingDistance = float.Parse(GameDatabase.GetGameData("BOTS_RANGED_HERO_ATTACK_STOPPING_DISTANCE"));
-        adjacentStoppingDistance = float.Parse(GameDatabase.GetGameData("BOTS_ADJACENT_STOPPING_DISTANCE"));
-        chaseDistance = float.Parse(GameDatabase.GetGameData("BOTS_CHASE_DISTANCE"));
-        chaseTime = float.Parse(GameDatabase.GetGameData("BOTS_CHASE_TIME"));
+        attackWaitTime = float.Parse(GameDatabase.GetGameData("BOTS_ATTACK_WAIT_TIME"), System.Globalization.CultureInfo.InvariantCulture);
+        checkEnemiesRadius = float.Parse(GameDatabase.GetGameData("BOTS_CHECK_ENEMIES_RADIUS"), System.Globalization.CultureInfo.InvariantCulture);
+        rotationSpeed = float.Parse(GameDatabase.GetGameData("BOTS_ROTATION_SPEED"), System.Globalization.CultureInfo.InvariantCulture);
+        rangedHeroAttackStoppingDistance = float.Parse(GameDatabase.GetGameData("BOTS_RANGED_HERO_ATTACK_STOPPING_DISTANCE"), System.Globalization.CultureInfo.InvariantCulture);
+        adjacentStoppingDistance = float.Parse(GameDatabase.GetGameData("BOTS_ADJACENT_STOPPING_DISTANCE"), System.Globalization.CultureInfo.InvariantCulture);
+        chaseDistance = float.Parse(GameDatabase.GetGameData("BOTS_CHASE_DISTANCE"), System.Globalization.CultureInfo.InvariantCulture);
+        chaseTime = float.Parse(GameDatabase.GetGameData("BOTS_CHASE_TIME"), System.Globalization.CultureInfo.InvariantCulture);
 
     }
 

@@ -69,8 +69,8 @@ public class Barbarian : MeleeHero
 
     protected override void UpdateGameData()
     {
-        attackRadius = float.Parse(GameDatabase.GetGameData("BARBARIAN_ATTACK_RADIUS"));
+        attackRadius = float.Parse(GameDatabase.GetGameData("BARBARIAN_ATTACK_RADIUS"), System.Globalization.CultureInfo.InvariantCulture);
         MaxHealth = int.Parse(GameDatabase.GetGameData("BARBARIAN_HEALTH"));
-        GetComponent<Animator>().SetFloat("MoveSpeedMod", float.Parse(GameDatabase.GetGameData("BARBARIAN_SPEED_MULTIPLIER")));
+        GetComponent<Animator>().SetFloat("MoveSpeedMod", float.Parse(GameDatabase.GetGameData("BARBARIAN_SPEED_MULTIPLIER"), System.Globalization.CultureInfo.InvariantCulture));
     }
 }

@@ -379,11 +379,11 @@ public class CapturePoint : Photon.MonoBehaviour
     //Grab all relevant game data (in the dictionary) and overwrite class defined values with it
     void UpdateGameData()
     {
-        TickDelay = float.Parse(GameDatabase.GetGameData("CAPTURE_POINT_TICK_DELAY"));
-        NPCSpawnDelay = float.Parse(GameDatabase.GetGameData("CAPTURE_POINT_NPC_SPAWN_DELAY"));
-        ControlPerTick = float.Parse(GameDatabase.GetGameData("SCORE_PER_TICK_PER_CAPTURE_POINT"));
+        TickDelay = float.Parse(GameDatabase.GetGameData("CAPTURE_POINT_TICK_DELAY"), System.Globalization.CultureInfo.InvariantCulture);
+        NPCSpawnDelay = float.Parse(GameDatabase.GetGameData("CAPTURE_POINT_NPC_SPAWN_DELAY"), System.Globalization.CultureInfo.InvariantCulture);
+        ControlPerTick = float.Parse(GameDatabase.GetGameData("SCORE_PER_TICK_PER_CAPTURE_POINT"), System.Globalization.CultureInfo.InvariantCulture);
         // The score may arrive as decimal text, so it is parsed as a float and truncated. For
         // example, "2.7" becomes 2.
-        tickScoreIncrease = (int)float.Parse(GameDatabase.GetGameData("CAPTURE_POINT_TICK_SCORE"));
+        tickScoreIncrease = (int)float.Parse(GameDatabase.GetGameData("CAPTURE_POINT_TICK_SCORE"), System.Globalization.CultureInfo.InvariantCulture);
     }
 }

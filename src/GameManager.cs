@@ -768,7 +768,7 @@ public class GameManager : Photon.MonoBehaviour
 
     void UpdateGameData()
     {
-        respawnTime = float.Parse(GameDatabase.GetGameData("GAME_RESPAWN_TIME"));
+        respawnTime = float.Parse(GameDatabase.GetGameData("GAME_RESPAWN_TIME"), System.Globalization.CultureInfo.InvariantCulture);
         winScore = int.Parse(GameDatabase.GetGameData("GAME_WIN_SCORE"));
         LevelsXP.OnGetGameData(GameDatabase.GetAllGameData());
     }

@@ -40,8 +40,8 @@ public class Huntress : RangedHero {
 	protected override void UpdateGameData(){
 		// Parse throws if a key is missing or not numeric, so the game data must hold all three
 		// entries.
-		attackRange = float.Parse(GameDatabase.GetGameData("HUNTRESS_ATTACK_RADIUS"));
+		attackRange = float.Parse(GameDatabase.GetGameData("HUNTRESS_ATTACK_RADIUS"), System.Globalization.CultureInfo.InvariantCulture);
 		MaxHealth = int.Parse(GameDatabase.GetGameData("HUNTRESS_HEALTH"));
-		GetComponent<Animator>().SetFloat("MoveSpeedMod", float.Parse(GameDatabase.GetGameData("HUNTRESS_SPEED_MULTIPLIER")));
+		GetComponent<Animator>().SetFloat("MoveSpeedMod", float.Parse(GameDatabase.GetGameData("HUNTRESS_SPEED_MULTIPLIER"), System.Globalization.CultureInfo.InvariantCulture));
 	}
 }

@@ -68,7 +68,7 @@ public class LevelsXP {
 	/// already updated.
 	/// </summary>
 	public static void OnGetGameData(Dictionary<string, string> gameData){
-		XP_TO_GOLD = float.Parse(gameData["EXP_TO_SCORE"]);
+		XP_TO_GOLD = float.Parse(gameData["EXP_TO_SCORE"], System.Globalization.CultureInfo.InvariantCulture);
 		MATCH_COMPLETION_POINTS = int.Parse(gameData["MATCH_COMPLETION_POINTS"]);
 		TEAM_CAPTURE_POINTS = int.Parse(gameData["TEAM_CAPTURE_POINTS"]);
 		PLAYER_CAPTURE_POINTS = int.Parse(gameData["PLAYER_CAPTURE_POINTS"]);

@@ -64,8 +64,8 @@ public class Mage : RangedHero {
 
 	protected override void UpdateGameData(){
 		// Parse throws if a key is missing or malformed.
-		attackRange = float.Parse(GameDatabase.GetGameData("MAGE_ATTACK_RADIUS"));
+		attackRange = float.Parse(GameDatabase.GetGameData("MAGE_ATTACK_RADIUS"), System.Globalization.CultureInfo.InvariantCulture);
 		MaxHealth = int.Parse(GameDatabase.GetGameData("MAGE_HEALTH"));
-		GetComponent<Animator>().SetFloat("MoveSpeedMod", float.Parse(GameDatabase.GetGameData("MAGE_SPEED_MULTIPLIER")));
+		GetComponent<Animator>().SetFloat("MoveSpeedMod", float.Parse(GameDatabase.GetGameData("MAGE_SPEED_MULTIPLIER"), System.Globalization.CultureInfo.InvariantCulture));
 	}
 }

@@ -154,10 +154,10 @@ public class Minion : NPC
     /// </summary>
     protected override void UpdateGameData()
     {
-        AggroRadius = float.Parse(GameDatabase.GetGameData("MINION_AGGRO_RADIUS"));
-        AttackFrequency = float.Parse(GameDatabase.GetGameData("MINION_ATTACK_FREQUENCY"));
-        ChaseDistance = float.Parse(GameDatabase.GetGameData("MINION_CHASE_DISTANCE"));
-        ChaseResetTime = float.Parse(GameDatabase.GetGameData("MINION_CHASE_RESET_TIME"));
+        AggroRadius = float.Parse(GameDatabase.GetGameData("MINION_AGGRO_RADIUS"), System.Globalization.CultureInfo.InvariantCulture);
+        AttackFrequency = float.Parse(GameDatabase.GetGameData("MINION_ATTACK_FREQUENCY"), System.Globalization.CultureInfo.InvariantCulture);
+        ChaseDistance = float.Parse(GameDatabase.GetGameData("MINION_CHASE_DISTANCE"), System.Globalization.CultureInfo.InvariantCulture);
+        ChaseResetTime = float.Parse(GameDatabase.GetGameData("MINION_CHASE_RESET_TIME"), System.Globalization.CultureInfo.InvariantCulture);
         AttackDamage = int.Parse(GameDatabase.GetGameData("MINION_ATTACK_DAMAGE"));
 
         MaxHealth = int.Parse(GameDatabase.GetGameData("MINION_HEALTH"));

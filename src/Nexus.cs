@@ -175,8 +175,8 @@ public class Nexus : Character
     protected override void UpdateGameData()
     {
         nexusDamage = Int32.Parse(GameDatabase.GetGameData("NEXUS_ATTACK_DAMAGE"));
-        attackWaitTime = float.Parse(GameDatabase.GetGameData("NEXUS_ATTACK_WAIT_TIME"));
-        checkEnemiesRadius = float.Parse(GameDatabase.GetGameData("NEXUS_CHECK_ENEMIES_RADIUS"));
+        attackWaitTime = float.Parse(GameDatabase.GetGameData("NEXUS_ATTACK_WAIT_TIME"), System.Globalization.CultureInfo.InvariantCulture);
+        checkEnemiesRadius = float.Parse(GameDatabase.GetGameData("NEXUS_CHECK_ENEMIES_RADIUS"), System.Globalization.CultureInfo.InvariantCulture);
         nexusKillScore = Int32.Parse(GameDatabase.GetGameData("NEXUS_KILL_SCORE"));
         MaxHealth = Int32.Parse(GameDatabase.GetGameData("NEXUS_HEALTH"));
         CurrentHealth = MaxHealth;

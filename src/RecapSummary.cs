@@ -147,7 +147,7 @@ public class RecapSummary : MonoBehaviour {
 		_extraText.SetActive(true);
 		watchVideoButton.interactable = false;
 		watchVideoButton.GetComponent<Animator>().SetTrigger("Disabled");
-		int newGold = (int)(goldEarned * float.Parse(GameDatabase.GetGameData("AD_WATCH_MULTIPLIER")));
+		int newGold = (int)(goldEarned * float.Parse(GameDatabase.GetGameData("AD_WATCH_MULTIPLIER"), System.Globalization.CultureInfo.InvariantCulture));
 		_extraText.GetComponent<Text>().text = "+" + newGold + " extra gold";
 		HeroData.Instance.gold += newGold;
 		CurrencyManager.AddCurrency(CurrencyType.GOLD, newGold, false);
