@@ -30,7 +30,7 @@ public class LocalPlayerInfo : MonoBehaviour
         UILobbyController.Instance.dontDestroyObjects.Add(this.transform.gameObject);
         loginButton.onClick.AddListener(() =>
         {
-            LoginButtonClicked(nameInput.textComponent.text);
+            LoginButtonClicked(nameInput.text);
         });
     }
 

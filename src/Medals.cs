@@ -83,7 +83,7 @@ public class Medals : MonoBehaviour {
 		_medalText.text = medals > 1 ? medals.ToString() + " Medals" : medals.ToString() + " Medal"; 
 		for (int i = 0; i < LEAGUE_MIN_VALUES.Length; i++) {
 			int index = LEAGUE_MIN_VALUES.Length - 1 - i;
-			if (medals > LEAGUE_MIN_VALUES[index]) {
+			if (index < _medalIcons.Length && medals > LEAGUE_MIN_VALUES[index]) {
 				leagueType = (LeagueType)index;
 				break;
 			}

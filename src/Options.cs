@@ -78,11 +78,10 @@ public class Options : MonoBehaviour {
     }
 
     public static bool Exists() {
-            return _instance != null || FindObjectOfType<AudioSettings>() != null;
+            return _instance != null || FindObjectOfType<Options>() != null;
     }
     public static Options Instance() {
-        // A new Options object is created only when neither an Options instance nor an
-        // AudioSettings object is found.
+        // A new Options object is created only when no Options instance or object is found.
         if(!Exists()) return Instantiate ();
         return _instance;
     }
