@@ -33,7 +33,7 @@ public class RewardManager : MonoBehaviour
 	private double _secondsUntilNextTask;
 
 	/// <summary>
-	/// Time.realtimeSinceStartup when the last challenge arrived; countdowns subtract the time
+	/// Time.realtimeSinceStartup when the last fetch arrived; countdowns subtract the time
 	/// elapsed since then from the server's seconds.
 	/// </summary>
 	private double _realtimeOffset;
@@ -470,18 +470,18 @@ public class RewardManager : MonoBehaviour
 						description = string.Empty;
 						statDescription = gRewardResult.currentChallenge.statDescription;
 						statDescription = statDescription.Replace("{current}", "$");
-
-						_realtimeOffset = Time.realtimeSinceStartup;
 					}
 
 					availableChests = gRewardResult.availableChests;
 					secondsUntilNextTask = gRewardResult.secondsUntilNextTask;
+					_realtimeOffset = Time.realtimeSinceStartup;
 
 					OnRewardManagerReload();
 				}
 				else
 				{
-					ErrorResponse err = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text);
+					ErrorResponse err = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
+						?? new ErrorResponse { errorMessage = resp.response.message };
 
 					string displayMessage = "Get daily challenge failed! " + err.errorMessage;
 
@@ -524,7 +524,8 @@ public class RewardManager : MonoBehaviour
 				}
 				else
 				{
-					ErrorResponse err = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text);
+					ErrorResponse err = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
+						?? new ErrorResponse { errorMessage = resp.response.message };
 
 					string displayMessage = "Complete daily challenge failed! " + err.errorMessage;
 				}
@@ -552,13 +553,13 @@ public class RewardManager : MonoBehaviour
 				{
 					RewardChestUnlockResponse result = JsonConvert.DeserializeObject<RewardChestUnlockResponse>(resp.response.Text);
 
-					ResetChallenge();
 					availableChests--;
 					OnUnlockChest(result.expGiven, result.goldGiven, result.rubiesGiven);
 				}
 				else
 				{
-					ErrorResponse err = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text);
+					ErrorResponse err = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
+						?? new ErrorResponse { errorMessage = resp.response.message };
 
 					string displayMessage = "Unlock chest failed! " + err.errorMessage;
 					UINotification.Add(displayMessage, Color.red);
