@@ -210,6 +210,8 @@ public class UUID_Controller {
                 }
                 else
                 {
+                    ErrorResponse errorResponse = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true });
+
                     if (!string.IsNullOrEmpty(resp.response.message))
                     {
                         OnFail(resp.response.message);
