@@ -315,12 +315,13 @@ public class HeroData : MonoBehaviour
         if (isSuccess)
         {
             _isSettingData = false;
+        }
 
-            _isItemInventoryRetrieving = false;
-            if (!isRetrieveItemSkillData)
-            {
-                GameUI.LoadScreen.Instance.Off();
-            }
+        // A failed request is no longer pending either, so the screen waits for the other one alone.
+        _isItemInventoryRetrieving = false;
+        if (!isRetrieveItemSkillData)
+        {
+            GameUI.LoadScreen.Instance.Off();
         }
     }
 
@@ -331,12 +332,13 @@ public class HeroData : MonoBehaviour
         if (isSuccess)
         {
             _isSettingData = false;
+        }
 
-            _isSkillInventoryRetrieving = false;
-            if (!isRetrieveItemSkillData)
-            {
-                GameUI.LoadScreen.Instance.Off();
-            }
+        // A failed request is no longer pending either, so the screen waits for the other one alone.
+        _isSkillInventoryRetrieving = false;
+        if (!isRetrieveItemSkillData)
+        {
+            GameUI.LoadScreen.Instance.Off();
         }
     }
 
