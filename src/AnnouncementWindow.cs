@@ -71,8 +71,7 @@ public class AnnouncementWindow : MonoBehaviour
                 {
                     // A non-OK body is read as an ErrorResponse, else the status text stands for its
                     // errorMessage. Only a non-empty errorMessage switches the particle back on.
-                    ErrorResponse eResp = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
-                        ?? new ErrorResponse { errorMessage = resp.response.message };
+                    ErrorResponse eResp = ErrorResponse.Of(resp.response);
                     if (!String.IsNullOrEmpty(eResp.errorMessage))
                     {
                         string errorMsg = ("Get Announcement Failed! " + eResp.errorMessage);

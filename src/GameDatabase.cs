@@ -34,8 +34,7 @@ public static class GameDatabase
                 else
                 {
                     //game data is CRITICAL, show an error if it doesn't work
-                    ErrorResponse errorResponse = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
-                        ?? new ErrorResponse { errorMessage = resp.response.message };
+                    ErrorResponse errorResponse = ErrorResponse.Of(resp.response);
 
                     if(!string.IsNullOrEmpty(errorResponse.errorMessage))
                     {

@@ -259,6 +259,13 @@ public class ErrorResponse
     public int httpStatusCode;
     public int errorId;
     public string errorMessage;
+
+    // A refusal's body; an empty body or one that is not JSON gives the status text as its errorMessage.
+    public static ErrorResponse Of(HTTP.Response response)
+    {
+        return JsonConvert.DeserializeObject<ErrorResponse>(response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
+            ?? new ErrorResponse { errorMessage = response.message };
+    }
 }
 public class UserIdResponse
 {

@@ -480,8 +480,7 @@ public class RewardManager : MonoBehaviour
 				}
 				else
 				{
-					ErrorResponse err = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
-						?? new ErrorResponse { errorMessage = resp.response.message };
+					ErrorResponse err = ErrorResponse.Of(resp.response);
 
 					string displayMessage = "Get daily challenge failed! " + err.errorMessage;
 
@@ -524,8 +523,7 @@ public class RewardManager : MonoBehaviour
 				}
 				else
 				{
-					ErrorResponse err = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
-						?? new ErrorResponse { errorMessage = resp.response.message };
+					ErrorResponse err = ErrorResponse.Of(resp.response);
 
 					string displayMessage = "Complete daily challenge failed! " + err.errorMessage;
 				}
@@ -558,8 +556,7 @@ public class RewardManager : MonoBehaviour
 				}
 				else
 				{
-					ErrorResponse err = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
-						?? new ErrorResponse { errorMessage = resp.response.message };
+					ErrorResponse err = ErrorResponse.Of(resp.response);
 
 					string displayMessage = "Unlock chest failed! " + err.errorMessage;
 					UINotification.Add(displayMessage, Color.red);

@@ -52,8 +52,7 @@ public class UIChangeUsername : MonoBehaviour
 				}
 				else
 				{
-					ErrorResponse error = JsonConvert.DeserializeObject<ErrorResponse> (hResp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
-						?? new ErrorResponse { errorMessage = hResp.response.message };
+					ErrorResponse error = ErrorResponse.Of(hResp.response);
 
 					var popupMsg = "Save username failed... " + error.errorMessage;
 					UINotification.Add (popupMsg, Color.red);

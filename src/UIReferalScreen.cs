@@ -25,8 +25,7 @@ public class UIReferalScreen : MonoBehaviour
 				}
 				else
 				{
-					ErrorResponse errorResp = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new Newtonsoft.Json.JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
-						?? new ErrorResponse { errorMessage = resp.response.message };
+					ErrorResponse errorResp = ErrorResponse.Of(resp.response);
 
 					string notifyMessage = "referral add failed! " + errorResp.errorMessage;
 

@@ -38,8 +38,7 @@ public class UUID_Controller {
                     // An empty body would fail to deserialize, so it gets a fixed message instead.
                     if (hResp.response.Text != string.Empty)
                     {
-                        ErrorResponse errorResponse = JsonConvert.DeserializeObject<ErrorResponse>(hResp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
-                            ?? new ErrorResponse { errorMessage = hResp.response.message };
+                        ErrorResponse errorResponse = ErrorResponse.Of(hResp.response);
 
                         message = "Acct Linking Failed..." + errorResponse.errorMessage;
                     }
@@ -101,8 +100,7 @@ public class UUID_Controller {
                 }
                 else
                 {
-                    ErrorResponse errorResponse = JsonConvert.DeserializeObject<ErrorResponse>(hResp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
-                        ?? new ErrorResponse { errorMessage = hResp.response.message };
+                    ErrorResponse errorResponse = ErrorResponse.Of(hResp.response);
 
                     string message = "Acct Linking Failed..." + errorResponse.errorMessage;
 
@@ -210,7 +208,7 @@ public class UUID_Controller {
                 }
                 else
                 {
-                    ErrorResponse errorResponse = JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true });
+                    ErrorResponse errorResponse = ErrorResponse.Of(resp.response);
 
                     if (!string.IsNullOrEmpty(resp.response.message))
                     {

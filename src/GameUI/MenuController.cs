@@ -199,8 +199,7 @@ namespace GameUI
 					}
 					else
 					{
-						ErrorResponse err = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorResponse>(resp.response.Text, new Newtonsoft.Json.JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
-							?? new ErrorResponse { errorMessage = resp.response.message };
+						ErrorResponse err = ErrorResponse.Of(resp.response);
 						if(!string.IsNullOrEmpty(err.errorMessage))
 						{
 							string msg = "Get Random Names Failed! " + err.errorMessage;
@@ -257,8 +256,7 @@ namespace GameUI
 					}
 					else
 					{
-						ErrorResponse err = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorResponse>(hResp.response.Text, new Newtonsoft.Json.JsonSerializerSettings { Error = (o, a) => a.ErrorContext.Handled = true })
-							?? new ErrorResponse { errorMessage = hResp.response.message };
+						ErrorResponse err = ErrorResponse.Of(hResp.response);
 						string msg = "Save username failed... " + err.errorMessage;
 						UINotification.Add(msg, Color.red);
 						Debug.Log(msg);
