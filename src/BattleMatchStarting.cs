@@ -70,11 +70,11 @@ public class BattleMatchStarting : MonoBehaviour
     {
     }
 
-    int p = 0;
+    int updateCount = 0;
 
     void Update()
     {
-        ++p;
+        ++updateCount;
 
         long firebaseNow = FirebaseGW.GetFirebaseTime();
 
