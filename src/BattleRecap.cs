@@ -123,7 +123,7 @@ public class BattleRecap : MonoBehaviour {
 
 	public void Rematch() {
 		ExitGames.Client.Photon.Hashtable rematch = new ExitGames.Client.Photon.Hashtable();
-		rematch["vote"] = (int)PhotonNetwork.room.customProperties["vote"] + 1;
+		rematch[GameManager.ReMatchVoteKey] = (int)PhotonNetwork.room.customProperties[GameManager.ReMatchVoteKey] + 1;
 		PhotonNetwork.room.SetCustomProperties(rematch, null, false);
 	}
 
