@@ -253,7 +253,7 @@ public class CapturePoint : Photon.MonoBehaviour
                 HoldingTeam = ContestingTeam;
                 DominatingTeam = ContestingTeam;
 
-                Hero.LocalHero.photonView.RPC("MasterPlayAudioShot", PhotonTargets.All, 6);
+                Hero.LocalHero.photonView.RPC("MasterPlayAudioShot", PhotonTargets.All, (int)SoundManager.Sounds.GamePlatformActive);
                 photonView.RPC("TeamCaptured", PhotonTargets.All, (int)HoldingTeam);
 
                 //get all players within the radius
