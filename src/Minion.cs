@@ -47,14 +47,14 @@ public class Minion : NPC
             if (HitCharacters(transform.position, AggroRadius, PlayerTeam(), out enemies, -1.1f))
             {
                 Character nearestTarget = null;
-                float distance = float.PositiveInfinity;
+                float nearestSqrDistance = float.PositiveInfinity;
                 for (int i = 0; i < enemies.Count; i++)
                 {
                     // Squared distance avoids a square root; ordering is the same.
-                    float dir = (enemies[i].transform.position - transform.position).sqrMagnitude;
-                    if (dir < distance)
+                    float sqrDistance = (enemies[i].transform.position - transform.position).sqrMagnitude;
+                    if (sqrDistance < nearestSqrDistance)
                     {
-                        distance = dir;
+                        nearestSqrDistance = sqrDistance;
                         nearestTarget = enemies[i];
                     }
                 }
