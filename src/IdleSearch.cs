@@ -13,7 +13,7 @@ public class IdleSearch : NPCBehaviour
             List<Character> enemyTargets;
             if (npc.HitCharacters(npc.transform.position, SearchRadius, npc.PlayerTeam(), out enemyTargets, -1.1f, false))
             {
-                Character ncT = null;
+                Character nearestTarget = null;
                 float lDist = float.PositiveInfinity;
                 for (int i = 0; i < enemyTargets.Count; i++)
                 {
@@ -21,10 +21,10 @@ public class IdleSearch : NPCBehaviour
                     if (cDist < lDist)
                     {
                         lDist = cDist;
-                        ncT = enemyTargets[i];
+                        nearestTarget = enemyTargets[i];
                     }
                 }
-                npc.CurrentTarget = ncT;
+                npc.CurrentTarget = nearestTarget;
             }
             yield return new WaitForSeconds(ActionFrequency);
         }
