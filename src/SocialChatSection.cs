@@ -113,7 +113,7 @@ public class SocialChatSection : MonoBehaviour
         // lines of 70. For example, 120 characters gives len 2, then 2 - 0 + 2 = 4, so 280; 600
         // characters gives 10 - 1 + 2 = 11, so 770.
         int len = data[dataIndex].message.Length / 55;
-        float div = (float)(len * 0.1f);
+        float div = len * 0.1f;
         len = len - Mathf.FloorToInt(div) + 2;
 
         return (70f * len);
