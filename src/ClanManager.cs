@@ -330,8 +330,7 @@ public class ClanManager : MonoBehaviour
     /// </summary>
     public ClanMemberRankItem[] TestMembers()
     {
-        ClanMemberRankItem[] mems = new ClanMemberRankItem[0];
-        return mems;
+        return new ClanMemberRankItem[0];
     }
 
 
