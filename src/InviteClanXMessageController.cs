@@ -13,7 +13,7 @@ public class InviteClanXMessageController : BaseMessageController
 
     public override int MessageType
     {
-        get { return -3; }
+        get { return (int)MessageCategory.CLAN_INVITEX_MESSAGE; }
     }
 
     protected override void Awake()

@@ -9,7 +9,7 @@ public class JoinedClanXMessageController : BaseMessageController
 {
     public override int MessageType
     {
-        get { return -5; }
+        get { return EraDB.JOINED_CLAN_EXPANDED; }
     }
 
     public override float GetInboxCellSize()

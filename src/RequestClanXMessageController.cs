@@ -9,7 +9,7 @@ public class RequestClanXMessageController : BaseMessageController
 {
     public override int MessageType
     {
-        get { return -4; }
+        get { return (int)MType.REQUEST_CLAN_X; }
     }
 
     public override float GetInboxCellSize()
