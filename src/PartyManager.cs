@@ -857,7 +857,7 @@ public class PartyManager : MonoBehaviour
 
         for (int i = 0; i < data.Length; i++)
         {
-            var p = new Message(1, "userId:" + data[i].id, currentParty.id,
+            var p = new Message((int)MessageCategory.BATTLE_INVITE_MESSAGE, "userId:" + data[i].id, currentParty.id,
                 EraDB.GameDatabase.CurrentUserID, EraDB.GameDatabase.CurrentUserName, 0);
 
             String jsonData = JsonConvert.SerializeObject(p);
