@@ -347,7 +347,7 @@ public class PartyManager : MonoBehaviour
 
         FirebaseGW.SetParty(partyKey); //Join new party.
         Mixpanel.SendEvent("PartyJoined");
-        MainLobbyView.Instance().Activate(1);
+        MainLobbyView.Instance().Activate(LobbyScreenType.BATTLE);
         FirebaseGW.ListenToParty();
     }
 
@@ -372,7 +372,7 @@ public class PartyManager : MonoBehaviour
             return;
         }
 
-        MainLobbyView.Instance().Activate(1);
+        MainLobbyView.Instance().Activate(LobbyScreenType.BATTLE);
         _isPartyAvailable = true;
         if (withLoadingBar)
         {
