@@ -83,11 +83,11 @@ public class ChatManager : MonoBehaviour {
     // Get chat messages
     public List<ChatMessage> GetChatMessages(int channel) {
         switch(channel) {
-            case 0:
+            case (int)Channels.ALL:
                 return _globalChatMessages;
-            case 1:
+            case (int)Channels.CLAN:
                 return _clanChatMessages;
-            case 2:
+            case (int)Channels.PARTY:
                 return _partyChatMessages;
             default:
                 return null;

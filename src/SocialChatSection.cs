@@ -28,7 +28,7 @@ public class SocialChatSection : MonoBehaviour
     void Start()
     {
         // Always resets to channel 0 at start, discarding any channel chosen earlier.
-        ChatManager.Instance.currentChannel = 0;
+        ChatManager.Instance.currentChannel = (int)ChatManager.Channels.ALL;
         _scroller.Delegate = this;
 
         ReloadData();
