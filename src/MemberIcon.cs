@@ -16,7 +16,7 @@ public class MemberIcon : MonoBehaviour
     /// <summary>
     /// Holds the character id passed to SetData.
     /// </summary>
-    public int userId { get { return _charId; } }
+    public int charId { get { return _charId; } }
     public int classId { get { return _classId; } }
     public int charLevel { get { return _charLevel; } }
     public bool isLeader { get { return _isLeader; } }

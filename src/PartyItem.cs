@@ -43,7 +43,7 @@ public class PartyItem : MonoBehaviour {
     /// <summary>
     /// This is the character id given to the icon.
     /// </summary>
-    public int userId { get { return _memberIcon.userId; } }
+    public int charId { get { return _memberIcon.charId; } }
 
     /// <summary>
     /// Subscribed here and removed in OnDestroy, so a destroyed slot does not receive party events.
