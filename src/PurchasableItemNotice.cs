@@ -13,12 +13,12 @@ public class PurchasableItemNotice : MonoBehaviour
 	[SerializeField]
 	private Text _noticeText;
     
-	private int _secondCount;
-	public int SecondCount
+	private int _purchasableCount;
+	public int PurchasableCount
 	{
 		get
 		{
-			return _secondCount;
+			return _purchasableCount;
 		}
 		set
 		{
@@ -33,7 +33,7 @@ public class PurchasableItemNotice : MonoBehaviour
 			else
 				gameObject.SetActive(true);
 
-			_secondCount = value;
+			_purchasableCount = value;
 		}
 	}
 
@@ -41,7 +41,7 @@ public class PurchasableItemNotice : MonoBehaviour
 	{
 		noticeList.Add(this);
 		// Badges start hidden until a positive count is set.
-		SecondCount = 0;
+		PurchasableCount = 0;
 	}
 
 	public void Start()
@@ -61,7 +61,7 @@ public class PurchasableItemNotice : MonoBehaviour
 	{
 		for (int i = 0; i < noticeList.Count; i++)
 		{
-			noticeList[i].SecondCount = value;
+			noticeList[i].PurchasableCount = value;
 		}
 	}
 }
