@@ -118,7 +118,7 @@ public class HeroInventory : MonoBehaviour
 
 	public void EquipSkill(Skill skill)
 	{
-		bool flag = false;
+		bool isClassSkill = false;
 
 		// Skills are matched to the class by id, not by reference.
 		Skill[] classSkills = DatabaseContainer.Instance.ClassDB.GetClass(HeroData.Instance.classId).classSkills;
@@ -127,7 +127,7 @@ public class HeroInventory : MonoBehaviour
 		{
 			if (classSkills[i].skillData.id == skill.skillData.id)
 			{
-				flag = true;
+				isClassSkill = true;
 				break;
 			}
 		}
@@ -135,7 +135,7 @@ public class HeroInventory : MonoBehaviour
 		// At most three skills are kept. A skill is added only while fewer than three are equipped
 		// and it belongs to the hero's class. Any other skill triggers an unequip request to the
 		// server.
-		if ((_equippedSkills.Count < 3) && flag == true)
+		if ((_equippedSkills.Count < 3) && isClassSkill == true)
 		{
 			_equippedSkills.Add(skill);
 		}
@@ -825,11 +825,11 @@ public class HeroInventory : MonoBehaviour
 		List<Item> classItems = new List<Item>(DatabaseContainer.Instance.ClassDB.GetClass(HeroData.Instance.classId).classItems);
 
 		//If the itme is in this class and not in the inventory yet, we can buy it.
-		bool result0 = classItems.Contains(item);
+		bool isClassItem = classItems.Contains(item);
 		// Items are bought once. A class item that is already owned is refused and a warning is
 		// logged.
-		bool result1 = _itemList.Contains(item);
-		if (result0 && !result1)
+		bool isOwned = _itemList.Contains(item);
+		if (isClassItem && !isOwned)
 		{
 			_itemList.Add(item);
 
@@ -867,10 +867,10 @@ public class HeroInventory : MonoBehaviour
 		List<Skill> classSkills = new List<Skill>(DatabaseContainer.Instance.ClassDB.GetClass(HeroData.Instance.classId).classSkills);
 
 		//If the itme is in this class and not in the inventory yet, we can buy it.
-		bool result0 = classSkills.Contains(skl);
+		bool isClassSkill = classSkills.Contains(skl);
 		// Skills are bought once. Only class skills that are not yet owned are added.
-		bool result1 = _skillList.Contains(skl);
-		if (result0 && !result1)
+		bool isOwned = _skillList.Contains(skl);
+		if (isClassSkill && !isOwned)
 		{
 			_skillList.Add(skl);
 
@@ -902,9 +902,9 @@ public class HeroInventory : MonoBehaviour
 	public bool SetNextItem(Item currentItem)
 	{
 		//If I already have the current item we can upgrade to the next item
-		bool result1 = _itemList.Contains(currentItem);
+		bool isOwned = _itemList.Contains(currentItem);
 		// Only an owned item can be upgraded.
-		if (!result1)
+		if (!isOwned)
 		{
 			Debug.LogWarning("The item "
 				+ currentItem.gameData.itemName
@@ -931,7 +931,7 @@ public class HeroInventory : MonoBehaviour
 			
 		print(" >> Succes. Uprgaded 2 Next Level");
 
-		return result1;
+		return isOwned;
 	}
 
 	/// <summary>
