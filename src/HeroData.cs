@@ -162,9 +162,7 @@ public class HeroData : MonoBehaviour
     private static HeroData Instantiate()
     {
         GameObject gameObject = new GameObject("HeroData");
-        HeroData heroDataInstance = gameObject.AddComponent<HeroData>();
-
-        return heroDataInstance;
+        return gameObject.AddComponent<HeroData>();
     }
 
     void OnEnable()

@@ -243,8 +243,7 @@ public class HeroInventory : MonoBehaviour
 	private static HeroInventory Instantiate()
 	{
 		GameObject gameObject = new GameObject("HeroInventory");
-		HeroInventory result = gameObject.AddComponent<HeroInventory>();
-		return result;
+		return gameObject.AddComponent<HeroInventory>();
 	}
 
 	public void GetBoughtSkills(bool isRefreshMerchandisesStatus)

@@ -53,8 +53,7 @@ namespace GameUI
 
 		ScrollerButton[] FindButtonChilds()
 		{
-			ScrollerButton[] buttons = _scrollrect.content.GetComponentsInChildren<ScrollerButton>();
-			return buttons;
+			return _scrollrect.content.GetComponentsInChildren<ScrollerButton>();
 		}
 
 		public int GetNumberOfCells()
