@@ -59,8 +59,7 @@ public class UIItemButton : ItemButton,
             UIItemDetails.Instance.selectButton.selectedGO.SetActive(false);
             UIItemDetails.Instance.selectButton = null;
         }
-        int i = 0;
-        UIItemDetails.Instance.Setup(_item, this, 0, pointerPositions[i].position);
+        UIItemDetails.Instance.Setup(_item, this, 0, pointerPositions[0].position);
     }
 
     /// <summary>
