@@ -8,10 +8,10 @@ public class MaterialFallback : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        string _array  = GameDatabase.GetGameData("FALLBACK_GROUND_TEXTURE");
+        string fallbackModels  = GameDatabase.GetGameData("FALLBACK_GROUND_TEXTURE");
         // Substring match against the listed models, with commas turned into underscores, e.g.
         // "A1,2" becomes "A1_2".
-        if (_array.Contains(SystemInfo.deviceModel.Replace(',','_'))) {
+        if (fallbackModels.Contains(SystemInfo.deviceModel.Replace(',','_'))) {
             gameObject.GetComponent<MeshRenderer>().material = FallbackMaterial;
         }
     }
