@@ -129,8 +129,6 @@ public class AudioSettings : MonoBehaviour
     {
         GameObject g = new GameObject("AudioSettings");
         // AddComponent runs Awake immediately, so _instance is set before this returns.
-        AudioSettings instance = g.AddComponent<AudioSettings>();
-
-        return instance;
+        return g.AddComponent<AudioSettings>();
     }
 }
