@@ -303,7 +303,7 @@ public class RewardManager : MonoBehaviour
 			// Falls back to a scene search when accessed before any Awake has run.
 			if (_instance == null) 
 			{
-				_instance = FindObjectOfType<RewardManager>()as RewardManager;
+				_instance = FindObjectOfType<RewardManager>();
 			}
 
 			return _instance;

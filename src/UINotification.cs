@@ -215,7 +215,7 @@ public class UINotification : MonoBehaviour
 	{
 		float endValue =
 			currentRunningTime >= duration ? start + displacement :
-			(displacement * ((float)-Math.Pow(2, -10 * currentRunningTime / (float)duration) + 1) + start);
+			(displacement * ((float)-Math.Pow(2, -10 * currentRunningTime / duration) + 1) + start);
 
 		if (currentRunningTime >= duration)
 		{
