@@ -615,6 +615,5 @@ public class EraDB : MonoBehaviour
     {
         StartCoroutine(hGetRequest(address, response, useLoadingScreen));
     }
-    public class UserSaveNameRequest : global::UserSaveNameRequest { public UserSaveNameRequest(string name) : base(name) { } }
 
 }

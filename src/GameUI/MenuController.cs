@@ -230,7 +230,7 @@ namespace GameUI
 			Debug.Log("Registering username...");
 			LoadScreen.Instance.OnBar("Registering username...", 3);
 
-			string req = Newtonsoft.Json.JsonConvert.SerializeObject(new EraDB.UserSaveNameRequest(LobbyHeroAliasInputField.text));
+			string req = Newtonsoft.Json.JsonConvert.SerializeObject(new UserSaveNameRequest(LobbyHeroAliasInputField.text));
 
 			Debug.Log("Req = " + req);
 
