@@ -20,13 +20,11 @@ public static class ExtensionMethods
 
     public static Color HalfShade(this Color col)
     {
-        Color halfcol = new Color((col.r / 2f), (col.g / 2f), (col.b / 2f), 255f);
-        return halfcol;
+        return new Color((col.r / 2f), (col.g / 2f), (col.b / 2f), 255f);
     }
     public static Color Opacity(this Color col, float perc)
     {
-        Color halfcol = new Color(col.r, col.g, col.b, (col.a * perc));
-        return halfcol;
+        return new Color(col.r, col.g, col.b, (col.a * perc));
     }
 
     public static Color ColorFromHex(string hex)
@@ -42,8 +40,7 @@ public static class ExtensionMethods
         float xLerp = Mathf.LerpAngle(StartAngle.x, FinishAngle.x, t);
         float yLerp = Mathf.LerpAngle(StartAngle.y, FinishAngle.y, t);
         float zLerp = Mathf.LerpAngle(StartAngle.z, FinishAngle.z, t);
-        Vector3 Lerped = new Vector3(xLerp, yLerp, zLerp);
-        return Lerped;
+        return new Vector3(xLerp, yLerp, zLerp);
     }
 
     //Delays action, similar to Invoke except using IEnumerator

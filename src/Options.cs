@@ -87,7 +87,6 @@ public class Options : MonoBehaviour {
     }
     static private Options Instantiate() {
         GameObject go = new GameObject ("Options");
-        var comp = go.AddComponent<Options>();
-        return comp;
+        return go.AddComponent<Options>();
     }
 }

@@ -169,9 +169,7 @@ public class UINotification : MonoBehaviour
 	{
 		// The Resources prefab must carry UINotification on its root object.
 		GameObject canvasGameObject = Instantiate(Resources.Load("UI/CanvasNotification")) as GameObject;
-		UINotification uiNotification = canvasGameObject.GetComponent<UINotification>();
-
-		return uiNotification;
+		return canvasGameObject.GetComponent<UINotification>();
 	}
 
 	/// <summary>
