@@ -169,9 +169,7 @@ public class UINotification : MonoBehaviour
 	{
 		// The Resources prefab must carry UINotification on its root object.
 		GameObject canvasGameObject = Instantiate(Resources.Load("UI/CanvasNotification")) as GameObject;
-		UINotification uiNotification = canvasGameObject.GetComponent<UINotification>();
-
-		return uiNotification;
+		return canvasGameObject.GetComponent<UINotification>();
 	}
 
 	/// <summary>
@@ -215,7 +213,7 @@ public class UINotification : MonoBehaviour
 	{
 		float endValue =
 			currentRunningTime >= duration ? start + displacement :
-			(displacement * ((float)-Math.Pow(2, -10 * currentRunningTime / (float)duration) + 1) + start);
+			(displacement * ((float)-Math.Pow(2, -10 * currentRunningTime / duration) + 1) + start);
 
 		if (currentRunningTime >= duration)
 		{
