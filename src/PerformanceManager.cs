@@ -8,7 +8,7 @@ using UnityEngine;
 public class PerformanceManager : MonoBehaviour
 {
 	public float m_refreshTime = 1.0f;
-	private bool RENDER_FORWARD = true;
+	private bool REPORT_FRAME_DROP = true;
 	private int WAIT_FOR_FRAMES = 60;
 	
 	private long initTime;
@@ -53,7 +53,7 @@ public class PerformanceManager : MonoBehaviour
 			unLagFrameCount = 0;
 
 			// Reports after 60 slow frames, or after more than 20 when the rate is under 15 fps.
-			if ((RENDER_FORWARD && (lagFrameCount >= WAIT_FOR_FRAMES)) || (RENDER_FORWARD && lagFrameCount > 20 && m_lastFramerate < 15))
+			if ((REPORT_FRAME_DROP && (lagFrameCount >= WAIT_FOR_FRAMES)) || (REPORT_FRAME_DROP && lagFrameCount > 20 && m_lastFramerate < 15))
 			{
 
 				long millis = (long)System.DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1)).TotalMilliseconds;
@@ -93,13 +93,13 @@ public class PerformanceManager : MonoBehaviour
 				};
 				Mixpanel.SendEvent("FrameDropEvent", eventParameters);
 
-				// Clearing RENDER_FORWARD stops all further reports and all counting for the rest
+				// Clearing REPORT_FRAME_DROP stops all further reports and all counting for the rest
 				// of this component's life.
-				RENDER_FORWARD = false;
+				REPORT_FRAME_DROP = false;
 				lagFrameCount = 0;
 			}
 		}
-		else if(RENDER_FORWARD)
+		else if(REPORT_FRAME_DROP)
 		{
 			// More than five good frames in a row reset the slow count, but only if it has passed
 			// 10.
