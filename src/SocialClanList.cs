@@ -85,9 +85,9 @@ public class SocialClanList : MonoBehaviour, IEnhancedScrollerDelegate {
 		_scroller.ReloadData();
 	}
 
-	public void SetData(ClanListItem[] memberData) {
+	public void SetData(ClanListItem[] clans) {
 		_clanData.Clear();
-		_clanData.AddRange(memberData);
+		_clanData.AddRange(clans);
 
 		ReloadData();
 	}
@@ -109,18 +109,18 @@ public class SocialClanList : MonoBehaviour, IEnhancedScrollerDelegate {
 	
 	public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex) {
 
-		SocialClanListCellView clanMemberCellView = scroller.GetCellView(_clanMemberPrefab) as SocialClanListCellView;
+		SocialClanListCellView clanCellView = scroller.GetCellView(_clanMemberPrefab) as SocialClanListCellView;
 		// Even indices get the tint, giving alternating row colours.
-		clanMemberCellView.SetData(_clanData[dataIndex].rank, _clanData[dataIndex], (dataIndex % 2 == 0));
-		var temp = clanMemberCellView.transform.position;
-        clanMemberCellView.transform.position = new Vector3(temp.x, temp.y, 0);
+		clanCellView.SetData(_clanData[dataIndex].rank, _clanData[dataIndex], (dataIndex % 2 == 0));
+		var temp = clanCellView.transform.position;
+        clanCellView.transform.position = new Vector3(temp.x, temp.y, 0);
 
-		clanMemberCellView.parentView = this;
+		clanCellView.parentView = this;
 
 		// Scale, z and active state are reset one frame later, after the scroller has parented and
 		// placed the recycled cell.
-		StartCoroutine(CoRtnSetItem(clanMemberCellView));
-		return clanMemberCellView;
+		StartCoroutine(CoRtnSetItem(clanCellView));
+		return clanCellView;
 	}
 	
 	private IEnumerator CoRtnSetItem(SocialClanListCellView cellview)

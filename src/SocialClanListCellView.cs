@@ -36,17 +36,17 @@ public class SocialClanListCellView : EnhancedScrollerCellView {
 	/// <summary>
 	/// Overwrites the item's rank with the given value, changing the shared list entry itself.
 	/// </summary>
-	public void SetData(int rank, ClanListItem memberData, bool isTinted) {
-		_clanItem = memberData;
+	public void SetData(int rank, ClanListItem clanData, bool isTinted) {
+		_clanItem = clanData;
 		_clanItem.rank = rank;
 		_rankText.text = rank.ToString();
-		_clanText.text = memberData.clan;
-		_medalsText.text = EraDB.GameDatabase.FormatToK(memberData.medals);
+		_clanText.text = clanData.clan;
+		_medalsText.text = EraDB.GameDatabase.FormatToK(clanData.medals);
 		
 		// A count of zero or less shows an empty cell, which keeps the column blank for player and
 		// friend rows.
-		if ( memberData.memberCurrent > 0 ) {
-			_memberRankText.text = memberData.memberCurrent.ToString();
+		if ( clanData.memberCurrent > 0 ) {
+			_memberRankText.text = clanData.memberCurrent.ToString();
 		} else {
 			_memberRankText.text = string.Empty;
 		}
