@@ -29,11 +29,15 @@ public class ClanTests : GameTest
         base.Dispose();
     }
 
-    // Logged in through the Login scene, then the social panel's clan section opened.
-    static SocialClanSection OpenClans()
+    // This device's player, named and with a hero, logged in through the Login scene; picking the hero unlocks the lobby's
+    // tabs (without one the hero list locks them), then the social panel's clan section opened.
+    SocialClanSection OpenClans()
     {
+        var me = ThisDevice("Alice", 1);
         StartLogin();
-        Until(() => UIHeroCustomizeMenu.Instance != null && UIHeroCustomizeMenu.Instance.isLoggedIn);
+        MenuCharBtn hero = null;
+        Until(() => (hero = Object.FindObjectsOfType<MenuCharBtn>().FirstOrDefault(b => b.char_id == me.Hero)) != null);
+        hero.InputAction();
         Line("MainLobbyView.ManualScreenSelect 3");
         Frames(2);
         return Object.FindObjectOfType<SocialClanSection>();
@@ -84,14 +88,15 @@ public class ClanTests : GameTest
         section.clanLeaderboard.OnSearchButton();
         Until(() => Rows().Length == 1);
         Assert.Equal("Rooks", Rows()[0][1]);
-        // The players' tab ranks each named player by medals; the friends' tab only the player's friends.
+        // The players' tab ranks each named player by medals; the friends' tab only the player and the player's friends.
         section.clanLeaderboard.LoadPlayerStats();
-        Until(() => Rows().Length == 2 && Rows()[0][1] == "Carol");
+        Until(() => Rows().Length == 3 && Rows()[0][1] == "Carol");
         Assert.Equal(new[] { "2", "Bob", "0", "" }, Rows()[1]);
+        Assert.Equal(new[] { "3", "Alice", "0", "" }, Rows()[2]);
         var me = new User { Id = EraDB.GameDatabase.CurrentUserID, Key = EraDB.GameDatabase.CurrentToken };
         Call(me, "POST", "/users/" + me.Id + "/friends", new { action = "friend", friendId = bob.Id });
         section.clanLeaderboard.LoadFriendStats();
-        Until(() => Rows().Length == 1);
+        Until(() => Rows().Length == 2);
         Assert.Equal(new[] { "1", "Bob", "0", "" }, Rows()[0]);
     }
 
@@ -205,7 +210,6 @@ public class ClanTests : GameTest
         var carol = NewUser("Carol");
         int rooks = (int)Call(carol, "POST", "/clans", new { clan_name = "Rooks", clan_motto = "caw", type = 1 })["id"];
         var section = OpenClans();
-        FirebaseGW.ListenToMessages();
         Call(carol, "POST", "/message", new Message((int)MType.INVITE_CLAN, "userId:" + EraDB.GameDatabase.CurrentUserID, rooks + ",Rooks", carol.Id, carol.Name, 0));
         Until(() => SocialInboxSection.messages.Count == 1);
 
@@ -238,7 +242,6 @@ public class ClanTests : GameTest
         dialog.OnSave();
         Until(() => ClanManager.Instance.playerClan != null);
         int wolves = ClanManager.Instance.playerClanId;
-        FirebaseGW.ListenToMessages();
 
         // Bob asks to join; the request's popup Accepts by opening the invite screen on his name.
         Assert.Equal("request_sent", (string)Call(bob, "POST", "/clans/requestinvite", new { clan_id = wolves })["result"]);
